@@ -1,0 +1,763 @@
+using System;
+using System.Collections;
+using Boo.Lang.Runtime;
+using UnityScript.Lang;
+using UnityEngine;
+
+public partial class DungeonMaster : MonoBehaviour
+{
+	public virtual void SpawnGoldAtTile(TileInfo tileInfo, int amount)
+	{
+		// One reward object per tile; later drops on the same tile go into the existing reward.
+		DungeonReward dungeonReward = tileInfo.gReward;
+		if (!dungeonReward)
+		{
+			GameObject original = (GameObject)UnityEngine.Object.Instantiate(gDungeon.rewardObject, tileInfo.transform.position, gDungeon.rewardObject.transform.rotation);
+			// Outside the HD version the scene's "Point light" is turned off each time a new
+			// reward object is made.
+			if (!gDungeon.bHdVersion)
+			{
+				GameObject gameObject = GameObject.Find("Point light");
+				gameObject.active = false;
+			}
+			dungeonReward = (original.GetComponent(typeof(DungeonReward)) as DungeonReward);
+			tileInfo.gReward = dungeonReward;
+		}
+		if ((bool)dungeonReward)
+		{
+			dungeonReward.SpawnGold(tileInfo, amount);
+		}
+		// The tile name is pushed on every call, including repeat drops on the same tile.
+		sSpawnedRewards.Push(tileInfo.gameObject.name);
+	}
+
+	public virtual void SpawnTrophyAtTile(TileInfo tileInfo)
+	{
+	}
+
+	public virtual Transform[] GetPlayerList()
+	{
+		return (Transform[])gPlayerList.ToBuiltin(typeof(Transform));
+	}
+
+	public virtual Transform[] GetEnemyList()
+	{
+		return (Transform[])gEnemyList.ToBuiltin(typeof(Transform));
+	}
+
+	public virtual Transform GetEscort()
+	{
+		return gEscort;
+	}
+
+	/// <summary>
+	/// Any enemy with at least one target ends free movement and stops the scan; otherwise all
+	/// players end their turn and group movement starts.
+	/// </summary>
+	public virtual void CheckForFreeMove(bool runCombatText)
+	{
+		int index = 0;
+		EnemyBehavior enemyBehavior = null;
+		EntityInfo entityInfo = null;
+		Transform[] array = (Transform[])gEnemyList.ToBuiltin(typeof(Transform));
+		index = 0;
+		while (index < array.Length)
+		{
+			enemyBehavior = (array[index].GetComponent(typeof(EnemyBehavior)) as EnemyBehavior);
+			// Enemies without EnemyBehavior or with no targets do not count as noticing the party.
+			if (!enemyBehavior || enemyBehavior.GetTargetCount() <= 0)
+			{
+				index++;
+				continue;
+			}
+			if (bFreeMove)
+			{
+				bFreeMove = false;
+				bNormalGoldDrop = true;
+				if ((bool)gEntity)
+				{
+					// EndGroupMove is queued only while a leader entity exists; it also returns
+					// early when there is no gEntity.
+					AddEventToQueue(gameObject, "EndGroupMove", null);
+				}
+				if (runCombatText)
+				{
+					AddEventToQueue(combatOnOffText.gameObject, "TurnOn", null);
+				}
+			}
+			return;
+		}
+		Debug.Log("bFreeMove = " + bFreeMove);
+		Transform[] array2 = (Transform[])gPlayerList.ToBuiltin(typeof(Transform));
+		if (!bFreeMove)
+		{
+			index = 0;
+			while (index < array2.Length)
+			{
+				entityInfo = (array2[index].GetComponent(typeof(EntityInfo)) as EntityInfo);
+				entityInfo.EndTurn();
+				index++;
+			}
+			bFreeMove = true;
+			AddEventToQueue(gameObject, "BeginGroupMove", null);
+			if (bStartOver)
+			{
+				AddEventToQueue(combatOnOffText.gameObject, "TurnOn", null);
+			}
+			myGUI.ToggleEndTurn(false);
+		}
+		else if (bFreeMove && bFirstLoop)
+		{
+			AddEventToQueue(gameObject, "BeginGroupMove", null);
+		}
+	}
+
+	/// <summary>
+	/// The first live player becomes the visible leader; the others are hidden, lose their collider
+	/// and free their tile so pathing treats it as open.
+	/// </summary>
+	public virtual void BeginGroupMove()
+	{
+		Debug.LogWarning("BeginGroupMove!!!");
+		int num = 0;
+		bool flag = false;
+		Component[] array = null;
+		Renderer renderer = null;
+		Transform target = null;
+		TileInfo tileInfo = null;
+		BoxCollider boxCollider = null;
+		RefreshPlayerInfoList();
+		cameraScript.TogglePlayerHealthBars(false);
+		num = 0;
+		while (num < gPlayerInfoList.Length)
+		{
+			if ((bool)gPlayerInfoList[num])
+			{
+				if (gDungeon.bHdVersion)
+				{
+					Debug.Log("Turning Player Lights On " + num);
+					Component[] componentsInChildren = gPlayerInfoList[num].transform.GetComponentsInChildren(typeof(Light), true);
+					int num2 = 0;
+					Component[] array2 = componentsInChildren;
+					int length = array2.Length;
+					while (num2 < length)
+					{
+						GameObject gameObject = componentsInChildren[num2].gameObject;
+						gameObject.active = true;
+						num2++;
+					}
+				}
+				else
+				{
+					Debug.Log("Turning Player Lights Off " + num);
+					Component[] componentsInChildren2 = gPlayerInfoList[num].transform.GetComponentsInChildren(typeof(Light), true);
+					int num3 = 0;
+					Component[] array3 = componentsInChildren2;
+					int length2 = array3.Length;
+					while (num3 < length2)
+					{
+						GameObject gameObject2 = array3[num3].gameObject;
+						gameObject2.active = false;
+						num3++;
+					}
+				}
+				// The flag marks the leader; only one member per call takes this branch.
+				if (!flag)
+				{
+					flag = true;
+					if (allowGroupMove)
+					{
+						StartCoroutine_Auto(setEntity(gPlayerInfoList[num].transform, true));
+					}
+					// Leaving combat clears status effects and restores full health for every
+					// member.
+					gPlayerInfoList[num].RemoveAllStatusEffects();
+					gPlayerInfoList[num].setHealth(gPlayerInfoList[num].getHealthMax());
+					array = gPlayerInfoList[num].GetComponentsInChildren(typeof(Renderer));
+					IEnumerator enumerator = array.GetEnumerator();
+					while (enumerator.MoveNext())
+					{
+						object current = enumerator.Current;
+						if (!(current is Renderer))
+						{
+							current = RuntimeServices.Coerce(current, typeof(Renderer));
+						}
+						renderer = (Renderer)current;
+						// Health bar renderers are left untouched so they stay under their own
+						// toggling.
+						if (!renderer.enabled && renderer.gameObject.name != "HealthBar")
+						{
+							renderer.enabled = true;
+						}
+					}
+					// The member in slot 2 uses attack index 1 here while all others use 0.
+					if (num == 2)
+					{
+						gPlayerInfoList[num].setCurrentAttackIndex(1);
+					}
+					else
+					{
+						gPlayerInfoList[num].setCurrentAttackIndex(0);
+					}
+				}
+				else
+				{
+					gPlayerInfoList[num].RemoveAllStatusEffects();
+					gPlayerInfoList[num].setHealth(gPlayerInfoList[num].getHealthMax());
+					if (num == 2)
+					{
+						gPlayerInfoList[num].setCurrentAttackIndex(1);
+					}
+					else
+					{
+						gPlayerInfoList[num].setCurrentAttackIndex(0);
+					}
+					if (allowGroupMove)
+					{
+						if (gDungeon.bHdVersion)
+						{
+							Debug.Log("Turning Player Lights Off " + num);
+							Component[] componentsInChildren3 = gPlayerInfoList[num].transform.GetComponentsInChildren(typeof(Light), true);
+							int num4 = 0;
+							Component[] array4 = componentsInChildren3;
+							int length3 = array4.Length;
+							while (num4 < length3)
+							{
+								GameObject gameObject3 = array4[num4].gameObject;
+								gameObject3.active = false;
+								num4++;
+							}
+						}
+						array = gPlayerInfoList[num].GetComponentsInChildren(typeof(Renderer));
+						IEnumerator enumerator2 = array.GetEnumerator();
+						while (enumerator2.MoveNext())
+						{
+							object current2 = enumerator2.Current;
+							if (!(current2 is Renderer))
+							{
+								current2 = RuntimeServices.Coerce(current2, typeof(Renderer));
+							}
+							renderer = (Renderer)current2;
+							if (renderer.enabled && renderer.gameObject.name != "HealthBar")
+							{
+								renderer.enabled = false;
+							}
+						}
+						if ((bool)gPlayerInfoList[num].myCollider)
+						{
+							boxCollider = (gPlayerInfoList[num].myCollider.GetComponent(typeof(BoxCollider)) as BoxCollider);
+							if ((bool)boxCollider)
+							{
+								boxCollider.enabled = false;
+							}
+						}
+						if (gDungeon.bHdVersion)
+						{
+							Component[] componentsInChildren4 = gPlayerInfoList[num].transform.GetComponentsInChildren(typeof(Light), true);
+							int num5 = 0;
+							Component[] array5 = componentsInChildren4;
+							int length4 = array5.Length;
+							while (num5 < length4)
+							{
+								GameObject gameObject4 = array5[num5].gameObject;
+								gameObject4.active = false;
+								num5++;
+							}
+						}
+						gPlayerInfoList[num].bEntityHidden = true;
+						target = ((DynamicInfo)gPlayerInfoList[num]).GetTile();
+						tileInfo = (!target ? null : (target.GetComponent(typeof(TileInfo)) as TileInfo));
+						if ((bool)tileInfo)
+						{
+							tileInfo.setEntity(null);
+							// The freed tile's path node is enabled again so movement can pass
+							// through it.
+							EnableNodeAtPosition(target.position, true, 4, null);
+						}
+					}
+				}
+			}
+			num++;
+		}
+		if ((bool)gEscort)
+		{
+			EntityInfo entityInfo = gEscort.GetComponent(typeof(EntityInfo)) as EntityInfo;
+			EscortBehavior escortBehavior = gEscort.GetComponent(typeof(EscortBehavior)) as EscortBehavior;
+			escortBehavior.bGroupMove = true;
+			entityInfo.RemoveAllStatusEffects();
+			entityInfo.setHealth(entityInfo.getHealthMax());
+			if (allowGroupMove)
+			{
+				array = gEscort.GetComponentsInChildren(typeof(Renderer));
+				IEnumerator enumerator3 = array.GetEnumerator();
+				while (enumerator3.MoveNext())
+				{
+					object current3 = enumerator3.Current;
+					if (!(current3 is Renderer))
+					{
+						current3 = RuntimeServices.Coerce(current3, typeof(Renderer));
+					}
+					renderer = (Renderer)current3;
+					if (renderer.enabled && renderer.gameObject.name != "HealthBar")
+					{
+						renderer.enabled = false;
+					}
+				}
+				if ((bool)entityInfo.myCollider)
+				{
+					boxCollider = (entityInfo.myCollider.GetComponent(typeof(BoxCollider)) as BoxCollider);
+					if ((bool)boxCollider)
+					{
+						boxCollider.enabled = false;
+					}
+				}
+				entityInfo.bEntityHidden = true;
+				target = ((DynamicInfo)entityInfo).GetTile();
+				tileInfo = (!target ? null : (target.GetComponent(typeof(TileInfo)) as TileInfo));
+				if ((bool)tileInfo)
+				{
+					tileInfo.setEntity(null);
+					EnableNodeAtPosition(target.position, true, 4, null);
+				}
+			}
+		}
+		// The queue must be advanced after the setup, or queued events stall.
+		ForceDisplayStats();
+		NextEventFromQueue();
+	}
+
+	/// <summary>
+	/// Puts the hidden members and the escort back on their tiles, claims those tiles and nodes,
+	/// and runs a sight check. The queue advance and auto-save run even when group move is
+	/// disabled.
+	/// </summary>
+	public virtual void EndGroupMove()
+	{
+		if (allowGroupMove)
+		{
+			Debug.LogWarning("EndGroupMove!!!");
+			if (!gEntity)
+			{
+				return;
+			}
+			int num = 0;
+			Component[] array = null;
+			Renderer renderer = null;
+			Transform transform = null;
+			TileInfo tileInfo = null;
+			// The leader's facing is captured before anyone moves, so every member split back onto
+			// the grid faces the same way.
+			Quaternion quaternion = gEntity.rotation;
+			BoxCollider boxCollider = null;
+			RefreshPlayerInfoList();
+			CreatePlayerTileList();
+			num = 0;
+			while (num < gPlayerInfoList.Length)
+			{
+				if ((bool)gPlayerInfoList[num])
+				{
+					if (gDungeon.bHdVersion)
+					{
+						Component[] componentsInChildren = gPlayerInfoList[num].transform.GetComponentsInChildren(typeof(Light), true);
+						int num2 = 0;
+						Component[] array2 = componentsInChildren;
+						int length = array2.Length;
+						while (num2 < length)
+						{
+							GameObject gameObject = componentsInChildren[num2].gameObject;
+							gameObject.active = true;
+							num2++;
+						}
+					}
+					else
+					{
+						Component[] componentsInChildren2 = gPlayerInfoList[num].transform.GetComponentsInChildren(typeof(Light), true);
+						int num3 = 0;
+						Component[] array3 = componentsInChildren2;
+						int length2 = array3.Length;
+						while (num3 < length2)
+						{
+							GameObject gameObject2 = array3[num3].gameObject;
+							gameObject2.active = false;
+							num3++;
+						}
+					}
+					gPlayerInfoList[num].setCurrentAttackIndex(0);
+					// Only members hidden by BeginGroupMove get renderers and colliders back; the
+					// leader keeps its state.
+					if (gPlayerInfoList[num].bEntityHidden)
+					{
+						array = gPlayerInfoList[num].GetComponentsInChildren(typeof(Renderer));
+						IEnumerator enumerator = array.GetEnumerator();
+						while (enumerator.MoveNext())
+						{
+							object current = enumerator.Current;
+							if (!(current is Renderer))
+							{
+								current = RuntimeServices.Coerce(current, typeof(Renderer));
+							}
+							renderer = (Renderer)current;
+							if (!renderer.enabled && renderer.gameObject.name != "HealthBar")
+							{
+								renderer.enabled = true;
+							}
+						}
+						gPlayerInfoList[num].ToggleTrailRenderers(false, (GameObject)null);
+						if ((bool)gPlayerInfoList[num].myCollider)
+						{
+							boxCollider = (gPlayerInfoList[num].myCollider.GetComponent(typeof(BoxCollider)) as BoxCollider);
+							if ((bool)boxCollider)
+							{
+								boxCollider.enabled = true;
+							}
+						}
+						gPlayerInfoList[num].transform.rotation = quaternion;
+						gPlayerInfoList[num].bEntityHidden = false;
+					}
+					// gPlayerTileList is indexed in parallel with gPlayerInfoList, so
+					// CreatePlayerTileList must run after RefreshPlayerInfoList.
+					transform = gPlayerTileList[num];
+					tileInfo = (!transform ? null : (transform.GetComponent(typeof(TileInfo)) as TileInfo));
+					if ((bool)tileInfo)
+					{
+						// Only x and z are snapped to the tile, so each model keeps its own
+						// height.
+						gPlayerInfoList[num].transform.position = new Vector3(transform.position.x, gPlayerInfoList[num].transform.position.y, transform.position.z);
+						((DynamicInfo)gPlayerInfoList[num]).setPosition(new Vector2(0f, 0f));
+						((DynamicInfo)gPlayerInfoList[num]).setPosition(gPlayerInfoList[num].transform.position);
+						tileInfo.setEntity(gPlayerInfoList[num].transform);
+						EnableNodeAtPosition(transform.position, false, 4, gPlayerInfoList[num]);
+					}
+				}
+				num++;
+			}
+			EscortBehavior escortBehavior = (!gEscort ? null : (gEscort.GetComponent(typeof(EscortBehavior)) as EscortBehavior));
+			// The escort is placed only if BeginGroupMove flagged it with bGroupMove.
+			if ((bool)escortBehavior && escortBehavior.bGroupMove)
+			{
+				EntityInfo entityInfo = gEscort.GetComponent(typeof(EntityInfo)) as EntityInfo;
+				if (entityInfo.bEntityHidden)
+				{
+					array = gEscort.GetComponentsInChildren(typeof(Renderer));
+					IEnumerator enumerator2 = array.GetEnumerator();
+					while (enumerator2.MoveNext())
+					{
+						object current2 = enumerator2.Current;
+						if (!(current2 is Renderer))
+						{
+							current2 = RuntimeServices.Coerce(current2, typeof(Renderer));
+						}
+						renderer = (Renderer)current2;
+						if (!renderer.enabled && renderer.gameObject.name != "HealthBar")
+						{
+							renderer.enabled = true;
+						}
+					}
+					if ((bool)entityInfo.myCollider)
+					{
+						boxCollider = (entityInfo.myCollider.GetComponent(typeof(BoxCollider)) as BoxCollider);
+						if ((bool)boxCollider)
+						{
+							boxCollider.enabled = true;
+						}
+					}
+					gEscort.rotation = quaternion;
+					entityInfo.bEntityHidden = false;
+				}
+				transform = gEscortTile;
+				tileInfo = (!transform ? null : (transform.GetComponent(typeof(TileInfo)) as TileInfo));
+				if ((bool)tileInfo)
+				{
+					((DynamicInfo)entityInfo).setPosition(new Vector2(0f, 0f));
+					gEscort.position = new Vector3(transform.position.x, gEscort.position.y, transform.position.z);
+					((DynamicInfo)entityInfo).setPosition(gEscort.position);
+					tileInfo.setEntity(gEscort);
+					EnableNodeAtPosition(transform.position, false, 4, entityInfo);
+				}
+			}
+			num = 0;
+			// Focus goes back to the first live player, the same one that led the group.
+			while (num < gPlayerInfoList.Length)
+			{
+				if ((bool)gPlayerInfoList[num])
+				{
+					StartCoroutine_Auto(setEntity(gPlayerInfoList[num].transform, true));
+					break;
+				}
+				num++;
+			}
+			CheckEnemySight(true);
+		}
+		NextEventFromQueue();
+		myGUI.AddMessage("AUTO-SAVING GAME!");
+		myGUI.ShowAutoSaveGame(true);
+		AutoSaveGame();
+	}
+
+	/// <summary>
+	/// Only re-queues a group move change while free movement is active; outside it the flag just
+	/// waits for the next change.
+	/// </summary>
+	public virtual void EnableGroupMove(bool enable)
+	{
+		allowGroupMove = enable;
+		if (enable && bFreeMove)
+		{
+			AddEventToQueue(gameObject, "BeginGroupMove", null);
+		}
+		else if (!enable && bFreeMove)
+		{
+			AddEventToQueue(gameObject, "EndGroupMove", null);
+		}
+	}
+
+	public virtual void ShakeCamera(float shakeDuration)
+	{
+		Hashtable hashtable = new Hashtable();
+		hashtable.Add("x", 2f);
+		hashtable.Add("y", 2f);
+		hashtable.Add("time", shakeDuration);
+		iTween.ShakePosition(gCameraTarget.gameObject, hashtable);
+		hashtable = null;
+	}
+
+	public virtual int GetTileDistance(Vector3 sourceTilePos, Vector3 targetTilePos)
+	{
+		// Coordinates are compared by absolute value, so positions on opposite sides of an axis
+		// count as close; tiles are 10 units apart. Example: x 20 vs 40 and z -30 vs -10 gives (20
+		// + 20) / 10 = 4 tiles.
+		float num = Mathf.Abs(Mathf.Abs(sourceTilePos.x) - Mathf.Abs(targetTilePos.x));
+		float num2 = Mathf.Abs(Mathf.Abs(sourceTilePos.z) - Mathf.Abs(targetTilePos.z));
+		// The integer cast truncates, so a combined offset of 19 units counts as 1 tile.
+		return (int)((num + num2) / 10f);
+	}
+
+	public virtual bool IsTileAdjacent(Vector3 sourceTilePos, Vector3 targetTilePos)
+	{
+		float num = Mathf.Abs(Mathf.Abs(sourceTilePos.x) - Mathf.Abs(targetTilePos.x));
+		float num2 = Mathf.Abs(Mathf.Abs(sourceTilePos.z) - Mathf.Abs(targetTilePos.z));
+		int result;
+		// True when the combined x and z offset is at most 10 units, so a tile counts as adjacent
+		// to itself but not to a diagonal neighbour (10 + 10 = 20).
+		if (!(num + num2 <= 10f))
+		{
+			result = 0;
+		}
+		else
+		{
+			result = 1;
+		}
+		return result != 0;
+	}
+
+	public virtual Vector2 ConvertWorldPosToTilePos(Vector3 worldPos)
+	{
+		// Tile coordinates are (row, column): row comes from negated z and column from x. Example:
+		// world (30, 0, -50) gives (5, 3).
+		return new Vector2((float)UnityBuiltins.parseInt(Mathf.Round((0f - worldPos.z) / 10f)), (float)UnityBuiltins.parseInt(Mathf.Round(worldPos.x / 10f)));
+	}
+
+	public virtual Vector3 GetCursorPosition()
+	{
+		return gCursor.position;
+	}
+
+	public virtual void SetCursorPosition(Vector3 targetPos)
+	{
+		if (gCursor.gameObject.active)
+		{
+			gCursor.position = new Vector3(targetPos.x, gCursor.position.y, targetPos.z);
+			Vector3 to = gCursor.position;
+			// The camera target keeps its own height and only follows the cursor in x and z.
+			to.y = gCameraTarget.position.y;
+			GameObject gameObject = gCameraTarget.gameObject;
+			Boo.Lang.Hash hash = new Boo.Lang.Hash();
+			hash.Add("position", to);
+			hash.Add("time", 0.5f);
+			hash.Add("easeType", iTween.EaseType.easeOutCubic);
+			hash.Add("onCompleteTarget", this.gameObject);
+			hash.Add("onComplete", "CursorComplete");
+			iTween.MoveTo(gameObject, hash);
+			// The cursor target is updated at once; targetXYChanged is set only when the
+			// half-second move finishes, in CursorComplete.
+			UpdateCursorTarget(to);
+		}
+	}
+
+	public virtual void CursorComplete()
+	{
+		targetXYChanged = true;
+	}
+
+	public virtual void UpdateCursorTarget(Vector3 cursorPos)
+	{
+		gCursorInfo.SetCurrentWall(null);
+		// Walls are looked up with (x, z) order, the reverse of the (row, column) order used for
+		// tiles below; changing one order without the other makes the cursor pick the wrong cell.
+		WallInfo wallAtPosition = GetWallAtPosition(new Vector2((float)UnityBuiltins.parseInt(Mathf.Round(cursorPos.x / 10f)), (float)UnityBuiltins.parseInt(Mathf.Round((0f - cursorPos.z) / 10f))));
+		if ((bool)wallAtPosition)
+		{
+			gCursorInfo.SetCurrentWall(wallAtPosition.transform);
+			return;
+		}
+		TileInfo tileInfoAtPosition = GetTileInfoAtPosition(new Vector2((float)UnityBuiltins.parseInt(Mathf.Round((0f - cursorPos.z) / 10f)), (float)UnityBuiltins.parseInt(Mathf.Round(cursorPos.x / 10f))));
+		if ((bool)tileInfoAtPosition)
+		{
+			GameObject gameObject = tileInfoAtPosition.gObject;
+			// A secret door sets the current wall but does not return, so an entity standing on
+			// the same tile can still become the cursor target.
+			SecretDoorInfo secretDoorInfo = (!tileInfoAtPosition.gObject || !tileInfoAtPosition.gObject.active) ? ((SecretDoorInfo)null) : (tileInfoAtPosition.gObject.GetComponent(typeof(SecretDoorInfo)) as SecretDoorInfo);
+			if ((bool)secretDoorInfo)
+			{
+				gCursorInfo.SetCurrentWall(secretDoorInfo.transform);
+			}
+			Transform tileObject = tileInfoAtPosition.GetTileObject();
+			EnemyBehavior enemyBehavior = (!tileObject ? null : (tileObject.GetComponent(typeof(EnemyBehavior)) as EnemyBehavior));
+			// The active entity and enemies that are not yet visible are never taken as the cursor
+			// target, so hidden enemies are not revealed by hovering.
+			if ((bool)tileObject && tileObject != gEntity && (!enemyBehavior || enemyBehavior.bEnemyVisible))
+			{
+				gCursorTarget = tileObject;
+				return;
+			}
+		}
+		gCursorTarget = null;
+	}
+
+	public virtual void UpdateCursorVisibility()
+	{
+		if (bConsoleControls)
+		{
+			if (!bPlayerTurn)
+			{
+				if (gCursor.gameObject.active)
+				{
+					gCursor.gameObject.active = false;
+				}
+			}
+			else if (!gCursor.gameObject.active)
+			{
+				gCursor.gameObject.active = true;
+				// When the cursor appears it starts on the active entity.
+				SetCursorPosition(gEntity.position);
+			}
+		}
+	}
+
+	public virtual void MoveCursor(Vector2 thisDirection)
+	{
+		Vector3 cursorPosition = GetCursorPosition();
+		Vector3 targetPos = new Vector3(cursorPosition.x + thisDirection.x, cursorPosition.y, cursorPosition.z + thisDirection.y);
+		Vector2 pos = new Vector2((float)UnityBuiltins.parseInt(Mathf.Round((0f - targetPos.z) / 10f)), (float)UnityBuiltins.parseInt(Mathf.Round(targetPos.x / 10f)));
+		// Moves that land on a tile the dungeon cannot view are ignored, so the cursor stays
+		// inside the visible area.
+		if (gDungeon.positionViewable(pos))
+		{
+			SetCursorPosition(targetPos);
+		}
+	}
+
+	public virtual void ResetCamera()
+	{
+		// Refocusing is refused while input is blocked, after game over or outside the player's
+		// turn.
+		if (!myGUI.InputBlocked() && !bGameOver && bPlayerTurn)
+		{
+			StartCoroutine_Auto(setEntity(gEntity, true));
+		}
+	}
+
+	public virtual void RotateCamera(bool bLeft)
+	{
+		// The game is paused before the 90-degree turn starts.
+		PauseGame(true);
+		DungeonCamera dungeonCamera = gCamera.GetComponent(typeof(DungeonCamera)) as DungeonCamera;
+		if (bLeft)
+		{
+			dungeonCamera.RotateAround(90f);
+		}
+		else
+		{
+			dungeonCamera.RotateAround(-90f);
+		}
+	}
+
+	/// <summary>
+	/// Copies the hidden wall flags so RestoreHiddenWalls can put them back. The copy array is made
+	/// once, with the length at that time.
+	/// </summary>
+	public virtual void SaveWalls()
+	{
+		if (gHiddenWallsList != null)
+		{
+			int num = 0;
+			if (gHiddenWallsListDuplicate == null)
+			{
+				gHiddenWallsListDuplicate = new bool[gHiddenWallsList.Length];
+			}
+			num = 0;
+			while (num < gHiddenWallsList.Length)
+			{
+				gHiddenWallsListDuplicate[num] = gHiddenWallsList[num];
+				num++;
+			}
+		}
+	}
+
+	/// <summary>
+	/// Needs SaveWalls to have run first: the copy array must exist and be at least as long as
+	/// gHiddenWallsList. Only walls saved as hidden block sight again.
+	/// </summary>
+	public virtual void RestoreHiddenWalls()
+	{
+		int index = 0;
+		index = 0;
+		while (index < gHiddenWallsList.Length)
+		{
+			gHiddenWallsList[index] = gHiddenWallsListDuplicate[index];
+			if (gHiddenWallsListDuplicate[index])
+			{
+				gDungeon.GetWallInfo1D(gHiddenWallIndexes[index]).SetBlockingSight(true);
+			}
+			index++;
+		}
+	}
+
+	/// <summary>
+	/// Stops all hidden walls, hidden doors and secret doors from blocking sight, then empties the
+	/// secret list; wall flags are cleared so SaveWalls would record none.
+	/// </summary>
+	public virtual void ClearWalls()
+	{
+		if (gHiddenWallsList == null)
+		{
+			return;
+		}
+		int index = 0;
+		index = 0;
+		while (index < gHiddenWallsList.Length)
+		{
+			if (gHiddenWallsList[index])
+			{
+				gDungeon.GetWallInfo1D(gHiddenWallIndexes[index]).SetBlockingSight(false);
+				gHiddenWallsList[index] = false;
+			}
+			index++;
+		}
+		index = 0;
+		while (index < gHiddenDoorList.Length)
+		{
+			if (gHiddenDoorList[index].GetBlockingSight())
+			{
+				gHiddenDoorList[index].SetBlockingSight(false);
+			}
+			index++;
+		}
+		SecretDoorInfo[] array = (SecretDoorInfo[])gHiddenSecretList.ToBuiltin(typeof(SecretDoorInfo));
+		for (int i = 0; i < array.Length; i++)
+		{
+			array[i].SetBlockingSight(false);
+		}
+		((CollectionBase)gHiddenSecretList).Clear();
+	}
+}

@@ -1,0 +1,71 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ObjectInfo : MonoBehaviour {
+
+	[HideInInspector] public Vector2 gGridPos;
+	[HideInInspector] public DungeonMaster gDM;
+	[HideInInspector] public Dungeon gDungeon;
+	[HideInInspector] public bool gInitiallyVisible = false;
+	
+	// Sets position based on position within world space
+	public void setPosition(Vector3 objPos) {
+		// Tiles are 10 world units apart: the row is -z/10 and the column is x/10, rounded, e.g.
+		// x=20, z=-30 gives (3, 2).
+		setPosition(new Vector2((int)Mathf.Round(-objPos.z / 10), (int)Mathf.Round(objPos.x / 10)));
+	}
+	
+	// Sets position based on position within grid
+	public void setPosition(Vector2 gridPos) {
+		gGridPos = gridPos;
+	}
+	
+	// Gets position
+	public Vector2 getPosition() {
+		return gGridPos;
+	}
+	
+	// Sets DM
+	public void setDM(DungeonMaster DM, Dungeon Dungeon) {
+		gDM = DM;
+		gDungeon = Dungeon;
+	}
+	
+	// Gets obj DM
+	public DungeonMaster getDM() {
+		return gDM;
+	}
+
+	/// <summary>
+	/// Hands selection to the tile's TileInfo. Without one, the tile is selected only when
+	/// selectTarget is true. It returns false when there is no DM or no tile.
+	/// </summary>
+	public bool OnObjectSelected(bool selectTarget) {
+		Transform target;
+		
+		if(gDM != null) {
+			target = gDM.getTileAtPosition(gGridPos);
+			
+			if(target != null) {
+				TileInfo tileData = target.GetComponent<TileInfo>();
+				
+				if(tileData) {
+					return tileData.OnObjectSelected(selectTarget);
+				}
+				else {
+					if(selectTarget) {
+						return gDM.SelectTile(target, null);
+					}
+				}
+			}
+		}
+		
+		return false;
+	}
+	
+	public void FinalizeRangedAttack(Transform attackTarget) {
+		if(gDM)
+		gDM.FinalizeAttack(attackTarget);
+	}
+	
+}
