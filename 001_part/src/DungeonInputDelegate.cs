@@ -44,7 +44,7 @@ public class DungeonInputDelegate : MonoBehaviour {
 		// over 0.5s, so 30 frames at 1/60s is not enough.
 		if(btnHeld && timeHeld > 0.5f && !dontDoTwice) {
 			dontDoTwice = true;
-			abilityButton.scriptWithMethodToInvoke.Invoke("SelectAbility", abilityButton.delay);
+			abilityButton.scriptWithMethodToInvoke.Invoke("AbilityPanel", abilityButton.delay);
 		}
 	}
 	

@@ -17,7 +17,7 @@ public partial class Arena : Dungeon
 			arenaMaster.SpawnWaveEnemies();
 	}
 
-	public override void  LoadSaveGame ()
+	public override void  LoadEasySaveGame ()
 	{
 		Debug.LogWarning ("Arena save and load tasks.");
 		// Reset first so the flag is true only when the Arena save below is loaded.
@@ -105,7 +105,7 @@ public partial class Arena : Dungeon
 		base.RegisterWall (wallInfo, wallPos);
 	}
 
-	public override bool  positionSelectable (Transform testTile)
+	public override bool  positionSelectable (Transform testTile, bool bIgnoreInitiallyVisible)
 	{
 		// The base check always gets false as its second argument.
 		return base.positionSelectable (testTile, false);

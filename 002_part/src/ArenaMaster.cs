@@ -210,7 +210,7 @@ public class ArenaMaster : DungeonMaster
 		SaveGameMaster.instance.Save("Arena", 0, "Save");
 	}
 
-	public override void SpawnWaveEnemies()
+	public virtual void SpawnWaveEnemies()
 	{
 		bool flag = false;
 		int index = default(int);
@@ -260,7 +260,7 @@ public class ArenaMaster : DungeonMaster
 		arenaSpawnMaster.SpawnEnemies(gCurrentWave - 1, chosenSpawners);
 	}
 
-	public override void SetPlayerLevel()
+	public virtual void SetPlayerLevel()
 	{
 		PlayerInfo playerInfo = null;
 		Transform transform = null;
@@ -290,12 +290,12 @@ public class ArenaMaster : DungeonMaster
 		}
 	}
 
-	public override void BeginIntro()
+	public virtual void BeginIntro()
 	{
 		StartCoroutine_Auto(gArenaIntro.BeginIntro());
 	}
 
-	public override int GetWave()
+	public virtual int GetWave()
 	{
 		return gCurrentWave;
 	}

@@ -178,7 +178,7 @@ public class BQEntityInfo : EntityInfo {
 	/// <summary>
 	/// Starts the vortex particles and blocks input until the death sequence in Update finishes.
 	/// </summary>
-	public override void OnDeath ()
+	public virtual void OnDeath ()
 	{
 		Component[] gPEs = (VortexEmitter.GetComponentsInChildren(typeof(ParticleEmitter), true));
 		ParticleEmitter gPE = null;
@@ -192,7 +192,7 @@ public class BQEntityInfo : EntityInfo {
 		gDM.SetBlockInput(true);
 	}
 	
-	public override IEnumerator OnRespawn ()
+	public virtual IEnumerator OnRespawn ()
 	{
 		yield return new WaitForSeconds(2F);
 		// The first respawn plays isntWorkingEvent once; later respawns just restore the HUD.
@@ -218,7 +218,7 @@ public class BQEntityInfo : EntityInfo {
 	/// <summary>
 	/// Expects at least three spouts; only the first three are checked.
 	/// </summary>
-	public override bool AllStreamsOff ()
+	public virtual bool AllStreamsOff ()
 	{
 		if(!gSpoutList[0].gameObject.active && !gSpoutList[1].gameObject.active && !gSpoutList[2].gameObject.active)
 		{

@@ -14,7 +14,7 @@ public class ChestInfo : DynamicInfo {
 	public virtual void  Start (){
 	}
 	
-	public override bool LootChest()
+	public virtual bool LootChest()
 	{
 		
 		bool bHandled = false;
@@ -28,12 +28,12 @@ public class ChestInfo : DynamicInfo {
 		return bHandled;
 	}
 	
-	public override bool IsLooted()
+	public virtual bool IsLooted()
 	{
 		return bLooted;
 	}
 	
-	public override void GDMLootChest()
+	public virtual void GDMLootChest()
 	{
 		// Loot is queued before any event sequence so the reward lands before the sequence plays.
 		gDM.AddEventToQueue(gDM.gameObject, "LootChest", this);
@@ -44,7 +44,7 @@ public class ChestInfo : DynamicInfo {
 
 	}
 	
-	public override void PlayOpenSound()
+	public virtual void PlayOpenSound()
 	{
 		audio.volume = PlayerPrefsScript.soundVol;
 		audio.Play();

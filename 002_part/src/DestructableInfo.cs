@@ -21,7 +21,7 @@ public class DestructableInfo : DynamicInfo
 	/// <summary>
 	/// Animations are frozen at speed 0 until damage plays them.
 	/// </summary>
-	public override void Start () 
+	public virtual void Start () 
 	{ 
 		if (animation)
 		{
@@ -32,7 +32,7 @@ public class DestructableInfo : DynamicInfo
 		}
 	}
 
-	public override void PauseAnimation ()
+	public virtual void PauseAnimation ()
 	{
 		foreach (AnimationState state in animation)
 		{
@@ -44,7 +44,7 @@ public class DestructableInfo : DynamicInfo
 	/// A hit while durability is still above zero plays the animation and reports damage; the hit
 	/// that reaches zero plays it for one second before destroying the object.
 	/// </summary>
-	public override IEnumerator TakeDurabilityDamage ()
+	public virtual IEnumerator TakeDurabilityDamage ()
 	{
 		durability--;
 		if (durability <= 0)
@@ -102,12 +102,12 @@ public class DestructableInfo : DynamicInfo
 		gDM.CreateMoveTileCache();
 	}
 
-	public override void AddContainingTile(Transform tileTransform)
+	public virtual void AddContainingTile(Transform tileTransform)
 	{
 		if (tileTransform) gTileArray.Push(tileTransform);
 	}
 
-	public override bool OnObjectSelectedAtPosition (Vector3 hitPos)
+	public virtual bool OnObjectSelectedAtPosition (Vector3 hitPos)
 	{
 		if (gDM != null)
 		{

@@ -28,7 +28,7 @@ public class DoorInfo : DynamicInfo
 	public PlayerPrefsScript playerPrefsScript;
 	
 	// Use this for initialization
-	public override void Start()
+	public virtual void Start()
 	{
 		if(gDM == null)
 		{
@@ -54,18 +54,18 @@ public class DoorInfo : DynamicInfo
 		}
 	}
 	
-	public override void EventOpenDoor()
+	public virtual void EventOpenDoor()
 	{
 		OpenDoor(true);
 		gDM.NextEventFromQueue();
 	}
 	
-	public override void OpenDoor()
+	public virtual void OpenDoor()
 	{
 		OpenDoor(true);
 	}
 	
-	public override void OpenDoor(bool playSound)
+	public virtual void OpenDoor(bool playSound)
 	{
 		// bGivenEvent starts as bOpen, so opening an already open door never begins its event
 		// again, and at most one event object starts per call.
@@ -126,7 +126,7 @@ public class DoorInfo : DynamicInfo
 		gDM.NextEventFromQueue();
 	}
 	
-	public override void CloseDoor()
+	public virtual void CloseDoor()
 	{
 		Array doorsToClose = new Array();
 		
@@ -159,7 +159,7 @@ public class DoorInfo : DynamicInfo
 		gDM.NextEventFromQueue();
 	}
 	
-	public override void LockDoor(int theKeyID)
+	public virtual void LockDoor(int theKeyID)
 	{
 		// Lock both sides of the door
 		if(linkedDoor)
@@ -172,7 +172,7 @@ public class DoorInfo : DynamicInfo
 		gDM.NextEventFromQueue();
 	}
 	
-	public override void UnlockDoor()
+	public virtual void UnlockDoor()
 	{
 		// Only this side is cleared; the linked door keeps its keyID, unlike LockDoor which sets
 		// both.
@@ -181,7 +181,7 @@ public class DoorInfo : DynamicInfo
 		gDM.NextEventFromQueue();
 	}
 	
-	public override void SetTransparency()
+	public virtual void SetTransparency()
 	{
 		if(gDoorTransform && gMainMaterial && gAltMaterial)
 		{
@@ -194,13 +194,13 @@ public class DoorInfo : DynamicInfo
 		}
 	}
 	
-	public override void SetBlockingSight(object blockingSight)
+	public virtual void SetBlockingSight(object blockingSight)
 	{
 		gBlockingSight = Boo.Lang.Runtime.RuntimeServices.UnboxBoolean(blockingSight);
 		SetTransparency();
 	}
 	
-	public override bool GetBlockingSight()
+	public virtual bool GetBlockingSight()
 	{
 		return gBlockingSight;
 	}

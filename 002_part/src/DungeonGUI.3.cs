@@ -2,9 +2,9 @@ using System.Collections;
 using UnityEngine;
 using Boo.Lang;
 
-public partial class DungeonGUI : BaseDungeonGUI {
+public partial class DungeonGUI : MonoBehaviour {
 
-	public override void ResumeGame( bool turnHudOn )
+	public virtual void ResumeGame( bool turnHudOn )
 	{
 		// The skip button is restored before the HUD and pause menu change, and the game is
 		// unpaused last.
@@ -18,7 +18,7 @@ public partial class DungeonGUI : BaseDungeonGUI {
 		gDM.gPauseGame = false;
 	}
 
-	public override void SetMainHUD(bool onOff,  bool pauseOn, bool combatOnOff) 
+	public virtual void SetMainHUD(bool onOff,  bool pauseOn, bool combatOnOff) 
 	{
 		// The visibility flag guards both branches so repeated calls do not restart the slide
 		// animations; each element is snapped to its start position before tweening so the slide
@@ -136,7 +136,7 @@ public partial class DungeonGUI : BaseDungeonGUI {
 	
 
 	
-	public override void ToggleAbilityButton(bool enable)
+	public virtual void ToggleAbilityButton(bool enable)
 	{
 		if(enable)
 		{
@@ -166,7 +166,7 @@ public partial class DungeonGUI : BaseDungeonGUI {
 		}
 	}
 	
-	public override void SetEnemyHUD()
+	public virtual void SetEnemyHUD()
 	{
 		// On the enemy's turn the player controls are disabled, and the ability picker stays
 		// visible but locked.
@@ -176,7 +176,7 @@ public partial class DungeonGUI : BaseDungeonGUI {
 		gAbilitySelect.controlIsEnabled = false;
 	}
 	
-	public override void ToggleEndTurn( bool enable )
+	public virtual void ToggleEndTurn( bool enable )
 	{
 		float yVal = -200;
 		// Phone screens place the end turn button slightly higher.
@@ -206,19 +206,19 @@ public partial class DungeonGUI : BaseDungeonGUI {
 		}
 	}
 	
-	public override void BlockInput(bool block)
+	public virtual void BlockInput(bool block)
 	{
 		bBlockInput = block;
 	}
 	
-	public override bool InputBlocked( )
+	public virtual bool InputBlocked( )
 	{
 		// Input is blocked by an explicit request, a screen block, or while waiting for a death to
 		// finish.
 		return (bBlockInput || bBlockScreen || gDM.bWaitForDeath);
 	}
 
-	public override void displayCurrentStats(EntityInfo entityInfo, PlayerInfo playerInfo)
+	public virtual void displayCurrentStats(EntityInfo entityInfo, PlayerInfo playerInfo)
 	{
 		string HPDisplay = null;
 		entityStats stats = entityInfo.stats;
@@ -342,7 +342,7 @@ public partial class DungeonGUI : BaseDungeonGUI {
 	}
 
 	
-	public override void displayTargetStats(entityStats stats, string nameString, int healthCurrent, int healthMax,  int shieldAmount, UnityScript.Lang.Array status)
+	public virtual void displayTargetStats(entityStats stats, string nameString, int healthCurrent, int healthMax,  int shieldAmount, UnityScript.Lang.Array status)
 	{
 		string HPDisplay = null;
 		
@@ -409,7 +409,7 @@ public partial class DungeonGUI : BaseDungeonGUI {
 		
 	}
 
-	public override void displayStaticTarget(string nameString, float portraitIndex, string subText )
+	public virtual void displayStaticTarget(string nameString, float portraitIndex, string subText )
 	{
 		string HPDisplay = null;
 		
@@ -448,7 +448,7 @@ public partial class DungeonGUI : BaseDungeonGUI {
 			
 	}
 
-	public override void setTargetEnabled(bool enable)
+	public virtual void setTargetEnabled(bool enable)
 	{
 		float screenOffset;
 		// The target box slides up from below, its x placed to the right of the player portrait
@@ -489,7 +489,7 @@ public partial class DungeonGUI : BaseDungeonGUI {
 		
 	}
 	
-	public override void ArrowNotAnimating()
+	public virtual void ArrowNotAnimating()
 	{
 		bArrowIsAnimating = false;
 	}

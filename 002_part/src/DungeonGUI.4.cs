@@ -2,32 +2,8 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-[Serializable]
-public class DungeonGUI : MonoBehaviour
+public partial class DungeonGUI : MonoBehaviour
 {
-    /// <summary>
-    /// Marked NonSerialized and static, so it is set from code at runtime and shared by every
-    /// instance; the arrow's off-screen start position is derived from it.
-    /// </summary>
-    [NonSerialized]
-    public static float screenLSide;
-    private bool bArrowIsAnimating;
-    private GameObject gAttackObject;
-    private PackedSprite gAttackArrow;
-    private SpriteText gAttackChance;
-    private SpriteText gAttackChanceDS;
-    private SpriteText gAttackDamage;
-    private SpriteText gAttackDamageDS;
-    private SpriteText gStatusChance;
-    private SpriteText gStatusChanceDS;
-    private Transform gControlBarTransform;
-    private PackedSprite gPlayerSelectBg;
-    private float gCombatTime;
-    private int gNumCombatStrings;
-    private SpriteText[] gCombatElements;
-    private Message[] gCombatMessage;
-    private float[] gCombatStringTime;
-    private bool bGameOver;
 
     public virtual void SetAttackEnabled(bool enable, attackStats attack, EntityInfo srcEntityInfo, EntityInfo targetEntityInfo, bool validPosition )
     {

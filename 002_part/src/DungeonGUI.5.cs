@@ -276,7 +276,7 @@ public partial class DungeonGUI : MonoBehaviour
 					
 					iTween.MoveTo( gCharacterMenu.gameObject, iTween.Hash( "position", new Vector3( 0, 0, 450 ), 
 																			"time", 0.5f, "easeType", iTween.EaseType.easeOutQuad, 
-																			"onCompleteTarget", this.gameObject, "oncomplete", "CardToggleComplete" ) );
+																			"onCompleteTarget", this.gameObject, "oncomplete", "TurnOnCursor" ) );
 					
 					// Before returning to the stats tab, the old tab button is reset to white,
 					// because SetCardTab sees gCurrentTab as -1 and will not clear it.
@@ -530,7 +530,7 @@ public partial class DungeonGUI : MonoBehaviour
 			DungeonItem itemSpecial = pInfo.GetEquippedArmor();
 			
 			int strengthBonus = (itemWeapon == null) ? 0 : itemWeapon.itemValue;
-			int strengthModifier = gCardEntity.GetCurrentFlaskEffect( (int)statusEffects.INCREASE_ALL ) + gCardEntity.GetCurrentBuffEffect( (int)statusEffects.INCREASE_ALL );
+			int strengthModifier = gCardEntity.GetCurrentFlaskEffect( (int)PotionTypes.Strength ) + gCardEntity.GetCurrentBuffEffect( (int)PotionTypes.Strength );
 			
 			// item boosts.
 			gCardStrengthNameLabel.Text = (!gCardEntity.stats.magicUser) ? gStrengthFormat : gMagicFormat;
@@ -547,8 +547,8 @@ public partial class DungeonGUI : MonoBehaviour
 			itemArmor = pInfo.GetEquippedArmor();
 			int defenseBonus = (itemArmor == null) ? 0 : itemArmor.itemValue;
 			// Fire reduces the shown defense modifier.
-			int defenseModifier = gCardEntity.GetCurrentFlaskEffect( (int)statusEffects.INCREASE_DEFENSE ) 
-								+ gCardEntity.GetCurrentBuffEffect( (int)statusEffects.INCREASE_DEFENSE ) - gCardEntity.GetEffectOfType( statusEffects.FIRE );
+			int defenseModifier = gCardEntity.GetCurrentFlaskEffect( (int)PotionTypes.Defense ) 
+								+ gCardEntity.GetCurrentBuffEffect( (int)PotionTypes.Defense ) - gCardEntity.GetEffectOfType( statusEffects.FIRE );
 			
 			int defenseValue =  gCardEntity.stats.defense;
 			// A defense-boost weapon moves its minDamage from the base part into the bonus part,

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 public partial class DungeonGUI : MonoBehaviour {
 
-	public override bool HandleInputCheck (string inputToCheck, bool bGetKeyOrKeyDown)
+	public virtual bool HandleInputCheck (string inputToCheck, bool bGetKeyOrKeyDown)
 	{			
 		bool bConsoleControls = false;
 		// The flag is true when console controls are off or the controller is OUYA. In that case
@@ -315,7 +315,7 @@ public partial class DungeonGUI : MonoBehaviour {
 	}
 	
 	//This function is called whenever a cursor event is captured and should be handled properly.
-	public override void HandleCursorSelect()
+	public virtual void HandleCursorSelect()
 	{
 		// While the turn prompt is showing, a cursor press only dismisses it. The pick on the
 		// board waits for a later press.
@@ -334,7 +334,7 @@ public partial class DungeonGUI : MonoBehaviour {
 	}
 
 	//This function is called whenever a mouse button event is captured and should be handled properly.
-	public override void HandleMouseSelect()
+	public virtual void HandleMouseSelect()
 	{	
 		if(!InputBlocked() && !bGameOver &&  gDM.bPlayerTurn )
 		{
@@ -386,7 +386,7 @@ public partial class DungeonGUI : MonoBehaviour {
 	}
 
 	//Check if any of our UI elements has been hit by the mouse or touch - return true or false accordingly.
-	public override bool CheckForUIHits()
+	public virtual bool CheckForUIHits()
 	{
 		// With console controls on, the UI check only happens while the left mouse button is held.
 		// Otherwise the stale mouse position would be tested against the UI.
@@ -408,25 +408,25 @@ public partial class DungeonGUI : MonoBehaviour {
 	}
 
 	//Compare Raycast hits to make sure we get the closest one.
-	public override int CompareHits(RaycastHit x, RaycastHit y)
+	public virtual int CompareHits(RaycastHit x, RaycastHit y)
 	{
 		return x.distance.CompareTo(y.distance);
 	}
 	
 	//Called to start an event as soon as there is room in event queue
-	public override void BeginEvent(GameObject eventObject)
+	public virtual void BeginEvent(GameObject eventObject)
 	{
 		gDM.AddEventToQueue(gameObject, "BeginEventQueued", eventObject);
 	}
 	
 	//Called to start an event immediately and break out of current event sequence if it exists
-	public override void BeginEventImmediately(GameObject eventObject)
+	public virtual void BeginEventImmediately(GameObject eventObject)
 	{
 		gDM.AddEventToFrontOfQueue(gameObject, "BeginEventQueued", eventObject);
 	}
 
 	//Called when an event has been dequeued and is ready to start
-	public override void BeginEventQueued(GameObject eventObject)
+	public virtual void BeginEventQueued(GameObject eventObject)
 	{
 		// If the running step is itself a "next event sequence" action, it is only flagged as not
 		// running, so the chained sequence can take over. Any other running event is ended
@@ -446,7 +446,7 @@ public partial class DungeonGUI : MonoBehaviour {
 	
 	
 	//Next event triggered outside normal Next Event button. 
-	public override void NextEvent()
+	public virtual void NextEvent()
 	{
 		// Fades are never skipped. Advancing during a camera fade in or fade out is ignored so the
 		// fade always finishes.
@@ -463,25 +463,25 @@ public partial class DungeonGUI : MonoBehaviour {
 	}
 	
 	//Called when there is text or image to be displayed as part of an event and isn't flagged as skippable	
-	public override void RegularNotification(string displayText, bool pauseGame)
+	public virtual void RegularNotification(string displayText, bool pauseGame)
 	{
 		RegularNotification(displayText, pauseGame, false);
 	}
 	
 	//Called when there is text or image to be displayed as part of an event and isn't flagged as skippable	
-	public override void RegularNotification(string displayText, bool pauseGame, bool advanceEvent)
+	public virtual void RegularNotification(string displayText, bool pauseGame, bool advanceEvent)
 	{
 		gEvtController.RegularNotification(displayText, pauseGame, advanceEvent);
 	}
 	
 	//Called when there is text and at least one image to be displayed as part of an event	
-	public override void AdjustableNotification(  bool pauseGame, Vector2 position, Vector2 dimensions,  string displayText,  GameObject imageToDisplay, SpriteText.Alignment_Type alignment)
+	public virtual void AdjustableNotification(  bool pauseGame, Vector2 position, Vector2 dimensions,  string displayText,  GameObject imageToDisplay, SpriteText.Alignment_Type alignment)
 	{
 		gEvtController.AdjustableNotification(pauseGame, position, dimensions, displayText, imageToDisplay, alignment);
 	}
 	
 	//Called when an text, image, or adjustable notification is dismissed and held as part of an event sequence.
-	public override void CloseNotification()
+	public virtual void CloseNotification()
 	{
 		// On game over, closing the notification restarts from the autosave, except on the last
 		// scene in the build. The last scene only logs and leaves the notification open.
@@ -505,7 +505,7 @@ public partial class DungeonGUI : MonoBehaviour {
 		}
 	}
 	
-	public override void RestartFromAutoSave()
+	public virtual void RestartFromAutoSave()
 	{
 		// The restart panel is shown and the HUD hidden before the scene reload, so the player
 		// sees the panel while the level loads. The load type is stored first so that the reloaded
@@ -521,22 +521,22 @@ public partial class DungeonGUI : MonoBehaviour {
 		Application.LoadLevel(Application.loadedLevel);		
 	}
 
-	public override UIBtnChangePanel GetNextEventButton()
+	public virtual UIBtnChangePanel GetNextEventButton()
 	{
 		return gNextEventButton;
 	}
 	
-	public override void DismissEventPanel()
+	public virtual void DismissEventPanel()
 	{
 		gEventPanel.Dismiss();
 	}
 	
-	public override  void BringInEventPanel()
+	public virtual  void BringInEventPanel()
 	{
 		gEventPanel.BringIn();
 	}
 
-	public override IEnumerator YourTurn()
+	public virtual IEnumerator YourTurn()
 	{
 		gDM.PauseGame(true);
 		audio.PlayOneShot(gDM.gameSoundEffects.yourTurn);
@@ -547,13 +547,13 @@ public partial class DungeonGUI : MonoBehaviour {
 		bYourTurnActive = true;
 	}
 
-	public override void ShowAutoSaveGame(bool bShow)
+	public virtual void ShowAutoSaveGame(bool bShow)
 	{
 		Debug.Log("Showing SaveGame Panel");
 		gSavingGameSprite.SetActive(bShow);
 	}
 
-	public override void CloseYourTurn()
+	public virtual void CloseYourTurn()
 	{
 		// The prompt is only closed when input for the player-turn event is currently allowed.
 		// Otherwise the call does nothing and the game stays paused.
@@ -573,7 +573,7 @@ public partial class DungeonGUI : MonoBehaviour {
 	}
 
 	//Handlescontrol of which ui buttons are enabled
-	public override void DisableAllButtons(bool portrait, bool ability, bool pause, bool inventory, bool endturn)
+	public virtual void DisableAllButtons(bool portrait, bool ability, bool pause, bool inventory, bool endturn)
 	{
 		Transform tButton = null;
 		UIButton tbutton = null;
@@ -603,15 +603,16 @@ public partial class DungeonGUI : MonoBehaviour {
 			ToggleInventoryButton(false);
 	}	
 	
-	public override void SetSkipButton(bool onOff)
+	public virtual void SetSkipButton(bool onOff)
 	{
 		// The skip button's visibility only changes while its object is active. An inactive button
 		// ignores the request.
+		bTurnSkipButtonBackOn = onOff;
 		if(gSkipButton.gameObject.activeSelf)
 		gSkipButton.Hide(!onOff);
 	}
 	
-	public override IEnumerator EndLevelPanel(bool isTutorial, int damageDealt, int damageTaken, int damageHealed, int xpEarned, int goldAccumulated, int secretsFound, int totalSecrets)
+	public virtual IEnumerator EndLevelPanel(bool isTutorial, int damageDealt, int damageTaken, int damageHealed, int xpEarned, int goldAccumulated, int secretsFound, int totalSecrets)
 	{
 		// This requires a scene object named "BG Music" with an AudioSource. The level-end track
 		// replaces the music and plays once.
@@ -668,19 +669,19 @@ public partial class DungeonGUI : MonoBehaviour {
 		}
 	}
 	
-	public override  void SetTutorialMessage(string message)
+	public virtual  void SetTutorialMessage(string message)
 	{
 		// A null or empty message leaves the previous tutorial text in place.
 		if(!string.IsNullOrEmpty(message))
 			gTutorialMessage.Text = message;
 	}
 	
-	public override EventSequence GetCurrentEvent()
+	public virtual EventSequence GetCurrentEvent()
 	{
 		return gEventSequence;
 	}
 
-	public override void DisplayRotateHelp(DIRECTIONS direction, bool touch)
+	public virtual void DisplayRotateHelp(DIRECTIONS direction, bool touch)
 	{
 		// On Android and iPhone the hand pointer is always used, whatever the caller asks for.
 		if(Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
@@ -724,7 +725,7 @@ public partial class DungeonGUI : MonoBehaviour {
 		}
 	}
 	
-	public override void DismissRotateHelp()
+	public virtual void DismissRotateHelp()
 	{
 		if(gHelpingHandRotate && gHelpingHandRotate.gameObject.activeSelf)
 			gHelpingHandRotate.gameObject.active = false;
@@ -732,7 +733,7 @@ public partial class DungeonGUI : MonoBehaviour {
 			gHelpingMouseRotate.gameObject.active = false;
 	}
 	
-	public override void OnApplicationPause(bool pause)
+	public virtual void OnApplicationPause(bool pause)
 	{
 		if(gDM)
 		{
@@ -743,12 +744,12 @@ public partial class DungeonGUI : MonoBehaviour {
 		}
 	}
 	
-	public override Transform GetMainHUDTransform()
+	public virtual Transform GetMainHUDTransform()
 	{
 		return gMainHUD;
 	}
 
-	public override void CheckForAndDisplayEntityInformation()
+	public virtual void CheckForAndDisplayEntityInformation()
 	{
 		EntityInfo tEntity = null;
 		Vector3 position = Input.mousePosition;
@@ -794,7 +795,7 @@ public partial class DungeonGUI : MonoBehaviour {
 		}
 	}
 
-	public override IEnumerator LoadPullDown()
+	public virtual IEnumerator LoadPullDown()
 	{
 		Debug.Log("Loading Pulldown!");
 		gGamePanelManager.BringIn("Pulldown Panel");

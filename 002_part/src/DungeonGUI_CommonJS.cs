@@ -472,7 +472,7 @@ public partial class DungeonGUI : MonoBehaviour
 		}
 	}
 	
-	public virtual void ClosePlayerWheel()
+	public virtual void ClosePlayerWheel(int index = -1)
 	{
 		if(!bWheelRotating)
 		{

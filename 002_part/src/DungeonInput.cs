@@ -1073,7 +1073,7 @@ public class DungeonInput : MonoBehaviour
 		// Level 0 or the -1 "no save" marker has no profile, so deletion only runs for positive
 		// levels.
 		if(level > 0)
-			SaveGameMaster.DeleteProfile("DTSQ_" + level, SaveLocation.Browser);
+			ES2.Delete("DTSQ_" + level + ".txt");
 	}
 	
 	// Toggle God Mode

@@ -26,7 +26,7 @@ public partial class DungeonMaster : MonoBehaviour
     }
 
     //This sets the object (player, enemies, allies) that you are currently controlling
-    public IEnumerator setEntity(Transform entity, bool snap)
+    public virtual IEnumerator setEntity(Transform entity, bool snap)
     {
         Vector3 pos;
         EntityInfo entityInfo;
@@ -54,11 +54,11 @@ public partial class DungeonMaster : MonoBehaviour
                 enemyBehavior = gEntity.GetComponent(typeof(EnemyBehavior)) as EnemyBehavior;
                 if (enemyBehavior && !enemyBehavior.bEnemyVisible)
                 {
-                    EnableNodeAtPosition(pos, false, TileInfo.EN_TARGET_TYPE.None, entityInfo);
+                    EnableNodeAtPosition(pos, false, 4, entityInfo);
                 }
                 else
                 {
-                    EnableNodeAtPosition(pos, false, TileInfo.EN_TARGET_TYPE.DefaultYellow, entityInfo);
+                    EnableNodeAtPosition(pos, false, 4, entityInfo);
                 }
             }
             // Reset so the previous entity's info is not carried into the branches below when
@@ -80,11 +80,11 @@ public partial class DungeonMaster : MonoBehaviour
                 myGUI.displayCurrentStats(entityInfo, null);
             if (enemyBehavior && !enemyBehavior.bEnemyVisible)
             {
-                EnableNodeAtPosition(pos, true, TileInfo.EN_TARGET_TYPE.None, entityInfo);
+                EnableNodeAtPosition(pos, true, 4, entityInfo);
             }
             else
             {
-                EnableNodeAtPosition(pos, true, TileInfo.EN_TARGET_TYPE.DefaultYellow, entityInfo);
+                EnableNodeAtPosition(pos, true, 4, entityInfo);
             }
 
             // Player health bars show only for a non-enemy unit whose current attack heals and is
@@ -197,7 +197,7 @@ public partial class DungeonMaster : MonoBehaviour
     /// transforms[0] is the destination tile, [1] the object to move and [2] supplies the new
     /// rotation. Exactly three are required.
     /// </summary>
-    public IEnumerator Teleport(Transform[] transforms)
+    public virtual IEnumerator Teleport(Transform[] transforms)
     {
         if (transforms.Length != 3)
         {

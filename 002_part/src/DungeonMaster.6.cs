@@ -366,31 +366,6 @@ public partial class DungeonMaster : MonoBehaviour {
     }
 
     /// <summary>
-    /// Points the camera at the new entity, or turns the camera off when the entity is null. It
-    /// then waits for StartEnemyTurn to finish before the entity initialises.
-    /// </summary>
-    public virtual IEnumerator setEntity(Transform entity, bool snap) {
-        if (entity) {
-            cameraScript.enabled = true;
-            cameraScript.SetCameraTarget(entity, false, null);
-        } else
-            cameraScript.enabled = false;
-
-        ClearSelection();
-        gEntity = entity;
-
-        yield return StartCoroutine(StartEnemyTurn());
-
-        if (gEntity != null) {
-            // RequireReceiver logs an error if the entity has no InitEntity handler.
-            gEntity.gameObject.SendMessage("InitEntity", SendMessageOptions.RequireReceiver);
-            if (snap)
-                SnapCamera(gEntity.position);
-        }
-        yield break;
-    }
-
-    /// <summary>
     /// Gathers every tile the active player might path to or act on and hands them to
     /// BuildPathCache. Duplicates across rings are left to the cache.
     /// </summary>

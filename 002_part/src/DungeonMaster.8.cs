@@ -372,7 +372,7 @@ public partial class DungeonMaster : MonoBehaviour
                 Debug.LogWarning("Game Saving UserSave: " + sDeadList.length);
                 // Unlike the auto save, the user save also stores the full deactivated name list
                 // as one tag.
-                ES2.Save( sDeactivatedThisTurnList.ToBuiltin(typeof(string)), "UserEasySave.txt" + "?tag=sDeactivatedThisTurnList");
+                ES2.Save( (string[])sDeactivatedThisTurnList.ToBuiltin(typeof(string)), "UserEasySave.txt" + "?tag=sDeactivatedThisTurnList");
                 
                 // For each deactivated object, two tags are written whose names are its name plus
                 // a suffix. Object names must therefore be unique, or two objects share one tag.
@@ -395,7 +395,7 @@ public partial class DungeonMaster : MonoBehaviour
                 for( i = 0; i < sDeadList.length; i++)
                 { 
                     Debug.Log("ESSave: DeadList " + sDeadList[i]);
-                    ES2.Save( sDeadList[i], "UserEasySave.txt" + "?tag=sDeadList" + i);
+                    ES2.Save( (string)sDeadList[i], "UserEasySave.txt" + "?tag=sDeadList" + i);
                 }
 
                 ES2.Save( sSpawnedRewards.length, "UserEasySave.txt" + "?tag=GoldRewardCount");
@@ -403,7 +403,7 @@ public partial class DungeonMaster : MonoBehaviour
                 for( i = 0; i < sSpawnedRewards.length; i++)
                 {
                     Debug.Log("ESSave: Saving spawned gold at: " + sSpawnedRewards[i]);
-                    ES2.Save( sSpawnedRewards[i], "UserEasySave.txt" + "?tag=GoldReward" + i);
+                    ES2.Save( (string)sSpawnedRewards[i], "UserEasySave.txt" + "?tag=GoldReward" + i);
                 }
 
                 //goblins
@@ -481,7 +481,7 @@ public partial class DungeonMaster : MonoBehaviour
                 for( i = 0; i < sDeadList.length; i++)
                 {
                     Debug.Log("ESSave: DeadList " + sDeadList[i]);
-                    ES2.Save( sDeadList[i], "AutoEasySave.txt" + "?tag=sDeadList" + i);
+                    ES2.Save( (string)sDeadList[i], "AutoEasySave.txt" + "?tag=sDeadList" + i);
                 }
 
                 ES2.Save( sSpawnedRewards.length, "AutoEasySave.txt" + "?tag=GoldRewardCount");
@@ -489,7 +489,7 @@ public partial class DungeonMaster : MonoBehaviour
                 for( i = 0; i < sSpawnedRewards.length; i++)
                 {
                     Debug.Log("ESSave: Saving spawned gold at: " + sSpawnedRewards[i]);
-                    ES2.Save( sSpawnedRewards[i], "AutoEasySave.txt" + "?tag=GoldReward" + i);
+                    ES2.Save( (string)sSpawnedRewards[i], "AutoEasySave.txt" + "?tag=GoldReward" + i);
                 }
                 
                 //goblins

@@ -268,25 +268,6 @@ public partial class DungeonMaster : MonoBehaviour {
 				ClearSelection();
 		}
 		
-		public virtual IEnumerator Teleport(Transform[] transforms)//transform to teleport, and place to teleport to
-		{	
-				RemoveFocus();//If need camera to IGNORE following, in order to run a cutscene with pan, rotate and pan back NO EVENTS!
-				
-			// Gives the camera a second to stop following before the object jumps.
-			yield return new WaitForSeconds(1.0f);
-			
-			Transform	transformToMove = transforms[0];//the first go in transform array is the transform to move
-
-			try{//For now, the Row and Column to move to are zero-index
-			// The target transform's x and z are cast to a zero-based column and row in the tile
-			// map; an index outside the map is caught and only logged, leaving the object in
-			// place.
-			transformToMove.position = gDungeon.gTileMap[(int)transforms[1].position.x, (int)transforms[1].position.z].worldPiece.transform.position;//that parents position made for target pos
-			}catch(System.Exception e){Debug.Log(e.Message);}
-			
-			yield return null;
-		}
-
 	//The queue system was created to allow for a chaining of events that need to happen one after another that should only require the one call
 	//Most useful for timing events in scripted events with a 2nd event may need to be called after the first event is finished, after a time is up or when finished with a yield or with a coroutine
 	//If need to set another queue timer while other events are running, you will need the animation or other event to run the SetQueueTimer function.
@@ -487,7 +468,7 @@ public virtual void LoadFromDisabledList(SaveMessage saveMessage){//this is run 
 		yield return null;
 	}
 	
-	private IEnumerator UpdatePlayerStatusEffects(EntityInfo entityInfo){
+	public virtual IEnumerator FinalizeStatusAttack(EntityInfo entityInfo){
 	//this process all the customized attack attributes that are still on
 		
 					//process Fire, Ice & Poison here
@@ -506,8 +487,8 @@ public virtual void LoadFromDisabledList(SaveMessage saveMessage){//this is run 
 			int min;
 			int max;
 			bool magical = false;
-			// Magical status IDs change how ModifyDamage scales the damage.
-			if (tempStatus[index].statusID == (int)statusEffects.BURN || tempStatus[index].statusID == (int)statusEffects.FREEZE || tempStatus[index].statusID == (int)statusEffects.POISONUS )
+			// Trap status IDs go to ModifyDamage as isTrap, so the target's defense is not taken off.
+			if (tempStatus[index].statusID == (int)StatusID.Trap_Ignite || tempStatus[index].statusID == (int)StatusID.Trap_Freeze || tempStatus[index].statusID == (int)StatusID.Trap_Poison )
 				magical = true;
 			if (tempStatus[index].statusType == statusEffects.FIRE ||tempStatus[index].statusType == statusEffects.ICE ||tempStatus[index].statusType == statusEffects.POISON ) {
 				min = tempStatus[index].minDamage;

@@ -9,7 +9,7 @@ public class DungeonReward : ObjectInfo
     /// Amounts add up, so repeated spawns on one tile stack into one reward. The running total is
     /// saved under the tile's grid position.
     /// </summary>
-    public override void SpawnGold(TileInfo tileInfo, int amount)
+    public virtual void SpawnGold(TileInfo tileInfo, int amount)
     {
         // DungeonMaster is looked up once, through the object named "Dungeon".
         if (!gDM)

@@ -94,14 +94,14 @@ public class EntityInfo : DynamicInfo
 	private Array gParticleColors = new Array();
 	private float gParticleTimer;
 
-	public override void OnDrawGizmos()
+	public virtual void OnDrawGizmos()
 	{
 		Color color = !IsEnemy ? Color.blue : Color.red;
 		color.a = 0.8f;
 		Gizmos.color = color;
 	}
 
-	public override void PauseAnimations()
+	public virtual void PauseAnimations()
 	{
 		foreach (AnimationState item in animation)
 		{
@@ -109,7 +109,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void UnPauseAnimations()
+	public virtual void UnPauseAnimations()
 	{
 		foreach (AnimationState item in animation)
 		{
@@ -119,7 +119,7 @@ public class EntityInfo : DynamicInfo
 		animation["Walk"].speed = walkSpeed;
 	}
 
-	public override void AllocateStatusArrays()
+	public virtual void AllocateStatusArrays()
 	{
 		// Holds 23 slots indexed by statusID. Every statusID used (at least up to 18) must stay
 		// below 23.
@@ -132,7 +132,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void Awake()
+	public virtual void Awake()
 	{
 		AddDefenseAbility();
 		gameObject.SetActiveRecursively(true);
@@ -209,7 +209,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void Start()
+	public virtual void Start()
 	{
 		// Per-frame slerp factor for RotateTowards, larger at lower frame rates so turning takes
 		// about the same time.
@@ -253,7 +253,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void AddDefenseAbility()
+	public virtual void AddDefenseAbility()
 	{
 		bCanDefend = false;
 		if ((bool)animation["InitDefend"])
@@ -294,7 +294,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void Update()
+	public virtual void Update()
 	{
 		if (!gDM)
 		{
@@ -406,7 +406,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void DisableEntity()
+	public virtual void DisableEntity()
 	{
 		gDM.KillEntity(transform);
 		if (gDM.GetEntity() == transform)
@@ -424,7 +424,7 @@ public class EntityInfo : DynamicInfo
 		gDM.bWaitForDeath = false;
 	}
 
-	public override void UpdateHealthBar()
+	public virtual void UpdateHealthBar()
 	{
 		if ((bool)healthBar)
 		{
@@ -438,7 +438,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override IEnumerator WaitForASecond()
+	public virtual IEnumerator WaitForASecond()
 	{
 		// Gives effects time to show, then waits until any death animation has finished before
 		// moving on.
@@ -450,7 +450,7 @@ public class EntityInfo : DynamicInfo
 		gDM.cycleEntity(true);
 	}
 
-	public override bool IsAttackAnimFinished()
+	public virtual bool IsAttackAnimFinished()
 	{
 		EnemyBehavior enemyBehavior = (EnemyBehavior)GetComponent(typeof(EnemyBehavior));
 		// Finished when the attack animation has stopped after FinalizeAttack, immediately for
@@ -464,18 +464,18 @@ public class EntityInfo : DynamicInfo
 		return false;
 	}
 
-	public override bool IsAttackAnimPlaying()
+	public virtual bool IsAttackAnimPlaying()
 	{
 		string aName = GetAttackAnimString(getCurrentAttackIndex());
 		return animation.IsPlaying(aName);
 	}
 
-	public override bool IsAnimPlaying(string animName)
+	public virtual bool IsAnimPlaying(string animName)
 	{
 		return animation.IsPlaying(animName);
 	}
 
-	public override string GetAttackAnimString(int attackIndex)
+	public virtual string GetAttackAnimString(int attackIndex)
 	{
 		string result;
 		if (attackIndex >= attacks.Length)
@@ -495,12 +495,12 @@ public class EntityInfo : DynamicInfo
 		return result;
 	}
 
-	public override void AddStatusEffect(StatusEffect effect, EntityInfo sourceScript)
+	public virtual void AddStatusEffect(StatusEffect effect, EntityInfo sourceScript)
 	{
 		AddStatusEffect(effect, sourceScript, true);
 	}
 
-	public override void AddStatusEffect(StatusEffect effect, EntityInfo sourceScript, bool displayStatus)
+	public virtual void AddStatusEffect(StatusEffect effect, EntityInfo sourceScript, bool displayStatus)
 	{
 		bool hasEffect = false;
 		int statusID = effect.statusID;
@@ -703,7 +703,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override bool HasEffect(StatusEffect effect)
+	public virtual bool HasEffect(StatusEffect effect)
 	{
 		for (int statusIndex = 0; statusIndex < gCurrentStatus.length; statusIndex++)
 		{
@@ -715,7 +715,7 @@ public class EntityInfo : DynamicInfo
 		return false;
 	}
 
-	public override int GetEffectOfType(statusEffects statusType)
+	public virtual int GetEffectOfType(statusEffects statusType)
 	{
 		for (int statusIndex = 0; statusIndex < gCurrentStatus.length; statusIndex++)
 		{
@@ -729,7 +729,7 @@ public class EntityInfo : DynamicInfo
 		return 0;
 	}
 
-	public override int GetCurrentFlaskEffect(int flaskType)
+	public virtual int GetCurrentFlaskEffect(int flaskType)
 	{
 		// Flask effects live in status slot 17. minDamage holds the flask type and maxDamage holds
 		// the bonus amount.
@@ -750,7 +750,7 @@ public class EntityInfo : DynamicInfo
 		return 0;
 	}
 
-	public override int GetCurrentBuffEffect(int buffType)
+	public virtual int GetCurrentBuffEffect(int buffType)
 	{
 		// Buffs live in status slot 1, encoded the same way as flasks: minDamage is the type and
 		// maxDamage is the amount.
@@ -766,7 +766,7 @@ public class EntityInfo : DynamicInfo
 		return 0;
 	}
 
-	public override PotionTypes GetCurrentFlaskType()
+	public virtual PotionTypes GetCurrentFlaskType()
 	{
 		int flaskStatusID = 17;
 		for (int statusIndex = 0; statusIndex < gCurrentStatus.length; statusIndex++)
@@ -781,7 +781,7 @@ public class EntityInfo : DynamicInfo
 		return (PotionTypes)(-1);
 	}
 
-	public override void KnockbackFrom(Vector3 sourcePos, int numTiles)
+	public virtual void KnockbackFrom(Vector3 sourcePos, int numTiles)
 	{
 		Vector3 currentPosition = new Vector3(transform.position.x, 0f, transform.position.z);
 		// The components of a unit 45-degree vector, roughly 1/sqrt(2).
@@ -904,7 +904,7 @@ public class EntityInfo : DynamicInfo
 	/// iTween onComplete callback for KnockbackFrom. It commits the final position and clears the
 	/// pending target back to the sentinel.
 	/// </summary>
-	public override void FinishKnockback()
+	public virtual void FinishKnockback()
 	{
 		if (curHealth > 0)
 		{
@@ -917,12 +917,12 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override Vector3 GetKnockbackTarget()
+	public virtual Vector3 GetKnockbackTarget()
 	{
 		return gKnockbackTarget;
 	}
 
-	public override bool HasStatusEffect()
+	public virtual bool HasStatusEffect()
 	{
 		statusEffects statusType = default(statusEffects);
 		for (int statusIndex = 0; statusIndex < gCurrentStatus.length; statusIndex++)
@@ -943,7 +943,7 @@ public class EntityInfo : DynamicInfo
 		return false;
 	}
 
-	public override int GetNegativeStatusCount()
+	public virtual int GetNegativeStatusCount()
 	{
 		int negativeCount = 0;
 		statusEffects statusType = default(statusEffects);
@@ -966,12 +966,12 @@ public class EntityInfo : DynamicInfo
 		return negativeCount;
 	}
 
-	public override Array GetCurrentStatus()
+	public virtual Array GetCurrentStatus()
 	{
 		return gCurrentStatus;
 	}
 
-	public override int GetCurrentShieldAmount()
+	public virtual int GetCurrentShieldAmount()
 	{
 		int shieldAmount = 0;
 		statusEffects statusType = default(statusEffects);
@@ -986,7 +986,7 @@ public class EntityInfo : DynamicInfo
 		return shieldAmount;
 	}
 
-	public override void DecrementStatusDuration(int statusIndex)
+	public virtual void DecrementStatusDuration(int statusIndex)
 	{
 		// Shields are consumed by damage and DEFEND is removed when the next attack starts, so
 		// neither ticks down per turn.
@@ -1012,7 +1012,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override bool HasDefendStatus()
+	public virtual bool HasDefendStatus()
 	{
 		for (int statusIndex = 0; statusIndex < gCurrentStatus.length; statusIndex++)
 		{
@@ -1025,7 +1025,7 @@ public class EntityInfo : DynamicInfo
 		return false;
 	}
 
-	public override void RemoveDefendStatus()
+	public virtual void RemoveDefendStatus()
 	{
 		for (int statusIndex = 0; statusIndex < gCurrentStatus.length; statusIndex++)
 		{
@@ -1038,7 +1038,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void RemoveAllStatusEffects()
+	public virtual void RemoveAllStatusEffects()
 	{
 		for (int statusIndex = gCurrentStatus.length - 1; statusIndex >= 0; statusIndex--)
 		{
@@ -1046,7 +1046,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void RemoveStatusEffect(int statusIndex)
+	public virtual void RemoveStatusEffect(int statusIndex)
 	{
 		statusEffects statusType = (gCurrentStatus[statusIndex] as StatusEffect).statusType;
 		int statusID = (gCurrentStatus[statusIndex] as StatusEffect).statusID;
@@ -1088,12 +1088,12 @@ public class EntityInfo : DynamicInfo
 		gDM.CreateMoveTileCache();
 	}
 
-	public override bool IsStunned()
+	public virtual bool IsStunned()
 	{
 		return bStunned;
 	}
 
-	public override void SetStunned(bool stunned)
+	public virtual void SetStunned(bool stunned)
 	{
 		bStunned = stunned;
 		if (bStunned)
@@ -1107,7 +1107,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void FinalizeAttack()
+	public virtual void FinalizeAttack()
 	{
 		if (attacks[attackIndex].attackRangeMax > 1 && (bool)attacks[attackIndex].projectile)
 		{
@@ -1142,7 +1142,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void FinalizeDisarm()
+	public virtual void FinalizeDisarm()
 	{
 		TrapInfo trapInfo = (TrapInfo)attackTarget.GetComponent(typeof(TrapInfo));
 		if ((bool)gDM.GetTextManager())
@@ -1161,7 +1161,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void FinalizeAoEAttack()
+	public virtual void FinalizeAoEAttack()
 	{
 		if ((bool)gDM)
 		{
@@ -1192,7 +1192,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void ActivateManualEffect()
+	public virtual void ActivateManualEffect()
 	{
 		attackStats currentAttack = getCurrentAttack();
 		if ((bool)currentAttack.activateEffect)
@@ -1205,28 +1205,28 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override int getMovement()
+	public virtual int getMovement()
 	{
 		return curMovement;
 	}
 
-	public override void setMovement(int movement)
+	public virtual void setMovement(int movement)
 	{
 		curMovement = movement;
 	}
 
-	public override int getMovementMax()
+	public virtual int getMovementMax()
 	{
 		return stats.movement + GetCurrentFlaskEffect(4) - GetEffectOfType(statusEffects.ICE) + GetCurrentBuffEffect(4);
 	}
 
-	public override Vector2 getRange()
+	public virtual Vector2 getRange()
 	{
 		// An out-of-range attack index falls back to a melee range of (1, 1) instead of throwing.
 		return (!(attackIndex < attacks.Length)) ? new Vector2(1f, 1f) : new Vector2(attacks[attackIndex].attackRangeMin, attacks[attackIndex].attackRangeMax);
 	}
 
-	public override int GetAttackArea()
+	public virtual int GetAttackArea()
 	{
 		if (attacks[attackIndex].aoeStats == null)
 		{
@@ -1235,34 +1235,34 @@ public class EntityInfo : DynamicInfo
 		return attacks[attackIndex].aoeStats.attackArea;
 	}
 
-	public override int GetBlastWidth()
+	public virtual int GetBlastWidth()
 	{
 		return attacks[attackIndex].aoeStats.attackWidth;
 	}
 
-	public override attackStats getCurrentAttack()
+	public virtual attackStats getCurrentAttack()
 	{
 		// Returns null when attackIndex is past the end of attacks, so callers that dereference
 		// the result need a valid index.
 		return (!(attackIndex < attacks.Length)) ? null : attacks[attackIndex];
 	}
 
-	public override int getNumAttacks()
+	public virtual int getNumAttacks()
 	{
 		return attacks.Length;
 	}
 
-	public override AttackShapes getCurrentAttackShape()
+	public virtual AttackShapes getCurrentAttackShape()
 	{
 		return attacks[attackIndex].attackShape;
 	}
 
-	public override int getCurrentAttackIndex()
+	public virtual int getCurrentAttackIndex()
 	{
 		return attackIndex;
 	}
 
-	public override void setCurrentAttackIndex(int index)
+	public virtual void setCurrentAttackIndex(int index)
 	{
 		if ((bool)gDM && gDM.bPlayerTurn && !gDM.bFreeMove)
 		{
@@ -1271,23 +1271,23 @@ public class EntityInfo : DynamicInfo
 		attackIndex = index;
 	}
 
-	public override int getHealth()
+	public virtual int getHealth()
 	{
 		return curHealth;
 	}
 
-	public override void setHealth(int health)
+	public virtual void setHealth(int health)
 	{
 		curHealth = health;
 		UpdateHealthBar();
 	}
 
-	public override int getHealthMax()
+	public virtual int getHealthMax()
 	{
 		return stats.healthMax + GetCurrentFlaskEffect(5);
 	}
 
-	public override bool IsMoving()
+	public virtual bool IsMoving()
 	{
 		bool value = !bStopMove;
 		if (value)
@@ -1309,12 +1309,12 @@ public class EntityInfo : DynamicInfo
 		return value;
 	}
 
-	public override bool IsCharging()
+	public virtual bool IsCharging()
 	{
 		return bMakingCharge;
 	}
 
-	public override bool HasAttacked()
+	public virtual bool HasAttacked()
 	{
 		// Only player units ever report having attacked.
 		bool value = bHasAttacked;
@@ -1325,7 +1325,7 @@ public class EntityInfo : DynamicInfo
 		return value;
 	}
 
-	public override void SetAttacked()
+	public virtual void SetAttacked()
 	{
 		// In free move, attacking never uses up the action.
 		if (!gDM.bFreeMove)
@@ -1335,7 +1335,7 @@ public class EntityInfo : DynamicInfo
 		gDM.ClearSelection();
 	}
 
-	public override void SpawnProjectile()
+	public virtual void SpawnProjectile()
 	{
 		if ((bool)activeProjectile)
 		{
@@ -1371,7 +1371,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override Transform GetProjectile()
+	public virtual Transform GetProjectile()
 	{
 		return (!activeProjectile) ? null : activeProjectile.transform;
 	}
@@ -1380,7 +1380,7 @@ public class EntityInfo : DynamicInfo
 	/// Same defense and difficulty rules as ModifyDamage, applied to a single value without rolling
 	/// or shields.
 	/// </summary>
-	public override int PreModifyDamage(int damage, bool isHealing, bool sourceIsEnemy)
+	public virtual int PreModifyDamage(int damage, bool isHealing, bool sourceIsEnemy)
 	{
 		if (!isHealing)
 		{
@@ -1406,12 +1406,12 @@ public class EntityInfo : DynamicInfo
 		return damage;
 	}
 
-	public override Vector2 ModifyDamage(int minDamage, int maxDamage, bool isHealing, bool sourceIsEnemy)
+	public virtual Vector2 ModifyDamage(int minDamage, int maxDamage, bool isHealing, bool sourceIsEnemy)
 	{
 		return ModifyDamage(minDamage, maxDamage, isHealing, false, sourceIsEnemy);
 	}
 
-	public override Vector2 ModifyDamage(int minDamage, int maxDamage, bool isHealing, bool isTrap, bool sourceIsEnemy)
+	public virtual Vector2 ModifyDamage(int minDamage, int maxDamage, bool isHealing, bool isTrap, bool sourceIsEnemy)
 	{
 		int absorbed = 0;
 		int damage = default(int);
@@ -1493,7 +1493,7 @@ public class EntityInfo : DynamicInfo
 		return new Vector2(damage, absorbed);
 	}
 
-	public override int GetBonusDamage()
+	public virtual int GetBonusDamage()
 	{
 		int bonusDamage = stats.strength;
 		PlayerInfo playerInfo = (PlayerInfo)GetComponent(typeof(PlayerInfo));
@@ -1516,7 +1516,7 @@ public class EntityInfo : DynamicInfo
 		return bonusDamage;
 	}
 
-	public override void TakeDamage(int damage, bool playImpact)
+	public virtual void TakeDamage(int damage, bool playImpact)
 	{
 		// Already-dead entities ignore further damage, so death handling runs once.
 		if (curHealth <= 0)
@@ -1602,7 +1602,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void BlockDamage()
+	public virtual void BlockDamage()
 	{
 		animation.CrossFade("Defend");
 		animation.PlayQueued("Idle01");
@@ -1620,7 +1620,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void ScanBlockedPath(Transform targetTile)
+	public virtual void ScanBlockedPath(Transform targetTile)
 	{
 		Seeker seeker = (Seeker)GetComponent(typeof(Seeker));
 		Vector3 startPoint = new Vector3(transform.position.x, 0f, transform.position.z);
@@ -1630,7 +1630,7 @@ public class EntityInfo : DynamicInfo
 		seeker.StartPath(startPoint, endPoint);
 	}
 
-	public override Transform TestBlockedPath(Vector3[] testPath)
+	public virtual Transform TestBlockedPath(Vector3[] testPath)
 	{
 		bool foundBlocker = false;
 		EnemyBehavior enemyBehavior = (EnemyBehavior)GetComponent(typeof(EnemyBehavior));
@@ -1670,7 +1670,7 @@ public class EntityInfo : DynamicInfo
 		return null;
 	}
 
-	public override void SelectRangedPathFromList(Transform[] rangedList)
+	public virtual void SelectRangedPathFromList(Transform[] rangedList)
 	{
 		bSeekingRanged = true;
 		bHasRangedTarget = false;
@@ -1681,7 +1681,7 @@ public class EntityInfo : DynamicInfo
 		ScanPossibleRangedPath();
 	}
 
-	public override void ScanPossibleRangedPath()
+	public virtual void ScanPossibleRangedPath()
 	{
 		Seeker seeker = (Seeker)GetComponent(typeof(Seeker));
 		Transform rangedTarget = gRangedTargetList[nRangedTargetIndex];
@@ -1704,7 +1704,7 @@ public class EntityInfo : DynamicInfo
 	/// Called once per Seeker result. It keeps the best path so far and requests the next target
 	/// until all targets in gRangedTargetList have been tried.
 	/// </summary>
-	public override void TestPossibleRangedPath(Vector3[] testPath)
+	public virtual void TestPossibleRangedPath(Vector3[] testPath)
 	{
 		if (!gRangedTarget)
 		{
@@ -1749,7 +1749,7 @@ public class EntityInfo : DynamicInfo
 	/// cache). Secret doors are excluded. The scans then run one async Seeker request at a time,
 	/// chained through PathComplete.
 	/// </summary>
-	public override void BuildPathCache(Transform[] pathTargets)
+	public virtual void BuildPathCache(Transform[] pathTargets)
 	{
 		gPathCache.Clear();
 		gBuildPathCacheIndex = -1;
@@ -1785,7 +1785,7 @@ public class EntityInfo : DynamicInfo
 		ScanPossibleCachedPath();
 	}
 
-	public override void ScanPossibleCachedPath()
+	public virtual void ScanPossibleCachedPath()
 	{
 		// An index of -1 means no cache build is in progress. PathComplete uses it to route
 		// results.
@@ -1813,7 +1813,7 @@ public class EntityInfo : DynamicInfo
 		seeker.StartPath(startPoint, endPoint);
 	}
 
-	public override void ScanPossibleCachedTarget()
+	public virtual void ScanPossibleCachedTarget()
 	{
 		gBuildTargetCacheIndex++;
 		if (gBuildTargetCacheIndex >= gTargetCache.length)
@@ -1889,7 +1889,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override bool SeekValidRangedAttackPosition(Transform targetTransform)
+	public virtual bool SeekValidRangedAttackPosition(Transform targetTransform)
 	{
 		if ((bool)gDM)
 		{
@@ -1926,7 +1926,7 @@ public class EntityInfo : DynamicInfo
 		return false;
 	}
 
-	public override void TestPathLength(Vector3[] testPath)
+	public virtual void TestPathLength(Vector3[] testPath)
 	{
 		Transform testTarget = gRangedTargetList[nRangedTargetIndex];
 		bool currentReachesTarget = true;
@@ -1966,7 +1966,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void TakePath(Vector3[] newPoints)
+	public virtual void TakePath(Vector3[] newPoints)
 	{
 		myCollider.active = false;
 		points = newPoints;
@@ -1981,7 +1981,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void MakeAttack(Transform targetObj, Transform targetTile, int targetDistance)
+	public virtual void MakeAttack(Transform targetObj, Transform targetTile, int targetDistance)
 	{
 		bHiddenAttack = false;
 		RemoveDefendStatus();
@@ -2026,7 +2026,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override IEnumerator InitiateCharge()
+	public virtual IEnumerator InitiateCharge()
 	{
 		bMakingCharge = true;
 		Vector3 chargeDirection = (new Vector3(attackTile.position.x, 0f, attackTile.position.z) - new Vector3(transform.position.x, 0f, transform.position.z)).normalized;
@@ -2045,7 +2045,7 @@ public class EntityInfo : DynamicInfo
 	/// <summary>
 	/// iTween onComplete callback for InitiateCharge. A charge uses up all remaining movement.
 	/// </summary>
-	public override void FinishCharge()
+	public virtual void FinishCharge()
 	{
 		setPosition(transform.position);
 		if (!IsEnemy && PlayerPrefsScript.bFogOfWar)
@@ -2060,7 +2060,7 @@ public class EntityInfo : DynamicInfo
 		bMakingCharge = false;
 	}
 
-	public override void SetStopMove()
+	public virtual void SetStopMove()
 	{
 		if (gDM.bUseAltPathing)
 		{
@@ -2072,7 +2072,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override IEnumerator EmbarkPath()
+	public virtual IEnumerator EmbarkPath()
 	{
 		while (gDM.gPauseGame || gDM.GetDMPaused())
 		{
@@ -2109,7 +2109,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void PathUpdate()
+	public virtual void PathUpdate()
 	{
 		if (curpoint == points.Length - 1)
 		{
@@ -2155,7 +2155,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void FindPoint(int cpoint)
+	public virtual void FindPoint(int cpoint)
 	{
 		curpoint = cpoint;
 		if (points == null || points.Length == 0 || curpoint >= points.Length)
@@ -2219,7 +2219,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void FogOfWarCheck()
+	public virtual void FogOfWarCheck()
 	{
 		PlayerInfo playerInfo = (PlayerInfo)GetComponent(typeof(PlayerInfo));
 		if (!playerInfo)
@@ -2316,7 +2316,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void RevealSurroundingWalls(int x, int y)
+	public virtual void RevealSurroundingWalls(int x, int y)
 	{
 		WallInfo wallInfo = null;
 		SecretDoorInfo secretDoorInfo = null;
@@ -2346,7 +2346,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void Patrol()
+	public virtual void Patrol()
 	{
 		if (followingPath)
 		{
@@ -2354,7 +2354,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void StopPath()
+	public virtual void StopPath()
 	{
 		Time.timeScale = 1f;
 		speed = defaultSpeed;
@@ -2390,7 +2390,7 @@ public class EntityInfo : DynamicInfo
 		MakeAttack(transform, GetTile(), 0);
 	}
 
-	public override void Stop()
+	public virtual void Stop()
 	{
 		Time.timeScale = 1f;
 		speed = defaultSpeed;
@@ -2415,7 +2415,7 @@ public class EntityInfo : DynamicInfo
 		MakeAttack(transform, GetTile(), 0);
 	}
 
-	public override void RotateTowards(Vector3 position)
+	public virtual void RotateTowards(Vector3 position)
 	{
 		float amt = tempTime;
 		Vector3 forward = position - transform.position;
@@ -2447,7 +2447,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void RotateTowards2()
+	public virtual void RotateTowards2()
 	{
 		if (makingAttack)
 		{
@@ -2467,7 +2467,7 @@ public class EntityInfo : DynamicInfo
 		currentlyRotating = false;
 	}
 
-	public override void MoveTowards(Vector3 position)
+	public virtual void MoveTowards(Vector3 position)
 	{
 		Vector3 direction = position - transform.position;
 		direction.y = 0f;
@@ -2499,7 +2499,7 @@ public class EntityInfo : DynamicInfo
 		gDM.targetXYChanged = true;
 	}
 
-	public override void PathComplete(Vector3[] points)
+	public virtual void PathComplete(Vector3[] points)
 	{
 		EnemyBehavior enemyBehavior = (EnemyBehavior)GetComponent(typeof(EnemyBehavior));
 		EscortBehavior escortBehavior = (EscortBehavior)GetComponent(typeof(EscortBehavior));
@@ -2706,19 +2706,19 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void PathError()
+	public virtual void PathError()
 	{
 		PathComplete(null);
 	}
 
-	public override void AddOverheadParticle(string textToDisplay, Color theColor)
+	public virtual void AddOverheadParticle(string textToDisplay, Color theColor)
 	{
 		gParticleStrings.Push(textToDisplay);
 		gParticleColors.Push(theColor);
 		UpdateOverheadParticles();
 	}
 
-	public override void UpdateOverheadParticles()
+	public virtual void UpdateOverheadParticles()
 	{
 		if (!(Time.time < gParticleTimer + 0.6f))
 		{
@@ -2738,7 +2738,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void EndTurn()
+	public virtual void EndTurn()
 	{
 		// Backwards, because an expiring effect is removed during the walk.
 		for (int statusIndex = gCurrentStatus.length - 1; statusIndex >= 0; statusIndex--)
@@ -2772,7 +2772,7 @@ public class EntityInfo : DynamicInfo
 		return false;
 	}
 
-	public override void PlayAttackSound()
+	public virtual void PlayAttackSound()
 	{
 		audio.volume = PlayerPrefsScript.soundVol;
 		if ((bool)sounds.attackSound[getCurrentAttackIndex()])
@@ -2781,7 +2781,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void PlayChargeSound(int which)
+	public virtual void PlayChargeSound(int which)
 	{
 		audio.volume = PlayerPrefsScript.soundVol;
 		if (which == 0)
@@ -2794,7 +2794,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void PlayGotHitSound()
+	public virtual void PlayGotHitSound()
 	{
 		audio.volume = PlayerPrefsScript.soundVol;
 		if ((bool)sounds.gotHitSound)
@@ -2803,7 +2803,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void PlayIdleSound()
+	public virtual void PlayIdleSound()
 	{
 		audio.volume = PlayerPrefsScript.soundVol;
 		if ((bool)sounds.idleSound)
@@ -2812,7 +2812,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void PlayJumpSound()
+	public virtual void PlayJumpSound()
 	{
 		audio.volume = PlayerPrefsScript.soundVol;
 		if ((bool)sounds.attackSound[getCurrentAttackIndex()])
@@ -2821,7 +2821,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void PlayWalkSound()
+	public virtual void PlayWalkSound()
 	{
 		audio.volume = PlayerPrefsScript.soundVol;
 		if ((bool)sounds.walkSound)
@@ -2830,11 +2830,11 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void Actor_SuperSpit()
+	public virtual void Actor_SuperSpit()
 	{
 	}
 
-	public override void EmitWalkDust()
+	public virtual void EmitWalkDust()
 	{
 		if ((bool)walkDust && gDM.bEmitWalkDust)
 		{
@@ -2842,7 +2842,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void ToggleTrailRenderers(bool onOff, GameObject specificTrail)
+	public virtual void ToggleTrailRenderers(bool onOff, GameObject specificTrail)
 	{
 		for (int trailIndex = 0; trailIndex < slashFX.Length; trailIndex++)
 		{
@@ -2856,7 +2856,7 @@ public class EntityInfo : DynamicInfo
 		}
 	}
 
-	public override void ToggleLights(bool onOff)
+	public virtual void ToggleLights(bool onOff)
 	{
 		Component[] lights = transform.GetComponentsInChildren(typeof(Light), true);
 		GameObject lightObject = default(GameObject);

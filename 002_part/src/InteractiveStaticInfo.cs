@@ -11,7 +11,7 @@ public class InteractiveStaticInfo : DynamicInfo
     public string[] loreString;
     public int[] loreID;
     public bool bLooted;
-    public override void Start()
+    public virtual void Start()
     {
         if (bLooted && animation)
         {
@@ -24,7 +24,7 @@ public class InteractiveStaticInfo : DynamicInfo
     /// Lore objects show their text, localized when loreID holds ids; other types give loot only
     /// the first time they are opened.
     /// </summary>
-    public override void OpenObject(DungeonGUI gGUI)
+    public virtual void OpenObject(DungeonGUI gGUI)
     {
         if (gObjectType == InteractiveType.Lore)
         {
@@ -61,7 +61,7 @@ public class InteractiveStaticInfo : DynamicInfo
     /// <summary>
     /// Lore is never looted, so it can always be opened again.
     /// </summary>
-    public override bool IsLooted()
+    public virtual bool IsLooted()
     {
         bool result = gObjectType != InteractiveType.Lore;
         if (result)

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ES2 = global::ES2;
 using Boo.Lang.Runtime;
 
 [Serializable]

@@ -274,7 +274,7 @@ public class NMDungeonMaster : DungeonMaster {
 		FinalizeAoEAttack(attack, sourceScript, false);	
 	}
 	
-	public override void FinalizeAoEAttack (attackStats attack, EntityInfo sourceScript, bool bPhylacteryAttacked) {
+	public virtual void FinalizeAoEAttack (attackStats attack, EntityInfo sourceScript, bool bPhylacteryAttacked) {
 		int n = default(int);
 		bool doesHit = default(bool);
 		int hitRoll = default(int);

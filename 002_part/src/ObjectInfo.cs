@@ -9,14 +9,14 @@ public class ObjectInfo : MonoBehaviour {
 	[HideInInspector] public bool gInitiallyVisible = false;
 	
 	// Sets position based on position within world space
-	public void setPosition(Vector3 objPos) {
+	public virtual void setPosition(Vector3 objPos) {
 		// Tiles are 10 world units apart: the row is -z/10 and the column is x/10, rounded, e.g.
 		// x=20, z=-30 gives (3, 2).
 		setPosition(new Vector2((int)Mathf.Round(-objPos.z / 10), (int)Mathf.Round(objPos.x / 10)));
 	}
 	
 	// Sets position based on position within grid
-	public void setPosition(Vector2 gridPos) {
+	public virtual void setPosition(Vector2 gridPos) {
 		gGridPos = gridPos;
 	}
 	
@@ -40,7 +40,7 @@ public class ObjectInfo : MonoBehaviour {
 	/// Hands selection to the tile's TileInfo. Without one, the tile is selected only when
 	/// selectTarget is true. It returns false when there is no DM or no tile.
 	/// </summary>
-	public bool OnObjectSelected(bool selectTarget) {
+	public virtual bool OnObjectSelected(bool selectTarget) {
 		Transform target;
 		
 		if(gDM != null) {

@@ -120,9 +120,7 @@ public class PlayerPrefsScript : MonoBehaviour
         if (hasInitialized)
         {
             Debug.Log("Reading Prefs...");
-            // The value is read from "cameraStyle", but first-run setup writes "cameraType", so a
-            // fresh install stores no value under the key read here. PlayerPrefs.GetInt then
-            // returns 0.
+            // The value is read from "cameraStyle", the key first-run setup and the options write.
             gCameraStyle = PlayerPrefs.GetInt("cameraStyle");
             difficulty = PlayerPrefs.GetInt("iDifficulty");
             // Fog of war and transparent walls are forced on, whatever value is saved.
@@ -159,7 +157,7 @@ public class PlayerPrefsScript : MonoBehaviour
             SetMusicVol(musicVol);
             SetSoundVol(soundVol);
             PlayerPrefs.SetInt("lastLevelCleared", 0);
-            PlayerPrefs.SetInt("cameraType", gCameraStyle);
+            PlayerPrefs.SetInt("cameraStyle", gCameraStyle);
             PlayerPrefs.SetInt("iDifficulty", difficulty);
             SetBool("transparentWalls", true);
             SetBool("bFogOfWar", bFogOfWar);

@@ -130,7 +130,7 @@ public class SDEntityInfo : EntityInfo {
 	
 	// The positions are laid out around the tile one step in front of the tile the enemy rests on.
 	// This calculates the position at the given index and returns it
-	public override Vector2  GetGridPosAtIndex ( Vector2  gridPos ,   int  index  )
+	public virtual Vector2  GetGridPosAtIndex ( Vector2  gridPos ,   int  index  )
 	{
 		// Index 12 or above falls back to the input position; this happens on the last loop pass
 		// and is harmless because that value is never stored.
@@ -316,7 +316,7 @@ public class SDEntityInfo : EntityInfo {
 		return false;
 	}
 	
-	public override void  WindBlast (){
+	public virtual void  WindBlast (){
 		Transform[] tParEntities = gDM.GetPlayerList();
 		// Attack index 3 is applied to every player, then reset to 0 so later attacks use the
 		// default.
@@ -329,7 +329,7 @@ public class SDEntityInfo : EntityInfo {
 		setCurrentAttackIndex(0);
 	}
 	
-	public override void SetAirborne()
+	public virtual void SetAirborne()
 	{
 		Transform tempTile = null;
 		TileInfo tempInfo = null;
@@ -355,7 +355,7 @@ public class SDEntityInfo : EntityInfo {
 		tempScript.SetVisibility(false);
 	}
 	
-	public override void SetLanded()
+	public virtual void SetLanded()
 	{
 		Transform tempTile = null;
 		TileInfo tempInfo= null;

@@ -7,19 +7,19 @@ public class SecretDoorInfo : DynamicInfo {
 	public bool bOpen = false;
 	Component[] doorRenderers;
 	
-	override public void Awake() {
+	virtual public void Awake() {
 		// Cached once; renderers added to children later are not toggled by SetTransparency.
 		doorRenderers = gameObject.GetComponentsInChildren(typeof(Renderer));
 	}
 	
-	override public void EventOpenDoor() {
+	virtual public void EventOpenDoor() {
 		OpenDoor();
 		// The queue only advances after the door has opened, so queued events see the cleared
 		// tile.
 		gDM.NextEventFromQueue();
 	}
 
-	override public void OpenDoor() {
+	virtual public void OpenDoor() {
 		if(animation) animation.Play();
 
 		Transform thisTile = GetTile();
@@ -46,7 +46,7 @@ public class SecretDoorInfo : DynamicInfo {
 		return false;
 	}
 	
-	override public void DisableDoor() {
+	virtual public void DisableDoor() {
 		gDM.sDeadList.Push("SecretDoor" + gameObject.name);
 		gameObject.SetActiveRecursively(false);
 		gDM.CheckFogOfWar();
@@ -54,12 +54,12 @@ public class SecretDoorInfo : DynamicInfo {
 		gDM.CreateMoveTileCache();
 	}
 	
-	override public void PlayCrumblingDoorSound() {
+	virtual public void PlayCrumblingDoorSound() {
 		audio.volume = PlayerPrefsScript.soundVol;
 		if(crumbleSound) audio.PlayOneShot(crumbleSound);
 	}
 	
-	override public void SetTransparency() {
+	virtual public void SetTransparency() {
 		Transform thisTile = GetTile();
 		TileInfo thisTileInfo;
 		if(thisTile) {
@@ -79,12 +79,12 @@ public class SecretDoorInfo : DynamicInfo {
 		}
 	}
 
-	override public void SetBlockingSight(object blockingSight) {
+	virtual public void SetBlockingSight(object blockingSight) {
 		gBlockingSight = (bool)blockingSight;
 		SetTransparency();		
 	}
 	
-	override public bool GetBlockingSight() {
+	virtual public bool GetBlockingSight() {
 		return gBlockingSight;
 	}
 }

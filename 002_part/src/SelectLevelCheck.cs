@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ES2 = global::ES2;
 using UnityScript.Lang;
 using Boo.Lang.Runtime;
 

@@ -55,8 +55,7 @@ public class SpherePlayerInput : MonoBehaviour
 	}	
  
     /// <summary>
-    /// Finds the sphere under the Ability GUI path and sends AbilityWheelRotate, so this rotates
-    /// the same object as the ability wheel does.
+    /// Finds the sphere under the Player GUI path (the player wheel) and sends AbilityWheelRotate.
     /// </summary>
     public virtual void SelectItem()
     {
@@ -64,7 +63,7 @@ public class SpherePlayerInput : MonoBehaviour
 
 		GameObject gui = GameObject.Find("EZ GUI");
 		GameObject dungeon = GameObject.Find("Dungeon");
-		 sphereTransform = gui.transform.Find("Sphere GUI Manager/Ability GUI/Sphere");
+		 sphereTransform = gui.transform.Find("Sphere GUI Manager/Player GUI/Sphere");
 
 
 		sphereTransform.RotateAround(sphereTransform.position, sphereTransform.up, sphereDelegate.timeHeld);
@@ -84,7 +83,7 @@ public class SpherePlayerInput : MonoBehaviour
 
 		GameObject gui = GameObject.Find("EZ GUI");
 		GameObject dungeon = GameObject.Find("Dungeon");
-		 sphereTransform = gui.transform.Find("Sphere GUI Manager/Ability GUI/Sphere");
+		 sphereTransform = gui.transform.Find("Sphere GUI Manager/Player GUI/Sphere");
 
 
 		sphereTransform.RotateAround(sphereTransform.position, sphereTransform.up, sphereDelegate.timeHeld);

@@ -14,7 +14,7 @@ public class StaticInfo : ObjectInfo
 	    objectName = "Unknown";
 	}
 
-    public override void OnDrawGizmos()
+    public virtual void OnDrawGizmos()
     {
         // Objects with no renderer get a flat 4 by 4 wire square so they can still be seen and
         // picked in the editor.
@@ -28,7 +28,7 @@ public class StaticInfo : ObjectInfo
         }
     }
 
-    public override void OnUnblockingCamera()
+    public virtual void OnUnblockingCamera()
     {
         if (gBlockingSight)
         {
@@ -37,7 +37,7 @@ public class StaticInfo : ObjectInfo
         }
     }
 
-    public override bool OnBlockingCamera()
+    public virtual bool OnBlockingCamera()
     {
         // Returns true only on the change into hiding, so repeated blocking reports do nothing.
         if (gBlockingSight == false && bHideWhenBlocking == true)
@@ -50,7 +50,7 @@ public class StaticInfo : ObjectInfo
         return false;
     }
 
-    public override void SetTransparency()
+    public virtual void SetTransparency()
     {
 
         // Objects that were not visible at the start are never turned on here.

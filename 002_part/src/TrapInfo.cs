@@ -6,19 +6,19 @@ public class TrapInfo : DynamicInfo {
 	public GameObject gTrapObject;
 	public attackStats overwriteTrapAttack;
 	GameObject gCurrentProjectile;
-    public override void OnDrawGizmos () {
+    public virtual void OnDrawGizmos () {
         Color c = Color.red;
         c.a = 0.5f;
         Gizmos.color = c;
         Gizmos.DrawWireCube (transform.position, new Vector3 (4, 0.1f, 4));
     }
 	
-    public override void DisarmTrap () {
+    public virtual void DisarmTrap () {
 		gDM.sDeadList.Push ("Trap" + gameObject.name);
 		gameObject.SetActiveRecursively (false);
     }
 	
-    public override void SpringTrap (Transform targetObj) {
+    public virtual void SpringTrap (Transform targetObj) {
 		if (!targetObj) {
 			return ;
 		}

@@ -7,11 +7,11 @@ public class TrapObjectInfo : ObjectInfo {
 	[HideInInspector]
 	public PlayerPrefsScript playerPrefsScript;
 
-    public override void Awake () {
+    public virtual void Awake () {
 		audio.volume = PlayerPrefsScript.soundVol;
     }
 	
-    public override void Start () {
+    public virtual void Start () {
 		// If no object named Dungeon exists, gDM stays unset and ApplyDamage does nothing.
 		GameObject dungeonmaster = GameObject.Find ("Dungeon");
 		if (dungeonmaster) {
@@ -21,7 +21,7 @@ public class TrapObjectInfo : ObjectInfo {
     }
 	
 	//then signal DM to apply damage to whatever was hit by this projectile
-    public override void ApplyDamage () {
+    public virtual void ApplyDamage () {
 		if (gDM) {
 			gDM.FinalizeTrapAttack (gameObject.transform, targetObj);
 		}

@@ -34,7 +34,7 @@ public class TriggerInfo : ObjectInfo {
 	bool bIsAwake ;
 	public bool bTriggered ;
 	
-    public override void OnDrawGizmos () {
+    public virtual void OnDrawGizmos () {
         Color c = Color.green;
         c.a = 0.5f;
         Gizmos.color = c;
@@ -45,7 +45,7 @@ public class TriggerInfo : ObjectInfo {
     /// The bIsAwake guard lets a parent trigger's setup call this early while Unity's own Awake
     /// call still runs the body only once.
     /// </summary>
-    public override void Awake () {
+    public virtual void Awake () {
 		if (!bIsAwake) {
 			bIsAwake = true;
 			if (!gDM) {
@@ -94,14 +94,14 @@ public class TriggerInfo : ObjectInfo {
 		}
     }
 	
-    public override void Trigger (Transform targetObj) {
+    public virtual void Trigger (Transform targetObj) {
 		Trigger (targetObj, false);
     }
 	
     /// <summary>
     /// forceTrigger skips all target checks, so targetObj may be null here.
     /// </summary>
-    public override void Trigger (Transform targetObj, bool forceTrigger) {
+    public virtual void Trigger (Transform targetObj, bool forceTrigger) {
 		bool bRemoveFromScene = false;
 		Debug.Log ("TriggerInfo.Trigger() - " + targetObj + ", " + gameObject.name + ", " + bTriggered);
 		if (targetObj || forceTrigger) {
@@ -305,13 +305,13 @@ public class TriggerInfo : ObjectInfo {
     }
 	
 	
-    public override void Deactivate () {
+    public virtual void Deactivate () {
 		Debug.Log ("Pushing " + gameObject.name + " to Dead List");
 		gDM.sDeadList.Push ("Trigger" + gameObject.name);
 		gameObject.SetActive (false);
     }
 	
-    public override void ShowTeleporter (bool show) {
+    public virtual void ShowTeleporter (bool show) {
 		Transform trans = transform.Find ("Teleporter");
 		if (trans) {
 			trans.gameObject.SetActive (show);
@@ -324,7 +324,7 @@ public class TriggerInfo : ObjectInfo {
     /// is walked backwards so RemoveAt indices stay valid for duplicates: [A,B,A] with target A
     /// leaves [B].
     /// </summary>
-    public override bool CheckFinalObjective (Transform targetObj) {
+    public virtual bool CheckFinalObjective (Transform targetObj) {
 		gObjectiveCopy.Clear ();
 		for (int i = 0; i<gObjectiveList.Length; i++) {
 			gObjectiveCopy.Add (gObjectiveList[i]);
@@ -341,7 +341,7 @@ public class TriggerInfo : ObjectInfo {
 		return gObjectiveList == null || gObjectiveList.Length <= 0;
     }
 	
-    public override void SpawnReward (Vector3 rewardPos) {
+    public virtual void SpawnReward (Vector3 rewardPos) {
 		if (gReward) {
 			gReward.transform.position = rewardPos;
 			gReward.setPosition (rewardPos);
@@ -351,7 +351,7 @@ public class TriggerInfo : ObjectInfo {
 		
     }
 	
-    public override void TriggerSecretDoors (TriggerEvent triggerEvent) {
+    public virtual void TriggerSecretDoors (TriggerEvent triggerEvent) {
 		bool bOpened = false;
 		Debug.Log ("secretDoor: " + triggerEvent + " " + triggerEvent.objectiveList.Length);
 		// Only objects with SecretDoorInfo open. The message and camera shake happen once, and
@@ -376,7 +376,7 @@ public class TriggerInfo : ObjectInfo {
     /// Restores a trigger that had already fired before a save. It re-shows the objects it revealed
     /// and reloads their state.
     /// </summary>
-    public override void LoadTriggeredTrigger (SaveMessage saveMessage) {
+    public virtual void LoadTriggeredTrigger (SaveMessage saveMessage) {
 		int i = 0;
 		int j = 0;
 		TriggerInfo triggerInfo = null;

@@ -11,7 +11,7 @@ public class TrophyInfo : ObjectInfo
 	public bool[] bTrophies;
 	[HideInInspector] public PlayerPrefsScript playerPrefsScript;
 	
-   	public override void Start()
+   	public virtual void Start()
 	{
 		Dungeon thisDungeon= null;
 		var dungeonGO = GameObject.Find("Dungeon");
@@ -33,7 +33,7 @@ public class TrophyInfo : ObjectInfo
 	/// Runs before Start. Assumes the stored array is long enough for trophyIndex; a shorter array
 	/// throws here.
 	/// </summary>
-	public override void Awake()
+	public virtual void Awake()
 	{
 		// check prefs to see if we've already collected this type of trophy
 		bTrophies = PlayerPrefsX.GetBoolArray("bTrophies");

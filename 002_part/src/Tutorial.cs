@@ -202,12 +202,12 @@ public class Tutorial : DungeonMaster
 		}
 	}
 	
-	public override void SetTargetObject(GameObject targetObj)
+	public virtual void SetTargetObject(GameObject targetObj)
 	{
 	  gTargetObject = targetObj;
 	}
 	
-	public override void SetActiveEventSequence(EventSequence targetEvent)
+	public virtual void SetActiveEventSequence(EventSequence targetEvent)
 	{
 	  // Any new step, or a null one, resets the selection gate. Only a real sequence turns it back
 	  // on.
@@ -235,7 +235,7 @@ public class Tutorial : DungeonMaster
 	}
 	
 	
-	public override void LootChest()
+	public override void LootChest(ChestInfo otherChest)
 	{	  
  		ChestInfo chest = gOther.GetComponent(typeof(ChestInfo)) as ChestInfo;
 		Transform tile = null;
@@ -269,7 +269,7 @@ public class Tutorial : DungeonMaster
 	
 	
 	// calls from start button... canceles out current tutorial object.
-	public override void  EndEvent()
+	public virtual void  EndEvent()
 	{
 	  iTween.Stop(); // Stop arrows and diamond.
 	  if (curEventSequence)

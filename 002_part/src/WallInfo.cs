@@ -24,7 +24,16 @@ public class WallInfo : ObjectInfo
 		gObject = new GameObject[4];
 	}
 
-   	public override void Start()
+	// Registers in the Dungeon's wall table under its grid position (column x/10, row -z/10).
+	public virtual void Awake()
+	{
+		GameObject dungeonObject = GameObject.Find("Dungeon");
+		setDM(dungeonObject.GetComponent(typeof(DungeonMaster)) as DungeonMaster, dungeonObject.GetComponent(typeof(Dungeon)) as Dungeon);
+		setPosition(new Vector2(Mathf.Round(transform.position.x / 10), Mathf.Round(-transform.position.z / 10)));
+		gDungeon.RegisterWall(this, gGridPos);
+	}
+
+   	public virtual void Start()
 	{
 		Component[] models;
 		if (!gDM)
@@ -62,7 +71,7 @@ public class WallInfo : ObjectInfo
 		}				
 	}
 
-	public override void SetFogVisibility(bool visible)
+	public virtual void SetFogVisibility(bool visible)
 	{
 		// Recorded as explored only when shown. Hiding never clears the saved state.
 		gInitiallyVisible = visible; // for trap door saving - we don't use this to restore. Have to check out ERF1 for why.
@@ -98,7 +107,7 @@ public class WallInfo : ObjectInfo
 		if (gInitiallyVisible) gDM.SaveFogVisibility(gGridPos); // save visibility.
 	}
 	
-	public override void SetTransparency()
+	public virtual void SetTransparency()
 	{
 	    // Fogged walls stay hidden and are never made see-through.
 	    if (!gInitiallyVisible && PlayerPrefsScript.bFogOfWar) return; // no fogged objects get toggled.
@@ -134,7 +143,7 @@ public class WallInfo : ObjectInfo
 	
 	
 	
-	public override void SetBlockingSight(object blockingSight)
+	public virtual void SetBlockingSight(object blockingSight)
 	{
 		// Accepts any value Convert.ToBoolean handles; a string other than "True" or "False"
 		// throws.
@@ -143,18 +152,18 @@ public class WallInfo : ObjectInfo
 	}
 	
 	
-	public override bool GetBlockingSight()
+	public virtual bool GetBlockingSight()
 	{
 		return gBlockingSight;
 	}
 	
 	
-	public override void SetHiddenWallIndex(int index)
+	public virtual void SetHiddenWallIndex(int index)
 	{
 	   hiddenWallIndex = index;
 	}
 	
-	public override int GetHiddenWallIndex()
+	public virtual int GetHiddenWallIndex()
 	{
 	   return hiddenWallIndex;
 	}

@@ -1,0 +1,92 @@
+// The start: does the part of the Unity host that the scripts need. It builds each scene from a plain-text file in
+// host/scenes (a level also from a map in host/maps), runs the stand-in engine's frame loop, reads the player's input
+// as lines on standard input and prints what the game shows (through Engine.Report).
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+static class Program
+{
+	static string root;
+
+	static int Main(string[] args)
+	{
+		root = Path.GetDirectoryName(Engine.ResourcesPath);
+		var scenes = Directory.GetFiles(Path.Combine(root, "host", "scenes"), "*.scene").Select(Path.GetFileNameWithoutExtension).OrderBy(n => n).ToArray();
+		Engine.SceneNames = scenes;
+		Engine.SceneLoader = n => { Engine.Report("scene", scenes[n]); Engine.LoadScene(Path.Combine(root, "host", "scenes", scenes[n] + ".scene")); };
+		Application.LoadLevel(0);
+		Engine.Step();
+		string line;
+		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#"))
+				continue;
+			Console.WriteLine("> " + line);
+			if (line == "quit")
+				break;
+			try { Command(line); }
+			catch (Exception e) { Engine.Report("host", e.Message); }
+		}
+		return 0;
+	}
+
+	// One input line: what the player does, then the frames it takes.
+	static void Command(string line)
+	{
+		var words = line.Split(' ', 2);
+		string rest = words.Length > 1 ? words[1].Trim() : "";
+		switch (words[0])
+		{
+			case "frames": Engine.Run(int.Parse(rest)); return;
+			case "wait": float until = Time.time + float.Parse(rest, CultureInfo.InvariantCulture); while (Time.time < until) Engine.Step(); return;
+			case "button": Input.SetButton(rest, true); Engine.Step(); Input.SetButton(rest, false); break;
+			case "key": var key = (KeyCode)Enum.Parse(typeof(KeyCode), rest); Input.SetKey(key, true); Engine.Step(); Input.SetKey(key, false); break;
+			case "axis": var a = rest.Split(' '); Input.SetAxis(a[0], float.Parse(a[1], CultureInfo.InvariantCulture)); break;
+			case "mouse": var m = rest.Split(' '); Input.SetMouse(new Vector3(float.Parse(m[0]), float.Parse(m[1]), 0), 0, m.Length > 2 && m[2] == "down"); break;
+			case "tap": Find(rest).GetComponent<AutoSpriteControlBase>().Tap(); break;
+			case "slide": var s = Split(rest); Find(s.Item1).GetComponent<UISlider>().Slide(float.Parse(s.Item2, CultureInfo.InvariantCulture)); break;
+			case "item": var i = Split(rest); Find(i.Item1).GetComponent<UIScrollList>().TapItem(int.Parse(i.Item2)); break;
+			case "send": Send(rest); break;
+			default: Engine.Report("host", "unknown command: " + line); return;
+		}
+		Engine.Step();
+	}
+
+	// "send <object path> <method> [argument]": a message that a button or another object sends to its target.
+	static void Send(string rest)
+	{
+		var parts = rest.Split(' ');
+		int at = Enumerable.Range(1, parts.Length - 1).First(k => Find(string.Join(" ", parts.Take(k)), false) != null && k < parts.Length);
+		var go = Find(string.Join(" ", parts.Take(at)));
+		string arg = parts.Length > at + 1 ? string.Join(" ", parts.Skip(at + 1)) : null;
+		if (arg == null)
+			go.SendMessage(parts[at]);
+		else if (int.TryParse(arg, out int n))
+			go.SendMessage(parts[at], n);
+		else if (bool.TryParse(arg, out bool b))
+			go.SendMessage(parts[at], b);
+		else
+			go.SendMessage(parts[at], arg);
+	}
+
+	static Tuple<string, string> Split(string rest)
+	{
+		int sp = rest.LastIndexOf(' ');
+		return Tuple.Create(rest.Substring(0, sp), rest.Substring(sp + 1));
+	}
+
+	// An object by its path from a scene root, active or not.
+	static GameObject Find(string path, bool must = true)
+	{
+		var segs = path.Split('/', 2);
+		var top = UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().FirstOrDefault(t => t.parent == null && t.name == segs[0]);
+		var found = top == null ? null : segs.Length > 1 ? top.Find(segs[1]) : top;
+		if (found == null && must)
+			throw new ArgumentException("no object " + path);
+		return found == null ? null : found.gameObject;
+	}
+}
