@@ -14,9 +14,12 @@ static class Program
 	static int Main(string[] args)
 	{
 		root = Path.GetDirectoryName(Engine.ResourcesPath);
-		var scenes = Directory.GetFiles(Path.Combine(root, "host", "scenes"), "*.scene").Select(Path.GetFileNameWithoutExtension).OrderBy(n => n).ToArray();
-		Engine.SceneNames = scenes;
-		Engine.SceneLoader = n => { Engine.Report("scene", scenes[n]); Engine.LoadScene(Path.Combine(root, "host", "scenes", scenes[n] + ".scene")); };
+		// host/scenes.txt: the build's scenes in order, "name: scene file [map file]"
+		var scenes = File.ReadAllLines(Path.Combine(root, "host", "scenes.txt")).Where(l => l.Contains(':') && !l.StartsWith("#")).ToArray();
+		Engine.SceneNames = scenes.Select(l => l.Split(':')[0].Trim()).ToArray();
+		Engine.SceneLoader = n => LoadScene(scenes[n]);
+		if (args.Length > 0)
+			mapOverride = args[0];
 		Application.LoadLevel(0);
 		Engine.Step();
 		string line;
@@ -32,6 +35,17 @@ static class Program
 			catch (Exception e) { Engine.Report("host", e.Message); }
 		}
 		return 0;
+	}
+
+	static string mapOverride;
+
+	static void LoadScene(string entry)
+	{
+		var files = entry.Substring(entry.IndexOf(':') + 1).Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+		Engine.Report("scene", entry.Split(':')[0].Trim());
+		Engine.LoadScene(Path.Combine(root, "host", "scenes", files[0]));
+		if (files.Length > 1)
+			LevelBuilder.Build(mapOverride ?? Path.Combine(root, "host", "maps", files[1]));
 	}
 
 	// One input line: what the player does, then the frames it takes.

@@ -313,7 +313,8 @@ public class iTween : MonoBehaviour
 				Vector3 heading = path[i] - path[i - 1];
 				if (args["orienttopath"] is bool && (bool)args["orienttopath"] && heading != Vector3.zero)
 					transform.rotation = Quaternion.LookRotation(heading);
-				return leg > 0f ? path[i - 1] + heading * (Math.Min(distance, leg) / leg) : path[i];
+				// past the last point (an overshooting ease) it goes on along the last leg
+				return leg > 0f ? path[i - 1] + heading * (distance / leg) : path[i];
 			}
 			distance -= leg;
 		}

@@ -1,28 +1,19 @@
 using System;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The engine stand-in keeps one world in static state, so tests that build objects run one at a time.
-[Collection("Engine")]
 public class DataClassesTests : IDisposable
 {
-	readonly string dataDir = Path.Combine(Path.GetTempPath(), "game-tests-data-" + Guid.NewGuid().ToString("N"));
-
 	public DataClassesTests()
 	{
-		Engine.Reset();
-		Engine.DataPath = dataDir;
+		TestWorld.Fresh();
 	}
 
+	// The save slot lives in memory across worlds, so the one the saver test used is dropped.
 	public void Dispose()
 	{
 		PreviewLabs.PlayerPrefs.Delete(1);
-		Engine.Reset();
-		Engine.DataPath = null;
-		if (Directory.Exists(dataDir))
-			Directory.Delete(dataDir, true);
 	}
 
 	// Objects are built inactive, as scene objects not yet started, so only the calls below run.
