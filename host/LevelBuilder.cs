@@ -1,7 +1,412 @@
-// Builds a level's floor, walls and pieces from a plain-text map (host/maps); the part of a level scene that varies.
+// Builds a level's "Dungeon" object from a plain-text map (host/maps): the part of a level scene that varies, laid out
+// as the game's level editor left it. The rest of the level (interface, PlayerPrefs, Inventory, music) is
+// host/scenes/Level.scene, loaded just before.
+// The map holds one character a tile (the legend is at the top of host/maps/level1.map); tile (row, column) stands at
+// world x = 10 column, z = -10 row, the spacing every script of the game reads positions with.
+// The whole Dungeon is made inactive, its fields set as a saved scene holds them, then switched on: Awake runs for the
+// Dungeon's own scripts first, so the tables a saved scene keeps (Dungeon.floorScripts, wall grid positions, entity
+// health) are filled here, as the editor had saved them.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
 public static class LevelBuilder
 {
-	public static void Build(string mapFile)
+	const float Tile = 10f;
+
+	// The party: map letter, name, portrait (the slot order of the hero bar), health, strength, defense, movement, weapon.
+	static readonly object[][] Heroes =
 	{
+		new object[] { 'A', "Aegon", 0, 30, 4, 2, 4, "Sword" },
+		new object[] { 'B', "Roy", 1, 24, 3, 1, 5, "Bow" },
+	};
+
+	// The level's items (the Inventory's loot table): id, name, type, value (a key's door, a potion's healing).
+	static readonly object[][] Items =
+	{
+		new object[] { 1, "Iron Key", ItemTypes.Key, 1 },
+		new object[] { 2, "Healing Potion", ItemTypes.Potion, 10 },
+	};
+
+	// Builds the level; returns the "Dungeon" object.
+	public static GameObject Build(string mapFile)
+	{
+		var rows = new List<string>();
+		var texts = new Dictionary<char, string>();
+		foreach (var raw in File.ReadAllLines(mapFile))
+		{
+			string line = raw.TrimEnd();
+			if (line.StartsWith("//") || line.Length == 0)
+				continue;
+			if (line.Length > 3 && line.Substring(1, 3) == " = ")
+				texts[line[0]] = line.Substring(4);
+			else
+				rows.Add(line);
+		}
+		int height = rows.Count, width = rows.Max(r => r.Length);
+		Func<int, int, char> at = (r, c) => c < rows[r].Length ? rows[r][c] : ' ';
+		var inventory = GameObject.Find("Inventory").GetComponent<DungeonInventory>();
+		inventory.gLootTable = Items.Select(i => Item((int)i[0], (string)i[1], (ItemTypes)i[2], (int)i[3])).ToArray();
+
+		// The Dungeon and its fixed parts (layers, camera, cursor, path markers).
+		var dungeon = new GameObject("Dungeon");
+		dungeon.SetActive(false);
+		var astar = dungeon.AddComponent<AstarPath>();
+		var dungeonScript = Add<Dungeon>(dungeon);
+		var dm = Add<DungeonMaster>(dungeon);
+		Add<DungeonGUI>(dungeon);
+		Add<EventSequenceController>(dungeon);
+		Add<DungeonBuilder>(dungeon).gSaveIndex = Application.loadedLevel;
+		Add<ESDungeonSaver>(dungeon);
+		var layer = new Dictionary<string, Transform>();
+		foreach (var name in new[] { "Floor", "Static", "Dynamic", "Walls", "Chests", "Traps", "Triggers", "Path", "TileCache", "Indicator", "AreaOfEffect" })
+			layer[name] = Make(name, dungeon.transform, Vector3.zero).transform;
+		var camera = Make("Camera", dungeon.transform, new Vector3(0, 40, -30), typeof(Camera), typeof(DungeonCamera));
+		camera.tag = "MainCamera";
+		var target = Make("CameraTarget", dungeon.transform, Vector3.zero);
+		Make("Cursor", dungeon.transform, Vector3.zero, typeof(MeshRenderer), typeof(CursorInfo));
+		var overhead = Make("Overhead Text", dungeon.transform, Vector3.zero, typeof(Camera), typeof(OverheadTextManager));
+		overhead.GetComponent<Camera>().orthographic = true;
+		overhead.GetComponent<OverheadTextManager>().textPrefab = Prefab("Overhead Text");
+		dm.gCamera = camera;
+		dm.PathTile = Enumerable.Repeat(Prefab("Path Tile"), 10).ToArray();
+		dm.chapterIntroMain = Application.loadedLevelName;
+		dm.chapterIntroMainID = -1;
+		dm.chapterIntroSubTextID = -1;
+		foreach (var f in typeof(GameSoundEffects).GetFields())
+			f.SetValue(dm.gameSoundEffects, Clip(f.Name));
+		dungeonScript.rewardObject = Prefab("Gold Reward");
+		dungeonScript.AllocateArrays(width, height);
+
+		// The A* grids (0 enemies, 1 heroes, 2 the blocked-path search, 3 flyers) cover the map; walls and the
+		// barrels are closed by the scan, as their colliders closed them in the editor's scan.
+		var closed = new HashSet<Vector2>();
+		var cells = new Dictionary<char, List<Transform>>();
+		for (int r = 0; r < height; r++)
+			for (int c = 0; c < width; c++)
+			{
+				char ch = at(r, c);
+				if (ch == ' ')
+					continue;
+				var pos = new Vector3(c * Tile, 0, -r * Tile);
+				string id = r + "_" + c;
+				if (ch == '#')
+				{
+					var wall = Make("Wall_" + id, layer["Walls"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(WallInfo));
+					wall.GetComponent<WallInfo>().gGridPos = new Vector2(c, r);
+					dungeonScript.wallScripts[r * width + c] = wall.GetComponent<WallInfo>();
+					dungeonScript.gWallData[r * width + c] = 1;
+					closed.Add(new Vector2(c, r));
+					continue;
+				}
+				var tile = Make("Tile_" + id, layer["Floor"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(TileInfo)).GetComponent<TileInfo>();
+				tile.gGridPos = new Vector2(c, r);
+				dungeonScript.floorScripts[r * width + c] = tile;
+				dungeonScript.gFloorData[r * width + c] = 1;
+				GameObject thing = Piece(ch, id, pos, layer, texts);
+				if (thing)
+				{
+					if (thing.GetComponent<DoorInfo>() || thing.GetComponent<ChestInfo>() || thing.GetComponent<InteractiveStaticInfo>())
+						tile.gObject = thing;
+					if (thing.GetComponent<DestructableInfo>())
+					{
+						tile.gDestructable = thing.GetComponent<DestructableInfo>();
+						closed.Add(new Vector2(c, r));
+					}
+					if (thing.GetComponent<DungeonReward>())
+					{
+						thing.transform.parent = tile.transform;
+						tile.gReward = thing.GetComponent<DungeonReward>();
+					}
+				}
+				if (!cells.ContainsKey(ch))
+					cells[ch] = new List<Transform>();
+				cells[ch].Add(tile.transform);
+			}
+		if (cells.ContainsKey('A'))
+			target.transform.position = cells['A'][0].position;
+		else if (cells.ContainsKey('B'))
+			target.transform.position = cells['B'][0].position;
+
+		// Links between pieces, as set in the editor: the lever works the switch's tile, the switch opens the
+		// secret doors, the teleporter sends to '<', the locked door takes key 1.
+		foreach (Transform t in layer["Static"])
+			if (t.GetComponent<LeverInfo>() && cells.ContainsKey('H'))
+				t.GetComponent<LeverInfo>().linkedTile = cells['H'][0].GetComponent<TileInfo>();
+		foreach (Transform t in layer["Triggers"])
+		{
+			var trigger = t.GetComponent<TriggerInfo>();
+			var e = trigger.gTriggerEvents[0];
+			if (e.eventType == TriggerTypes.SecretDoor)
+			{
+				e.eventObject = new[] { t.gameObject };
+				e.objectiveList = layer["Dynamic"].Cast<Transform>().Where(d => d.GetComponent<SecretDoorInfo>()).Select(d => d.gameObject).ToArray();
+			}
+			if (e.eventType == TriggerTypes.Teleport && cells.ContainsKey('<'))
+				e.teleportLocation = cells['<'][0];
+		}
+
+		var grids = new AstarClasses.Grid[4];
+		for (int g = 0; g < grids.Length; g++)
+			grids[g] = new AstarClasses.Grid
+			{
+				width = width,
+				depth = height,
+				nodeSize = Tile,
+				offset = new Vector3(0, 0, -(height - 1) * Tile),
+				walkableCheck = p => !closed.Contains(new Vector2(Mathf.Round(p.x / Tile), Mathf.Round(-p.z / Tile))),
+			};
+		astar.grids = grids;
+
+		dungeon.SetActive(true);
+		return dungeon;
+	}
+
+	// The piece a map character stands for, on the tile at pos; null for bare floor.
+	static GameObject Piece(char ch, string id, Vector3 pos, Dictionary<string, Transform> layer, Dictionary<char, string> texts)
+	{
+		string text;
+		texts.TryGetValue(ch, out text);
+		switch (ch)
+		{
+			case 'A':
+			case 'B':
+				return Hero(Heroes.First(h => (char)h[0] == ch), pos, layer["Dynamic"]);
+			case 'e':
+				return Enemy("Skeleton_" + id, pos, layer["Dynamic"]);
+			case 'D':
+			case 'L':
+				return Door((ch == 'L' ? "LockedDoor_" : "Door_") + id, pos, layer["Dynamic"], ch == 'L' ? 1 : 0);
+			case 'S':
+			{
+				var door = Make("SecretDoor_" + id, layer["Dynamic"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(AudioSource), typeof(SecretDoorInfo), typeof(ESSecretDoorSaver));
+				door.GetComponent<SecretDoorInfo>().objectName = "Cracked Wall";
+				return door;
+			}
+			case 'C':
+			{
+				var chest = Make("Chest_" + id, layer["Chests"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(Animation), typeof(AudioSource), typeof(ChestInfo), typeof(ESChestSaver));
+				chest.GetComponent<Animation>().AddClip(new AnimationClip(), "OpenE");
+				var info = chest.GetComponent<ChestInfo>();
+				info.objectName = "Chest";
+				info.goldAmount = 25;
+				info.lootInfo = new[] { Item(1, "Iron Key", ItemTypes.Key, 1), Item(2, "Healing Potion", ItemTypes.Potion, 10) };
+				return chest;
+			}
+			case 'P':
+			{
+				var lore = Make("Parchment_" + id, layer["Chests"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(InteractiveStaticInfo));
+				var info = lore.GetComponent<InteractiveStaticInfo>();
+				info.objectName = "Parchment";
+				info.gObjectType = InteractiveType.Lore;
+				info.loreString = (text ?? "").Split('|');
+				info.loreID = new[] { -1 };
+				return lore;
+			}
+			case 'O':
+			{
+				var barrel = Make("Barrel_" + id, layer["Dynamic"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(Animation), typeof(DestructableInfo), typeof(ESDestructableSaver));
+				barrel.GetComponent<Animation>().AddClip(new AnimationClip(), "Break");
+				barrel.GetComponent<DestructableInfo>().objectName = "Barrel";
+				return barrel;
+			}
+			case 'T':
+			{
+				var trap = Make("Trap_" + id, layer["Traps"], pos, typeof(BoxCollider), typeof(TrapInfo), typeof(ESTrapSaver));
+				var info = trap.GetComponent<TrapInfo>();
+				info.objectName = "Dart Trap";
+				info.gTrapObject = Prefab("Trap Dart");
+				info.overwriteTrapAttack.attackName = "Dart";
+				info.overwriteTrapAttack.damageMin = 3;
+				info.overwriteTrapAttack.damageMax = 5;
+				return trap;
+			}
+			case 'V':
+			{
+				var lever = Make("Lever_" + id, layer["Static"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(LeverInfo));
+				return lever;
+			}
+			case 'G':
+				return Trigger("Trigger_" + id, pos, layer["Triggers"], TriggerTypes.Notification, text);
+			case 'H':
+				return Trigger("Switch_" + id, pos, layer["Triggers"], TriggerTypes.SecretDoor, text);
+			case '>':
+			{
+				var trigger = Trigger("Teleport_" + id, pos, layer["Triggers"], TriggerTypes.Teleport, text);
+				Make("Teleporter", trigger.transform, pos, typeof(Animation), typeof(TeleporterInfo));
+				return trigger;
+			}
+			case 'X':
+				return Trigger("Exit_" + id, pos, layer["Triggers"], TriggerTypes.EndOfLevel, text);
+			case '$':
+			{
+				var gold = Make("Gold_" + id, layer["Floor"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(AudioSource), typeof(DungeonReward));
+				gold.GetComponent<AudioSource>().clip = Clip("Gold Pickup");
+				gold.GetComponent<DungeonReward>().gRewardAmount = 10;
+				return gold;
+			}
+			case '*':
+			{
+				var trophy = Make("Trophy_" + id, layer["Static"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(AudioSource), typeof(TrophyInfo));
+				trophy.GetComponent<AudioSource>().clip = Clip("Trophy Pickup");
+				trophy.GetComponent<TrophyInfo>().trophyName = "Golden Goblet";
+				return trophy;
+			}
+		}
+		return null;
+	}
+
+	static GameObject Hero(object[] h, Vector3 pos, Transform parent)
+	{
+		var hero = Entity((string)h[1], pos, parent, false, (int)h[2], (int)h[3], (int)h[4], (int)h[5], (int)h[6], (string)h[7]);
+		Add<PlayerInfo>(hero);
+		Add<ESPlayerSaver>(hero);
+		return hero;
+	}
+
+	static GameObject Enemy(string name, Vector3 pos, Transform parent)
+	{
+		var enemy = Entity(name, pos, parent, true, 4, 12, 3, 1, 3, "Claw");
+		enemy.transform.rotation = Quaternion.Euler(0, 180, 0);
+		enemy.GetComponent<EntityInfo>().XPValue = 20;
+		Add<EnemyBehavior>(enemy).gSightRange = 3;
+		Add<ESEnemySaver>(enemy);
+		return enemy;
+	}
+
+	// An entity as its prefab holds it: model, animations, sounds, a "Collider" child, a Seeker for its paths.
+	static GameObject Entity(string name, Vector3 pos, Transform parent, bool enemy, int portrait, int health, int strength, int defense, int movement, string weapon)
+	{
+		var go = Make(name, parent, pos, typeof(SkinnedMeshRenderer), typeof(Animation), typeof(AudioSource), typeof(Seeker));
+		foreach (var clip in new[] { "Idle01", "Idle02", "Walk", "Attack01", "Hit", "Die" })
+			go.GetComponent<Animation>().AddClip(new AnimationClip(), clip);
+		Make("Collider", go.transform, pos, typeof(BoxCollider), typeof(EntityColliderInfo));
+		var info = Add<EntityInfo>(go);
+		info.IsEnemy = enemy;
+		info.stats.entityName = name.Split('_')[0];
+		info.stats.entityNameID = -1;
+		info.stats.portraitIndex = portrait;
+		info.stats.healthMax = health;
+		info.stats.strength = strength;
+		info.stats.defense = defense;
+		info.stats.movement = movement;
+		info.curHealth = health;
+		var attack = new attackStats
+		{
+			attackName = weapon,
+			attackNameID = -1,
+			attackDescriptionID = -1,
+			attackTypeDescriptionID = -1,
+			enabled = true,
+			attackRangeMin = 1,
+			attackRangeMax = weapon == "Bow" ? 4 : 1,
+			attackAccuracy = 90,
+			damageMin = strength,
+			damageMax = strength * 2,
+			attackShape = AttackShapes.Single,
+			attackColor = Color.white,
+		};
+		Fill(attack);
+		info.attacks = new[] { attack };
+		info.sounds.attackSound = new[] { Clip(weapon) };
+		return go;
+	}
+
+	static GameObject Door(string name, Vector3 pos, Transform parent, int keyID)
+	{
+		var door = Make(name, parent, pos, typeof(BoxCollider), typeof(AudioSource), typeof(DoorInfo), typeof(ESDoorSaver));
+		var leaf = Make("Door", door.transform, pos, typeof(MeshRenderer), typeof(Animation));
+		leaf.GetComponent<Animation>().AddClip(new AnimationClip(), "Open");
+		leaf.GetComponent<Animation>().AddClip(new AnimationClip(), "Close");
+		var info = door.GetComponent<DoorInfo>();
+		info.objectName = keyID != 0 ? "Locked Door" : "Door";
+		info.keyID = keyID;
+		info.doorSound = Clip("Door");
+		return door;
+	}
+
+	static GameObject Trigger(string name, Vector3 pos, Transform parent, TriggerTypes type, string text)
+	{
+		var trigger = Make(name, parent, pos, typeof(BoxCollider), typeof(Animation), typeof(TriggerInfo), typeof(ESIsActiveSaver));
+		trigger.GetComponent<BoxCollider>().isTrigger = true;
+		var e = new TriggerEvent { eventType = type, notificationText = text ?? "" };
+		trigger.GetComponent<TriggerInfo>().gTriggerEvents = new[] { e };
+		return trigger;
+	}
+
+	static DungeonItem Item(int id, string name, ItemTypes type, int value)
+	{
+		var item = new DungeonItem
+		{
+			itemID = id,
+			itemName = name,
+			itemType = type,
+			itemValue = value,
+			itemCount = 1,
+			itemIconContainer = Prefab("Loot Icon").GetComponent<UIListItemContainer>(),
+		};
+		Fill(item);
+		return item;
+	}
+
+	// A prefab of Resources/, its serialized fields filled as Unity's loader leaves them (see Fill).
+	static GameObject Prefab(string name)
+	{
+		var prefab = (GameObject)Resources.Load(name);
+		foreach (var c in prefab.GetComponentsInChildren(typeof(Component), true))
+			Fill(c);
+		return prefab;
+	}
+
+	static AudioClip Clip(string name)
+	{
+		return (AudioClip)Resources.Load(name, typeof(AudioClip));
+	}
+
+	// A new object under parent at pos with the given components, as a scene saved it.
+	static GameObject Make(string name, Transform parent, Vector3 pos, params Type[] components)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent;
+		go.transform.position = pos;
+		foreach (var type in components)
+			Fill(go.AddComponent(type));
+		return go;
+	}
+
+	static T Add<T>(GameObject go) where T : Component
+	{
+		var c = go.AddComponent<T>();
+		Fill(c);
+		return c;
+	}
+
+	// Unity's loader leaves no serialized field empty: a missing array is empty, a missing [Serializable] class is
+	// made with its constructor, a missing string is "". A component made in code gets the same here.
+	static void Fill(object o)
+	{
+		if (o is Component && !(o is MonoBehaviour))
+			return;
+		for (var t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+			foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(o) != null)
+					continue;
+				var type = f.FieldType;
+				if (type == typeof(string))
+					f.SetValue(o, "");
+				else if (type.IsArray && type.GetArrayRank() == 1)
+					f.SetValue(o, Array.CreateInstance(type.GetElementType(), 0));
+				else if (type.IsClass && type.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.Namespace == null
+					&& type.GetConstructor(Type.EmptyTypes) != null)
+				{
+					var value = Activator.CreateInstance(type);
+					Fill(value);
+					f.SetValue(o, value);
+				}
+			}
 	}
 }

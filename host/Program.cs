@@ -7,19 +7,27 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
 	static string root;
 
-	static int Main(string[] args)
+	// What the project's settings give the player: the scene list (host/scenes.txt: "name: scene file [map file]")
+	// and the script execution order (the floor and walls register before the dungeon reads them).
+	public static void Setup(string map = null)
 	{
 		root = Path.GetDirectoryName(Engine.ResourcesPath);
-		// host/scenes.txt: the build's scenes in order, "name: scene file [map file]"
 		var scenes = File.ReadAllLines(Path.Combine(root, "host", "scenes.txt")).Where(l => l.Contains(':') && !l.StartsWith("#")).ToArray();
 		Engine.SceneNames = scenes.Select(l => l.Split(':')[0].Trim()).ToArray();
 		Engine.SceneLoader = n => LoadScene(scenes[n]);
-		if (args.Length > 0)
-			mapOverride = args[0];
+		Engine.ExecutionOrder["TileInfo"] = -10;
+		Engine.ExecutionOrder["BQTileInfo"] = -10;
+		Engine.ExecutionOrder["WallInfo"] = -10;
+		mapOverride = map;
+	}
+
+	static int Main(string[] args)
+	{
+		Setup(args.Length > 0 ? args[0] : null);
 		Application.LoadLevel(0);
 		Engine.Step();
 		string line;

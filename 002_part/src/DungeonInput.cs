@@ -463,7 +463,7 @@ public class DungeonInput : MonoBehaviour
 			PlayerPrefsScript.difficulty = dBtn.StateNum;
 			PlayerPrefs.SetInt("iDifficulty", dBtn.StateNum);
 			// Changing difficulty from options clears the normal gold drop flag.
-			gDM.bNormalGoldDrop = false;
+			if(gDM) gDM.bNormalGoldDrop = false;
 		}
 	}
 	
@@ -1091,13 +1091,13 @@ public class DungeonInput : MonoBehaviour
 			
 			if(temp == 1)
 			{
-				gDM.GodMode(true);
+				if(gDM) gDM.GodMode(true);
 				PlayerPrefsScript.bGodMode = true;
 				PlayerPrefsScript.SetBool("bGodMode", true);
 			}
 			else
 			{
-				gDM.GodMode(false);
+				if(gDM) gDM.GodMode(false);
 				PlayerPrefsScript.bGodMode = false;
 				PlayerPrefsScript.SetBool("bGodMode", false);
 			}

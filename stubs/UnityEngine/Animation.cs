@@ -8,8 +8,22 @@ namespace UnityEngine
 {
 	public sealed class AnimationClip : Object
 	{
+		internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+
 		public float length { get; set; } = 1f;
 		public WrapMode wrapMode { get; set; }
+
+		// a clip's events call a function of the animated object's scripts when the clip passes their time
+		public void AddEvent(AnimationEvent evt)
+		{
+			events.Add(evt);
+		}
+	}
+
+	public sealed class AnimationEvent
+	{
+		public string functionName { get; set; }
+		public float time { get; set; }
 	}
 
 	public class TrackedReference
@@ -204,7 +218,11 @@ namespace UnityEngine
 			{
 				if (!s.playing)
 					continue;
+				float before = s.time;
 				s.time += dt * s.speed;
+				foreach (var e in s.clip.events.ToArray())
+					if (e.time >= before && e.time < s.time)
+						gameObject.SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver);
 				if (!s.Loops && (s.speed >= 0 ? s.time >= s.length : s.time <= 0))
 				{
 					s.playing = false;

@@ -15,6 +15,14 @@ namespace UnityEngine
 		public static bool QuitRequested;
 		public static bool Quiet;
 		public static event Action<string, string> Reported;
+		// Script execution order (Unity's project setting): scripts with a lower number wake, start and update first.
+		public static readonly Dictionary<string, int> ExecutionOrder = new Dictionary<string, int>();
+
+		internal static int Order(Component c)
+		{
+			int n;
+			return ExecutionOrder.TryGetValue(c.GetType().Name, out n) ? n : 0;
+		}
 
 		// the world
 		internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -85,6 +93,8 @@ namespace UnityEngine
 		{
 			Time.Advance();
 			var snapshot = components.ToArray();
+			if (ExecutionOrder.Count > 0)
+				snapshot = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OrderBy(snapshot, Order));
 			foreach (var c in snapshot)
 			{
 				var b = c as MonoBehaviour;

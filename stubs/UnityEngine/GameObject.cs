@@ -91,6 +91,7 @@ namespace UnityEngine
 				if (req.m_Type0 != null && GetComponent(req.m_Type0) == null)
 					AddComponent(req.m_Type0);
 			var c = (Component)Activator.CreateInstance(componentType, true);
+			Serialization.FillDefaults(c, 0);
 			Attach(c);
 			if (live)
 				Engine.Activate(c);

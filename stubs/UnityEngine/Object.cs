@@ -211,10 +211,12 @@ namespace UnityEngine
 			var all = new List<GameObject>();
 			foreach (var r in copies)
 				Engine.Collect(r, all);
+			var waking = new List<Component>();
 			foreach (var go in all)
 				if (go.live)
-					foreach (var c in go.components.ToArray())
-						Engine.Activate(c);
+					waking.AddRange(go.components);
+			foreach (var c in System.Linq.Enumerable.OrderBy(waking, Engine.Order))
+				Engine.Activate(c);
 			return copies;
 		}
 
