@@ -126,6 +126,21 @@ public static class LevelBuilder
 					cells[ch] = new List<Transform>();
 				cells[ch].Add(tile.transform);
 			}
+		// The room the party starts in is marked initially visible (ObjectInfo.gInitiallyVisible), as the level
+		// designer marks it; fog of war hides the rest until a hero sees it.
+		var seen = new HashSet<Vector2>();
+		var open = new Queue<Vector2>(cells.Where(kv => kv.Key == 'A' || kv.Key == 'B').SelectMany(kv => kv.Value)
+			.Select(t => new Vector2(Mathf.Round(t.position.x / Tile), Mathf.Round(-t.position.z / Tile))));
+		while (open.Count > 0)
+		{
+			var p = open.Dequeue();
+			char ch = at((int)p.y, (int)p.x);
+			if (!seen.Add(p) || "#DLS ".IndexOf(ch) >= 0)
+				continue;
+			dungeonScript.floorScripts[(int)p.y * width + (int)p.x].gInitiallyVisible = true;
+			foreach (var d in new[] { new Vector2(1, 0), new Vector2(-1, 0), new Vector2(0, 1), new Vector2(0, -1) })
+				open.Enqueue(p + d);
+		}
 		if (cells.ContainsKey('A'))
 			target.transform.position = cells['A'][0].position;
 		else if (cells.ContainsKey('B'))

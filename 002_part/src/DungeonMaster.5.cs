@@ -601,26 +601,6 @@ public partial class DungeonMaster : MonoBehaviour
 		StartCoroutine(EndTurn());
 	}
 	
-	public virtual System.Collections.IEnumerator EndTurn()
-	{
-
-		int i;
-		
-		for (i = 0;i < this.gPlayerList.length;++i)
-		{
-			Transform playerTrans = (Transform)this.gPlayerList[i];
-			EntityInfo gPlayerInfo = (EntityInfo)playerTrans.GetComponent("EntityInfo");
-			if (gPlayerInfo.HasStatusEffect())
-			{
-				// Both coroutines start without waiting, so each player's status effects run side
-				// by side. EndTurn itself finishes in the same frame.
-				StartCoroutine(setEntity(playerTrans,true));
-				StartCoroutine(this.FinalizeStatusAttack(gPlayerInfo));
-			}
-		}
-		yield break;
-	}
-	
 	/// <summary>
 	/// Updates the player status effects.
 	/// </summary>

@@ -557,7 +557,7 @@ public virtual void LoadFromDisabledList(SaveMessage saveMessage){//this is run 
 		yield return null;
 	}
 	
-	private IEnumerator EnemyTurn(){
+	public virtual IEnumerator EndTurn(){
 		
 		// A player turn with free movement does not hand the turn over.
 		if(bPlayerTurn && bFreeMove)
