@@ -17,11 +17,12 @@ public static class LevelBuilder
 {
 	const float Tile = 10f;
 
-	// The party: map letter, name, portrait (the slot order of the hero bar), health, strength, defense, movement, weapon.
+	// The party: map letter, name, portrait (the slot order of the hero bar), health, strength, defense, movement, and
+	// abilities "name range" (in free move the hero in slot 2, portrait 1, takes up ability 1).
 	static readonly object[][] Heroes =
 	{
-		new object[] { 'A', "Aegon", 0, 30, 4, 2, 4, "Sword" },
-		new object[] { 'B', "Roy", 1, 24, 3, 1, 5, "Bow" },
+		new object[] { 'A', "Aegon", 0, 30, 4, 2, 4, new[] { "Sword 1", "Lunge 1" } },
+		new object[] { 'B', "Roy", 1, 24, 3, 1, 5, new[] { "Dagger 1", "Bow 4" } },
 	};
 
 	// The level's items (the Inventory's loot table): id, name, type, value (a key's door, a potion's healing).
@@ -54,6 +55,7 @@ public static class LevelBuilder
 		// The Dungeon and its fixed parts (layers, camera, cursor, path markers).
 		var dungeon = new GameObject("Dungeon");
 		dungeon.SetActive(false);
+		dungeon.AddComponent<AudioSource>();
 		var astar = dungeon.AddComponent<AstarPath>();
 		var dungeonScript = Add<Dungeon>(dungeon);
 		var dm = Add<DungeonMaster>(dungeon);
@@ -135,9 +137,11 @@ public static class LevelBuilder
 		{
 			var p = open.Dequeue();
 			char ch = at((int)p.y, (int)p.x);
-			if (!seen.Add(p) || "#DLS ".IndexOf(ch) >= 0)
+			if (!seen.Add(p) || ch == '#' || ch == ' ')
 				continue;
 			dungeonScript.floorScripts[(int)p.y * width + (int)p.x].gInitiallyVisible = true;
+			if ("DLS".IndexOf(ch) >= 0)
+				continue;
 			foreach (var d in new[] { new Vector2(1, 0), new Vector2(-1, 0), new Vector2(0, 1), new Vector2(0, -1) })
 				open.Enqueue(p + d);
 		}
@@ -276,7 +280,7 @@ public static class LevelBuilder
 
 	static GameObject Hero(object[] h, Vector3 pos, Transform parent)
 	{
-		var hero = Entity((string)h[1], pos, parent, false, (int)h[2], (int)h[3], (int)h[4], (int)h[5], (int)h[6], (string)h[7]);
+		var hero = Entity((string)h[1], pos, parent, false, (int)h[2], (int)h[3], (int)h[4], (int)h[5], (int)h[6], (string[])h[7]);
 		Add<PlayerInfo>(hero);
 		Add<ESPlayerSaver>(hero);
 		return hero;
@@ -284,7 +288,7 @@ public static class LevelBuilder
 
 	static GameObject Enemy(string name, Vector3 pos, Transform parent)
 	{
-		var enemy = Entity(name, pos, parent, true, 4, 12, 3, 1, 3, "Claw");
+		var enemy = Entity(name, pos, parent, true, 4, 12, 3, 1, 3, new[] { "Claw 1" });
 		enemy.transform.rotation = Quaternion.Euler(0, 180, 0);
 		enemy.GetComponent<EntityInfo>().XPValue = 20;
 		Add<EnemyBehavior>(enemy).gSightRange = 3;
@@ -293,7 +297,7 @@ public static class LevelBuilder
 	}
 
 	// An entity as its prefab holds it: model, animations, sounds, a "Collider" child, a Seeker for its paths.
-	static GameObject Entity(string name, Vector3 pos, Transform parent, bool enemy, int portrait, int health, int strength, int defense, int movement, string weapon)
+	static GameObject Entity(string name, Vector3 pos, Transform parent, bool enemy, int portrait, int health, int strength, int defense, int movement, string[] abilities)
 	{
 		var go = Make(name, parent, pos, typeof(SkinnedMeshRenderer), typeof(Animation), typeof(AudioSource), typeof(Seeker));
 		foreach (var clip in new[] { "Idle01", "Idle02", "Walk", "Attack01", "Hit", "Die" })
@@ -309,15 +313,22 @@ public static class LevelBuilder
 		info.stats.defense = defense;
 		info.stats.movement = movement;
 		info.curHealth = health;
+		info.attacks = abilities.Select(a => Attack(a.Split(' ')[0], int.Parse(a.Split(' ')[1]), strength)).ToArray();
+		info.sounds.attackSound = info.attacks.Select(a => Clip(a.attackName)).ToArray();
+		return go;
+	}
+
+	static attackStats Attack(string name, int range, int strength)
+	{
 		var attack = new attackStats
 		{
-			attackName = weapon,
+			attackName = name,
 			attackNameID = -1,
 			attackDescriptionID = -1,
 			attackTypeDescriptionID = -1,
 			enabled = true,
 			attackRangeMin = 1,
-			attackRangeMax = weapon == "Bow" ? 4 : 1,
+			attackRangeMax = range,
 			attackAccuracy = 90,
 			damageMin = strength,
 			damageMax = strength * 2,
@@ -325,9 +336,7 @@ public static class LevelBuilder
 			attackColor = Color.white,
 		};
 		Fill(attack);
-		info.attacks = new[] { attack };
-		info.sounds.attackSound = new[] { Clip(weapon) };
-		return go;
+		return attack;
 	}
 
 	static GameObject Door(string name, Vector3 pos, Transform parent, int keyID)

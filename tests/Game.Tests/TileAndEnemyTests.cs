@@ -30,6 +30,7 @@ public class TileAndEnemyTests
 		public override void setTargetEnabled(bool enable) { }
 		public override void SetMainHUD(bool onOff, bool pauseOn, bool combatOnOff) { }
 		public override void ShowAutoSaveGame(bool bShow) { }
+		public override System.Collections.IEnumerator YourTurn() { yield break; }
 		public override void AddMessage(Message message)
 		{
 			string text = "";
@@ -206,9 +207,9 @@ public class TileAndEnemyTests
 		Assert.Same(goblin.transform, level.tiles[1, 1].getEntity());
 		Assert.Null(level.tiles[1, 4].getEntity());
 		Assert.True(hero.getHealth() < 20);
-		Assert.True(goblin.bHasAttacked);
-		// The goblin's turn is over: the next enemy has had its turn.
-		Assert.Same(sleeper.transform, level.dm.GetEntity());
+		// The enemies' turn is over (the sleeper has had its turn too): the heroes' turn is back, the hero selected.
+		Assert.True(level.dm.bPlayerTurn);
+		Assert.Same(hero.transform, level.dm.GetEntity());
 		Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
 	}
 
