@@ -22,7 +22,7 @@ public static class LevelBuilder
 	static readonly object[][] Heroes =
 	{
 		new object[] { 'A', "Aegon", 0, 30, 4, 2, 4, new[] { "Sword 1", "Lunge 1" } },
-		new object[] { 'B', "Roy", 1, 24, 3, 1, 5, new[] { "Dagger 1", "Bow 4" } },
+		new object[] { 'B', "Roy", 1, 24, 3, 1, 5, new[] { "Bow 4", "Disarm 1" } },
 	};
 
 	// The level's items (the Inventory's loot table): id, name, type, value (a key's door, a potion's healing).
@@ -336,6 +336,12 @@ public static class LevelBuilder
 			attackColor = Color.white,
 		};
 		Fill(attack);
+		if (name == "Disarm")
+		{
+			attack.damageMin = attack.damageMax = 0;
+			attack.statusEffect.statusType = statusEffects.DISARM;
+			attack.statusEffect.hitChance = 100;
+		}
 		return attack;
 	}
 

@@ -51,9 +51,10 @@ public static class Program
 	{
 		var files = entry.Substring(entry.IndexOf(':') + 1).Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		Engine.Report("scene", entry.Split(':')[0].Trim());
-		Engine.LoadScene(Path.Combine(root, "host", "scenes", files[0]));
-		if (files.Length > 1)
-			LevelBuilder.Build(mapOverride ?? Path.Combine(root, "host", "maps", files[1]));
+		Engine.LoadScene(files.Where(f => f.EndsWith(".scene")).Select(f => Path.Combine(root, "host", "scenes", f)).ToArray());
+		var map = files.FirstOrDefault(f => f.EndsWith(".map"));
+		if (map != null)
+			LevelBuilder.Build(mapOverride ?? Path.Combine(root, "host", "maps", map));
 	}
 
 	// One input line: what the player does, then the frames it takes.

@@ -162,10 +162,14 @@ namespace UnityEngine
 							SendEngineMessage(c, "OnLevelWasLoaded", level);
 		}
 
-		// Loads a scene file (the prefab format of Resources/, any number of roots) into the world; the host's scene builder.
-		public static List<GameObject> LoadScene(string file)
+		// Loads a scene (files in the prefab format of Resources/, any number of roots, read as one) into the world;
+		// the host's scene builder.
+		public static List<GameObject> LoadScene(params string[] files)
 		{
-			return Cloner.CloneScene(Resources.Build(file, File.ReadAllLines(file)));
+			var lines = new List<string>();
+			foreach (var f in files)
+				lines.AddRange(File.ReadAllLines(f));
+			return Cloner.CloneScene(Resources.Build(string.Join(" + ", files), lines.ToArray()));
 		}
 
 		public static void Reset()

@@ -44,6 +44,8 @@ public class CombatTests
 	static Level Build(int width, int height)
 	{
 		TestWorld.Fresh();
+		// The project's settings: the scene list and the script execution order (tiles register first).
+		Program.Setup();
 		PlayerPrefsScript.bFogOfWar = false;
 		exceptions.Clear();
 		log.Clear();
@@ -171,6 +173,10 @@ public class CombatTests
 		Engine.Run(100);
 		foreach (CachedPath c in hero.gTargetCache) log.Add("target cache " + c.pathTransform + " valid " + c.pathValid + " blocked " + c.pathBlocked + " out " + c.pathOutOfRange);
 		log.Add("attacked " + hero.bHasAttacked + " turn " + level.dm.bPlayerTurn + " free " + level.dm.bFreeMove + " entity " + level.dm.GetEntity() + " enabled " + hero.attacks[0].enabled);
+		log.Add("interact " + level.dm.TestTileForInteract(level.tiles[1, 2].transform) + " sel " + level.dungeon.positionSelectable(level.tiles[1, 2].transform, false) + " obj " + level.tiles[1, 2].GetTileObject() + " vis " + goblin.GetComponent<EnemyBehavior>().bEnemyVisible);
+		level.dm.CreateMoveTileCache();
+		Engine.Run(10);
+		foreach (CachedPath c in hero.gTargetCache) log.Add("target cache " + c.pathTransform + " valid " + c.pathValid + " blocked " + c.pathBlocked + " out " + c.pathOutOfRange);
 		log.Add("---- tap goblin");
 		goblin.OnObjectSelected(true);
 		Engine.Run(30);
