@@ -5,6 +5,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 
 public static class Program
@@ -15,6 +16,7 @@ public static class Program
 	// and the script execution order (the floor and walls register before the dungeon reads them).
 	public static void Setup(string map = null)
 	{
+		typeof(Dungeon).Assembly.GetTypes();	// the game's scripts are loaded before a scene names them
 		root = Path.GetDirectoryName(Engine.ResourcesPath);
 		var scenes = File.ReadAllLines(Path.Combine(root, "host", "scenes.txt")).Where(l => l.Contains(':') && !l.StartsWith("#")).ToArray();
 		Engine.SceneNames = scenes.Select(l => l.Split(':')[0].Trim()).ToArray();
@@ -74,6 +76,7 @@ public static class Program
 			case "slide": var s = Split(rest); Find(s.Item1).GetComponent<UISlider>().Slide(float.Parse(s.Item2, CultureInfo.InvariantCulture)); break;
 			case "item": var i = Split(rest); Find(i.Item1).GetComponent<UIScrollList>().TapItem(int.Parse(i.Item2)); break;
 			case "send": Send(rest); break;
+			case "show": Show(rest); return;
 			default: Engine.Report("host", "unknown command: " + line); return;
 		}
 		Engine.Step();
@@ -94,6 +97,17 @@ public static class Program
 			go.SendMessage(parts[at], b);
 		else
 			go.SendMessage(parts[at], arg);
+	}
+
+	// "show <object path> <Component>.<member>": prints a value the screen shows (a list's scroll position, a bar's value).
+	static void Show(string rest)
+	{
+		var s = Split(rest);
+		var cm = s.Item2.Split('.', 2);
+		var c = Find(s.Item1).GetComponent(cm[0]);
+		var p = c.GetType().GetProperty(cm[1]);
+		object v = p != null ? p.GetValue(c) : c.GetType().GetField(cm[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(c);
+		Engine.Report("show", rest + " = " + Convert.ToString(v, CultureInfo.InvariantCulture));
 	}
 
 	static Tuple<string, string> Split(string rest)

@@ -56,6 +56,7 @@ public class CombatTests
 		GameObject combat = Make("CombatOnOff", null, typeof(CombatOnOffScript), typeof(SpriteText), typeof(AudioSource));
 		Make("CombatSubText", combat.transform, typeof(SpriteText));
 		Make("BG Music", null, typeof(AudioSource));
+		Make("Point light", null, typeof(Light));
 		DungeonInventory inventory = Make("Inventory", null, typeof(DungeonInventory)).GetComponent<DungeonInventory>();
 		// The party's gear, equipped by id (PlayerInfo.Start): a sword and a tunic with no effects.
 		inventory.gLootTable = new[]
@@ -81,6 +82,7 @@ public class CombatTests
 		root.AddComponent<DungeonBuilder>();
 		Dungeon dungeon = root.AddComponent<Dungeon>();
 		dungeon.levelMusic = new AudioClip[0];
+		dungeon.rewardObject = (GameObject)Resources.Load("Gold Reward");
 		dungeon.LoadData = false;
 		dungeon.AllocateArrays(width, height);
 		DungeonMaster dm = root.AddComponent<DungeonMaster>();
@@ -132,6 +134,7 @@ public class CombatTests
 		go.AddComponent<Seeker>();
 		EntityInfo info = go.AddComponent<EntityInfo>();
 		info.IsEnemy = enemy;
+		info.XPValue = 20;
 		info.stats = new entityStats { entityName = name, healthMax = health, movement = 3 };
 		info.attacks = new[] { new attackStats { attackName = "Hit", attackNameID = -1, enabled = true, attackRangeMin = 1, attackRangeMax = 1, attackAccuracy = 100, damageMin = damage, damageMax = damage, attackShape = AttackShapes.Single, attackAnim = attackClip } };
 		info.sounds = new SoundEffects { attackSound = new AudioClip[1] };
@@ -164,27 +167,37 @@ public class CombatTests
 		return string.Join("\n", log);
 	}
 
+	static void Step(string what, int frames)
+	{
+		log.Add("---- " + what);
+		Engine.Run(frames);
+	}
+
 	[Fact]
 	public void Scratch()
 	{
 		Level level = Build(5, 3);
 		EntityInfo hero = Spawn(level, "Hero", 1, 1, false, 30, 6);
-		EntityInfo goblin = Spawn(level, "Goblin", 1, 2, true, 12, 3);
-		Engine.Run(100);
-		foreach (CachedPath c in hero.gTargetCache) log.Add("target cache " + c.pathTransform + " valid " + c.pathValid + " blocked " + c.pathBlocked + " out " + c.pathOutOfRange);
-		log.Add("attacked " + hero.bHasAttacked + " turn " + level.dm.bPlayerTurn + " free " + level.dm.bFreeMove + " entity " + level.dm.GetEntity() + " enabled " + hero.attacks[0].enabled);
-		log.Add("interact " + level.dm.TestTileForInteract(level.tiles[1, 2].transform) + " sel " + level.dungeon.positionSelectable(level.tiles[1, 2].transform, false) + " obj " + level.tiles[1, 2].GetTileObject() + " vis " + goblin.GetComponent<EnemyBehavior>().bEnemyVisible);
-		level.dm.CreateMoveTileCache();
-		Engine.Run(10);
-		foreach (CachedPath c in hero.gTargetCache) log.Add("target cache " + c.pathTransform + " valid " + c.pathValid + " blocked " + c.pathBlocked + " out " + c.pathOutOfRange);
-		log.Add("---- tap goblin");
+		EntityInfo goblin = Spawn(level, "Goblin", 1, 3, true, 12, 3);
+		Step("start", 100);
 		goblin.OnObjectSelected(true);
-		Engine.Run(30);
-		log.Add("---- confirm");
+		Step("tapped goblin", 30);
 		Tap(level, "HUD/Control Bar/Attack/Attack_Button");
-		Engine.Run(200);
-		foreach (CachedPath c in hero.gTargetCache) log.Add("target cache " + c.pathTransform + " valid " + c.pathValid + " blocked " + c.pathBlocked + " out " + c.pathOutOfRange);
-		log.Add("---- goblin health " + goblin.getHealth() + " hero " + hero.getHealth());
+		Step("attack", 200);
+		Tap(level, "HUD/EndButton_Bg/EndButton");
+		Step("end turn", 400);
+		log.Add("goblin health " + goblin.getHealth() + " hero " + hero.getHealth() + " turn " + level.dm.bPlayerTurn + " entity " + level.dm.GetEntity() + " paused " + level.dm.gPauseGame);
+		Tap(level, "Game Panel Manager/YourTurn Panel/Back Button");
+		Step("your turn closed", 30);
+		goblin.OnObjectSelected(true);
+		Step("tapped goblin", 30);
+		Tap(level, "HUD/Control Bar/Attack/Attack_Button");
+		Step("attack", 400);
+		PlayerInfo player = hero.GetComponent<PlayerInfo>();
+		log.Add("goblin health " + goblin.getHealth() + " active " + goblin.gameObject.activeSelf + " hero " + hero.getHealth() + " xp " + player.gCurrentXP + " level " + player.gCurrentLevel + " dead " + string.Join(",", level.dm.sDeadList.ToBuiltin(typeof(object)) as object[]));
+		Tap(level, "Game Panel Manager/Notification Panel/Back Button");
+		Step("notice closed", 400);
+		log.Add("hero " + hero.getHealth() + "/" + hero.getHealthMax() + " xp " + player.gCurrentXP + " level " + player.gCurrentLevel + " paused " + level.dm.gPauseGame + " gold " + level.gui.gInventory.gGoldAmount);
 		Assert.True(false, Dump());
 	}
 }

@@ -1,0 +1,233 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Exploring a dungeon, on the level the host builds: host/scenes/Level.scene, then LevelBuilder on
+// host/maps/level1.map. A tap on a piece is its OnObjectSelected(true), as DungeonGUI.HandleMouseSelect sends it to
+// what the pointer hits; what Unity's animation and collision events would call (a clip's event, a hero's collider
+// entering a trap or trigger) is called the same way, by name, on the object.
+public class ExploreTests
+{
+	static readonly List<string> reports = new List<string>();
+
+	static ExploreTests()
+	{
+		Engine.Reported += (kind, text) => reports.Add(kind + " " + text);
+	}
+
+	static DungeonMaster dm;
+	static DungeonInventory inventory;
+
+	// The level after its chapter intro, Roy (the first hero slot) selected, the party in group move.
+	static Transform Start()
+	{
+		TestWorld.Fresh();
+		reports.Clear();
+		string root = Path.GetDirectoryName(Engine.ResourcesPath);
+		Engine.LoadScene(Path.Combine(root, "host", "scenes", "Level.scene"));
+		LevelBuilder.Build(Path.Combine(root, "host", "maps", "level1.map"));
+		Wait(8);
+		dm = GameObject.Find("Dungeon").GetComponent<DungeonMaster>();
+		inventory = GameObject.Find("Inventory").GetComponent<DungeonInventory>();
+		return dm.GetEntity();
+	}
+
+	static void Wait(float seconds)
+	{
+		float until = Time.time + seconds;
+		while (Time.time < until)
+			Engine.Step();
+	}
+
+	static GameObject Piece(string path)
+	{
+		return GameObject.Find("Dungeon/" + path);
+	}
+
+	// One tap selects the piece (a path is drawn), a second tap on it goes there and acts on it.
+	static void GoTo(string path)
+	{
+		Piece(path).SendMessage("OnObjectSelected", true);
+		Engine.Run(3);
+		Piece(path).SendMessage("OnObjectSelected", true);
+		Wait(4);
+	}
+
+	static void OpenLockedDoor()
+	{
+		inventory.AddInventory(inventory.GetItemByID(1));
+		GoTo("Dynamic/LockedDoor_4_3");
+	}
+
+	[Fact]
+	public void TheLevelStartsWithItsFirstHeroSelected()
+	{
+		var hero = Start();
+		Assert.Equal("Roy", hero.name);
+		Assert.True(dm.bFreeMove);
+		Assert.DoesNotContain(reports, r => r.StartsWith("exception"));
+	}
+
+	[Fact]
+	public void AHeroWalksAlongTheFoundPath()
+	{
+		var hero = Start();
+		var tile = Piece("Floor/Tile_2_4").transform;
+		GoTo("Floor/Tile_2_4");
+		Assert.Equal(tile.position, hero.position);
+		Assert.Equal(tile, hero.GetComponent<EntityInfo>().GetTile());
+	}
+
+	[Fact]
+	public void AChestsLootGoesIntoTheInventory()
+	{
+		Start();
+		var chest = Piece("Chests/Chest_1_5");
+		GoTo("Chests/Chest_1_5");
+		chest.SendMessage("GDMLootChest");   // the event at the end of the chest's opening clip
+		Engine.Run(2);
+		Assert.Equal(25, inventory.gGoldAmount);
+		Assert.Equal(new[] { 1, 2 }, inventory.gInventoryIDList);
+		Assert.NotNull(inventory.HasDoorKey(1));
+		Assert.False(chest.activeSelf);
+	}
+
+	[Fact]
+	public void ALockedDoorOpensOnlyWithItsKey()
+	{
+		Start();
+		var door = Piece("Dynamic/LockedDoor_4_3").GetComponent<DoorInfo>();
+		GoTo("Dynamic/LockedDoor_4_3");
+		Assert.False(door.bOpen);
+		OpenLockedDoor();
+		Assert.True(door.bOpen);
+		Assert.True(dm.CheckNodeAtPosition(door.transform.position, 1));
+	}
+
+	[Fact]
+	public void ASprungTrapHurtsTheHero()
+	{
+		var hero = Start();
+		OpenLockedDoor();
+		var trap = Piece("Traps/Trap_5_3");
+		GoTo("Floor/Tile_5_6");   // the path stops on the trap
+		Assert.Equal(trap.transform.position, hero.position);
+		trap.SendMessage("SpringTrap", hero);   // the hero's collider enters the trap's
+		Engine.Run(2);
+		GameObject.Find("Trap Dart(Clone)").SendMessage("ApplyDamage");   // the dart's hit
+		int health = hero.GetComponent<EntityInfo>().curHealth;
+		Assert.InRange(health, 24 - 5, 24 - 3);
+		Assert.False(trap.activeSelf);
+	}
+
+	[Fact]
+	public void ATrapIsDisarmed()
+	{
+		var hero = Start();
+		OpenLockedDoor();
+		var trap = Piece("Traps/Trap_5_3");
+		GoTo("Traps/Trap_5_3");   // Roy's ability in group move is Disarm
+		hero.SendMessage("FinalizeDisarm");   // the event of the disarm clip
+		Engine.Run(2);
+		Assert.False(trap.activeSelf);
+		Assert.Equal(24, hero.GetComponent<EntityInfo>().curHealth);
+	}
+
+	[Fact]
+	public void ABarrelBreaks()
+	{
+		var hero = Start();
+		var barrel = Piece("Dynamic/Barrel_3_1");
+		GoTo("Dynamic/Barrel_3_1");
+		hero.SendMessage("FinalizeAttack");   // the event of the attack clip
+		Wait(2);
+		Assert.False(barrel.activeSelf);
+		Assert.True(dm.CheckNodeAtPosition(barrel.transform.position, 1));
+	}
+
+	[Fact]
+	public void TriggersFire()
+	{
+		var hero = Start();
+		Piece("Triggers/Trigger_5_6").SendMessage("Trigger", hero);
+		Assert.Contains("panel Notification Panel in", reports);
+		Assert.Contains("text Text: A cold draft blows from the east.", reports);
+		Assert.Null(Piece("Triggers/Trigger_5_6"));
+
+		var secretDoor = Piece("Dynamic/SecretDoor_4_10");
+		Piece("Triggers/Switch_6_7").SendMessage("Trigger", hero);
+		Assert.False(secretDoor.activeSelf);
+		Assert.Equal(1, dm.statSecretsFound);
+
+		Piece("Triggers/Teleport_5_8").SendMessage("Trigger", hero);
+		Wait(2);
+		Assert.Equal(Piece("Floor/Tile_5_12").transform.position, hero.position);
+
+		Piece("Triggers/Exit_7_12").SendMessage("Trigger", hero);
+		Wait(6);
+		Assert.Contains("panel Level Complete Panel in", reports);
+	}
+
+	[Fact]
+	public void TheLeverWorksTheSwitchTile()
+	{
+		var hero = Start();
+		OpenLockedDoor();
+		Piece("Traps/Trap_5_3").SetActive(false);
+		Piece("Triggers/Trigger_5_6").SetActive(false);
+		GoTo("Static/Lever_6_4");
+		Assert.Equal(Piece("Floor/Tile_6_7").transform.position, hero.position);
+	}
+
+	[Fact]
+	public void GoldAndTrophiesArePickedUp()
+	{
+		Start();
+		GoTo("Floor/Tile_2_4");   // the first step lifts the fog of war
+		Piece("Floor/Tile_7_5/Gold_7_5").SendMessage("OnObjectSelected", true);
+		Assert.Equal(10, inventory.gGoldAmount);
+		Piece("Static/Trophy_6_9").SendMessage("OnObjectSelected", true);
+		Assert.True(PlayerPrefsX.GetBoolArray("bTrophies")[0]);
+		Assert.Null(Piece("Static/Trophy_6_9"));
+	}
+
+	[Fact]
+	public void ALoreParchmentTurnsItsPages()
+	{
+		Start();
+		GoTo("Chests/Parchment_3_4");
+		Assert.Contains("text LoreText: The dwarves sealed this hall.", reports);
+		dm.myGUI.LorePageNext(true);
+		Assert.Equal("text LoreText: Beyond the seal lies the crypt.", reports.Last());
+	}
+
+	[Fact]
+	public void BeingSpottedEndsTheGroupMoveAndSaves()
+	{
+		var hero = Start();
+		var aegon = Piece("Dynamic/Aegon").GetComponent<EntityInfo>();
+		Assert.True(aegon.bEntityHidden);
+		GoTo("Dynamic/Door_2_7");
+		GoTo("Floor/Tile_2_8");
+		Wait(4);
+		Assert.False(dm.bFreeMove);
+		Assert.False(aegon.bEntityHidden);
+		Assert.True(ES2.Exists("AutoEasySave.txt"));
+	}
+
+	[Fact]
+	public void ThePauseMenuPausesAndResumes()
+	{
+		Start();
+		Input.SetKey(KeyCode.Escape, true);
+		Engine.Step();
+		Input.SetKey(KeyCode.Escape, false);
+		Engine.Run(2);
+		Assert.True(dm.gPauseGame);
+		GameObject.Find("EZ GUI").transform.Find("MainMenu/Pause Panel/Resume").GetComponent<AutoSpriteControlBase>().Tap();
+		Engine.Run(2);
+		Assert.False(dm.gPauseGame);
+	}
+}
