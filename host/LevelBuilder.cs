@@ -5,12 +5,11 @@
 // world x = 10 column, z = -10 row, the spacing every script of the game reads positions with.
 // The whole Dungeon is made inactive, its fields set as a saved scene holds them, then switched on: Awake runs for the
 // Dungeon's own scripts first, so the tables a saved scene keeps (Dungeon.floorScripts, wall grid positions, entity
-// health) are filled here, as the editor had saved them.
+// health) are filled here, as the editor had saved them. Animation clips carry the events the editor put on them.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 public static class LevelBuilder
@@ -22,7 +21,7 @@ public static class LevelBuilder
 	static readonly object[][] Heroes =
 	{
 		new object[] { 'A', "Aegon", 0, 30, 4, 2, 4, new[] { "Sword 1", "Lunge 1" } },
-		new object[] { 'B', "Roy", 1, 24, 3, 1, 5, new[] { "Bow 4", "Disarm 1" } },
+		new object[] { 'B', "Roy", 1, 24, 3, 1, 5, new[] { "Bow 4", "Dagger 1", "Disarm 1" } },
 	};
 
 	// The level's items (the Inventory's loot table): id, name, type, value (a key's door, a potion's healing).
@@ -37,6 +36,7 @@ public static class LevelBuilder
 	{
 		var rows = new List<string>();
 		var texts = new Dictionary<char, string>();
+		var settings = new List<string>();
 		foreach (var raw in File.ReadAllLines(mapFile))
 		{
 			string line = raw.TrimEnd();
@@ -44,6 +44,8 @@ public static class LevelBuilder
 				continue;
 			if (line.Length > 3 && line.Substring(1, 3) == " = ")
 				texts[line[0]] = line.Substring(4);
+			else if (line.Contains(" = "))
+				settings.Add(line);
 			else
 				rows.Add(line);
 		}
@@ -57,12 +59,12 @@ public static class LevelBuilder
 		dungeon.SetActive(false);
 		dungeon.AddComponent<AudioSource>();
 		var astar = dungeon.AddComponent<AstarPath>();
-		var dungeonScript = Add<Dungeon>(dungeon);
-		var dm = Add<DungeonMaster>(dungeon);
-		Add<DungeonGUI>(dungeon);
-		Add<EventSequenceController>(dungeon);
-		Add<DungeonBuilder>(dungeon).gSaveIndex = Application.loadedLevel;
-		Add<ESDungeonSaver>(dungeon);
+		var dungeonScript = dungeon.AddComponent<Dungeon>();
+		var dm = dungeon.AddComponent<DungeonMaster>();
+		dungeon.AddComponent<DungeonGUI>();
+		dungeon.AddComponent<EventSequenceController>();
+		dungeon.AddComponent<DungeonBuilder>().gSaveIndex = Application.loadedLevel;
+		dungeon.AddComponent<ESDungeonSaver>();
 		var layer = new Dictionary<string, Transform>();
 		foreach (var name in new[] { "Floor", "Static", "Dynamic", "Walls", "Chests", "Traps", "Triggers", "Path", "TileCache", "Indicator", "AreaOfEffect" })
 			layer[name] = Make(name, dungeon.transform, Vector3.zero).transform;
@@ -75,13 +77,21 @@ public static class LevelBuilder
 		overhead.GetComponent<OverheadTextManager>().textPrefab = Prefab("Overhead Text");
 		dm.gCamera = camera;
 		dm.PathTile = Enumerable.Repeat(Prefab("Path Tile"), 10).ToArray();
-		dm.chapterIntroMain = Application.loadedLevelName;
 		dm.chapterIntroMainID = -1;
 		dm.chapterIntroSubTextID = -1;
 		foreach (var f in typeof(GameSoundEffects).GetFields())
 			f.SetValue(dm.gameSoundEffects, Clip(f.Name));
 		dungeonScript.rewardObject = Prefab("Gold Reward");
 		dungeonScript.AllocateArrays(width, height);
+		// The level's own settings of the Dungeon's scripts: "Script.field = value" (e.g. Dungeon.bChallenge = True).
+		foreach (var line in settings)
+		{
+			string left = line.Substring(0, line.IndexOf(" = ")), value = line.Substring(line.IndexOf(" = ") + 3);
+			var script = dungeon.GetComponent(left.Split('.')[0]);
+			var field = script.GetType().GetField(left.Split('.')[1]);
+			field.SetValue(script, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value)
+				: Convert.ChangeType(value, field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+		}
 
 		// The A* grids (0 enemies, 1 heroes, 2 the blocked-path search, 3 flyers) cover the map; walls and the
 		// barrels are closed by the scan, as their colliders closed them in the editor's scan.
@@ -151,7 +161,7 @@ public static class LevelBuilder
 			target.transform.position = cells['B'][0].position;
 
 		// Links between pieces, as set in the editor: the lever works the switch's tile, the switch opens the
-		// secret doors, the teleporter sends to '<', the locked door takes key 1.
+		// secret doors, the teleporter sends to '<'.
 		foreach (Transform t in layer["Static"])
 			if (t.GetComponent<LeverInfo>() && cells.ContainsKey('H'))
 				t.GetComponent<LeverInfo>().linkedTile = cells['H'][0].GetComponent<TileInfo>();
@@ -208,7 +218,7 @@ public static class LevelBuilder
 			case 'C':
 			{
 				var chest = Make("Chest_" + id, layer["Chests"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(Animation), typeof(AudioSource), typeof(ChestInfo), typeof(ESChestSaver));
-				chest.GetComponent<Animation>().AddClip(new AnimationClip(), "OpenE");
+				Anim(chest, "OpenE", "PlayOpenSound@0", "GDMLootChest@0.9");
 				var info = chest.GetComponent<ChestInfo>();
 				info.objectName = "Chest";
 				info.goldAmount = 25;
@@ -228,7 +238,7 @@ public static class LevelBuilder
 			case 'O':
 			{
 				var barrel = Make("Barrel_" + id, layer["Dynamic"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(Animation), typeof(DestructableInfo), typeof(ESDestructableSaver));
-				barrel.GetComponent<Animation>().AddClip(new AnimationClip(), "Break");
+				Anim(barrel, "Break");
 				barrel.GetComponent<DestructableInfo>().objectName = "Barrel";
 				return barrel;
 			}
@@ -238,20 +248,25 @@ public static class LevelBuilder
 				var info = trap.GetComponent<TrapInfo>();
 				info.objectName = "Dart Trap";
 				info.gTrapObject = Prefab("Trap Dart");
+				if (info.gTrapObject.animation.GetClipCount() == 0)
+					info.gTrapObject.animation.clip = Anim(info.gTrapObject, "Fire", "ApplyDamage@0.3");
 				info.overwriteTrapAttack.attackName = "Dart";
 				info.overwriteTrapAttack.damageMin = 3;
 				info.overwriteTrapAttack.damageMax = 5;
 				return trap;
 			}
 			case 'V':
-			{
-				var lever = Make("Lever_" + id, layer["Static"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(LeverInfo));
-				return lever;
-			}
+				return Make("Lever_" + id, layer["Static"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(LeverInfo));
 			case 'G':
 				return Trigger("Trigger_" + id, pos, layer["Triggers"], TriggerTypes.Notification, text);
 			case 'H':
-				return Trigger("Switch_" + id, pos, layer["Triggers"], TriggerTypes.SecretDoor, text);
+			{
+				// a wall switch: it plays its own clip as it opens the secret doors
+				var trigger = Trigger("Switch_" + id, pos, layer["Triggers"], TriggerTypes.SecretDoor, text);
+				trigger.AddComponent<Animation>();
+				Anim(trigger, "Press");
+				return trigger;
+			}
 			case '>':
 			{
 				var trigger = Trigger("Teleport_" + id, pos, layer["Triggers"], TriggerTypes.Teleport, text);
@@ -280,9 +295,13 @@ public static class LevelBuilder
 
 	static GameObject Hero(object[] h, Vector3 pos, Transform parent)
 	{
-		var hero = Entity((string)h[1], pos, parent, false, (int)h[2], (int)h[3], (int)h[4], (int)h[5], (int)h[6], (string[])h[7]);
-		Add<PlayerInfo>(hero);
-		Add<ESPlayerSaver>(hero);
+		var abilities = (string[])h[7];
+		var hero = Entity((string)h[1], pos, parent, false, (int)h[2], (int)h[3], (int)h[4], (int)h[5], (int)h[6], abilities);
+		// The level table: each starting ability is open from the first row, then a row of growth.
+		var levels = abilities.Select((a, i) => new DungeonLevel { unlocksAbility = true, abilityIndex = i }).ToList();
+		levels.Add(new DungeonLevel { xpRequired = 150, addStrength = 1, addDefense = 1, addHP = 5, abilityIndex = -1 });
+		hero.AddComponent<PlayerInfo>().LevelTable = levels.ToArray();
+		hero.AddComponent<ESPlayerSaver>();
 		return hero;
 	}
 
@@ -291,8 +310,8 @@ public static class LevelBuilder
 		var enemy = Entity(name, pos, parent, true, 4, 12, 3, 1, 3, new[] { "Claw 1" });
 		enemy.transform.rotation = Quaternion.Euler(0, 180, 0);
 		enemy.GetComponent<EntityInfo>().XPValue = 20;
-		Add<EnemyBehavior>(enemy).gSightRange = 3;
-		Add<ESEnemySaver>(enemy);
+		enemy.AddComponent<EnemyBehavior>().gSightRange = 3;
+		enemy.AddComponent<ESEnemySaver>();
 		return enemy;
 	}
 
@@ -300,10 +319,14 @@ public static class LevelBuilder
 	static GameObject Entity(string name, Vector3 pos, Transform parent, bool enemy, int portrait, int health, int strength, int defense, int movement, string[] abilities)
 	{
 		var go = Make(name, parent, pos, typeof(SkinnedMeshRenderer), typeof(Animation), typeof(AudioSource), typeof(Seeker));
-		foreach (var clip in new[] { "Idle01", "Idle02", "Walk", "Attack01", "Hit", "Die" })
-			go.GetComponent<Animation>().AddClip(new AnimationClip(), clip);
+		foreach (var clip in new[] { "Idle01", "Idle02", "Walk", "Hit", "Die" })
+			Anim(go, clip);
+		// An ability plays its clip ("Attack" unless it names one); the hit lands half way through.
+		Anim(go, "Attack", "FinalizeAttack@0.5");
+		var disarm = Anim(go, "Disarm", "FinalizeDisarm@0.5");
 		Make("Collider", go.transform, pos, typeof(BoxCollider), typeof(EntityColliderInfo));
-		var info = Add<EntityInfo>(go);
+		Make("HealthBar", go.transform, pos + new Vector3(0, 12, 0), typeof(MeshRenderer), typeof(UIProgressBar), typeof(HealthBarScript));
+		var info = go.AddComponent<EntityInfo>();
 		info.IsEnemy = enemy;
 		info.stats.entityName = name.Split('_')[0];
 		info.stats.entityNameID = -1;
@@ -314,6 +337,8 @@ public static class LevelBuilder
 		info.stats.movement = movement;
 		info.curHealth = health;
 		info.attacks = abilities.Select(a => Attack(a.Split(' ')[0], int.Parse(a.Split(' ')[1]), strength)).ToArray();
+		foreach (var a in info.attacks.Where(a => a.statusEffect.statusType == statusEffects.DISARM))
+			a.attackAnim = disarm;
 		info.sounds.attackSound = info.attacks.Select(a => Clip(a.attackName)).ToArray();
 		return go;
 	}
@@ -334,8 +359,9 @@ public static class LevelBuilder
 			damageMax = strength * 2,
 			attackShape = AttackShapes.Single,
 			attackColor = Color.white,
+			attackDescription = "",
+			attackTypeDescription = "",
 		};
-		Fill(attack);
 		if (name == "Disarm")
 		{
 			attack.damageMin = attack.damageMax = 0;
@@ -349,8 +375,8 @@ public static class LevelBuilder
 	{
 		var door = Make(name, parent, pos, typeof(BoxCollider), typeof(AudioSource), typeof(DoorInfo), typeof(ESDoorSaver));
 		var leaf = Make("Door", door.transform, pos, typeof(MeshRenderer), typeof(Animation));
-		leaf.GetComponent<Animation>().AddClip(new AnimationClip(), "Open");
-		leaf.GetComponent<Animation>().AddClip(new AnimationClip(), "Close");
+		Anim(leaf, "Open");
+		Anim(leaf, "Close");
 		var info = door.GetComponent<DoorInfo>();
 		info.objectName = keyID != 0 ? "Locked Door" : "Door";
 		info.keyID = keyID;
@@ -360,7 +386,7 @@ public static class LevelBuilder
 
 	static GameObject Trigger(string name, Vector3 pos, Transform parent, TriggerTypes type, string text)
 	{
-		var trigger = Make(name, parent, pos, typeof(BoxCollider), typeof(Animation), typeof(TriggerInfo), typeof(ESIsActiveSaver));
+		var trigger = Make(name, parent, pos, typeof(BoxCollider), typeof(TriggerInfo), typeof(ESIsActiveSaver));
 		trigger.GetComponent<BoxCollider>().isTrigger = true;
 		var e = new TriggerEvent { eventType = type, notificationText = text ?? "" };
 		trigger.GetComponent<TriggerInfo>().gTriggerEvents = new[] { e };
@@ -377,18 +403,14 @@ public static class LevelBuilder
 			itemValue = value,
 			itemCount = 1,
 			itemIconContainer = Prefab("Loot Icon").GetComponent<UIListItemContainer>(),
+			statusEffect = new StatusEffect(),
 		};
-		Fill(item);
 		return item;
 	}
 
-	// A prefab of Resources/, its serialized fields filled as Unity's loader leaves them (see Fill).
 	static GameObject Prefab(string name)
 	{
-		var prefab = (GameObject)Resources.Load(name);
-		foreach (var c in prefab.GetComponentsInChildren(typeof(Component), true))
-			Fill(c);
-		return prefab;
+		return (GameObject)Resources.Load(name);
 	}
 
 	static AudioClip Clip(string name)
@@ -403,40 +425,18 @@ public static class LevelBuilder
 		go.transform.parent = parent;
 		go.transform.position = pos;
 		foreach (var type in components)
-			Fill(go.AddComponent(type));
+			go.AddComponent(type);
 		return go;
 	}
 
-	static T Add<T>(GameObject go) where T : Component
+	// A clip of the object's Animation; each event "function@time" calls that function of the object's scripts when the
+	// clip passes its time, as the editor set it.
+	static AnimationClip Anim(GameObject go, string name, params string[] events)
 	{
-		var c = go.AddComponent<T>();
-		Fill(c);
-		return c;
-	}
-
-	// Unity's loader leaves no serialized field empty: a missing array is empty, a missing [Serializable] class is
-	// made with its constructor, a missing string is "". A component made in code gets the same here.
-	static void Fill(object o)
-	{
-		if (o is Component && !(o is MonoBehaviour))
-			return;
-		for (var t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
-			foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				if (f.IsNotSerialized || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(o) != null)
-					continue;
-				var type = f.FieldType;
-				if (type == typeof(string))
-					f.SetValue(o, "");
-				else if (type.IsArray && type.GetArrayRank() == 1)
-					f.SetValue(o, Array.CreateInstance(type.GetElementType(), 0));
-				else if (type.IsClass && type.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.Namespace == null
-					&& type.GetConstructor(Type.EmptyTypes) != null)
-				{
-					var value = Activator.CreateInstance(type);
-					Fill(value);
-					f.SetValue(o, value);
-				}
-			}
+		var clip = new AnimationClip { name = name };
+		foreach (var e in events)
+			clip.AddEvent(new AnimationEvent { functionName = e.Split('@')[0], time = float.Parse(e.Split('@')[1], System.Globalization.CultureInfo.InvariantCulture) });
+		go.GetComponent<Animation>().AddClip(clip, name);
+		return clip;
 	}
 }

@@ -91,6 +91,8 @@ public static class Program
 		string arg = parts.Length > at + 1 ? string.Join(" ", parts.Skip(at + 1)) : null;
 		if (arg == null)
 			go.SendMessage(parts[at]);
+		else if (Find(arg, false) != null)	// an object: what a collision hands on (a hero stepping on a trap or trigger)
+			go.SendMessage(parts[at], Find(arg).transform);
 		else if (int.TryParse(arg, out int n))
 			go.SendMessage(parts[at], n);
 		else if (bool.TryParse(arg, out bool b))

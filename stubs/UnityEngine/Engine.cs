@@ -212,6 +212,9 @@ namespace UnityEngine
 			{
 				b.enableCalled = true;
 				SendEngineMessage(b, "OnEnable");
+				var anim = b as Animation;
+				if (anim != null && anim.playAutomatically && anim.clip != null)
+					anim.Play();
 			}
 		}
 

@@ -2,14 +2,18 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Combat, the enemies' turn, XP and levelling, through the game's own code: a small level built the way
-// a scene holds it (the interface loaded by InitializeDungeonScript, the "Dungeon" object with its layers,
-// Dungeon, DungeonMaster, DungeonGUI, the path grids and the floor tiles), heroes and enemies spawned
-// through DungeonMaster.EnableEntity. The builder is the one of TileAndEnemyTests, with the real interface.
-public class CombatTests
+// Combat, the enemies' turn, XP and levelling, through the game's own code and its interface: a small
+// level built the way a scene holds it (the interface loaded by InitializeDungeonScript, PlayerPrefs,
+// the "Dungeon" object with its layers, Dungeon, DungeonMaster, DungeonGUI, the path grids and the floor
+// tiles), loaded as scene 1 of the project's scene list; heroes and enemies spawned through
+// DungeonMaster.EnableEntity. The player's part goes through the interface's buttons (Attack, End Turn,
+// the ability arrows, the panels' Back buttons) and taps on the units, as the host sends them.
+public class CombatTests : System.IDisposable
 {
+	public void Dispose() { System.IO.File.WriteAllText("/tmp/combat-last.txt", Log()); } // DEBUG
+
 	static readonly List<string> exceptions = new List<string>();
-	static readonly List<string> log = new List<string>();
+	static readonly List<string> texts = new List<string>();
 
 	static CombatTests()
 	{
@@ -17,7 +21,7 @@ public class CombatTests
 		{
 			if (kind == "exception")
 				exceptions.Add(text);
-			log.Add("[" + kind + "] " + text);
+			texts.Add("[" + kind + "] " + text);
 		};
 	}
 
@@ -25,10 +29,10 @@ public class CombatTests
 	{
 		public DungeonMaster dm;
 		public DungeonGUI gui;
-		public DungeonInput input;
 		public Dungeon dungeon;
 		public Transform dynamicLayer;
 		public TileInfo[,] tiles;
+		public int loads;
 	}
 
 	static GameObject Make(string name, Transform parent, params System.Type[] components)
@@ -40,16 +44,28 @@ public class CombatTests
 		return go;
 	}
 
-	// A width x height floor; tile (row, col) lies at world (col * 10, 0, -row * 10).
+	// A width x height floor loaded as level 1; tile (row, col) lies at world (col * 10, 0, -row * 10).
 	static Level Build(int width, int height)
 	{
 		TestWorld.Fresh();
 		// The project's settings: the scene list and the script execution order (tiles register first).
 		Program.Setup();
-		PlayerPrefsScript.bFogOfWar = false;
 		exceptions.Clear();
-		log.Clear();
+		texts.Clear();
+		PlayerPrefsScript.difficulty = 1;
+		PlayerPrefsScript.bFogOfWar = false;
+		PlayerPrefsScript.bFirstTimeLeveledUp = false;
+		PlayerPrefsScript.bFirstTimeDying = false;
+		UnityEngine.Random.seed = 7;
+		Level level = new Level();
+		Engine.SceneLoader = n => { level.loads++; Scene(level, width, height); };
+		Application.LoadLevel(1);
+		Engine.Step();
+		return level;
+	}
 
+	static void Scene(Level level, int width, int height)
+	{
 		Make("Interface", null, typeof(InitializeDungeonScript));
 		Make("PlayerPrefs", null, typeof(PlayerPrefsScript));
 		Make("Localization", null, typeof(DMLocalization));
@@ -82,8 +98,8 @@ public class CombatTests
 		root.AddComponent<DungeonBuilder>();
 		Dungeon dungeon = root.AddComponent<Dungeon>();
 		dungeon.levelMusic = new AudioClip[0];
-		dungeon.rewardObject = (GameObject)Resources.Load("Gold Reward");
 		dungeon.LoadData = false;
+		dungeon.rewardObject = (GameObject)Resources.Load("Gold Reward");
 		dungeon.AllocateArrays(width, height);
 		DungeonMaster dm = root.AddComponent<DungeonMaster>();
 		dm.gCamera = camera;
@@ -99,7 +115,11 @@ public class CombatTests
 		root.AddComponent<EventSequenceController>();
 		root.AddComponent<AudioSource>();
 
-		Level level = new Level { dm = dm, gui = gui, dungeon = dungeon, dynamicLayer = root.transform.Find("Dynamic"), tiles = new TileInfo[height, width] };
+		level.dm = dm;
+		level.gui = gui;
+		level.dungeon = dungeon;
+		level.dynamicLayer = root.transform.Find("Dynamic");
+		level.tiles = new TileInfo[height, width];
 		Transform floor = root.transform.Find("Floor");
 		for (int r = 0; r < height; r++)
 			for (int c = 0; c < width; c++)
@@ -110,13 +130,13 @@ public class CombatTests
 				level.tiles[r, c] = tile.AddComponent<TileInfo>();
 			}
 		root.SetActive(true);
-		level.input = GameObject.Find("EZ GUI").transform.Find("UIInputHandler").GetComponent<DungeonInput>();
-		return level;
 	}
 
-	// A hero or an enemy, spawned through DungeonMaster.EnableEntity. Its attack clip carries the
-	// FinalizeAttack event half way, as the entities' attack clips do.
-	static EntityInfo Spawn(Level level, string name, int row, int col, bool enemy, int health, int damage)
+	// A hero or an enemy, spawned through DungeonMaster.EnableEntity, with its attacks (the first one
+	// deals 'damage'). Each attack clip carries the FinalizeAttack event half way, as the entities'
+	// attack clips do. A hero has the party's gear and a level table: level 1 from the start (its
+	// first ability), level 2 at 20 XP (+1 strength, +1 defense, +5 health, its second ability).
+	static EntityInfo Spawn(Level level, string name, int row, int col, bool enemy, int health, int damage, params attackStats[] more)
 	{
 		GameObject go = new GameObject(name);
 		go.SetActive(false);
@@ -124,20 +144,35 @@ public class CombatTests
 		go.transform.position = new Vector3(col * 10, 0, -row * 10);
 		Make("Collider", go.transform);
 		Animation anim = go.AddComponent<Animation>();
-		foreach (string clip in new[] { "Idle01", "Idle02", "Walk", "Got Hit", "Die" })
+		foreach (string clip in new[] { "Idle01", "Idle02", "Walk", "Got Hit", "Die", "Celebrate" })
 			anim.AddClip(new AnimationClip(), clip);
-		AnimationClip attackClip = new AnimationClip();
-		attackClip.name = "Attack";
-		attackClip.AddEvent(new AnimationEvent { functionName = "FinalizeAttack", time = 0.5f });
-		anim.AddClip(attackClip, "Attack");
+		// Heroes can defend (EntityInfo.AddDefenseAbility adds the skill for this clip, which also
+		// carries the FinalizeAttack event).
+		if (!enemy)
+		{
+			AnimationClip defend = new AnimationClip();
+			defend.name = "InitDefend";
+			defend.AddEvent(new AnimationEvent { functionName = "FinalizeAttack", time = 0.5f });
+			anim.AddClip(defend, defend.name);
+		}
+		List<attackStats> attacks = new List<attackStats> { Attack("Hit", damage) };
+		attacks.AddRange(more);
+		foreach (attackStats attack in attacks)
+		{
+			AnimationClip clip = new AnimationClip();
+			clip.name = attack.attackName;
+			clip.AddEvent(new AnimationEvent { functionName = "FinalizeAttack", time = 0.5f });
+			anim.AddClip(clip, clip.name);
+			attack.attackAnim = clip;
+		}
 		go.AddComponent<AudioSource>();
 		go.AddComponent<Seeker>();
 		EntityInfo info = go.AddComponent<EntityInfo>();
 		info.IsEnemy = enemy;
 		info.XPValue = 20;
 		info.stats = new entityStats { entityName = name, healthMax = health, movement = 3 };
-		info.attacks = new[] { new attackStats { attackName = "Hit", attackNameID = -1, enabled = true, attackRangeMin = 1, attackRangeMax = 1, attackAccuracy = 100, damageMin = damage, damageMax = damage, attackShape = AttackShapes.Single, attackAnim = attackClip } };
-		info.sounds = new SoundEffects { attackSound = new AudioClip[1] };
+		info.attacks = attacks.ToArray();
+		info.sounds = new SoundEffects { attackSound = new AudioClip[attacks.Count] };
 		info.slashFX = new TrailRenderer[0];
 		if (enemy)
 			go.AddComponent<EnemyBehavior>();
@@ -146,58 +181,249 @@ public class CombatTests
 			PlayerInfo player = go.AddComponent<PlayerInfo>();
 			player.gEquippedWeaponID = 1;
 			player.gEquippedArmorID = 2;
-			// Level 1 from the start (its ability), level 2 at 20 XP.
+			player.levelUpParticle = new GameObject("Level Up Particle");
 			player.LevelTable = new[]
 			{
 				new DungeonLevel { xpRequired = 0, unlocksAbility = true, abilityIndex = 0 },
-				new DungeonLevel { xpRequired = 20, addStrength = 1, addDefense = 1, addHP = 5 },
+				new DungeonLevel { xpRequired = 20, addStrength = 1, addDefense = 1, addHP = 5, unlocksAbility = true, abilityIndex = 1 },
 			};
 		}
 		level.dm.EnableEntity(go.transform);
 		return info;
 	}
 
-	static void Tap(Level level, string path)
+	static attackStats Attack(string name, int damage)
+	{
+		return new attackStats { attackName = name, attackNameID = -1, enabled = true, attackRangeMin = 1, attackRangeMax = 1, attackAccuracy = 100, damageMin = damage, damageMax = damage, attackShape = AttackShapes.Single, statusEffect = new StatusEffect() };
+	}
+
+	// A tap on one of the interface's buttons, as the host's "tap <path>" sends it; then the frames.
+	static void Tap(string path, int frames)
 	{
 		GameObject.Find("EZ GUI").transform.Find(path).GetComponent<AutoSpriteControlBase>().Tap();
-	}
-
-	static string Dump()
-	{
-		return string.Join("\n", log);
-	}
-
-	static void Step(string what, int frames)
-	{
-		log.Add("---- " + what);
 		Engine.Run(frames);
 	}
 
+	// A tap on a unit (its tile is selected through the DungeonMaster); then the frames.
+	static void TapUnit(EntityInfo unit, int frames)
+	{
+		unit.OnObjectSelected(true);
+		Engine.Run(frames);
+	}
+
+	// The combat log line and the other texts the interface shows, as the host prints them.
+	static bool Shown(string part)
+	{
+		return texts.Exists(t => t.StartsWith("[text]") && t.Contains(part));
+	}
+
+	static bool PanelIn(string name)
+	{
+		return texts.Contains("[panel] " + name + " in");
+	}
+
+	static string Log()
+	{
+		return string.Join("\n", texts);
+	}
+
 	[Fact]
-	public void Scratch()
+	public void HeroAttacksTheEnemyUntilItDies()
 	{
 		Level level = Build(5, 3);
 		EntityInfo hero = Spawn(level, "Hero", 1, 1, false, 30, 6);
-		EntityInfo goblin = Spawn(level, "Goblin", 1, 3, true, 12, 3);
-		Step("start", 100);
-		goblin.OnObjectSelected(true);
-		Step("tapped goblin", 30);
-		Tap(level, "HUD/Control Bar/Attack/Attack_Button");
-		Step("attack", 200);
-		Tap(level, "HUD/EndButton_Bg/EndButton");
-		Step("end turn", 400);
-		log.Add("goblin health " + goblin.getHealth() + " hero " + hero.getHealth() + " turn " + level.dm.bPlayerTurn + " entity " + level.dm.GetEntity() + " paused " + level.dm.gPauseGame);
-		Tap(level, "Game Panel Manager/YourTurn Panel/Back Button");
-		Step("your turn closed", 30);
-		goblin.OnObjectSelected(true);
-		Step("tapped goblin", 30);
-		Tap(level, "HUD/Control Bar/Attack/Attack_Button");
-		Step("attack", 400);
+		EntityInfo goblin = Spawn(level, "Goblin", 1, 2, true, 12, 1);
+		goblin.XPValue = 10;
+		Engine.Run(60);
+		Assert.False(level.dm.bFreeMove);
+		Assert.True(level.dm.bPlayerTurn);
+
+		// The goblin is chosen as the target: the attack panel shows its chance and damage (6 at normal
+		// difficulty, x1.1 = 7); Attack resolves the hit when the attack clip passes its event.
+		TapUnit(goblin, 30);
+		Assert.True(Shown("Attack_Chance: 100%"), Log());
+		Assert.True(Shown("Attack_Damage: 7-7"), Log());
+		Tap("HUD/Control Bar/Attack/Attack_Button", 120);
+		Assert.Equal(5, goblin.getHealth());
+		Assert.True(hero.HasAttacked());
+		Assert.True(Shown("Text_0: RGBA(1.000, 1.000, 1.000, 1.000)Hero"), Log());
+		Assert.True(Shown("HP_Label: HP: 5/12"), Log());
+
+		// End of turn: the goblin hits back (1 x 0.8 = 1) and the heroes' turn is announced.
+		Tap("HUD/EndButton_Bg/EndButton", 300);
+		Assert.True(PanelIn("YourTurn Panel"), Log());
+		Assert.Equal(29, hero.getHealth());
+		Tap("Game Panel Manager/YourTurn Panel/Back Button", 30);
+		Assert.True(level.dm.bPlayerTurn);
+		Assert.Same(hero.transform, level.dm.GetEntity());
+		Assert.False(hero.HasAttacked());
+
+		// The second hit kills it: the death animation plays, then it leaves the level and its lists,
+		// goes on the dead list, its XP goes to the party and the combat ends.
+		TapUnit(goblin, 30);
+		Tap("HUD/Control Bar/Attack/Attack_Button", 300);
+		Assert.Equal(0, goblin.getHealth());
+		Assert.False(goblin.gameObject.activeSelf);
+		Assert.Empty(level.dm.GetEnemyList());
+		// It drops gold on its tile (a 50% chance at normal difficulty; it does with this seed).
+		Assert.NotNull(level.tiles[1, 2].gReward);
+		Assert.Equal(10, level.tiles[1, 2].gReward.gRewardAmount);
+		Assert.Contains("EntityGoblin", (object[])level.dm.sDeadList.ToBuiltin(typeof(object)));
+		Assert.Equal(10, hero.GetComponent<PlayerInfo>().gCurrentXP);
+		Assert.Equal(10, level.dm.statXPEarned);
+		Assert.True(Shown("Goblin[INGAME_GUI 15]"), Log());
+		Assert.True(level.dm.bFreeMove);
+		Assert.True(Shown("CombatOnOff: [UI 107]"), Log());
+		Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+	}
+
+	[Fact]
+	public void EnemyTakesItsTurnMovingAndAttackingThenTheHeroesPlay()
+	{
+		Level level = Build(6, 3);
+		EntityInfo hero = Spawn(level, "Hero", 1, 0, false, 30, 6);
+		EntityInfo goblin = Spawn(level, "Goblin", 1, 3, true, 12, 5);
+		Engine.Run(60);
+
+		// The hero has not attacked: End Turn asks first, Yes ends the turn.
+		Tap("HUD/EndButton_Bg/EndButton", 10);
+		Assert.True(PanelIn("Confirm End Turn Panel"), Log());
+		Assert.True(level.dm.bPlayerTurn);
+		Tap("Game Panel Manager/Confirm End Turn Panel/Yes Button", 5);
+		Assert.False(level.dm.bPlayerTurn);
+
+		// The goblin walks up to the hero (two tiles) and strikes (5 x 0.8 = 4).
+		Engine.Run(300);
+		Assert.Same(goblin.transform, level.tiles[1, 1].getEntity());
+		Assert.Null(level.tiles[1, 3].getEntity());
+		Assert.Equal(26, hero.getHealth());
+		Assert.True(Shown("Text_0: RGBA(1.000, 1.000, 1.000, 1.000)Goblin"), Log());
+
+		// Back to the heroes: the turn is announced, the hero is selected again, fresh for its turn.
+		Assert.True(PanelIn("YourTurn Panel"), Log());
+		Tap("Game Panel Manager/YourTurn Panel/Back Button", 30);
+		Assert.True(level.dm.bPlayerTurn);
+		Assert.Same(hero.transform, level.dm.GetEntity());
+		Assert.Equal(3, hero.getMovement());
+		Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+	}
+
+	[Fact]
+	public void PoisonFromAnAttackTicksEachTurnThenEnds()
+	{
+		Level level = Build(5, 3);
+		attackStats venom = Attack("Venom", 1);
+		venom.statusEffect = new StatusEffect { statusID = 3, statusType = statusEffects.POISON, hitChance = 100, minDamage = 3, maxDamage = 3, turnDuration = 2 };
+		EntityInfo hero = Spawn(level, "Hero", 1, 1, false, 30, 1, venom);
+		// A hero with 20 XP: level 2 from the start, so Venom is known.
+		hero.GetComponent<PlayerInfo>().gCurrentXP = 20;
+		EntityInfo goblin = Spawn(level, "Goblin", 1, 2, true, 40, 1);
+		Engine.Run(60);
+
+		// The hero picks its second ability with the arrow and poisons the goblin ((1 + 1 strength) x 1.1 = 2).
+		Tap("HUD/Ability_Bg/Ability_Next", 5);
+		Assert.Equal(1, hero.getCurrentAttackIndex());
+		TapUnit(goblin, 30);
+		Tap("HUD/Control Bar/Attack/Attack_Button", 120);
+		Assert.Equal(38, goblin.getHealth());
+		Assert.True(goblin.HasStatusEffect());
+
+		// Each of the goblin's next two turns starts with the poison (3 x 1.1 = 3, shown in the combat
+		// log); then it wears off.
+		int[] healthAfterTurn = new int[3];
+		bool[] poisonShown = new bool[3];
+		for (int turn = 0; turn < 3; turn++)
+		{
+			// After the first turn the hero has not attacked, so ending the turn asks first.
+			Tap("HUD/EndButton_Bg/EndButton", 5);
+			if (turn > 0)
+				Tap("Game Panel Manager/Confirm End Turn Panel/Yes Button", 5);
+			Engine.Run(300);
+			Assert.True(PanelIn("YourTurn Panel"), Log());
+			Tap("Game Panel Manager/YourTurn Panel/Back Button", 30);
+			healthAfterTurn[turn] = goblin.getHealth();
+			poisonShown[turn] = Shown("Goblin[INGAME_GUI 5]RGBA(0.765, 0.000, 0.659, 1.000)[INGAME_GUI 26]");
+			texts.Clear();
+		}
+		Assert.Equal(new[] { 35, 32, 32 }, healthAfterTurn);
+		Assert.Equal(new[] { true, true, false }, poisonShown);
+		Assert.False(goblin.HasStatusEffect());
+		Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+	}
+
+	[Fact]
+	public void KillingEnemiesLevelsTheHeroUpThroughItsLevelTable()
+	{
+		Level level = Build(5, 3);
+		EntityInfo hero = Spawn(level, "Hero", 1, 1, false, 30, 6, Attack("Cleave", 9));
+		EntityInfo goblin = Spawn(level, "Goblin", 1, 2, true, 5, 1);
 		PlayerInfo player = hero.GetComponent<PlayerInfo>();
-		log.Add("goblin health " + goblin.getHealth() + " active " + goblin.gameObject.activeSelf + " hero " + hero.getHealth() + " xp " + player.gCurrentXP + " level " + player.gCurrentLevel + " dead " + string.Join(",", level.dm.sDeadList.ToBuiltin(typeof(object)) as object[]));
-		Tap(level, "Game Panel Manager/Notification Panel/Back Button");
-		Step("notice closed", 400);
-		log.Add("hero " + hero.getHealth() + "/" + hero.getHealthMax() + " xp " + player.gCurrentXP + " level " + player.gCurrentLevel + " paused " + level.dm.gPauseGame + " gold " + level.gui.gInventory.gGoldAmount);
-		Assert.True(false, Dump());
+		Engine.Run(60);
+		// Level 1 from the table: its first ability and Defend, not yet Cleave.
+		Assert.Equal(1, player.gCurrentLevel);
+		Assert.False(hero.attacks[1].enabled);
+		Tap("HUD/Ability_Bg/Ability_Next", 5);
+		Assert.Equal(2, hero.getCurrentAttackIndex());
+		Tap("HUD/Ability_Bg/Ability_Previous", 5);
+		Assert.Equal(0, hero.getCurrentAttackIndex());
+
+		TapUnit(goblin, 30);
+		Tap("HUD/Control Bar/Attack/Attack_Button", 300);
+		Assert.False(goblin.gameObject.activeSelf);
+		Assert.Equal(20, player.gCurrentXP);
+
+		// The first level-up ever is announced first; the level-up follows when it is closed.
+		Assert.True(PanelIn("Notification Panel"), Log());
+		Assert.True(Shown("Text: [Dialog 237]"), Log());
+		Tap("Game Panel Manager/Notification Panel/Back Button", 300);
+		Assert.Equal(2, player.gCurrentLevel);
+		Assert.Equal(35, hero.getHealthMax());
+		Assert.Equal(35, hero.getHealth());
+		Assert.Equal(1, hero.stats.strength);
+		Assert.Equal(1, hero.stats.defense);
+		Assert.True(hero.attacks[1].enabled);
+		Assert.True(PanelIn("ParchmentPopup"), Log());
+		Assert.True(Shown("LoreText: [#4A2609][Dialog 233]"), Log());
+		Assert.True(Shown("Cleave"), Log());
+
+		// Closing the notice: the new ability can now be chosen.
+		Tap("Game Panel Manager/ParchmentPopup/Close Button", 30);
+		Tap("HUD/Ability_Bg/Ability_Next", 5);
+		Assert.Equal(1, hero.getCurrentAttackIndex());
+		Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+	}
+
+	[Fact]
+	public void WhenTheHeroesFallTheGameIsOverAndRestartsFromTheAutoSave()
+	{
+		Level level = Build(5, 3);
+		EntityInfo hero = Spawn(level, "Hero", 1, 1, false, 3, 1);
+		EntityInfo goblin = Spawn(level, "Goblin", 1, 2, true, 30, 10);
+		Engine.Run(60);
+
+		Tap("HUD/EndButton_Bg/EndButton", 10);
+		Tap("Game Panel Manager/Confirm End Turn Panel/Yes Button", 300);
+		Assert.Equal(0, hero.getHealth());
+		Assert.Contains("EntityHero", (object[])level.dm.sDeadList.ToBuiltin(typeof(object)));
+		// The first death ever brings a hint, which holds the game until it is closed.
+		Assert.True(Shown("Text: [COMBATICONS 72]"), Log());
+		Tap("Game Panel Manager/Notification Panel/Back Button", 120);
+
+		// The hero falls and leaves the level; with no hero left the game is lost.
+		Assert.False(hero.gameObject.activeSelf);
+		Assert.Empty(level.dm.GetPlayerList());
+		Assert.True(Shown("Hero has died!"), Log());
+		Assert.True(Shown("Text: [MSG 85]"), Log());
+		Assert.True(level.dm.bGameOver);
+		Assert.True(level.gui.GameEnded());
+
+		// Closing the defeat notice restarts the level from its autosave.
+		int loads = level.loads;
+		Tap("Game Panel Manager/Notification Panel/Back Button", 1);
+		Assert.True(PanelIn("Restart Panel"), Log());
+		Assert.Equal(loads + 1, level.loads);
+		Assert.Equal(1, Application.loadedLevel);
+		Assert.Contains("[log] Loading Game... LoadAutoSave, False", texts);
+		Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
 	}
 }

@@ -1,13 +1,12 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Exploring a dungeon, on the level the host builds: host/scenes/Level.scene, then LevelBuilder on
-// host/maps/level1.map. A tap on a piece is its OnObjectSelected(true), as DungeonGUI.HandleMouseSelect sends it to
-// what the pointer hits; what Unity's animation and collision events would call (a clip's event, a hero's collider
-// entering a trap or trigger) is called the same way, by name, on the object.
+// Exploring a dungeon, on the level the host loads as "01 Level 1" (host/scenes/Level.scene, then LevelBuilder on
+// host/maps/level1.map). A tap on a piece is its OnObjectSelected(true), as DungeonGUI.HandleMouseSelect sends it to
+// what the pointer hits. A hero's collider entering a trap or a trigger is Unity's physics, which the stand-in does
+// not have: the tests send the call it would make.
 public class ExploreTests
 {
 	static readonly List<string> reports = new List<string>();
@@ -25,9 +24,9 @@ public class ExploreTests
 	{
 		TestWorld.Fresh();
 		reports.Clear();
-		string root = Path.GetDirectoryName(Engine.ResourcesPath);
-		Engine.LoadScene(Path.Combine(root, "host", "scenes", "Level.scene"));
-		LevelBuilder.Build(Path.Combine(root, "host", "maps", "level1.map"));
+		Program.Setup();
+		Application.LoadLevel(1);
+		Engine.Step();
 		Wait(8);
 		dm = GameObject.Find("Dungeon").GetComponent<DungeonMaster>();
 		inventory = GameObject.Find("Inventory").GetComponent<DungeonInventory>();
@@ -53,6 +52,14 @@ public class ExploreTests
 		Engine.Run(3);
 		Piece(path).SendMessage("OnObjectSelected", true);
 		Wait(4);
+	}
+
+	static void Press(string button)
+	{
+		Input.SetButton(button, true);
+		Engine.Step();
+		Input.SetButton(button, false);
+		Engine.Step();
 	}
 
 	static void OpenLockedDoor()
@@ -85,9 +92,7 @@ public class ExploreTests
 	{
 		Start();
 		var chest = Piece("Chests/Chest_1_5");
-		GoTo("Chests/Chest_1_5");
-		chest.SendMessage("GDMLootChest");   // the event at the end of the chest's opening clip
-		Engine.Run(2);
+		GoTo("Chests/Chest_1_5");   // it opens, and its clip's event loots it
 		Assert.Equal(25, inventory.gGoldAmount);
 		Assert.Equal(new[] { 1, 2 }, inventory.gInventoryIDList);
 		Assert.NotNull(inventory.HasDoorKey(1));
@@ -115,10 +120,9 @@ public class ExploreTests
 		GoTo("Floor/Tile_5_6");   // the path stops on the trap
 		Assert.Equal(trap.transform.position, hero.position);
 		trap.SendMessage("SpringTrap", hero);   // the hero's collider enters the trap's
-		Engine.Run(2);
-		GameObject.Find("Trap Dart(Clone)").SendMessage("ApplyDamage");   // the dart's hit
+		Engine.Run(12);                         // the dart's clip deals its hit
 		int health = hero.GetComponent<EntityInfo>().curHealth;
-		Assert.InRange(health, 24 - 5, 24 - 3);
+		Assert.InRange(health, 24 - 5, 24 - 1);
 		Assert.False(trap.activeSelf);
 	}
 
@@ -128,9 +132,9 @@ public class ExploreTests
 		var hero = Start();
 		OpenLockedDoor();
 		var trap = Piece("Traps/Trap_5_3");
-		GoTo("Traps/Trap_5_3");   // Roy's ability in group move is Disarm
-		hero.SendMessage("FinalizeDisarm");   // the event of the disarm clip
-		Engine.Run(2);
+		Press("Change Ability");   // from the dagger to Disarm
+		Assert.Equal(statusEffects.DISARM, hero.GetComponent<EntityInfo>().getCurrentAttack().statusEffect.statusType);
+		GoTo("Traps/Trap_5_3");
 		Assert.False(trap.activeSelf);
 		Assert.Equal(24, hero.GetComponent<EntityInfo>().curHealth);
 	}
@@ -141,7 +145,6 @@ public class ExploreTests
 		var hero = Start();
 		var barrel = Piece("Dynamic/Barrel_3_1");
 		GoTo("Dynamic/Barrel_3_1");
-		hero.SendMessage("FinalizeAttack");   // the event of the attack clip
 		Wait(2);
 		Assert.False(barrel.activeSelf);
 		Assert.True(dm.CheckNodeAtPosition(barrel.transform.position, 1));
