@@ -248,6 +248,7 @@ public class iTween : MonoBehaviour
 					fromValue = ReadAlpha(gameObject);
 					toValue = FadeAmount(fromValue);
 				}
+				Engine.Report("fade", name + (toValue > fromValue ? " in" : " out"));
 				break;
 			case "audio":
 				AudioSource source = (AudioSource)GetComponent(typeof(AudioSource));
