@@ -101,12 +101,14 @@ public static class Program
 			go.SendMessage(parts[at], arg);
 	}
 
-	// "show <object path> <Component>.<member>": prints a value the screen shows (a list's scroll position, a bar's value).
+	// "show <object path> <Component>.<member>": prints a value the screen shows (a list's scroll position, a bar's
+	// value; GameObject.activeSelf for whether an object is shown).
 	static void Show(string rest)
 	{
 		var s = Split(rest);
 		var cm = s.Item2.Split('.', 2);
-		var c = Find(s.Item1).GetComponent(cm[0]);
+		var go = Find(s.Item1);
+		object c = cm[0] == "GameObject" ? go : (object)go.GetComponent(cm[0]);
 		var p = c.GetType().GetProperty(cm[1]);
 		object v = p != null ? p.GetValue(c) : c.GetType().GetField(cm[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(c);
 		Engine.Report("show", rest + " = " + Convert.ToString(v, CultureInfo.InvariantCulture));

@@ -20,16 +20,21 @@ public class ACDungeon : Dungeon
 	}
 
 	/// <summary>
-	/// Puts the ghost back on the tile it possessed when ESDungeonSaver has loaded one; without a
-	/// loaded tile the ghost keeps its scene state. The tile is used, not its occupant, because
-	/// entities take their tiles only after the load.
+	/// Puts the ghost back in the tile it possessed when ESDungeonSaver has loaded one, with the
+	/// health it had (GhostInfo.Possess): out of the board, its object inactive, before the
+	/// Dungeon links the entities. Without a loaded tile the ghost keeps its scene state. The tile
+	/// is used, not its occupant, because entities take their tiles only after the load.
 	/// </summary>
 	public virtual void LoadGhostsnStuff(SaveMessage saveMessage)
 	{
 		if (gGhostPossessedTile)
 		{
 			GhostInfo ghostInfo = gAegonGhost.GetComponent(typeof(GhostInfo)) as GhostInfo;
+			EntityInfo ghostEntity = gAegonGhost.GetComponent(typeof(EntityInfo)) as EntityInfo;
 			ghostInfo.gPossessTransform = gGhostPossessedTile.transform;
+			ghostEntity.curHealth = gGhostHealth;
+			gAegonGhost.transform.position = gGhostPossessedTile.transform.position;
+			gAegonGhost.SetActive(false);
 		}
 	}
 }

@@ -782,6 +782,33 @@ public class ArenaMaster : DungeonMaster
 	public override void CleanEntityFromLists(Transform deadEntity)
 	{
 		base.CleanEntityFromLists(deadEntity);
+		// The last enemy of a wave gone, the next wave comes.
+		if (gEnemyList.length == 0)
+		{
+			NextWave();
+		}
+	}
+
+	/// <summary>
+	/// The next wave, brought in as the arena's start brings the first: the heroes levelled for it, its enemies
+	/// spawned through the gates and handed to the spawn manager, then the chapter intro with its number, after which
+	/// the arena rises and saves (ArenaOnOffScript.ResetAlpha).
+	/// </summary>
+	public virtual void NextWave()
+	{
+		gCurrentWave++;
+		gameWasLoaded = false;
+		SetPlayerLevel();
+		GameObject spawners = GameObject.Find("Spawners");
+		SpawnManager spawnManager = spawners.GetComponent(typeof(SpawnManager)) as SpawnManager;
+		spawnManager.spawnList.Clear();
+		foreach (ArenaSpawner spawner in (spawners.GetComponent(typeof(ArenaSpawnMaster)) as ArenaSpawnMaster).spawnerList)
+		{
+			spawner.ResetSpawnTiles();
+		}
+		SpawnWaveEnemies();
+		spawnManager.FinalizeSpawn();
+		bFirstLoop = true;
 	}
 
 	public override void EnableEntity(Transform entity)

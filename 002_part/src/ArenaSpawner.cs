@@ -29,6 +29,16 @@ public class ArenaSpawner : MonoBehaviour {
 	}
 	
 	/// <summary>
+	/// Back to the spawner's state at the start for the next wave (ArenaMaster.NextWave): every tile free (the flags are
+	/// made again on the next request) and no group on the ranged side.
+	/// </summary>
+	public virtual void ResetSpawnTiles ()
+	{
+		tileUsed = null;
+		rangedGroup = -1;
+	}
+	
+	/// <summary>
 	/// Picks a tile for one group member; the layout of 10 tiles versus other sizes and the group
 	/// size decide the slot, and each chosen tile is marked used.
 	/// </summary>

@@ -10,6 +10,11 @@ using UnityEngine;
 public class SDEnemyBehavior : EnemyBehavior
 {
 	public bool bAirborne;
+	// The damage (SDEntityInfo.gDamageTaken) that drives the dragon into the air, and the spots it
+	// lands on in turn.
+	public int gTakeOffDamage = 10;
+	public LandInfo[] gLandInfo = new LandInfo[0];
+	public int gLandIndex;
 
 	// The tiles the body covers, rebuilt whenever the dragon is placed (SDEntityInfo.setPosition).
 	private Transform[] gTargetTileList = new Transform[0];
@@ -24,6 +29,42 @@ public class SDEnemyBehavior : EnemyBehavior
 				tiles.Add(sdEntityInfo.gTileArray[i]);
 		}
 		gTargetTileList = tiles.ToArray();
+	}
+
+	/// <summary>
+	/// The dragon's turn. Once it has taken gTakeOffDamage since it last landed it takes off
+	/// (SDEntityInfo.SetAirborne ends the turn); in the air it lands on its next landing spot,
+	/// claims the twelve tiles there and strikes every hero with the wind of its wings. On the
+	/// ground it fights as any enemy.
+	/// </summary>
+	public override void MakeMoveFromList(Transform[] targetList)
+	{
+		SDEntityInfo sdEntityInfo = GetComponent(typeof(SDEntityInfo)) as SDEntityInfo;
+		if (bAirborne)
+		{
+			LandInfo landInfo = gLandInfo[gLandIndex % gLandInfo.Length];
+			gLandIndex++;
+			transform.position = landInfo.position;
+			transform.eulerAngles = landInfo.rotation;
+			SetVisibility(true);
+			sdEntityInfo.setPosition(transform.position);
+			sdEntityInfo.SetLanded();
+			animation.Play("Land");
+			Debug.Log(gEntityInfo.stats.entityName + " lands at " + sdEntityInfo.getPosition());
+			sdEntityInfo.WindBlast();
+			gDM.cycleEntity(true);
+		}
+		else if (sdEntityInfo.gDamageTaken >= gTakeOffDamage)
+		{
+			sdEntityInfo.gDamageTaken = 0;
+			animation.Play("Take Off");
+			Debug.Log(gEntityInfo.stats.entityName + " takes off");
+			sdEntityInfo.SetAirborne();
+		}
+		else
+		{
+			base.MakeMoveFromList(targetList);
+		}
 	}
 
 	// Taking off (SDEntityInfo.SetAirborne) hides the dragon; landing shows it again.

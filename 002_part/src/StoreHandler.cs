@@ -842,6 +842,7 @@ public class StoreHandler : MonoBehaviour
         
         // The store is rebuilt after every purchase. This hides the weapon or armor just bought,
         // updates potion counts and recolours prices against the new balance.
+        if (gInventory) gInventory.AddGold(-selectedPurchaseItem.storePrice); // the level's gold, which a save writes back to GoldAmount, pays too
         gPurchaseConfirmPanel.Dismiss();
         ReloadStore();
         // Gamepad hover is reset after a panel closes so controller focus lands on a visible

@@ -80,7 +80,7 @@ namespace UnityEngine
 
 	public sealed class SystemInfo
 	{
-		public static string deviceModel { get { return "PC"; } }
+		public static string deviceModel { get { return Engine.DeviceModel; } }
 		public static string deviceName { get { return Environment.MachineName; } }
 		public static int graphicsDeviceID { get { return 0; } }
 		public static string graphicsDeviceName { get { return "Stand-in renderer"; } }

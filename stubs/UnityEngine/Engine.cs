@@ -12,6 +12,7 @@ namespace UnityEngine
 		public static Action<int> SceneLoader;
 		public static string[] SceneNames = new string[0];
 		public static RuntimePlatform Platform = RuntimePlatform.WindowsPlayer;
+		public static string DeviceModel = "PC";	// SystemInfo.deviceModel (a test may set it, with Platform)
 		public static bool QuitRequested;
 		public static bool Quiet;
 		public static event Action<string, string> Reported;

@@ -314,14 +314,20 @@ public class CombatTests : System.IDisposable
 		Level level = Build(5, 3);
 		attackStats venom = Attack("Venom", 1);
 		venom.statusEffect = new StatusEffect { statusID = 3, statusType = statusEffects.POISON, hitChance = 100, minDamage = 3, maxDamage = 3, turnDuration = 2 };
-		EntityInfo hero = Spawn(level, "Hero", 1, 1, false, 30, 1, venom);
-		// A hero with 20 XP: level 2 from the start, so Venom is known.
+		// Aegon's six wheel slots: Hit, Venom, three more, Defend. With 20 XP he is level 2 from the
+		// start, so Venom is known.
+		EntityInfo hero = Spawn(level, "Aegon", 1, 1, false, 30, 1, venom, Attack("Bash", 3), Attack("Cleave", 4), Attack("Rally", 0));
 		hero.GetComponent<PlayerInfo>().gCurrentXP = 20;
 		EntityInfo goblin = Spawn(level, "Goblin", 1, 2, true, 40, 1);
 		Engine.Run(60);
 
-		// The hero picks its second ability with the arrow and poisons the goblin ((1 + 1 strength) x 1.1 = 2).
-		Tap("HUD/Ability_Bg/Ability_Next", 5);
+		// Venom is chosen on the ability wheel (its second slot, then Select); the hero poisons the
+		// goblin ((1 + 1 strength) x 1.1 = 2).
+		Tap("HUD/Ability_Bg/Ability_TapForInfo", 30);
+		Assert.True(PanelIn("Ability GUI"), Log());
+		Tap("Sphere GUI Manager/Ability GUI/Sphere/Aegon/Container2/Button2", 30);
+		Tap("Sphere GUI Manager/Ability GUI/Select Button", 30);
+		Assert.True(texts.Contains("[panel] Ability GUI out"), Log());
 		Assert.Equal(1, hero.getCurrentAttackIndex());
 		TapUnit(goblin, 30);
 		Tap("HUD/Control Bar/Attack/Attack_Button", 120);

@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// Event sequences on the levels "Events" and "Tutorial" of host/scenes.txt (host/maps/events.map, tutorial.map: the
+// steps are LevelBuilder's "Step = ..." lines). The event panel's next button is tapped as the host's "tap" does; a tile
+// is selected as DungeonGUI.HandleMouseSelect sends it (once draws the path, twice goes).
+public class EventTests
+{
+	static readonly List<string> reports = new List<string>();
+
+	static EventTests()
+	{
+		Engine.Reported += (kind, text) => reports.Add(kind + " " + text);
+	}
+
+	static DungeonMaster dm;
+
+	static void Load(string name)
+	{
+		TestWorld.Fresh();
+		reports.Clear();
+		Program.Setup();
+		Application.LoadLevel(Array.FindIndex(Engine.SceneNames, n => n.EndsWith(" " + name)));
+		Engine.Step();
+		dm = GameObject.Find("Dungeon").GetComponent<DungeonMaster>();
+	}
+
+	static void Wait(float seconds)
+	{
+		float until = Time.time + seconds;
+		while (Time.time < until)
+			Engine.Step();
+	}
+
+	static void Next()
+	{
+		GameObject.Find("EZ GUI").transform.Find("Game Panel Manager/Event Panel/Next Event Button").GetComponent<UIBtnChangePanel>().Tap();
+		Engine.Step();
+	}
+
+	static Transform Tile(string name)
+	{
+		return GameObject.Find("Dungeon/Floor/" + name).transform;
+	}
+
+	static void Select(string tile)
+	{
+		Tile(tile).SendMessage("OnObjectSelected", true);
+		Wait(2);
+	}
+
+	[Fact]
+	public void AnEventSequencePlaysItsStepsToTheEnd()
+	{
+		Load("Events");
+		Wait(8);	// the chapter intro, then the level's sequence
+		Assert.Contains("text CombatOnOff: [UI 1]", reports);
+		var sequence = dm.myGUI.GetCurrentEvent();
+		Assert.True(dm.bEventRunning);
+		Next();
+		Assert.Contains("text Text: [EVENTS 1]", reports);
+		Next();	// the actors come on and Aegon's walks, then speaks
+		Wait(4);
+		var actor = GameObject.Find("Actors/Aegon");
+		Assert.Equal(Tile("Tile_2_4").position, actor.transform.position);
+		Assert.Null(GameObject.Find("Dungeon/Dynamic/Aegon"));
+		Assert.Contains("text ConvoText: [CONVO 1]", reports);
+		Assert.Contains("text ConvoName: Aegon", reports);
+		Next();
+		Assert.Contains("text ConvoName: Roy", reports);
+		Next();
+		Wait(3);
+		Assert.Contains("text ConvoText: [CONVO 3]", reports);
+		Next();
+		Wait(1);
+		Assert.False(sequence.EventRunning());
+		Assert.False(dm.bEventRunning);
+		Assert.False(actor.activeSelf);
+		Assert.NotNull(GameObject.Find("Dungeon/Dynamic/Aegon"));
+		Assert.DoesNotContain(reports, r => r.StartsWith("exception"));
+	}
+
+	[Fact]
+	public void SkippingEndsTheSequenceAndItsTriggerBeginsItAgain()
+	{
+		Load("Events");
+		Wait(8);
+		Next();
+		GameObject.Find("EZ GUI").transform.Find("UIInputHandler").SendMessage("SkipCutscene");
+		Assert.False(dm.bEventRunning);
+		Assert.Contains("panel Notification Panel out", reports);
+		GameObject.Find("Dungeon/Triggers/Event_2_6").SendMessage("Trigger", GameObject.Find("Dungeon/Dynamic/Roy").transform);
+		Assert.True(dm.bEventRunning);
+		Assert.Equal(0, dm.GetComponent<EventSequenceController>().gEventSequenceIndex);
+	}
+
+	[Fact]
+	public void TheTutorialRefusesAMoveUntilItsStepAsksForIt()
+	{
+		Load("Tutorial");
+		Engine.Run(3);
+		Assert.IsType<Tutorial>(dm);
+		var hero = dm.GetEntity();
+		var start = hero.position;
+		Select("Tile_1_4");
+		Select("Tile_1_4");
+		Assert.Equal(start, hero.position);	// the first step only tells
+		Next();
+		Assert.Contains("text TutorialMessage: [TUTORIAL 3]", reports);
+		Select("Tile_2_4");
+		Select("Tile_2_4");
+		Assert.Equal(start, hero.position);	// not the tile it asks for
+		Select("Tile_1_4");
+		Select("Tile_1_4");
+		Wait(3);
+		Assert.Equal(Tile("Tile_1_4").position, hero.position);
+		Assert.Contains("text TutorialMessage: [TUTORIAL 7]", reports);
+	}
+
+	[Fact]
+	public void WhatTheTutorialQueuesWaitsForItsEnd()
+	{
+		Load("Tutorial");
+		Engine.Run(3);
+		var inventory = dm.myGUI.gInventory;
+		Next();
+		Select("Tile_1_4");
+		Select("Tile_1_4");
+		Wait(3);
+		var chest = GameObject.Find("Dungeon/Chests/Chest_2_7");
+		chest.SendMessage("OnObjectSelected", true);
+		Wait(2);
+		chest.SendMessage("OnObjectSelected", true);
+		Wait(6);
+		Assert.Equal(0, inventory.gGoldAmount);	// the chest is open, its loot queued behind the running sequence
+		Next();
+		Wait(1);
+		Assert.Equal(25, inventory.gGoldAmount);
+	}
+}

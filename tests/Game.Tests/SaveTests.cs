@@ -1,0 +1,294 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// Saving, loading and moving between levels, played as the host plays them: the scenes of host/scenes.txt (level 1 on
+// host/maps/level1.map, level 2 on host/maps/level2.map, the transit scene last), the interface's buttons tapped, the
+// pieces of a level selected as DungeonGUI.HandleMouseSelect selects what the pointer hits.
+public class SaveTests
+{
+	static readonly List<string> reports = new List<string>();
+
+	static SaveTests()
+	{
+		Engine.Reported += (kind, text) => reports.Add(kind + " " + text);
+	}
+
+	static DungeonMaster dm;
+
+	// A fresh program on its own data folder, in level 'level' loaded as a new game loads it, after its chapter intro.
+	static void Start(int level = 1)
+	{
+		TestWorld.Fresh();
+		reports.Clear();
+		PlayerPrefsScript.bQuitToMain = false;
+		PlayerPrefsScript.difficulty = 1;
+		PlayerPrefsScript.bGodMode = false;
+		MainMenuDriver.bLoadingFromInGame = false;
+		Random.seed = 7;
+		Program.Setup();
+		Application.LoadLevel(level);
+		Engine.Step();
+		Wait(8);
+		Level();
+	}
+
+	// The level now loaded.
+	static void Level()
+	{
+		dm = GameObject.Find("Dungeon").GetComponent<DungeonMaster>();
+	}
+
+	static void Wait(float seconds)
+	{
+		float until = Time.time + seconds;
+		while (Time.time < until)
+			Engine.Step();
+	}
+
+	static GameObject Piece(string path)
+	{
+		return GameObject.Find("Dungeon").transform.Find(path).gameObject;
+	}
+
+	static T Get<T>(string path) where T : Component
+	{
+		return Piece(path).GetComponent<T>();
+	}
+
+	static void Select(string path, int frames = 30)
+	{
+		Piece(path).SendMessage("OnObjectSelected", true);
+		Engine.Run(frames);
+	}
+
+	// One tap selects the piece (a path is drawn), a second tap goes there and acts on it.
+	static void GoTo(string path)
+	{
+		Select(path, 3);
+		Select(path, 3);
+		Wait(4);
+	}
+
+	static void Tap(string path, float seconds = 0.2f)
+	{
+		GameObject.Find("EZ GUI").transform.Find(path).GetComponent<AutoSpriteControlBase>().Tap();
+		Wait(seconds);
+	}
+
+	static void Pause()
+	{
+		Input.SetKey(KeyCode.Escape, true);
+		Engine.Step();
+		Input.SetKey(KeyCode.Escape, false);
+		Engine.Run(2);
+	}
+
+	static DungeonInventory Inventory()
+	{
+		return GameObject.Find("Inventory").GetComponent<DungeonInventory>();
+	}
+
+	// Roy loots the chest (25 gold, the key, a potion) and closes the loot list.
+	static void LootChest()
+	{
+		GoTo("Chests/Chest_1_5");
+		Tap("Game Panel Manager/LootPopup/Close Button");
+	}
+
+	// Through the door the skeleton sees the party: combat. Roy shoots it, Aegon comes up and strikes, turn after turn,
+	// until it falls (20 XP to each hero).
+	static void KillSkeleton()
+	{
+		GoTo("Dynamic/Door_2_7");
+		GoTo("Floor/Tile_2_8");
+		Wait(4);
+		var skeleton = Get<EntityInfo>("Dynamic/Skeleton_2_11");
+		for (int turn = 0; turn < 4 && skeleton.curHealth > 0; turn++)
+		{
+			if (turn > 0)
+			{
+				Tap("HUD/EndButton_Bg/EndButton");
+				Tap("Game Panel Manager/Confirm End Turn Panel/Yes Button", 10);
+				Tap("Game Panel Manager/YourTurn Panel/Back Button", 1);
+			}
+			// Roy, selected at the start of the turn, then Aegon.
+			Select("Dynamic/Skeleton_2_11");
+			Tap("HUD/Control Bar/Attack/Attack_Button", 6);
+			if (skeleton.curHealth <= 0)
+				break;
+			Select("Dynamic/Aegon");
+			Select("Dynamic/Skeleton_2_11");
+			Tap("HUD/Control Bar/Attack/Attack_Button", 6);
+		}
+		Assert.Equal(0, skeleton.curHealth);
+	}
+
+	// The exit trigger ends the level; the end-level panel's Next Level goes through the transit scene.
+	static void FinishLevel()
+	{
+		Piece("Triggers/Exit_7_12").SendMessage("Trigger", Piece("Dynamic/Roy").transform);
+		Wait(6);
+		Assert.Contains("panel Level Complete Panel in", reports);
+		Tap("MainMenu/Level Complete Panel/Next Level Button", 3);
+		Wait(8);
+		Level();
+	}
+
+	[Fact]
+	public void ASavedGameContinuesFromTheMainMenuAsItWasLeft()
+	{
+		Start();
+		LootChest();
+		KillSkeleton();
+		var roy = Piece("Dynamic/Roy").transform.position;
+		var aegon = Piece("Dynamic/Aegon").transform.position;
+		var at = Piece("Dynamic/Skeleton_2_11").transform.position;
+		var fell = "Tile_" + Mathf.RoundToInt(-at.z / 10) + "_" + Mathf.RoundToInt(at.x / 10);
+		Assert.NotNull(Get<TileInfo>("Floor/" + fell).gReward);   // it dropped its gold
+
+		// Pause, Save Game; then Quit To Main saves again and goes through the transit scene to the menu.
+		Pause();
+		Tap("MainMenu/Pause Panel/Save Game");
+		Assert.True(ES2.Exists("UserEasySave.txt"));
+		Assert.Equal(1, PlayerPrefs.GetInt("SaveLevel"));
+		Tap("Game Panel Manager/Notification Panel/Back Button");
+		Pause();
+		Tap("MainMenu/Pause Panel/Quit To Main", 3);
+		Assert.Equal(0, Application.loadedLevel);
+		Assert.Contains("scene 99 Transit", reports);
+
+		// Continue, the user save: the level as it was.
+		Tap("MainMenu/Pause Panel/Continue");
+		Tap("MainMenu/Confirm Which To Load Panel/Save_User");
+		Wait(8);
+		Level();
+		Assert.Equal(1, Application.loadedLevel);
+		Assert.Equal(1, dm.iGameWasLoaded);
+		Assert.Equal(roy, Piece("Dynamic/Roy").transform.position);
+		Assert.Equal(aegon, Piece("Dynamic/Aegon").transform.position);
+		Assert.Equal(20, Get<PlayerInfo>("Dynamic/Roy").gCurrentXP);
+		Assert.False(Piece("Chests/Chest_1_5").activeSelf);
+		Assert.False(Piece("Dynamic/Skeleton_2_11").activeSelf);
+		Assert.Equal(0, Get<EntityInfo>("Dynamic/Skeleton_2_11").curHealth);
+		Assert.Equal(10, Get<TileInfo>("Floor/" + fell).gReward.gRewardAmount);
+		Assert.True(Get<DoorInfo>("Dynamic/Door_2_7").bOpen);
+		Assert.Equal(new[] { 1, 2 }, Inventory().gInventoryIDList);
+		Assert.Equal(25, Inventory().gGoldAmount);
+		Assert.DoesNotContain(reports, r => r.StartsWith("exception"));
+	}
+
+	[Fact]
+	public void FinishingALevelLoadsTheNextWithTheHeroesXPAndGold()
+	{
+		Start();
+		LootChest();
+		Get<PlayerInfo>("Dynamic/Roy").gCurrentXP = 40;
+		FinishLevel();
+
+		Assert.Equal(2, Application.loadedLevel);
+		Assert.Contains("scene 99 Transit", reports);
+		Assert.Equal(40, Get<PlayerInfo>("Dynamic/Roy").gCurrentXP);
+		Assert.Equal(25, Inventory().gGoldAmount);
+		Assert.Equal(new[] { 2 }, Inventory().gInventoryIDList);   // the key stays behind
+		Assert.Equal(2, PlayerPrefs.GetInt("LastLevelUnlocked"));
+		Assert.Equal(2, PlayerPrefs.GetInt("SaveLevel"));
+		Assert.True(ES2.Exists("DTSQ_2.txt"));
+		Assert.DoesNotContain(reports, r => r.StartsWith("exception"));
+	}
+
+	[Fact]
+	public void AfterTheLastLevelTheGameGoesToTheMainMenu()
+	{
+		Start(2);
+		// A build whose last level is level 2: the scenes before the transit scene end there.
+		var names = Engine.SceneNames;
+		var load = Engine.SceneLoader;
+		Engine.SceneNames = names.Take(3).Concat(new[] { names.Last() }).ToArray();
+		Engine.SceneLoader = n => load(n == 3 ? names.Length - 1 : n);
+		Piece("Triggers/Exit_2_6").SendMessage("Trigger", Piece("Dynamic/Roy").transform);
+		Wait(6);
+		Tap("MainMenu/Level Complete Panel/Next Level Button", 3);
+		Assert.Equal(0, Application.loadedLevel);
+		Assert.DoesNotContain("scene 99 Transit", reports);
+	}
+
+	[Fact]
+	public void RestartingFromTheBeginningOfALevelLoadsItsStartFile()
+	{
+		Start();
+		LootChest();
+		Get<PlayerInfo>("Dynamic/Roy").gCurrentXP = 40;
+		FinishLevel();
+		var start = Piece("Dynamic/Roy").transform.position;
+		GoTo("Floor/Tile_1_4");
+		Assert.NotEqual(start, Piece("Dynamic/Roy").transform.position);
+
+		Pause();
+		Tap("MainMenu/Pause Panel/Restart");
+		Assert.Contains("panel Restart Confirm Panel in", reports);
+		Tap("MainMenu/Restart Confirm Panel/From Beginning", 8);
+		Level();
+		Assert.Equal(2, Application.loadedLevel);
+		Assert.True(dm.gameWasLoaded);
+		Assert.Equal(start, Piece("Dynamic/Roy").transform.position);
+		Assert.Equal(40, Get<PlayerInfo>("Dynamic/Roy").gCurrentXP);
+		Assert.Equal(new[] { 2 }, Inventory().gInventoryIDList);
+	}
+
+	[Fact]
+	public void RestartingFromTheAutoSaveLoadsIt()
+	{
+		Start();
+		LootChest();
+		GoTo("Dynamic/Door_2_7");
+		GoTo("Floor/Tile_2_8");   // the skeleton sees the party: the game saves itself
+		Wait(4);
+		Assert.True(ES2.Exists("AutoEasySave.txt"));
+		var roy = Piece("Dynamic/Roy").transform.position;
+
+		Pause();
+		Tap("MainMenu/Pause Panel/Restart");
+		Tap("MainMenu/Restart Confirm Panel/From AutoSave", 8);
+		Level();
+		Assert.Equal(2, dm.iGameWasLoaded);
+		Assert.Equal(roy, Piece("Dynamic/Roy").transform.position);
+		Assert.False(Piece("Chests/Chest_1_5").activeSelf);
+	}
+
+	[Fact]
+	public void TheGameSavesWhenTheApplicationIsPaused()
+	{
+		Start();
+		GoTo("Floor/Tile_2_4");
+		dm.gameObject.SendMessage("OnApplicationPause", true);
+		Assert.Equal(new Vector2(2, 4), ES2.Load<Vector2>("UserEasySave.txt?tag=EntityRoygGridPos"));
+		Assert.NotEqual("", PlayerPrefs.GetString("userSaveDate"));
+	}
+
+	[Fact]
+	public void TheTrialEndsBeforeLevelSevenOnAnUnpaidOuya()
+	{
+		TestWorld.Fresh();
+		reports.Clear();
+		PlayerPrefsScript.bQuitToMain = false;
+		Program.Setup();
+		Engine.DeviceModel = "OUYA";
+		Engine.Platform = RuntimePlatform.Android;
+		try
+		{
+			PlayerPrefs.SetInt("SaveLevel", 6);
+			Application.LoadLevel(Application.levelCount - 1);
+			Engine.Run(10);
+			Assert.Contains("panel Thanks For Trying Panel in", reports);
+			Assert.Equal(Application.levelCount - 1, Application.loadedLevel);
+			Assert.DoesNotContain(reports, r => r.StartsWith("error"));
+		}
+		finally
+		{
+			Engine.DeviceModel = "PC";
+			Engine.Platform = RuntimePlatform.WindowsPlayer;
+		}
+	}
+}

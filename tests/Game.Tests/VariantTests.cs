@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// The dungeon variants, each on its own level as the host loads it (host/scenes.txt "BQ", "NM", "SD", "AC": Level.scene and
+// the variant's map, whose "Dungeon = …" and "Master = …" lines put the variant's Dungeon and DungeonMaster on "Dungeon").
+// Taps go to the interface's buttons and to the pieces, as the host sends them; a hero's collider entering a trigger is
+// sent as the physics would.
+public class VariantTests
+{
+	static readonly List<string> reports = new List<string>();
+
+	static VariantTests()
+	{
+		Engine.Reported += (kind, text) => reports.Add(kind + " " + text);
+	}
+
+	// The variant's level after its chapter intro.
+	static void Load(string scene)
+	{
+		TestWorld.Fresh();
+		reports.Clear();
+		Program.Setup();
+		Application.LoadLevel(Array.IndexOf(Engine.SceneNames, scene));
+		Engine.Step();
+		Wait(8);
+	}
+
+	static void Wait(float seconds)
+	{
+		float until = Time.time + seconds;
+		while (Time.time < until)
+			Engine.Step();
+	}
+
+	static GameObject Piece(string path)
+	{
+		return GameObject.Find("Dungeon").transform.Find(path).gameObject;
+	}
+
+	static void Tap(string path)
+	{
+		Assert.True(GameObject.Find("EZ GUI").transform.Find(path).GetComponent<AutoSpriteControlBase>().Tap(), path);
+		Engine.Step();
+	}
+
+	static void EndTurn()
+	{
+		Tap("HUD/EndButton_Bg/EndButton");
+		Tap("Game Panel Manager/Confirm End Turn Panel/Yes Button");
+		Wait(8);
+	}
+
+	static void NoExceptions()
+	{
+		Assert.DoesNotContain(reports, r => r.StartsWith("exception"));
+	}
+
+	[Fact]
+	public void TheBansheeQueenRisesAgainWhileASpoutRuns()
+	{
+		Load("07 BQ");
+		Assert.IsType<BQDungeon>(GameObject.Find("Dungeon").GetComponent<Dungeon>());
+		Assert.False(PlayerPrefsScript.bFogOfWar);
+		var queen = Piece("Dynamic/Queen_9_10").GetComponent<BQEntityInfo>();
+		queen.TakeDamage(10, false);
+		Wait(2.5f);
+		Assert.Equal(4, queen.curHealth);	// risen again, from below her spot
+		Assert.True(queen.transform.position.y < 0);
+		Wait(6);
+		Assert.Equal(new Vector3(100, 0, -90), queen.transform.position);
+		Assert.Contains("text Text: [EVENTS 1]", reports);	// her first rising plays its event
+		Assert.False(queen.bFinalVictory);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void WithTheThreeSpoutsOffTheQueensDeathFiresTheFinalTrigger()
+	{
+		Load("07 BQ");
+		var hero = Piece("Dynamic/Aegon").transform;
+		foreach (var water in new[] { "Water_3_2", "Water_3_5", "Water_3_8" })
+			Piece("Triggers/" + water).SendMessage("Trigger", hero);
+		Wait(2);
+		Assert.True(Piece("Floor/Tile_2_5").GetComponent<BQTileInfo>().bWaterRaised);
+		Assert.False(Piece("Floor/Tile_2_5/Spout").activeSelf);
+		var queen = Piece("Dynamic/Queen_9_10").GetComponent<BQEntityInfo>();
+		queen.TakeDamage(10, false);
+		Wait(2);
+		Assert.True(queen.bFinalVictory);
+		Assert.Contains("text Text: The waters are still. The queen falls silent.", reports);
+		Assert.False(Piece("Triggers/Final_5_5").activeSelf);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void TheConsortCannotDieAndTheBansheeLevelDropsNoGold()
+	{
+		Load("07 BQ");
+		var consort = Piece("Dynamic/Consort_9_8").GetComponent<ConsortInfo>();
+		consort.TakeDamage(50, false);
+		Assert.Equal(1, consort.curHealth);
+		Assert.True(consort.gameObject.activeSelf);
+		Assert.Contains(reports, r => r.Contains("[LEVELTEXT 83]"));	// its message in the combat log
+		var dm = GameObject.Find("Dungeon").GetComponent<DungeonMaster>();
+		Assert.IsType<BQDungeonMaster>(dm);
+		dm.CheckForGoldDrop(consort);
+		Assert.Null(Piece("Floor/Tile_9_8").GetComponent<TileInfo>().gReward);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void ThePhylacteryTakesNoDamageUntilItsGeneratorsAreUsed()
+	{
+		Load("08 NM");
+		var phylactery = Piece("Dynamic/Phylactery").GetComponent<PhylacteryInfo>();
+		Assert.Same(phylactery.transform, Piece("Floor/Tile_3_4").GetComponent<TileInfo>().getEntity());
+		phylactery.TakeDamage(5, false);
+		Assert.Equal(20, phylactery.curHealth);
+		var hero = Piece("Dynamic/Aegon").transform;
+		Piece("Triggers/Generator_5_2").SendMessage("Trigger", hero);
+		phylactery.TakeDamage(5, false);
+		Assert.Equal(20, phylactery.curHealth);
+		Piece("Triggers/Generator_5_7").SendMessage("Trigger", hero);
+		phylactery.TakeDamage(5, false);
+		Assert.Equal(15, phylactery.curHealth);
+		Assert.Equal(new[] { true, true }, phylactery.bGeneratorUsed);
+		NoExceptions();
+	}
+
+	[Fact]
+	public void TheDragonTakesOffWhenHurtAndLandsOnItsNextTurn()
+	{
+		Load("09 SD");
+		var dragon = Piece("Dynamic/Dragon").GetComponent<SDEntityInfo>();
+		var behavior = dragon.GetComponent<SDEnemyBehavior>();
+		Assert.Same(dragon.transform, Piece("Floor/Tile_1_2").GetComponent<TileInfo>().getEntity());
+		Assert.Same(dragon.transform, Piece("Floor/Tile_4_4").GetComponent<TileInfo>().getEntity());
+		dragon.TakeDamage(6, false);
+		EndTurn();
+		Assert.True(behavior.bAirborne);
+		Assert.Null(Piece("Floor/Tile_4_3").GetComponent<TileInfo>().getEntity());
+		Tap("Game Panel Manager/YourTurn Panel/Back Button");
+		Wait(1);
+		EndTurn();
+		Assert.False(behavior.bAirborne);
+		Assert.Same(dragon.transform, Piece("Floor/Tile_2_7").GetComponent<TileInfo>().getEntity());
+		Assert.Equal(new Vector2(4, 7), dragon.getPosition());	// its head
+		Assert.Contains(reports, r => r.Contains("Wind"));	// the wind of its wings on the heroes, in the combat log
+		NoExceptions();
+	}
+
+	[Fact]
+	public void TheGhostPossessesATileAndIsBackInItAfterALoad()
+	{
+		Load("10 AC");
+		Piece("Dynamic/Ghost_4_9").SendMessage("Possess", Piece("Floor/Tile_5_8").transform);
+		Assert.False(Piece("Dynamic/Ghost_4_9").activeSelf);
+		Tap("HUD/PauseButton");
+		Tap("MainMenu/Pause Panel/Save Game");
+		Wait(1);
+		Tap("HUD/PauseButton");
+		Tap("MainMenu/Pause Panel/Quit To Main");
+		Wait(3);
+		Input.SetButton("Fire1", true);
+		Engine.Step();
+		Input.SetButton("Fire1", false);
+		Tap("MainMenu/Pause Panel/Continue");
+		Tap("MainMenu/Confirm Which To Load Panel/Save_User");
+		Wait(8);
+		var acDungeon = GameObject.Find("Dungeon").GetComponent<ACDungeon>();
+		var ghost = Piece("Dynamic/Ghost_4_9");
+		Assert.Same(Piece("Floor/Tile_5_8").GetComponent<TileInfo>(), acDungeon.gGhostPossessedTile);
+		Assert.Same(Piece("Floor/Tile_5_8").transform, ghost.GetComponent<GhostInfo>().gPossessTransform);
+		Assert.Equal(15, ghost.GetComponent<EntityInfo>().curHealth);
+		Assert.False(ghost.activeSelf);
+		NoExceptions();
+	}
+}
