@@ -24,12 +24,17 @@ public static class Program
 		Engine.ExecutionOrder["TileInfo"] = -10;
 		Engine.ExecutionOrder["BQTileInfo"] = -10;
 		Engine.ExecutionOrder["WallInfo"] = -10;
+		Engine.ExecutionOrder["UIGamepadManager"] = -1;	// the pad is read before the menus take the same Fire1
 		mapOverride = map;
 	}
 
 	static int Main(string[] args)
 	{
 		Setup(args.Length > 0 ? args[0] : null);
+		// A pad plugged in at the start (GAME_JOYSTICK=<its name>): the menus turn gamepad focus on when they start.
+		string pad = Environment.GetEnvironmentVariable("GAME_JOYSTICK");
+		if (!string.IsNullOrEmpty(pad))
+			Input.SetJoystickNames(new[] { pad });
 		Application.LoadLevel(0);
 		Engine.Step();
 		string line;
@@ -70,8 +75,13 @@ public static class Program
 			case "wait": float until = Time.time + float.Parse(rest, CultureInfo.InvariantCulture); while (Time.time < until) Engine.Step(); return;
 			case "button": Input.SetButton(rest, true); Engine.Step(); Input.SetButton(rest, false); break;
 			case "key": var key = (KeyCode)Enum.Parse(typeof(KeyCode), rest); Input.SetKey(key, true); Engine.Step(); Input.SetKey(key, false); break;
-			case "axis": var a = rest.Split(' '); Input.SetAxis(a[0], float.Parse(a[1], CultureInfo.InvariantCulture)); break;
-			case "mouse": var m = rest.Split(' '); Input.SetMouse(new Vector3(float.Parse(m[0]), float.Parse(m[1]), 0), 0, m.Length > 2 && m[2] == "down"); break;
+			case "axis": var a = Split(rest); Input.SetAxis(a.Item1, float.Parse(a.Item2, CultureInfo.InvariantCulture)); break;
+			case "joystick": Input.SetJoystickNames(rest.Length > 0 ? new[] { rest } : new string[0]); break;
+			case "drag": Drag(rest); return;
+			case "hold": var h = Split(rest); Hold(Find(h.Item1).GetComponent<AutoSpriteControlBase>(), float.Parse(h.Item2, CultureInfo.InvariantCulture)); return;
+			case "pan": var d = rest.Split(' '); ((DragRecognizer)UnityEngine.Object.FindObjectOfType(typeof(DragRecognizer))).FeedDrag(new Vector2(float.Parse(d[0], CultureInfo.InvariantCulture), float.Parse(d[1], CultureInfo.InvariantCulture))); break;
+			case "twist": var tw = (TwistRecognizer)UnityEngine.Object.FindObjectOfType(typeof(TwistRecognizer)); if (rest == "end") tw.EndTwist(); else tw.FeedTwist(float.Parse(rest, CultureInfo.InvariantCulture)); break;
+			case "mouse": var m = rest.Split(' '); var at = new Vector3(float.Parse(m[0]), float.Parse(m[1]), 0); Input.SetMouse(at, 0, m.Length > 2 && m[2] == "down"); Input.SetMouse(at, 1, m.Length > 2 && m[2] == "right"); break;
 			case "tap": Find(rest).GetComponent<AutoSpriteControlBase>().Tap(); break;
 			case "slide": var s = Split(rest); Find(s.Item1).GetComponent<UISlider>().Slide(float.Parse(s.Item2, CultureInfo.InvariantCulture)); break;
 			case "item": var i = Split(rest); Find(i.Item1).GetComponent<UIScrollList>().TapItem(int.Parse(i.Item2)); break;
@@ -79,6 +89,33 @@ public static class Program
 			case "show": Show(rest); return;
 			default: Engine.Report("host", "unknown command: " + line); return;
 		}
+		Engine.Step();
+	}
+
+	// "drag <path> x,y x,y …": a finger on a control: down at the first point, moved through the next ones, up at the last.
+	static void Drag(string rest)
+	{
+		var words = rest.Split(' ');
+		int n = words.Reverse().TakeWhile(w => w.Contains(',')).Count();
+		var control = Find(string.Join(" ", words.Take(words.Length - n))).GetComponent<AutoSpriteControlBase>();
+		var points = words.Skip(words.Length - n).Select(w => w.Split(',')).Select(p => new Vector3(float.Parse(p[0], CultureInfo.InvariantCulture), float.Parse(p[1], CultureInfo.InvariantCulture), 0)).ToArray();
+		for (int i = 0; i < points.Length; i++)
+		{
+			control.Feed(i == 0 ? POINTER_INFO.INPUT_EVENT.PRESS : POINTER_INFO.INPUT_EVENT.DRAG, points[i]);
+			Engine.Step();
+		}
+		control.Feed(POINTER_INFO.INPUT_EVENT.RELEASE, points[points.Length - 1]);
+		Engine.Step();
+	}
+
+	// "hold <path> <seconds>": a finger held still on a control for a while, then lifted.
+	static void Hold(AutoSpriteControlBase control, float seconds)
+	{
+		control.Feed(POINTER_INFO.INPUT_EVENT.PRESS, Vector3.zero);
+		Engine.Step();
+		for (float until = Time.time + seconds; Time.time < until; Engine.Step())
+			control.Feed(POINTER_INFO.INPUT_EVENT.NO_CHANGE, Vector3.zero);
+		control.Feed(POINTER_INFO.INPUT_EVENT.RELEASE, Vector3.zero);
 		Engine.Step();
 	}
 

@@ -8,7 +8,7 @@ using Xunit;
 // host/maps/arena.map): Arena.Awake spawns the first wave through ArenaMaster and ArenaSpawnMaster, ArenaMaster.Start
 // levels the heroes for the wave and saves the "Arena" profile's slot 0 through SaveGameMaster and SaveGameManager, and
 // a later start of the arena loads that slot instead (Arena.LoadEasySaveGame).
-public class ArenaTests
+public class ArenaTests : System.IDisposable
 {
 	static readonly List<string> reports = new List<string>();
 
@@ -18,6 +18,11 @@ public class ArenaTests
 	}
 
 	const int ArenaScene = 4;
+
+	public void Dispose()
+	{
+		Engine.ExecutionOrder.Remove("PlayerInfo");
+	}
 
 	// Starts the arena (on a fresh world, or on the same data folder as a restarted game) and waits for its intro.
 	static ArenaMaster Start(string dataPath = null)

@@ -309,6 +309,46 @@ public class CombatTests : System.IDisposable
 	}
 
 	[Fact]
+	public void TheEscortFollowsTheHeroesBeforeTheEnemiesMove()
+	{
+		Level level = Build(8, 3);
+		EntityInfo hero = Spawn(level, "Hero", 1, 0, false, 30, 6);
+		EntityInfo goblin = Spawn(level, "Goblin", 1, 6, true, 30, 1);
+		// The escort: a unit of the party side with EscortBehavior, which DungeonMaster keeps apart.
+		GameObject princess = new GameObject("Princess");
+		princess.SetActive(false);
+		princess.transform.parent = level.dynamicLayer;
+		princess.transform.position = new Vector3(40, 0, -20);
+		Make("Collider", princess.transform);
+		Animation anim = princess.AddComponent<Animation>();
+		foreach (string clip in new[] { "Idle01", "Idle02", "Walk", "Got Hit", "Die" })
+			anim.AddClip(new AnimationClip(), clip);
+		princess.AddComponent<AudioSource>();
+		princess.AddComponent<Seeker>();
+		EntityInfo escort = princess.AddComponent<EntityInfo>();
+		escort.IsEnemy = false;
+		escort.stats = new entityStats { entityName = "Princess", healthMax = 10, movement = 3 };
+		escort.attacks = new[] { Attack("Slap", 1) };
+		escort.sounds = new SoundEffects { attackSound = new AudioClip[1] };
+		princess.AddComponent<EscortBehavior>();
+		level.dm.EnableEntity(princess.transform);
+		Engine.Run(60);
+		Assert.Same(princess.transform, level.dm.GetEscort());
+		Assert.DoesNotContain(princess.transform, level.dm.GetPlayerList());
+
+		// After the heroes' turn the escort walks (three steps) up to the hero, then the goblin moves.
+		Tap("HUD/EndButton_Bg/EndButton", 5);
+		Tap("Game Panel Manager/Confirm End Turn Panel/Yes Button", 400);
+		Assert.Equal(new Vector2(2, 1), escort.getPosition());
+		Assert.Equal(new Vector2(1, 3), goblin.getPosition());
+		int escortTurn = texts.IndexOf("[text] Player_Name: Princess");
+		int enemyTurn = texts.FindIndex(t => t.StartsWith("[warn] Enemy turn: Goblin"));
+		Assert.True(escortTurn >= 0 && escortTurn < enemyTurn, Log());
+		Assert.True(PanelIn("YourTurn Panel"), Log());
+		Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+	}
+
+	[Fact]
 	public void PoisonFromAnAttackTicksEachTurnThenEnds()
 	{
 		Level level = Build(5, 3);

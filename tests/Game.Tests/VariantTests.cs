@@ -176,5 +176,6 @@ public class VariantTests
 		Assert.Equal(15, ghost.GetComponent<EntityInfo>().curHealth);
 		Assert.False(ghost.activeSelf);
 		NoExceptions();
+		MainMenuDriver.bLoadingFromInGame = false;	// as a fresh start of the program has it, for the tests after
 	}
 }
