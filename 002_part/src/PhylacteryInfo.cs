@@ -13,16 +13,18 @@ public class PhylacteryInfo : EntityInfo
 	public Transform[] gTileArray;
 	public Transform[] gGeneratorList;
 
-	// Every tile the relic covers holds it, so a tap on any of them targets it.
+	// Every tile the relic covers holds it, so a tap on any of them targets it; a destroyed relic
+	// leaves them all.
 	public override void setPosition(Vector2 gridPos)
 	{
 		base.setPosition(gridPos);
-		if (getHealth() <= 0)
-			return;
 		for (int i = 0; i < gTileArray.Length; i++)
 		{
 			TileInfo tileInfo = gTileArray[i].GetComponent(typeof(TileInfo)) as TileInfo;
-			tileInfo.setEntity(transform);
+			if (getHealth() > 0)
+				tileInfo.setEntity(transform);
+			else if (tileInfo.getEntity() == transform)
+				tileInfo.setEntity(null);
 		}
 	}
 

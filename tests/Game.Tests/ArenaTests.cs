@@ -19,9 +19,13 @@ public class ArenaTests : System.IDisposable
 
 	const int ArenaScene = 4;
 
+	static bool orderSet;
+
 	public void Dispose()
 	{
-		Engine.ExecutionOrder.Remove("PlayerInfo");
+		if (orderSet)
+			Engine.ExecutionOrder.Remove("PlayerInfo");
+		orderSet = false;
 	}
 
 	// Starts the arena (on a fresh world, or on the same data folder as a restarted game) and waits for its intro.
@@ -32,9 +36,13 @@ public class ArenaTests : System.IDisposable
 			Engine.DataPath = dataPath;
 		reports.Clear();
 		Program.Setup();
-		// The heroes are set up (PlayerInfo.Start) before the arena's master levels them for the wave (asked of
-		// Program.Setup's execution order).
-		Engine.ExecutionOrder["PlayerInfo"] = -5;
+		// The heroes are set up (PlayerInfo.Start) before the arena's master levels them for the wave: the project's
+		// script execution order, asked of Program.Setup.
+		if (!Engine.ExecutionOrder.ContainsKey("PlayerInfo"))
+		{
+			Engine.ExecutionOrder["PlayerInfo"] = -5;
+			orderSet = true;
+		}
 		Application.LoadLevel(ArenaScene);
 		Engine.Step();
 		Wait(12);

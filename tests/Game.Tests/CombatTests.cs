@@ -334,7 +334,7 @@ public class CombatTests : System.IDisposable
 		level.dm.EnableEntity(princess.transform);
 		Engine.Run(60);
 		Assert.Same(princess.transform, level.dm.GetEscort());
-		Assert.DoesNotContain(princess.transform, level.dm.GetPlayerList());
+		Assert.Equal(new[] { hero.transform }, level.dm.GetPlayerList());
 
 		// After the heroes' turn the escort walks (three steps) up to the hero, then the goblin moves.
 		Tap("HUD/EndButton_Bg/EndButton", 5);
