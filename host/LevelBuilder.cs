@@ -555,10 +555,6 @@ public static class LevelBuilder
 				var dragon = Entity("Dragon", pos, layer["Dynamic"], true, 4, 60, 4, 1, 0, new[] { "Bite 1", "Claw 1", "Tail 2", "Wind 9" }, typeof(SDEntityInfo));
 				dragon.transform.rotation = Quaternion.Euler(0, 180, 0);
 				dragon.GetComponent<EntityInfo>().XPValue = 100;
-				// The dragon lays out its body (SDEntityInfo.Awake) before the Dungeon links it to its tiles, as the
-				// project's script execution order has it: it wakes on its own, then joins the level.
-				dragon.transform.parent = null;
-				dragon.transform.parent = layer["Dynamic"];
 				var behavior = dragon.AddComponent<SDEnemyBehavior>();
 				behavior.gSightRange = 4;
 				behavior.gTakeOffDamage = 5;

@@ -242,18 +242,16 @@ namespace UnityEngine
 			for (int i = 0; i < all.Count; i++)
 				before[i] = all[i].live;
 			fn();
+			var changed = new List<Component>();
 			for (int i = 0; i < all.Count; i++)
+				if (all[i].live != before[i])
+					changed.AddRange(all[i].components);
+			foreach (var c in System.Linq.Enumerable.OrderBy(changed, Order))
 			{
-				bool now = all[i].live;
-				if (now == before[i])
-					continue;
-				foreach (var c in all[i].components.ToArray())
-				{
-					if (now)
-						Activate(c);
-					else
-						Deactivate(c, true);
-				}
+				if (c.gameObject.live)
+					Activate(c);
+				else
+					Deactivate(c, true);
 			}
 		}
 

@@ -8,7 +8,7 @@ using Xunit;
 // host/maps/arena.map): Arena.Awake spawns the first wave through ArenaMaster and ArenaSpawnMaster, ArenaMaster.Start
 // levels the heroes for the wave and saves the "Arena" profile's slot 0 through SaveGameMaster and SaveGameManager, and
 // a later start of the arena loads that slot instead (Arena.LoadEasySaveGame).
-public class ArenaTests : System.IDisposable
+public class ArenaTests
 {
 	static readonly List<string> reports = new List<string>();
 
@@ -19,15 +19,6 @@ public class ArenaTests : System.IDisposable
 
 	const int ArenaScene = 4;
 
-	static bool orderSet;
-
-	public void Dispose()
-	{
-		if (orderSet)
-			Engine.ExecutionOrder.Remove("PlayerInfo");
-		orderSet = false;
-	}
-
 	// Starts the arena (on a fresh world, or on the same data folder as a restarted game) and waits for its intro.
 	static ArenaMaster Start(string dataPath = null)
 	{
@@ -36,13 +27,6 @@ public class ArenaTests : System.IDisposable
 			Engine.DataPath = dataPath;
 		reports.Clear();
 		Program.Setup();
-		// The heroes are set up (PlayerInfo.Start) before the arena's master levels them for the wave: the project's
-		// script execution order, asked of Program.Setup.
-		if (!Engine.ExecutionOrder.ContainsKey("PlayerInfo"))
-		{
-			Engine.ExecutionOrder["PlayerInfo"] = -5;
-			orderSet = true;
-		}
 		Application.LoadLevel(ArenaScene);
 		Engine.Step();
 		Wait(12);

@@ -8,10 +8,8 @@ using Xunit;
 // tiles), loaded as scene 1 of the project's scene list; heroes and enemies spawned through
 // DungeonMaster.EnableEntity. The player's part goes through the interface's buttons (Attack, End Turn,
 // the ability arrows, the panels' Back buttons) and taps on the units, as the host sends them.
-public class CombatTests : System.IDisposable
+public class CombatTests
 {
-	public void Dispose() { System.IO.File.WriteAllText("/tmp/combat-last.txt", Log()); } // DEBUG
-
 	static readonly List<string> exceptions = new List<string>();
 	static readonly List<string> texts = new List<string>();
 
@@ -313,12 +311,12 @@ public class CombatTests : System.IDisposable
 	{
 		Level level = Build(8, 3);
 		EntityInfo hero = Spawn(level, "Hero", 1, 0, false, 30, 6);
-		EntityInfo goblin = Spawn(level, "Goblin", 1, 6, true, 30, 1);
+		EntityInfo goblin = Spawn(level, "Goblin", 1, 4, true, 30, 1);
 		// The escort: a unit of the party side with EscortBehavior, which DungeonMaster keeps apart.
 		GameObject princess = new GameObject("Princess");
 		princess.SetActive(false);
 		princess.transform.parent = level.dynamicLayer;
-		princess.transform.position = new Vector3(40, 0, -20);
+		princess.transform.position = new Vector3(50, 0, -20);
 		Make("Collider", princess.transform);
 		Animation anim = princess.AddComponent<Animation>();
 		foreach (string clip in new[] { "Idle01", "Idle02", "Walk", "Got Hit", "Die" })
@@ -336,11 +334,13 @@ public class CombatTests : System.IDisposable
 		Assert.Same(princess.transform, level.dm.GetEscort());
 		Assert.Equal(new[] { hero.transform }, level.dm.GetPlayerList());
 
-		// After the heroes' turn the escort walks (three steps) up to the hero, then the goblin moves.
+		// After the heroes' turn the escort walks (three steps) towards the hero, then the goblin walks
+		// up to the hero and strikes.
 		Tap("HUD/EndButton_Bg/EndButton", 5);
 		Tap("Game Panel Manager/Confirm End Turn Panel/Yes Button", 400);
-		Assert.Equal(new Vector2(2, 1), escort.getPosition());
-		Assert.Equal(new Vector2(1, 3), goblin.getPosition());
+		Assert.Equal(new Vector2(2, 2), escort.getPosition());
+		Assert.Equal(new Vector2(1, 1), goblin.getPosition());
+		Assert.Equal(29, hero.getHealth());
 		int escortTurn = texts.IndexOf("[text] Player_Name: Princess");
 		int enemyTurn = texts.FindIndex(t => t.StartsWith("[warn] Enemy turn: Goblin"));
 		Assert.True(escortTurn >= 0 && escortTurn < enemyTurn, Log());
