@@ -254,14 +254,15 @@ public class ES2
 		return f.ToString("R", CultureInfo.InvariantCulture);
 	}
 
-	static string Escape(string s)
+	// one value a line: tabs and line breaks escaped (PreviewLabs.PlayerPrefs keeps its slots the same way)
+	internal static string Escape(string s)
 	{
 		if (s == null)
 			return "";
 		return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
 	}
 
-	static string Unescape(string s)
+	internal static string Unescape(string s)
 	{
 		StringBuilder sb = new StringBuilder(s.Length);
 		for (int i = 0; i < s.Length; i++)

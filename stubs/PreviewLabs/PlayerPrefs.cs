@@ -77,7 +77,7 @@ namespace PreviewLabs
 				string type = e.Value is int ? "i" : e.Value is float ? "f" : "s";
 				string text = e.Value is float ? ((float)e.Value).ToString("R", CultureInfo.InvariantCulture)
 					: e.Value is int ? ((int)e.Value).ToString(CultureInfo.InvariantCulture) : (string)e.Value;
-				sb.Append(Escape(e.Key)).Append('\t').Append(type).Append('\t').Append(Escape(text)).Append('\n');
+				sb.Append(global::ES2.Escape(e.Key)).Append('\t').Append(type).Append('\t').Append(global::ES2.Escape(text)).Append('\n');
 			}
 			File.WriteAllText(FileOf(index), sb.ToString());
 		}
@@ -112,34 +112,13 @@ namespace PreviewLabs
 					string[] parts = line.Split('\t');
 					if (parts.Length < 3)
 						continue;
-					string text = Unescape(parts[2]);
-					slot[Unescape(parts[0])] = parts[1] == "i" ? int.Parse(text, CultureInfo.InvariantCulture)
+					string text = global::ES2.Unescape(parts[2]);
+					slot[global::ES2.Unescape(parts[0])] = parts[1] == "i" ? int.Parse(text, CultureInfo.InvariantCulture)
 						: parts[1] == "f" ? (object)float.Parse(text, CultureInfo.InvariantCulture) : text;
 				}
 			}
 			slots[file] = slot;
 			return slot;
-		}
-
-		static string Escape(string s)
-		{
-			return (s ?? "").Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-		}
-
-		static string Unescape(string s)
-		{
-			StringBuilder sb = new StringBuilder(s.Length);
-			for (int i = 0; i < s.Length; i++)
-			{
-				char ch = s[i];
-				if (ch == '\\' && i + 1 < s.Length)
-				{
-					char n = s[++i];
-					ch = n == 't' ? '\t' : n == 'n' ? '\n' : n == 'r' ? '\r' : n;
-				}
-				sb.Append(ch);
-			}
-			return sb.ToString();
 		}
 	}
 }
