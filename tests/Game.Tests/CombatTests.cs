@@ -332,7 +332,7 @@ public class CombatTests
 		level.dm.EnableEntity(princess.transform);
 		Engine.Run(60);
 		Assert.Same(princess.transform, level.dm.GetEscort());
-		Assert.Equal(new[] { hero.transform }, level.dm.GetPlayerList());
+		Assert.Same(hero.transform, Assert.Single(level.dm.GetPlayerList()));
 
 		// After the heroes' turn the escort walks (three steps) towards the hero, then the goblin walks
 		// up to the hero and strikes.
@@ -353,7 +353,7 @@ public class CombatTests
 	{
 		Level level = Build(5, 3);
 		attackStats venom = Attack("Venom", 1);
-		venom.statusEffect = new StatusEffect { statusID = 3, statusType = statusEffects.POISON, hitChance = 100, minDamage = 3, maxDamage = 3, turnDuration = 2 };
+		venom.statusEffect = new StatusEffect { statusID = (int)StatusID.Zombie_Poison, statusType = statusEffects.POISON, hitChance = 100, minDamage = 3, maxDamage = 3, turnDuration = 2 };
 		// Aegon's six wheel slots: Hit, Venom, three more, Defend. With 20 XP he is level 2 from the
 		// start, so Venom is known.
 		EntityInfo hero = Spawn(level, "Aegon", 1, 1, false, 30, 1, venom, Attack("Bash", 3), Attack("Cleave", 4), Attack("Rally", 0));
@@ -432,7 +432,7 @@ public class CombatTests
 		Assert.True(Shown("LoreText: [#4A2609][Dialog 233]"), Log());
 		Assert.True(Shown("Cleave"), Log());
 
-		// Closing the notice: the new ability can now be chosen.
+		// Closing the parchment: the new ability can now be chosen.
 		Tap("Game Panel Manager/ParchmentPopup/Close Button", 30);
 		Tap("HUD/Ability_Bg/Ability_Next", 5);
 		Assert.Equal(1, hero.getCurrentAttackIndex());
