@@ -555,6 +555,8 @@ public static class LevelBuilder
 				var dragon = Entity("Dragon", pos, layer["Dynamic"], true, 4, 60, 4, 1, 0, new[] { "Bite 1", "Claw 1", "Tail 2", "Wind 9" }, typeof(SDEntityInfo));
 				dragon.transform.rotation = Quaternion.Euler(0, 180, 0);
 				dragon.GetComponent<EntityInfo>().XPValue = 100;
+				Anim(dragon, "Take Off");
+				Anim(dragon, "Land");
 				var behavior = dragon.AddComponent<SDEnemyBehavior>();
 				behavior.gSightRange = 4;
 				behavior.gTakeOffDamage = 5;
@@ -635,8 +637,9 @@ public static class LevelBuilder
 		var prefab = Prefab((string)m[0]);
 		if (prefab.animation.GetClipCount() > 0)
 			return prefab;
-		foreach (var clip in new[] { "Idle01", "Idle02", "Walk", "Hit", "Die" })
+		foreach (var clip in new[] { "Idle01", "Idle02", "Walk", "Got Hit", "Die" })
 			Anim(prefab, clip);
+		Make("Stun Emitter", prefab.transform, prefab.transform.position, typeof(ParticleEmitter));
 		Anim(prefab, "Attack", "FinalizeAttack@0.5");
 		var info = prefab.GetComponent<EntityInfo>();
 		info.stats.entityName = ((string)m[0]).Split(' ')[1];
@@ -729,6 +732,11 @@ public static class LevelBuilder
 		var abilities = (string[])h[7];
 		var later = (string[])h[8];
 		var hero = Entity((string)h[1], pos, parent, false, (int)h[2], (int)h[3], (int)h[4], (int)h[5], (int)h[6], abilities.Concat(later).ToArray());
+		// A hero's clips beyond a unit's: the Defend skill (EntityInfo.AddDefenseAbility adds it for the "InitDefend" clip,
+		// whose event ends the action), the block when hit while defending, the level-up cheer and the charge.
+		Anim(hero, "InitDefend", "FinalizeAttack@0.5");
+		foreach (var clip in new[] { "Defend", "Celebrate", "Charge_Dips", "Charge_Loop" })
+			Anim(hero, clip);
 		// The level table: each starting ability is open from the first row, then a row of growth; each later ability
 		// opens with a further level.
 		var levels = abilities.Select((a, i) => new DungeonLevel { unlocksAbility = true, abilityIndex = i }).ToList();
@@ -736,6 +744,7 @@ public static class LevelBuilder
 		levels.AddRange(later.Select((a, i) => new DungeonLevel { xpRequired = 300 + 150 * i, addStrength = 1, addDefense = 1, addHP = 5, unlocksAbility = true, abilityIndex = abilities.Length + i }));
 		var player = hero.AddComponent<PlayerInfo>();
 		player.LevelTable = levels.ToArray();
+		player.levelUpParticle = Prefab("Level Up");
 		// The party's starting gear (PlayerInfo.Start equips it from the loot table by id).
 		player.gEquippedWeaponID = 3;
 		player.gEquippedArmorID = 4;
@@ -757,12 +766,14 @@ public static class LevelBuilder
 	static GameObject Entity(string name, Vector3 pos, Transform parent, bool enemy, int portrait, int health, int strength, int defense, int movement, string[] abilities, Type kind = null)
 	{
 		var go = Make(name, parent, pos, typeof(SkinnedMeshRenderer), typeof(Animation), typeof(AudioSource), typeof(Seeker));
-		foreach (var clip in new[] { "Idle01", "Idle02", "Walk", "Hit", "Die" })
+		foreach (var clip in new[] { "Idle01", "Idle02", "Walk", "Got Hit", "Die" })
 			Anim(go, clip);
 		// An ability plays its clip ("Attack" unless it names one); the hit lands half way through.
 		Anim(go, "Attack", "FinalizeAttack@0.5");
 		var disarm = Anim(go, "Disarm", "FinalizeDisarm@0.5");
 		Make("Collider", go.transform, pos, typeof(BoxCollider), typeof(EntityColliderInfo));
+		// any unit can be stunned: the stars over its head (EntityInfo finds the "Stun Emitter")
+		Make("Stun Emitter", go.transform, pos + new Vector3(0, 12, 0), typeof(ParticleEmitter));
 		Make("HealthBar", go.transform, pos + new Vector3(0, 12, 0), typeof(MeshRenderer), typeof(UIProgressBar), typeof(HealthBarScript));
 		var info = (EntityInfo)go.AddComponent(kind ?? typeof(EntityInfo));
 		info.IsEnemy = enemy;

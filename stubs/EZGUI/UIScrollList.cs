@@ -39,12 +39,6 @@ public class UIScrollList : MonoBehaviour, IUIObject
 		}
 	}
 
-	// The item last tapped.
-	public IUIListObject SelectedItem
-	{
-		get { return m_selected; }
-	}
-
 	public IUIListObject CreateItem(GameObject prefab)
 	{
 		return CreateItem(prefab, null);

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Animation, AnimationState, AnimationClip, TrackedReference, WrapMode, QueueMode and PlayMode:
-// no pose, only timing; a clip "plays" for its length (1 s unless set) in scaled time, at the state's speed.
+// no pose, only timing; a clip "plays" for its length (1 s unless set) in scaled time, at the state's speed. Only the
+// clips the object was given have states: a missing one is null from the indexer and plays nothing.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -89,23 +90,15 @@ namespace UnityEngine
 			states[newName] = new AnimationState { name = newName, clip = clip, owner = this };
 		}
 
-		// the game names clips the stand-in has no file for: a state asked for by name is made with a 1 s clip
+		// a clip the object does not have has no state: null, which converts to false
 		public AnimationState this[string name]
 		{
-			get { return State(name); }
-		}
-
-		AnimationState State(string name)
-		{
-			AnimationState s;
-			if (!states.TryGetValue(name, out s))
+			get
 			{
-				var c = new AnimationClip();
-				c.objName = name;
-				AddClip(c, name);
-				s = states[name];
+				AnimationState s;
+				states.TryGetValue(name, out s);
+				return s;
 			}
-			return s;
 		}
 
 		public bool isPlaying
@@ -134,9 +127,12 @@ namespace UnityEngine
 			return false;
 		}
 
+		// a missing clip plays nothing
 		public bool Play(string animation)
 		{
-			var s = State(animation);
+			var s = this[animation];
+			if (s == null)
+				return false;
 			foreach (var other in states.Values)
 				other.playing = false;
 			queue.Clear();
@@ -162,7 +158,9 @@ namespace UnityEngine
 
 		public AnimationState PlayQueued(string animation, QueueMode queue)
 		{
-			var s = State(animation);
+			var s = this[animation];
+			if (s == null)
+				return null;
 			if (queue == QueueMode.PlayNow || !isPlaying)
 				Play(animation);
 			else

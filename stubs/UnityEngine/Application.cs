@@ -69,13 +69,6 @@ namespace UnityEngine
 		public static bool fullScreen { get; set; }
 		public static bool lockCursor { get; set; }
 		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Landscape;
-
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			w = width;
-			h = height;
-			fullScreen = fullscreen;
-		}
 	}
 
 	public sealed class SystemInfo
@@ -97,11 +90,6 @@ namespace UnityEngine
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
 		{
 			level = index;
-		}
-
-		public static int GetQualityLevel()
-		{
-			return level;
 		}
 	}
 

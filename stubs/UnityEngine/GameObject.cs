@@ -292,11 +292,5 @@ namespace UnityEngine
 					found.Add(go);
 			return found.ToArray();
 		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			var all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
 	}
 }

@@ -51,16 +51,6 @@ namespace UnityEngine
 				mouseUp[button] = true;
 		}
 
-		public static void SetMousePosition(Vector3 position)
-		{
-			mousePos = position;
-		}
-
-		public static void SetTouches(Touch[] touches)
-		{
-			touchList = touches ?? new Touch[0];
-		}
-
 		public static void SetJoystickNames(string[] names)
 		{
 			joysticks = names ?? new string[0];
@@ -99,10 +89,8 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 		public static bool GetKey(string name) { return keys.Contains(KeyFromName(name)); }
 		public static bool GetKeyDown(string name) { return keysDown.Contains(KeyFromName(name)); }
-		public static bool GetKeyUp(string name) { return keysUp.Contains(KeyFromName(name)); }
 		public static bool GetButton(string name) { return buttons.Contains(name); }
 		public static bool GetButtonDown(string name) { return buttonsDown.Contains(name); }
 		public static bool GetButtonUp(string name) { return buttonsUp.Contains(name); }
@@ -124,8 +112,6 @@ namespace UnityEngine
 		public static string[] GetJoystickNames() { return (string[])joysticks.Clone(); }
 		public static Vector3 mousePosition { get { return mousePos; } }
 		public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
-		public static int touchCount { get { return touchList.Length; } }
-		public static Touch GetTouch(int index) { return touchList[index]; }
 		public static DeviceOrientation deviceOrientation { get { return orientation; } }
 
 		// Unity's key names: "a", "1", "escape", "space", "return", "up", "f1", "left shift", "joystick button 0", "joystick 1 button 0", "mouse 0"
@@ -179,7 +165,6 @@ namespace UnityEngine
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 

@@ -54,20 +54,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		public void StopCoroutine(string methodName)
-		{
-			foreach (var co in Engine.coroutines.ToArray())
-				if (co.owner == this && co.methodName == methodName)
-					co.Stop();
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (var co in Engine.coroutines.ToArray())
-				if (co.owner == this && co.Routine == routine)
-					co.Stop();
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (var co in Engine.coroutines.ToArray())
@@ -78,26 +64,6 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time)
 		{
 			Engine.invokes.Add(new Engine.InvokeEntry { owner = this, method = methodName, due = Time.timeD + time });
-		}
-
-		public void CancelInvoke()
-		{
-			Engine.invokes.RemoveAll(e => e.owner == this);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			Engine.invokes.RemoveAll(e => e.owner == this && e.method == methodName);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Engine.invokes.Exists(e => e.owner == this && e.method == methodName);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 
@@ -116,10 +82,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
-	public sealed class WaitForEndOfFrame : YieldInstruction
 	{
 	}
 

@@ -126,13 +126,6 @@ namespace UnityEngine
 			Destroy(obj);
 		}
 
-		public static void DontDestroyOnLoad(Object target)
-		{
-			var go = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
-			if (go != null)
-				go.transform.root.gameObject.dontDestroy = true;
-		}
-
 		// ---------- Find ----------
 
 		public static Object FindObjectOfType(Type type)

@@ -116,17 +116,5 @@ namespace UnityEngine
 		{
 			return Values.ContainsKey(key);
 		}
-
-		public static void DeleteKey(string key)
-		{
-			if (Values.Remove(key))
-				Save();
-		}
-
-		public static void DeleteAll()
-		{
-			Values.Clear();
-			Save();
-		}
 	}
 }

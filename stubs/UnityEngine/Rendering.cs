@@ -149,10 +149,7 @@ namespace UnityEngine
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
 		public float nearClipPlane { get; set; } = 0.3f;
-		public float farClipPlane { get; set; } = 1000f;
 		public RenderingPath renderingPath { get; set; } = RenderingPath.UsePlayerSettings;
-		public Color backgroundColor { get; set; }
-		public int cullingMask { get; set; } = -1;
 
 		public static Camera main
 		{
@@ -215,7 +212,6 @@ namespace UnityEngine
 	public sealed class Light : Behaviour
 	{
 		public Color color { get; set; } = Color.white;
-		public float intensity { get; set; } = 1f;
 	}
 
 	public class GUIElement : Behaviour
@@ -242,11 +238,6 @@ namespace UnityEngine
 		public void Emit(int count)
 		{
 			particleCount += count;
-		}
-
-		public void ClearParticles()
-		{
-			particleCount = 0;
 		}
 	}
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static TestLevel;
 
 // Combat, the enemies' turn, XP and levelling, through the game's own code and its interface: a small
 // level built the way a scene holds it (the interface loaded by InitializeDungeonScript, PlayerPrefs,
@@ -10,191 +11,6 @@ using Xunit;
 // the ability arrows, the panels' Back buttons) and taps on the units, as the host sends them.
 public class CombatTests
 {
-	static readonly List<string> exceptions = new List<string>();
-	static readonly List<string> texts = new List<string>();
-
-	static CombatTests()
-	{
-		Engine.Reported += (kind, text) =>
-		{
-			if (kind == "exception")
-				exceptions.Add(text);
-			texts.Add("[" + kind + "] " + text);
-		};
-	}
-
-	class Level
-	{
-		public DungeonMaster dm;
-		public DungeonGUI gui;
-		public Dungeon dungeon;
-		public Transform dynamicLayer;
-		public TileInfo[,] tiles;
-		public int loads;
-	}
-
-	static GameObject Make(string name, Transform parent, params System.Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		foreach (System.Type t in components)
-			go.AddComponent(t);
-		return go;
-	}
-
-	// A width x height floor loaded as level 1; tile (row, col) lies at world (col * 10, 0, -row * 10).
-	static Level Build(int width, int height)
-	{
-		TestWorld.Fresh();
-		// The project's settings: the scene list and the script execution order (tiles register first).
-		Program.Setup();
-		exceptions.Clear();
-		texts.Clear();
-		PlayerPrefsScript.difficulty = 1;
-		PlayerPrefsScript.bFogOfWar = false;
-		PlayerPrefsScript.bFirstTimeLeveledUp = false;
-		PlayerPrefsScript.bFirstTimeDying = false;
-		UnityEngine.Random.seed = 7;
-		Level level = new Level();
-		Engine.SceneLoader = n => { level.loads++; Scene(level, width, height); };
-		Application.LoadLevel(1);
-		Engine.Step();
-		return level;
-	}
-
-	static void Scene(Level level, int width, int height)
-	{
-		Make("Interface", null, typeof(InitializeDungeonScript));
-		Make("PlayerPrefs", null, typeof(PlayerPrefsScript));
-		Make("Localization", null, typeof(DMLocalization));
-		GameObject combat = Make("CombatOnOff", null, typeof(CombatOnOffScript), typeof(SpriteText), typeof(AudioSource));
-		Make("CombatSubText", combat.transform, typeof(SpriteText));
-		Make("BG Music", null, typeof(AudioSource));
-		Make("Point light", null, typeof(Light));
-		DungeonInventory inventory = Make("Inventory", null, typeof(DungeonInventory)).GetComponent<DungeonInventory>();
-		// The party's gear, equipped by id (PlayerInfo.Start): a sword and a tunic with no effects.
-		inventory.gLootTable = new[]
-		{
-			new DungeonItem { itemID = 1, itemName = "Sword", itemType = ItemTypes.Weapon, statusEffect = new StatusEffect() },
-			new DungeonItem { itemID = 2, itemName = "Tunic", itemType = ItemTypes.Armor, statusEffect = new StatusEffect() },
-		};
-		inventory.gInventoryIDList = new int[0];
-		inventory.gInventoryCountList = new int[0];
-
-		GameObject root = new GameObject("Dungeon");
-		root.SetActive(false);
-		foreach (string layer in new[] { "Floor", "Static", "Dynamic", "Walls", "Chests", "Traps", "Triggers", "Path", "TileCache", "Indicator", "AreaOfEffect", "CameraTarget" })
-			Make(layer, root.transform);
-		GameObject camera = Make("Camera", root.transform, typeof(Camera), typeof(DungeonCamera));
-		Make("Cursor", root.transform, typeof(CursorInfo));
-
-		// Grids 0 (enemies), 1 (players), 2 (blocked paths), 3 (flyers) over the floor.
-		AstarPath astar = root.AddComponent<AstarPath>();
-		astar.grids = new AstarClasses.Grid[4];
-		for (int g = 0; g < 4; g++)
-			astar.grids[g] = new AstarClasses.Grid { width = width, depth = height, nodeSize = 10f, offset = new Vector3(0, 0, -(height - 1) * 10) };
-		root.AddComponent<DungeonBuilder>();
-		Dungeon dungeon = root.AddComponent<Dungeon>();
-		dungeon.levelMusic = new AudioClip[0];
-		dungeon.LoadData = false;
-		dungeon.rewardObject = (GameObject)Resources.Load("Gold Reward");
-		dungeon.AllocateArrays(width, height);
-		DungeonMaster dm = root.AddComponent<DungeonMaster>();
-		dm.gCamera = camera;
-		dm.PathTile = new GameObject[10];
-		for (int i = 0; i < dm.PathTile.Length; i++)
-		{
-			dm.PathTile[i] = new GameObject("PathTile" + i);
-			dm.PathTile[i].SetActive(false);
-		}
-		dm.bDoChapterIntro = false;
-		dm.gameSoundEffects = new GameSoundEffects();
-		DungeonGUI gui = root.AddComponent<DungeonGUI>();
-		root.AddComponent<EventSequenceController>();
-		root.AddComponent<AudioSource>();
-
-		level.dm = dm;
-		level.gui = gui;
-		level.dungeon = dungeon;
-		level.dynamicLayer = root.transform.Find("Dynamic");
-		level.tiles = new TileInfo[height, width];
-		Transform floor = root.transform.Find("Floor");
-		for (int r = 0; r < height; r++)
-			for (int c = 0; c < width; c++)
-			{
-				GameObject tile = Make("Tile_" + r + "_" + c, floor);
-				tile.transform.position = new Vector3(c * 10, 0, -r * 10);
-				tile.AddComponent<MeshRenderer>();
-				level.tiles[r, c] = tile.AddComponent<TileInfo>();
-			}
-		root.SetActive(true);
-	}
-
-	// A hero or an enemy, spawned through DungeonMaster.EnableEntity, with its attacks (the first one
-	// deals 'damage'). Each attack clip carries the FinalizeAttack event half way, as the entities'
-	// attack clips do. A hero has the party's gear and a level table: level 1 from the start (its
-	// first ability), level 2 at 20 XP (+1 strength, +1 defense, +5 health, its second ability).
-	static EntityInfo Spawn(Level level, string name, int row, int col, bool enemy, int health, int damage, params attackStats[] more)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		go.transform.parent = level.dynamicLayer;
-		go.transform.position = new Vector3(col * 10, 0, -row * 10);
-		Make("Collider", go.transform);
-		Animation anim = go.AddComponent<Animation>();
-		foreach (string clip in new[] { "Idle01", "Idle02", "Walk", "Got Hit", "Die", "Celebrate" })
-			anim.AddClip(new AnimationClip(), clip);
-		// Heroes can defend (EntityInfo.AddDefenseAbility adds the skill for this clip, which also
-		// carries the FinalizeAttack event).
-		if (!enemy)
-		{
-			AnimationClip defend = new AnimationClip();
-			defend.name = "InitDefend";
-			defend.AddEvent(new AnimationEvent { functionName = "FinalizeAttack", time = 0.5f });
-			anim.AddClip(defend, defend.name);
-		}
-		List<attackStats> attacks = new List<attackStats> { Attack("Hit", damage) };
-		attacks.AddRange(more);
-		foreach (attackStats attack in attacks)
-		{
-			AnimationClip clip = new AnimationClip();
-			clip.name = attack.attackName;
-			clip.AddEvent(new AnimationEvent { functionName = "FinalizeAttack", time = 0.5f });
-			anim.AddClip(clip, clip.name);
-			attack.attackAnim = clip;
-		}
-		go.AddComponent<AudioSource>();
-		go.AddComponent<Seeker>();
-		EntityInfo info = go.AddComponent<EntityInfo>();
-		info.IsEnemy = enemy;
-		info.XPValue = 20;
-		info.stats = new entityStats { entityName = name, healthMax = health, movement = 3 };
-		info.attacks = attacks.ToArray();
-		info.sounds = new SoundEffects { attackSound = new AudioClip[attacks.Count] };
-		info.slashFX = new TrailRenderer[0];
-		if (enemy)
-			go.AddComponent<EnemyBehavior>();
-		else
-		{
-			PlayerInfo player = go.AddComponent<PlayerInfo>();
-			player.gEquippedWeaponID = 1;
-			player.gEquippedArmorID = 2;
-			player.levelUpParticle = new GameObject("Level Up Particle");
-			player.LevelTable = new[]
-			{
-				new DungeonLevel { xpRequired = 0, unlocksAbility = true, abilityIndex = 0 },
-				new DungeonLevel { xpRequired = 20, addStrength = 1, addDefense = 1, addHP = 5, unlocksAbility = true, abilityIndex = 1 },
-			};
-		}
-		level.dm.EnableEntity(go.transform);
-		return info;
-	}
-
-	static attackStats Attack(string name, int damage)
-	{
-		return new attackStats { attackName = name, attackNameID = -1, enabled = true, attackRangeMin = 1, attackRangeMax = 1, attackAccuracy = 100, damageMin = damage, damageMax = damage, attackShape = AttackShapes.Single, statusEffect = new StatusEffect() };
-	}
-
 	// A tap on one of the interface's buttons, as the host's "tap <path>" sends it; then the frames.
 	static void Tap(string path, int frames)
 	{
@@ -228,9 +44,9 @@ public class CombatTests
 	[Fact]
 	public void HeroAttacksTheEnemyUntilItDies()
 	{
-		Level level = Build(5, 3);
-		EntityInfo hero = Spawn(level, "Hero", 1, 1, false, 30, 6);
-		EntityInfo goblin = Spawn(level, "Goblin", 1, 2, true, 12, 1);
+		TestLevel level = Load(5, 3);
+		EntityInfo hero = level.Spawn("Hero", 1, 1, false, 30, 6, 3);
+		EntityInfo goblin = level.Spawn("Goblin", 1, 2, true, 12, 1, 3);
 		goblin.XPValue = 10;
 		Engine.Run(60);
 		Assert.False(level.dm.bFreeMove);
@@ -278,10 +94,15 @@ public class CombatTests
 	[Fact]
 	public void EnemyTakesItsTurnMovingAndAttackingThenTheHeroesPlay()
 	{
-		Level level = Build(6, 3);
-		EntityInfo hero = Spawn(level, "Hero", 1, 0, false, 30, 6);
-		EntityInfo goblin = Spawn(level, "Goblin", 1, 3, true, 12, 5);
+		TestLevel level = Load(6, 3);
+		EntityInfo hero = level.Spawn("Hero", 1, 0, false, 30, 6, 3);
+		EntityInfo goblin = level.Spawn("Goblin", 1, 3, true, 12, 5, 3);
 		Engine.Run(60);
+		// The goblin sees the hero and pursues it.
+		EnemyBehavior behavior = goblin.GetComponent<EnemyBehavior>();
+		Assert.True(behavior.bEnemyVisible);
+		Assert.Equal(EnemyStates.Pursue, behavior.gCurrentState);
+		Assert.Equal(new[] { hero.transform }, behavior.gTargetList);
 
 		// The hero has not attacked: End Turn asks first, Yes ends the turn.
 		Tap("HUD/EndButton_Bg/EndButton", 10);
@@ -309,25 +130,12 @@ public class CombatTests
 	[Fact]
 	public void TheEscortFollowsTheHeroesBeforeTheEnemiesMove()
 	{
-		Level level = Build(8, 3);
-		EntityInfo hero = Spawn(level, "Hero", 1, 0, false, 30, 6);
-		EntityInfo goblin = Spawn(level, "Goblin", 1, 4, true, 30, 1);
+		TestLevel level = Load(8, 3);
+		EntityInfo hero = level.Spawn("Hero", 1, 0, false, 30, 6, 3);
+		EntityInfo goblin = level.Spawn("Goblin", 1, 4, true, 30, 1, 3);
 		// The escort: a unit of the party side with EscortBehavior, which DungeonMaster keeps apart.
-		GameObject princess = new GameObject("Princess");
-		princess.SetActive(false);
-		princess.transform.parent = level.dynamicLayer;
-		princess.transform.position = new Vector3(50, 0, -20);
-		Make("Collider", princess.transform);
-		Animation anim = princess.AddComponent<Animation>();
-		foreach (string clip in new[] { "Idle01", "Idle02", "Walk", "Got Hit", "Die" })
-			anim.AddClip(new AnimationClip(), clip);
-		princess.AddComponent<AudioSource>();
-		princess.AddComponent<Seeker>();
-		EntityInfo escort = princess.AddComponent<EntityInfo>();
-		escort.IsEnemy = false;
-		escort.stats = new entityStats { entityName = "Princess", healthMax = 10, movement = 3 };
-		escort.attacks = new[] { Attack("Slap", 1) };
-		escort.sounds = new SoundEffects { attackSound = new AudioClip[1] };
+		EntityInfo escort = level.Unit("Princess", 2, 5, false, 10, 3, new[] { Attack("Slap", 1) });
+		GameObject princess = escort.gameObject;
 		princess.AddComponent<EscortBehavior>();
 		level.dm.EnableEntity(princess.transform);
 		Engine.Run(60);
@@ -351,14 +159,14 @@ public class CombatTests
 	[Fact]
 	public void PoisonFromAnAttackTicksEachTurnThenEnds()
 	{
-		Level level = Build(5, 3);
+		TestLevel level = Load(5, 3);
 		attackStats venom = Attack("Venom", 1);
 		venom.statusEffect = new StatusEffect { statusID = (int)StatusID.Zombie_Poison, statusType = statusEffects.POISON, hitChance = 100, minDamage = 3, maxDamage = 3, turnDuration = 2 };
 		// Aegon's six wheel slots: Hit, Venom, three more, Defend. With 20 XP he is level 2 from the
 		// start, so Venom is known.
-		EntityInfo hero = Spawn(level, "Aegon", 1, 1, false, 30, 1, venom, Attack("Bash", 3), Attack("Cleave", 4), Attack("Rally", 0));
+		EntityInfo hero = level.Spawn("Aegon", 1, 1, false, 30, 1, 3, venom, Attack("Bash", 3), Attack("Cleave", 4), Attack("Rally", 0));
 		hero.GetComponent<PlayerInfo>().gCurrentXP = 20;
-		EntityInfo goblin = Spawn(level, "Goblin", 1, 2, true, 40, 1);
+		EntityInfo goblin = level.Spawn("Goblin", 1, 2, true, 40, 1, 3);
 		Engine.Run(60);
 
 		// Venom is chosen on the ability wheel (its second slot, then Select); the hero poisons the
@@ -400,9 +208,9 @@ public class CombatTests
 	[Fact]
 	public void KillingEnemiesLevelsTheHeroUpThroughItsLevelTable()
 	{
-		Level level = Build(5, 3);
-		EntityInfo hero = Spawn(level, "Hero", 1, 1, false, 30, 6, Attack("Cleave", 9));
-		EntityInfo goblin = Spawn(level, "Goblin", 1, 2, true, 5, 1);
+		TestLevel level = Load(5, 3);
+		EntityInfo hero = level.Spawn("Hero", 1, 1, false, 30, 6, 3, Attack("Cleave", 9));
+		EntityInfo goblin = level.Spawn("Goblin", 1, 2, true, 5, 1, 3);
 		PlayerInfo player = hero.GetComponent<PlayerInfo>();
 		Engine.Run(60);
 		// Level 1 from the table: its first ability and Defend, not yet Cleave.
@@ -442,9 +250,9 @@ public class CombatTests
 	[Fact]
 	public void WhenTheHeroesFallTheGameIsOverAndRestartsFromTheAutoSave()
 	{
-		Level level = Build(5, 3);
-		EntityInfo hero = Spawn(level, "Hero", 1, 1, false, 3, 1);
-		EntityInfo goblin = Spawn(level, "Goblin", 1, 2, true, 30, 10);
+		TestLevel level = Load(5, 3);
+		EntityInfo hero = level.Spawn("Hero", 1, 1, false, 3, 1, 3);
+		EntityInfo goblin = level.Spawn("Goblin", 1, 2, true, 30, 10, 3);
 		Engine.Run(60);
 
 		Tap("HUD/EndButton_Bg/EndButton", 10);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static TestLevel;
 
 // Credits, trophies and the overhead combat text, each through the game's own scripts: the credits
 // panel of the menu (CreditsScript), a trophy picked up on a small level (TrophyInfo, PlayerPrefsX
@@ -8,158 +9,10 @@ using Xunit;
 // OverheadTextManager, OverheadTextScript).
 public class MiscTests
 {
-	static readonly List<string> exceptions = new List<string>();
-
-	static MiscTests()
-	{
-		Engine.Reported += (kind, text) => { if (kind == "exception") exceptions.Add(text); };
-	}
-
-	// The dungeon GUI without its EZ GUI screens (no such prefab here): notifications are kept.
-	class TestGUI : DungeonGUI
-	{
-		public List<string> notifications = new List<string>();
-		public override void Awake()
-		{
-			gDM = GetComponent<DungeonMaster>();
-			gInventory = GameObject.Find("Inventory").GetComponent<DungeonInventory>();
-		}
-		public override void Start() { }
-		public override void Update() { }
-		public override void SetAttackEnabled(bool enable, attackStats attack, EntityInfo srcEntityInfo, EntityInfo targetEntityInfo, bool validPosition) { }
-		public override void displayCurrentStats(EntityInfo entityInfo, PlayerInfo playerInfo) { }
-		public override void setTargetEnabled(bool enable) { }
-		public override void SetMainHUD(bool onOff, bool pauseOn, bool combatOnOff) { }
-		public override void ShowAutoSaveGame(bool bShow) { }
-		public override void AddMessage(Message message) { }
-		public override System.Collections.IEnumerator YourTurn() { yield break; }
-		public override void RegularNotification(string displayText, bool pauseGame, bool advanceEvent)
-		{
-			notifications.Add(displayText);
-		}
-	}
-
-	class Level
-	{
-		public DungeonMaster dm;
-		public TestGUI gui;
-		public Transform overheadText;
-		public TileInfo[,] tiles;
-	}
-
-	static GameObject Make(string name, Transform parent, params System.Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		go.transform.parent = parent;
-		foreach (System.Type t in components)
-			go.AddComponent(t);
-		return go;
-	}
-
-	// A width x height floor as a level scene holds it, with the overhead text manager under the
-	// Dungeon; tile (row, col) lies at world (col * 10, 0, -row * 10).
-	static Level Build(int width, int height)
-	{
-		TestWorld.Fresh();
-		PlayerPrefsScript.bFogOfWar = false;
-		exceptions.Clear();
-
-		GameObject root = new GameObject("Dungeon");
-		root.SetActive(false);
-		foreach (string layer in new[] { "Floor", "Static", "Dynamic", "Walls", "Chests", "Traps", "Triggers", "Path", "TileCache", "Indicator", "AreaOfEffect", "CameraTarget" })
-			Make(layer, root.transform);
-		Make("Camera", root.transform, typeof(Camera));
-		Make("Cursor", root.transform, typeof(CursorInfo));
-		GameObject overhead = Make("Overhead Text", root.transform, typeof(Camera), typeof(OverheadTextManager));
-		overhead.GetComponent<Camera>().orthographic = true;
-		overhead.GetComponent<OverheadTextManager>().textPrefab = (GameObject)Resources.Load("Overhead Text");
-		GameObject combat = Make("CombatOnOff", null, typeof(CombatOnOffScript), typeof(SpriteText), typeof(AudioSource));
-		Make("CombatSubText", combat.transform, typeof(SpriteText));
-		Make("BG Music", null, typeof(AudioSource));
-		Make("Localization", null, typeof(DMLocalization));
-		DungeonInventory inventory = Make("Inventory", null, typeof(DungeonInventory)).GetComponent<DungeonInventory>();
-		inventory.gLootTable = new DungeonItem[0];
-		inventory.gInventoryIDList = new int[0];
-		inventory.gInventoryCountList = new int[0];
-		GameObject mainCamera = new GameObject("Main Camera");
-		mainCamera.SetActive(false);
-		mainCamera.tag = "MainCamera";
-		mainCamera.transform.position = new Vector3(10, 40, -40);
-		mainCamera.transform.rotation = Quaternion.Euler(45, 0, 0);
-		mainCamera.AddComponent<Camera>();
-		mainCamera.AddComponent<DungeonCamera>();
-
-		AstarPath astar = root.AddComponent<AstarPath>();
-		astar.grids = new AstarClasses.Grid[4];
-		for (int g = 0; g < 4; g++)
-			astar.grids[g] = new AstarClasses.Grid { width = width, depth = height, nodeSize = 10f, offset = new Vector3(0, 0, -(height - 1) * 10) };
-		root.AddComponent<DungeonBuilder>();
-		Dungeon dungeon = root.AddComponent<Dungeon>();
-		dungeon.levelMusic = new AudioClip[0];
-		dungeon.LoadData = false;
-		dungeon.AllocateArrays(width, height);
-		DungeonMaster dm = root.AddComponent<DungeonMaster>();
-		dm.gCamera = mainCamera;
-		dm.PathTile = new GameObject[10];
-		for (int i = 0; i < dm.PathTile.Length; i++)
-		{
-			dm.PathTile[i] = new GameObject("PathTile" + i);
-			dm.PathTile[i].SetActive(false);
-		}
-		dm.bDoChapterIntro = false;
-		dm.gameSoundEffects = new GameSoundEffects();
-		TestGUI gui = root.AddComponent<TestGUI>();
-
-		Level level = new Level { dm = dm, gui = gui, overheadText = overhead.transform, tiles = new TileInfo[height, width] };
-		for (int r = 0; r < height; r++)
-			for (int c = 0; c < width; c++)
-			{
-				GameObject tile = Make("Tile_" + r + "_" + c, root.transform.Find("Floor"));
-				tile.transform.position = new Vector3(c * 10, 0, -r * 10);
-				tile.AddComponent<MeshRenderer>();
-				level.tiles[r, c] = tile.AddComponent<TileInfo>();
-			}
-		root.SetActive(true);
-		mainCamera.SetActive(true);
-		return level;
-	}
-
-	// A hero or an enemy (20 health, melee, 5 damage a hit) spawned through DungeonMaster.EnableEntity;
-	// its attack clip calls FinalizeAttack half-way, as the model's clip does.
-	static EntityInfo Spawn(Level level, string name, int row, int col, bool enemy)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		go.transform.parent = level.dm.transform.Find("Dynamic");
-		go.transform.position = new Vector3(col * 10, 0, -row * 10);
-		Make("Collider", go.transform);
-		Animation anim = go.AddComponent<Animation>();
-		foreach (string clip in new[] { "Idle01", "Idle02", "Walk", "Die" })
-			anim.AddClip(new AnimationClip(), clip);
-		AnimationClip attackClip = new AnimationClip();
-		attackClip.AddEvent(new AnimationEvent { functionName = "FinalizeAttack", time = 0.5f });
-		anim.AddClip(attackClip, "Attack");
-		go.AddComponent<AudioSource>();
-		go.AddComponent<Seeker>();
-		EntityInfo info = go.AddComponent<EntityInfo>();
-		info.IsEnemy = enemy;
-		info.stats = new entityStats { entityName = name, healthMax = 20, movement = 3 };
-		info.attacks = new[] { new attackStats { attackName = "Hit", enabled = true, attackRangeMin = 1, attackRangeMax = 1, attackAccuracy = 100, damageMin = 5, damageMax = 5, attackShape = AttackShapes.Single } };
-		info.sounds = new SoundEffects { attackSound = new AudioClip[1] };
-		info.slashFX = new TrailRenderer[0];
-		if (enemy)
-			go.AddComponent<EnemyBehavior>();
-		else
-			go.AddComponent<PlayerInfo>().EquipItem(new DungeonItem { itemName = "Tunic", itemType = ItemTypes.Armor, statusEffect = new StatusEffect() }, false);
-		level.dm.EnableEntity(go.transform);
-		return info;
-	}
-
 	[Fact]
 	public void CreditsScrollAndTheCreditsButtonStartsThemOver()
 	{
-		TestWorld.Fresh();
-		exceptions.Clear();
+		Fresh();
 
 		// The menu's panels as the EZ GUI prefab holds them: the credits panel, its list, and the
 		// menu's "Credits" button that brings the panel in and starts the credits over.
@@ -208,7 +61,7 @@ public class MiscTests
 	[Fact]
 	public void PickedUpTrophyIsRecordedInTheTrophyPrefs()
 	{
-		Level level = Build(4, 3);
+		TestLevel level = Build(4, 3);
 		Engine.Run(2);
 		// First run: the Dungeon's Awake wrote the 25 trophies, none found.
 		Assert.Equal(new bool[25], PlayerPrefsX.GetBoolArray("bTrophies"));
@@ -250,7 +103,7 @@ public class MiscTests
 		for (int i = 0; i < found.Length; i++)
 			Assert.Equal(i == 3, found[i]);
 		Assert.False(trophyObject.activeSelf);
-		Assert.Equal(new[] { "[FLOAT_TEXT 238] [TROPHY_NAMES 3]" }, level.gui.notifications);
+		Assert.Equal(new[] { "[FLOAT_TEXT 238] [TROPHY_NAMES 3]" }, ((TestGUI)level.gui).notifications);
 		// The "found a trophy" text floats over the trophy's tile.
 		SpriteText text = level.tiles[1, 2].GetComponentInChildren<SpriteText>();
 		Assert.NotNull(text);
@@ -269,14 +122,13 @@ public class MiscTests
 	[Fact]
 	public void DamageTextFloatsOverAHitUnitThenGoesBackToThePool()
 	{
-		Level level = Build(4, 3);
-		EntityInfo hero = Spawn(level, "Hero", 1, 0, false);
-		EntityInfo goblin = Spawn(level, "Goblin", 1, 1, true);
+		TestLevel level = Build(4, 3);
+		EntityInfo hero = level.Spawn("Hero", 1, 0, false, 20, 5, 3);
+		EntityInfo goblin = level.Spawn("Goblin", 1, 1, true, 20, 5, 3);
 		Engine.Run(3);
 
 		// The goblin's turn: it strikes the hero standing next to it.
-		level.dm.bPlayerTurn = false;
-		level.dm.StartCoroutine(level.dm.setEntity(goblin.transform, true));
+		level.StartEnemyTurn(goblin);
 		SpriteText shown = null;
 		for (int frame = 0; frame < 120 && shown == null; frame++)
 		{
