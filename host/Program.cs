@@ -16,7 +16,6 @@ public static class Program
 	// and the script execution order (the floor and walls register before the dungeon reads them).
 	public static void Setup(string map = null)
 	{
-		typeof(Dungeon).Assembly.GetTypes();	// the game's scripts are loaded before a scene names them
 		root = Path.GetDirectoryName(Engine.ResourcesPath);
 		var scenes = File.ReadAllLines(Path.Combine(root, "host", "scenes.txt")).Where(l => l.Contains(':') && !l.StartsWith("#")).ToArray();
 		Engine.SceneNames = scenes.Select(l => l.Split(':')[0].Trim()).ToArray();

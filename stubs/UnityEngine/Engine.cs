@@ -487,6 +487,10 @@ namespace UnityEngine
 			Type found;
 			if (typeCache.TryGetValue(name, out found))
 				return found;
+			// the player has every script assembly of the build loaded: those the loaded ones reference come in too
+			foreach (var loaded in AppDomain.CurrentDomain.GetAssemblies())
+				foreach (var reference in loaded.GetReferencedAssemblies())
+					try { Assembly.Load(reference); } catch (Exception) { }
 			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
 			{
 				Type[] types;

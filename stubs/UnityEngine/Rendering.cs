@@ -129,19 +129,6 @@ namespace UnityEngine
 		public int height { get; set; } = 64;
 	}
 
-	public sealed class Texture2D : Texture
-	{
-		public Texture2D(int width, int height)
-		{
-			this.width = width;
-			this.height = height;
-		}
-
-		internal Texture2D()
-		{
-		}
-	}
-
 	public sealed class Camera : Behaviour
 	{
 		public float fieldOfView { get; set; } = 60f;
@@ -221,7 +208,6 @@ namespace UnityEngine
 	public sealed class GUITexture : GUIElement
 	{
 		public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		public Texture texture { get; set; }
 	}
 
 	public class ParticleEmitter : Component

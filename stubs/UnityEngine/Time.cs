@@ -63,11 +63,6 @@ namespace UnityEngine
 			LogError(message);
 		}
 
-		public static void LogException(System.Exception exception)
-		{
-			Engine.LogException(exception);
-		}
-
 		static string Text(object message)
 		{
 			return message == null ? "Null" : message.ToString();

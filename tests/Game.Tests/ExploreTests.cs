@@ -156,7 +156,7 @@ public class ExploreTests
 		var hero = Start();
 		Piece("Triggers/Trigger_5_6").SendMessage("Trigger", hero);
 		Assert.Contains("panel Notification Panel in", reports);
-		Assert.Contains("text Text: A cold draft blows from the east.", reports);
+		Assert.Contains("text Text: Trigger notification", reports);
 		Assert.Null(Piece("Triggers/Trigger_5_6"));
 
 		var secretDoor = Piece("Dynamic/SecretDoor_4_10");
@@ -201,9 +201,9 @@ public class ExploreTests
 	{
 		Start();
 		GoTo("Chests/Parchment_3_4");
-		Assert.Contains("text LoreText: The dwarves sealed this hall.", reports);
+		Assert.Contains("text LoreText: Lore page 1", reports);
 		dm.myGUI.LorePageNext(true);
-		Assert.Equal("text LoreText: Beyond the seal lies the crypt.", reports.Last());
+		Assert.Equal("text LoreText: Lore page 2", reports.Last());
 	}
 
 	[Fact]

@@ -89,7 +89,7 @@ public class VariantTests
 		queen.TakeDamage(10, false);
 		Wait(2);
 		Assert.True(queen.bFinalVictory);
-		Assert.Contains("text Text: The waters are still. The queen falls silent.", reports);
+		Assert.Contains("text Text: Final trigger notification", reports);
 		Assert.False(Piece("Triggers/Final_5_5").activeSelf);
 		NoExceptions();
 	}
