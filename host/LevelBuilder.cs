@@ -405,6 +405,15 @@ public static class LevelBuilder
 				return Hero(Heroes.First(h => (char)h[0] == ch), pos, layer["Dynamic"]);
 			case 'e':
 				return Enemy("Skeleton_" + id, pos, layer["Dynamic"]);
+			case 'v':
+			{
+				// a zombie whose bite poisons (combat.map), worth a hero's first level
+				var zombie = Enemy("Zombie_" + id, pos, layer["Dynamic"]);
+				var info = zombie.GetComponent<EntityInfo>();
+				info.attacks = new[] { Attack("Venom", 1, 2) };
+				info.XPValue = 150;
+				return zombie;
+			}
 			case 'D':
 			case 'L':
 				return Door((ch == 'L' ? "LockedDoor_" : "Door_") + id, pos, layer["Dynamic"], ch == 'L' ? 1 : 0);
@@ -811,6 +820,14 @@ public static class LevelBuilder
 			attackDescription = "",
 			attackTypeDescription = "",
 		};
+		if (name == "Venom")
+		{
+			attack.statusEffect.statusID = (int)StatusID.Zombie_Poison;
+			attack.statusEffect.statusType = statusEffects.POISON;
+			attack.statusEffect.hitChance = 100;
+			attack.statusEffect.minDamage = attack.statusEffect.maxDamage = 2;
+			attack.statusEffect.turnDuration = 2;
+		}
 		if (name == "Disarm")
 		{
 			attack.damageMin = attack.damageMax = 0;
