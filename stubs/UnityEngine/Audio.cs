@@ -49,27 +49,12 @@ namespace UnityEngine
 			startTime = 0;
 		}
 
-		public void Pause()
-		{
-			startTime = time;
-			startedAt = -1;
-		}
-
 		public void PlayOneShot(AudioClip clip)
 		{
 			lastOneShot = clip;
 		}
 
-		public void PlayOneShot(AudioClip clip, float volumeScale)
-		{
-			lastOneShot = clip;
-		}
-
 		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
-		{
-		}
-
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
 		{
 		}
 	}

@@ -151,7 +151,7 @@ namespace UnityEngine
 		static void LoadLevelNow(int level)
 		{
 			foreach (var go in objects.ToArray())
-				if (!go.destroyed && go.transform.parent == null && !go.dontDestroy)
+				if (!go.destroyed && go.transform.parent == null)
 					DestroyNow(go);
 			var survivors = objects.ToArray();
 			Application.loadedLevelValue = level;

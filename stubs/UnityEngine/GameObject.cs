@@ -9,7 +9,6 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelfFlag = true;
 		internal bool isAsset;
-		internal bool dontDestroy;
 		readonly Transform tr;
 
 		public string tag = "Untagged";
@@ -143,21 +142,6 @@ namespace UnityEngine
 			return ToArray(found, type);
 		}
 
-		public T[] GetComponentsInChildren<T>()
-		{
-			return GetComponentsInChildren<T>(false);
-		}
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive)
-		{
-			var found = new List<Component>();
-			CollectInChildren(this, typeof(T), includeInactive, found);
-			var arr = new T[found.Count];
-			for (int i = 0; i < arr.Length; i++)
-				arr[i] = (T)(object)found[i];
-			return arr;
-		}
-
 		public Component GetComponentInChildren(Type type)
 		{
 			var found = new List<Component>();
@@ -230,11 +214,6 @@ namespace UnityEngine
 			if (explicitOptions)
 				throw new MissingMethodException("SendMessage " + methodName + " has no receiver!");
 			Engine.Report("error", "SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			BroadcastMessage(methodName, Engine.NoArgument, SendMessageOptions.DontRequireReceiver);
 		}
 
 		public void BroadcastMessage(string methodName, object parameter)

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public sealed class Input
 	{
-		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
 		static readonly HashSet<string> buttons = new HashSet<string>(), buttonsDown = new HashSet<string>(), buttonsUp = new HashSet<string>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static readonly bool[] mouse = new bool[7], mouseDown = new bool[7], mouseUp = new bool[7];
@@ -21,8 +21,8 @@ namespace UnityEngine
 		{
 			if (down && keys.Add(key))
 				keysDown.Add(key);
-			else if (!down && keys.Remove(key))
-				keysUp.Add(key);
+			else if (!down)
+				keys.Remove(key);
 		}
 
 		public static void SetButton(string name, bool down)
@@ -65,7 +65,6 @@ namespace UnityEngine
 		internal static void EndFrame()
 		{
 			keysDown.Clear();
-			keysUp.Clear();
 			buttonsDown.Clear();
 			buttonsUp.Clear();
 			Array.Clear(mouseDown, 0, mouseDown.Length);
@@ -89,7 +88,6 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKey(string name) { return keys.Contains(KeyFromName(name)); }
 		public static bool GetKeyDown(string name) { return keysDown.Contains(KeyFromName(name)); }
 		public static bool GetButton(string name) { return buttons.Contains(name); }
 		public static bool GetButtonDown(string name) { return buttonsDown.Contains(name); }

@@ -34,26 +34,6 @@ namespace UnityEngine
 			return StartCoroutine(routine);
 		}
 
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine(methodName, Engine.NoArgument);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			object[] args;
-			var m = Engine.PickMethod(GetType(), methodName, value, out args);
-			if (m == null)
-			{
-				Engine.Report("error", "Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			var co = StartCoroutine(Engine.Call(this, m, args) as IEnumerator);
-			if (co != null)
-				co.methodName = methodName;
-			return co;
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (var co in Engine.coroutines.ToArray())
@@ -102,8 +82,6 @@ namespace UnityEngine
 			this.owner = owner;
 			this.routine = routine;
 		}
-
-		internal IEnumerator Routine { get { return routine; } }
 
 		internal void Resume()
 		{

@@ -30,20 +30,9 @@ namespace UnityEngine
 			return RaycastAll(origin, direction, distance, layerMask).Length > 0;
 		}
 
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance)
-		{
-			return Raycast(origin, direction, distance, -5);
-		}
-
 		public static bool Raycast(Ray ray, float distance, int layerMask)
 		{
 			return Raycast(ray.origin, ray.direction, distance, layerMask);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float distance, int layerMask)
-		{
-			hitInfo = new RaycastHit();
-			return false;
 		}
 
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance, int layerMask)

@@ -220,11 +220,6 @@ namespace UnityEngine
 		{
 			particleCount++;
 		}
-
-		public void Emit(int count)
-		{
-			particleCount += count;
-		}
 	}
 
 	public sealed class Gizmos

@@ -48,17 +48,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Transform root
-		{
-			get
-			{
-				var t = this;
-				while (t.parentT != null)
-					t = t.parentT;
-				return t;
-			}
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return children.ToArray().GetEnumerator();
