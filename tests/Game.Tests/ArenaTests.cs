@@ -10,12 +10,7 @@ using Xunit;
 // a later start of the arena loads that slot instead (Arena.LoadEasySaveGame).
 public class ArenaTests
 {
-	static readonly List<string> reports = new List<string>();
-
-	static ArenaTests()
-	{
-		Engine.Reported += (kind, text) => reports.Add(kind + " " + text);
-	}
+	static List<string> reports => TestWorld.Reports;
 
 	const int ArenaScene = 4;
 

@@ -8,12 +8,7 @@ using Xunit;
 // is selected as DungeonGUI.HandleMouseSelect sends it (once draws the path, twice goes).
 public class EventTests
 {
-	static readonly List<string> reports = new List<string>();
-
-	static EventTests()
-	{
-		Engine.Reported += (kind, text) => reports.Add(kind + " " + text);
-	}
+	static List<string> reports => TestWorld.Reports;
 
 	static DungeonMaster dm;
 

@@ -9,12 +9,7 @@ using Xunit;
 // not have: the tests send the call it would make.
 public class ExploreTests
 {
-	static readonly List<string> reports = new List<string>();
-
-	static ExploreTests()
-	{
-		Engine.Reported += (kind, text) => reports.Add(kind + " " + text);
-	}
+	static List<string> reports => TestWorld.Reports;
 
 	static DungeonMaster dm;
 	static DungeonInventory inventory;

@@ -11,12 +11,7 @@ using Xunit;
 public class InputTests
 {
 	const string Pad = "Controller (XBOX 360 For Windows)";
-	static readonly List<string> reports = new List<string>();
-
-	static InputTests()
-	{
-		Engine.Reported += (kind, text) => reports.Add(kind + " " + text);
-	}
+	static List<string> reports => TestWorld.Reports;
 
 	// The program started with a pad plugged in (or none), on a scene of host/scenes.txt.
 	static void Start(string pad, int scene)

@@ -8,12 +8,7 @@ using Xunit;
 // pieces of a level selected as DungeonGUI.HandleMouseSelect selects what the pointer hits.
 public class SaveTests
 {
-	static readonly List<string> reports = new List<string>();
-
-	static SaveTests()
-	{
-		Engine.Reported += (kind, text) => reports.Add(kind + " " + text);
-	}
+	static List<string> reports => TestWorld.Reports;
 
 	static DungeonMaster dm;
 

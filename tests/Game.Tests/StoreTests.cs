@@ -8,12 +8,7 @@ using Xunit;
 // character card is the level's DungeonGUI. Gold reaches the store through the saved "GoldAmount".
 public class StoreTests
 {
-	static readonly List<string> reports = new List<string>();
-
-	static StoreTests()
-	{
-		Engine.Reported += (kind, text) => reports.Add(kind + " " + text);
-	}
+	static List<string> reports => TestWorld.Reports;
 
 	static DungeonInventory inventory;
 

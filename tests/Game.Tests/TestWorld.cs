@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -6,8 +7,17 @@ using UnityEngine;
 // Every test starts from an empty world with its own data folder (PlayerPrefs and save files).
 static class TestWorld
 {
+	// What the game showed since the world was made: "kind text" (Engine.Report's lines).
+	public static readonly List<string> Reports = new List<string>();
+
+	static TestWorld()
+	{
+		Engine.Reported += (kind, text) => Reports.Add(kind + " " + text);
+	}
+
 	public static void Fresh()
 	{
+		Reports.Clear();
 		Engine.Reset();
 		Engine.Quiet = true;
 		Engine.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Path.GetRandomFileName());

@@ -9,12 +9,7 @@ using Xunit;
 // sent as the physics would.
 public class VariantTests
 {
-	static readonly List<string> reports = new List<string>();
-
-	static VariantTests()
-	{
-		Engine.Reported += (kind, text) => reports.Add(kind + " " + text);
-	}
+	static List<string> reports => TestWorld.Reports;
 
 	// The variant's level after its chapter intro.
 	static void Load(string scene)
