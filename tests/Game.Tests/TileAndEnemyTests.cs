@@ -29,6 +29,32 @@ public class TileAndEnemyTests
 	}
 
 	[Fact]
+	public void TheWalkGoesRoundClosedTiles()
+	{
+		TestLevel level = Build(3, 3);
+		EntityInfo hero = level.Spawn("Hero", 0, 0, false, 20, 5, 3);
+		Engine.Run(3);
+		// The middle column is closed but for its last row, so the path to the far corner goes round it.
+		foreach (int row in new[] { 0, 1 })
+			level.dm.EnableNodeAtPosition(level.tiles[row, 1].transform.position, false, 5, null);
+
+		TileInfo target = level.tiles[0, 2];
+		target.OnObjectSelected(true);
+		Engine.Run(3);
+		target.OnObjectSelected(true);
+		bool crossed = false;
+		for (int frame = 0; frame < 300; frame++)
+		{
+			Engine.Step();
+			foreach (int row in new[] { 0, 1 })
+				crossed |= Vector3.Distance(hero.transform.position, level.tiles[row, 1].transform.position) < 1f;
+		}
+		Assert.Same(hero.transform, target.getEntity());
+		Assert.False(crossed);
+		Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+	}
+
+	[Fact]
 	public void EnemyWithNoHeroInSightPatrolsOrEndsItsTurn()
 	{
 		TestLevel level = Build(10, 3);
