@@ -4,7 +4,7 @@ using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
-// Every test starts from an empty world with its own data folder (PlayerPrefs and save files).
+// Every test starts from an empty world with its own data folder (PlayerPrefs and save files) and the same dice.
 static class TestWorld
 {
 	// What the game showed since the world was made: "kind text" (Engine.Report's lines).
@@ -21,5 +21,6 @@ static class TestWorld
 		Engine.Reset();
 		Engine.Quiet = true;
 		Engine.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Path.GetRandomFileName());
+		Random.seed = 7;	// the same dice every run
 	}
 }
