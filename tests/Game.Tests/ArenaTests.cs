@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 // The arena, as the host loads it ("04 Arena": host/scenes/Arena.scene, Level.scene, then LevelBuilder on
 // host/maps/arena.map): Arena.Awake spawns the first wave through ArenaMaster and ArenaSpawnMaster, ArenaMaster.Start
@@ -28,12 +29,6 @@ public class ArenaTests
 		return GameObject.Find("Dungeon").GetComponent<ArenaMaster>();
 	}
 
-	static void Wait(float seconds)
-	{
-		float until = Time.time + seconds;
-		while (Time.time < until)
-			Engine.Step();
-	}
 
 	static EntityInfo[] Monsters()
 	{

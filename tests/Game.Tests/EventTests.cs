@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 // Event sequences on the levels "Events" and "Tutorial" of host/scenes.txt (host/maps/events.map, tutorial.map: the
 // steps are LevelBuilder's "Step = ..." lines). The event panel's next button is tapped as the host's "tap" does; a tile
@@ -22,12 +23,6 @@ public class EventTests
 		dm = GameObject.Find("Dungeon").GetComponent<DungeonMaster>();
 	}
 
-	static void Wait(float seconds)
-	{
-		float until = Time.time + seconds;
-		while (Time.time < until)
-			Engine.Step();
-	}
 
 	static void Next()
 	{

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 // Exploring a dungeon, on the level the host loads as "01 Level 1" (host/scenes/Level.scene, then LevelBuilder on
 // host/maps/level1.map). A tap on a piece is its OnObjectSelected(true), as DungeonGUI.HandleMouseSelect sends it to
@@ -28,12 +29,6 @@ public class ExploreTests
 		return dm.GetEntity();
 	}
 
-	static void Wait(float seconds)
-	{
-		float until = Time.time + seconds;
-		while (Time.time < until)
-			Engine.Step();
-	}
 
 	static GameObject Piece(string path)
 	{

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 // Gamepad, wheels, camera and touch input, played as the host plays them. A pad is plugged in by its name
 // (Input.GetJoystickNames; a name the game does not know takes the NVIDIA mappings): its stick is "Joy1 Axis 2"
@@ -26,12 +27,6 @@ public class InputTests
 		Wait(scene == 0 ? 0.1f : 8);
 	}
 
-	static void Wait(float seconds)
-	{
-		float until = Time.time + seconds;
-		while (Time.time < until)
-			Engine.Step();
-	}
 
 	static GameObject Gui(string path)
 	{

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 // Saving, loading and moving between levels, played as the host plays them: the scenes of host/scenes.txt (level 1 on
 // host/maps/level1.map, level 2 on host/maps/level2.map, the transit scene last), the interface's buttons tapped, the
@@ -35,12 +36,6 @@ public class SaveTests
 		dm = GameObject.Find("Dungeon").GetComponent<DungeonMaster>();
 	}
 
-	static void Wait(float seconds)
-	{
-		float until = Time.time + seconds;
-		while (Time.time < until)
-			Engine.Step();
-	}
 
 	static GameObject Piece(string path)
 	{

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 // Items, equipment, potions and the store, played as the host plays them: the store is the interface's StoreHandler
 // (in the main menu and in a level's pause menu), its goods the Inventory's loot table (host/LevelBuilder.cs); the
@@ -36,12 +37,6 @@ public class StoreTests
 		inventory = GameObject.Find("Inventory").GetComponent<DungeonInventory>();
 	}
 
-	static void Wait(float seconds)
-	{
-		float until = Time.time + seconds;
-		while (Time.time < until)
-			Engine.Step();
-	}
 
 	static GameObject Find(string path)
 	{

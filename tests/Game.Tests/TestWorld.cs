@@ -23,4 +23,12 @@ static class TestWorld
 		Engine.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Path.GetRandomFileName());
 		Random.seed = 7;	// the same dice every run
 	}
+
+	// Lets the game run for a while, as a player waits.
+	public static void Wait(float seconds)
+	{
+		float until = Time.time + seconds;
+		while (Time.time < until)
+			Engine.Step();
+	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static TestWorld;
 
 // The dungeon variants, each on its own level as the host loads it (host/scenes.txt "BQ", "NM", "SD", "AC": Level.scene and
 // the variant's map, whose "Dungeon = …" and "Master = …" lines put the variant's Dungeon and DungeonMaster on "Dungeon").
@@ -22,12 +23,6 @@ public class VariantTests
 		Wait(8);
 	}
 
-	static void Wait(float seconds)
-	{
-		float until = Time.time + seconds;
-		while (Time.time < until)
-			Engine.Step();
-	}
 
 	static GameObject Piece(string path)
 	{
