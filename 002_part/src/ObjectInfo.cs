@@ -68,4 +68,11 @@ public class ObjectInfo : MonoBehaviour {
 		gDM.FinalizeAttack(attackTarget);
 	}
 	
+	// A floor tile or wall: finds the dungeon and takes its grid position (column x/10, row -z/10) from where it stands.
+	protected void PlaceInDungeon() {
+		GameObject dungeonObject = GameObject.Find("Dungeon");
+		setDM(dungeonObject.GetComponent(typeof(DungeonMaster)) as DungeonMaster, dungeonObject.GetComponent(typeof(Dungeon)) as Dungeon);
+		setPosition(new Vector2(Mathf.Round(transform.position.x / 10), Mathf.Round(-transform.position.z / 10)));
+	}
+	
 }

@@ -33,9 +33,7 @@ public class TileInfo : ObjectInfo
 	/// </summary>
 	public virtual void Awake()
 	{
-		GameObject dungeonObject = GameObject.Find("Dungeon");
-		setDM(dungeonObject.GetComponent(typeof(DungeonMaster)) as DungeonMaster, dungeonObject.GetComponent(typeof(Dungeon)) as Dungeon);
-		setPosition(new Vector2(Mathf.Round(transform.position.x / 10), Mathf.Round(-transform.position.z / 10)));
+		PlaceInDungeon();
 		gDungeon.RegisterTile(this, gGridPos);
 	}
 

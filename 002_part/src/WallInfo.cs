@@ -27,9 +27,7 @@ public class WallInfo : ObjectInfo
 	// Registers in the Dungeon's wall table under its grid position (column x/10, row -z/10).
 	public virtual void Awake()
 	{
-		GameObject dungeonObject = GameObject.Find("Dungeon");
-		setDM(dungeonObject.GetComponent(typeof(DungeonMaster)) as DungeonMaster, dungeonObject.GetComponent(typeof(Dungeon)) as Dungeon);
-		setPosition(new Vector2(Mathf.Round(transform.position.x / 10), Mathf.Round(-transform.position.z / 10)));
+		PlaceInDungeon();
 		gDungeon.RegisterWall(this, gGridPos);
 	}
 
