@@ -590,8 +590,8 @@ public class GameDataSaver : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Type matching here is by exact type, apart from enums and Component subclasses, which are
-	/// read as references the way WriteType saved them.
+	/// Type matching here is by exact type, apart from enums. A field declared as a Component
+	/// subclass reaches the final branch and is set to null.
 	/// </summary>
 	protected object ReadType(string k, Type t)
 	{
@@ -613,7 +613,7 @@ public class GameDataSaver : MonoBehaviour {
 			return ReadVector3(k);
 		else if(t == typeof(Quaternion))
 			return ReadQuaternion(k);
-		else if(typeof(Component).IsAssignableFrom(t))
+		else if(t == typeof(Component))
 			return ReadEZRef(k);
 		else if(t == typeof(Transform))
 			return ReadEZRef(k);
@@ -643,8 +643,8 @@ public class GameDataSaver : MonoBehaviour {
 			return ReadVector3Array(k);
 		else if(t == typeof(Quaternion[]))
 			return ReadQuaternionArray(k);
-		else if(typeof(Component[]).IsAssignableFrom(t))
-			return ReadEZRefArrayComponent(k, t);
+		else if(t == typeof(Component[]))
+			return ReadEZRefArrayComponent(k);
 		else if(t == typeof(Transform[]))
 			return ReadEZRefArrayTransform(k);
 		else if(t == typeof(GameObject[]))
@@ -1033,10 +1033,10 @@ public class GameDataSaver : MonoBehaviour {
 		return q;
 	}
 	
-	protected Component[] ReadEZRefArrayComponent(string k, Type t)
+	protected Component[] ReadEZRefArrayComponent(string k)
 	{
 		string[] s = PlayerPrefs.GetString(k).Split(strSeparator);
-		Component[] arr = (Component[]) Array.CreateInstance(t.GetElementType(), s.Length);
+		Component[] arr = new Component[s.Length];
 		
 		// LoadEZRef and the ReadEZRefArray methods depend on field and prop still holding the
 		// member that is being loaded. The field loop in Load clears field afterwards, so during

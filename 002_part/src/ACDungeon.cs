@@ -21,7 +21,7 @@ public class ACDungeon : Dungeon
 
 	/// <summary>
 	/// Puts the ghost back in the tile it possessed when ESDungeonSaver has loaded one, with the
-	/// health it had (GhostInfo.Possess): out of the board, its object inactive, before the
+	/// health it had: out of the board, its object inactive, before the
 	/// Dungeon links the entities. Without a loaded tile the ghost keeps its scene state. The tile
 	/// is used, not its occupant, because entities take their tiles only after the load.
 	/// </summary>

@@ -74,7 +74,6 @@ public class Dungeon : MonoBehaviour
 		// InitItems sets gDM, and gDM is used on the next lines and throughout Awake, so it must
 		// run first.
 		InitItems();
-		acDungeon = GetComponent(typeof(ACDungeon)) as ACDungeon;
 
 		// Recommended to not push past 60
 		Application.targetFrameRate = 60;

@@ -607,7 +607,6 @@ public partial class DungeonGUI : MonoBehaviour {
 	{
 		// The skip button's visibility only changes while its object is active. An inactive button
 		// ignores the request.
-		bTurnSkipButtonBackOn = onOff;
 		if(gSkipButton.gameObject.activeSelf)
 		gSkipButton.Hide(!onOff);
 	}

@@ -472,7 +472,7 @@ public partial class DungeonGUI : MonoBehaviour
 		}
 	}
 	
-	public virtual void ClosePlayerWheel(int index = -1)
+	public virtual void ClosePlayerWheel()
 	{
 		if(!bWheelRotating)
 		{

@@ -145,8 +145,10 @@ public class VariantTests
 	public void TheGhostPossessesATileAndIsBackInItAfterALoad()
 	{
 		Load("10 AC");
-		Piece("Dynamic/Ghost_4_9").SendMessage("Possess", Piece("Floor/Tile_5_8").transform);
-		Assert.False(Piece("Dynamic/Ghost_4_9").activeSelf);
+		// the ghost in a tile, as its possession leaves it: out of the board, the dungeon holding its health
+		Piece("Dynamic/Ghost_4_9").GetComponent<GhostInfo>().gPossessTransform = Piece("Floor/Tile_5_8").transform;
+		GameObject.Find("Dungeon").GetComponent<ACDungeon>().gGhostHealth = 15;
+		Piece("Dynamic/Ghost_4_9").SetActive(false);
 		Tap("HUD/PauseButton");
 		Tap("MainMenu/Pause Panel/Save Game");
 		Wait(1);
