@@ -602,6 +602,10 @@ public class Dungeon : MonoBehaviour
 				di.gGoldAmount = PlayerPrefs.GetInt("GoldAmount");
 			}
 			
+			// Challenge dungeons are never saved.
+			if (bChallenge)
+				return;
+
 			//If LastLevel less than current level index, unlock next.
 			int lastLevel = PlayerPrefs.GetInt("LastLevelUnlocked");
 			// Only raises LastLevelUnlocked; returning to an earlier level never lowers it.
@@ -617,7 +621,7 @@ public class Dungeon : MonoBehaviour
 		}   
 
 		//save
-		if (dungeonIndex > PlayerPrefs.GetInt("SaveLevel"))
+		if (dungeonIndex > PlayerPrefs.GetInt("SaveLevel") && !bChallenge)
 			PlayerPrefs.SetInt("SaveLevel", dungeonIndex);
 	}
 	

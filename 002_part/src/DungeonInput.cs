@@ -1242,7 +1242,7 @@ public class DungeonInput : MonoBehaviour
 		// gives the index of the current item. For example, 5 items at position 0.5 give 2.5,
 		// truncated to 2, so the next item is 3.
 		float a = scrollList.ScrollPosition * scrollList.Count;
-		int temp = UnityBuiltins.parseInt(a);
+		int temp = Mathf.Min(UnityBuiltins.parseInt(a), scrollList.Count - 1);
 		int index = temp + 1;
 		// Stepping past the last item wraps back to the first, so the arrows cycle through the
 		// list.
@@ -1261,7 +1261,7 @@ public class DungeonInput : MonoBehaviour
 		UIScrollList scrollList = scrollListGO.GetComponent(typeof(UIScrollList)) as UIScrollList;
 		
 		float a = scrollList.ScrollPosition * scrollList.Count;
-		int temp = UnityBuiltins.parseInt(a);
+		int temp = Mathf.Min(UnityBuiltins.parseInt(a), scrollList.Count - 1);
 		// Stepping back from the first item wraps to the last. With 5 items, index -1 becomes 4.
 		int index = temp - 1;
 		if(index == -1)
@@ -1281,7 +1281,7 @@ public class DungeonInput : MonoBehaviour
 		// This is the same position-to-index conversion as the arrow buttons, so the level loaded
 		// is the item the arrows last scrolled to.
 		float a = scrollList.ScrollPosition * scrollList.Count;
-		int temp = UnityBuiltins.parseInt(a);
+		int temp = Mathf.Min(UnityBuiltins.parseInt(a), scrollList.Count - 1);
 		
 		GameObject ezGUI = GameObject.Find("EZ GUI");
 		if(ezGUI)

@@ -489,9 +489,12 @@ public partial class DungeonMaster : MonoBehaviour
 			CheckEnemySight(true);
 		}
 		NextEventFromQueue();
-		myGUI.AddMessage("AUTO-SAVING GAME!");
-		myGUI.ShowAutoSaveGame(true);
-		AutoSaveGame();
+		if (PlayerPrefsScript.GetBool("AutoSave"))
+		{
+			myGUI.AddMessage("AUTO-SAVING GAME!");
+			myGUI.ShowAutoSaveGame(true);
+			AutoSaveGame();
+		}
 	}
 
 	/// <summary>

@@ -1189,6 +1189,7 @@ public class StoreHandler : MonoBehaviour
     public virtual void CameFromPause()
     {
         bCameFromInventory = false;
+        CheckStoreForFirstTime();
     }
     
     /// <summary>

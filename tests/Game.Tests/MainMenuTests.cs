@@ -135,8 +135,9 @@ public class MainMenuTests
 		Engine.Run(10);
 		Assert.Equal(3, Find("MainMenu/Level Select Panel/LevelSelect List").GetComponent<UIScrollList>().Count);
 		Tap("MainMenu/Level Select Panel/Next Level");
+		Tap("MainMenu/Level Select Panel/Next Level");	// the last row
 		Tap("MainMenu/Level Select Panel/Load Level");
-		Assert.Equal(2, loaded.Last());
+		Assert.Equal(3, loaded.Last());
 	}
 
 	[Fact]

@@ -247,6 +247,28 @@ public class SaveTests
 		Assert.False(Piece("Chests/Chest_1_5").activeSelf);
 	}
 
+	// With AutoSave off in the options, the party seen by the skeleton does not save itself.
+	[Fact]
+	public void AutoSaveOffSavesNothing()
+	{
+		Start();
+		PlayerPrefsScript.SetBool("AutoSave", false);
+		GoTo("Dynamic/Door_2_7");
+		GoTo("Floor/Tile_2_8");
+		Wait(4);
+		Assert.False(ES2.Exists("AutoEasySave.txt"));
+	}
+
+	// A challenge map (scene 3) keeps no saves: the campaign's unlocked and saved levels stay as they were.
+	[Fact]
+	public void AChallengeMapWritesNoCampaignSaves()
+	{
+		Start(3);
+		Assert.Equal(0, PlayerPrefs.GetInt("LastLevelUnlocked"));
+		Assert.Equal(-1, PlayerPrefs.GetInt("SaveLevel"));	// as the first run left it
+		Assert.False(ES2.Exists("DTSQ_3.txt"));
+	}
+
 	[Fact]
 	public void TheGameSavesWhenTheApplicationIsPaused()
 	{

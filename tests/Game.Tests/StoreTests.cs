@@ -229,9 +229,6 @@ public class StoreTests
 		Assert.False(Shown("MainMenu/Store Potion Weapon Panel"));
 		Assert.False(Shown("MainMenu/Pause Panel"));
 		Assert.True(Shown(Card + "CloseButton"));
-
-		var store = GameObject.Find("EZ GUI/StoreHandler").GetComponent<StoreHandler>();
-		store.CameFromPause();   // what the pause menu's way into the store says
 		Tap(Card + "CloseButton");
 		Wait(1);
 		Tap("HUD/PauseButton");
