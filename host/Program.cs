@@ -27,6 +27,10 @@ public static class Program
 		Engine.ExecutionOrder["SDEntityInfo"] = -5;	// the dragon lays out its body before the dungeon links it to its tiles
 		Engine.ExecutionOrder["UIGamepadManager"] = -1;	// the pad is read before the menus take the same Fire1
 		mapOverride = map;
+		// The device the game runs on: GAME_PLATFORM (a RuntimePlatform name: Android, IPhonePlayer) and GAME_DEVICE_MODEL
+		// (SystemInfo.deviceModel, e.g. OUYA); a PC when unset.
+		Engine.Platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), Environment.GetEnvironmentVariable("GAME_PLATFORM") ?? "WindowsPlayer");
+		Engine.DeviceModel = Environment.GetEnvironmentVariable("GAME_DEVICE_MODEL") ?? "PC";
 	}
 
 	static int Main(string[] args)
@@ -59,7 +63,9 @@ public static class Program
 	{
 		var files = entry.Substring(entry.IndexOf(':') + 1).Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		Engine.Report("scene", entry.Split(':')[0].Trim());
-		Engine.LoadScene(files.Where(f => f.EndsWith(".scene")).Select(f => Path.Combine(root, "host", "scenes", f)).ToArray());
+		// On the iPhone each scene holds the interface itself (host/scenes/iPhone.scene).
+		var sceneFiles = files.Where(f => f.EndsWith(".scene")).Concat(Application.platform == RuntimePlatform.IPhonePlayer ? new[] { "iPhone.scene" } : new string[0]);
+		Engine.LoadScene(sceneFiles.Select(f => Path.Combine(root, "host", "scenes", f)).ToArray());
 		var map = files.FirstOrDefault(f => f.EndsWith(".map"));
 		if (map != null)
 			LevelBuilder.Build(mapOverride ?? Path.Combine(root, "host", "maps", map));

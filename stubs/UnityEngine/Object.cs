@@ -213,6 +213,24 @@ namespace UnityEngine
 			return copies;
 		}
 
+		// A copy of a prefab that stays an asset: a prefab instance inside a scene or prefab file.
+		internal static GameObject AssetCopy(GameObject prefab)
+		{
+			var map = new Dictionary<object, object>(new RefComparer());
+			var pairs = new List<KeyValuePair<Component, Component>>();
+			var copy = CloneObject(prefab, map, pairs);
+			foreach (var p in pairs)
+				CopyFields(p.Key, p.Value, map);
+			var all = new List<GameObject>();
+			Engine.Collect(copy, all);
+			foreach (var go in all)
+			{
+				go.isAsset = true;
+				Engine.objects.Remove(go);
+			}
+			return copy;
+		}
+
 		static int NewId()
 		{
 			return new Object().instanceId;

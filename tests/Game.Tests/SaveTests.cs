@@ -285,20 +285,22 @@ public class SaveTests
 		TestWorld.Fresh();
 		reports.Clear();
 		PlayerPrefsScript.bQuitToMain = false;
-		Program.Setup();
-		Engine.DeviceModel = "OUYA";
-		Engine.Platform = RuntimePlatform.Android;
+		System.Environment.SetEnvironmentVariable("GAME_PLATFORM", "Android");	// the host's setting of the device
+		System.Environment.SetEnvironmentVariable("GAME_DEVICE_MODEL", "OUYA");
 		try
 		{
+			Program.Setup();
 			PlayerPrefs.SetInt("SaveLevel", 6);
 			Application.LoadLevel(Application.levelCount - 1);
 			Engine.Run(10);
 			Assert.Contains("panel Thanks For Trying Panel in", reports);
 			Assert.Equal(Application.levelCount - 1, Application.loadedLevel);
-			Assert.DoesNotContain(reports, r => r.StartsWith("error"));
+			Assert.DoesNotContain(reports, r => r.StartsWith("error") || r.StartsWith("exception"));
 		}
 		finally
 		{
+			System.Environment.SetEnvironmentVariable("GAME_PLATFORM", null);
+			System.Environment.SetEnvironmentVariable("GAME_DEVICE_MODEL", null);
 			Engine.DeviceModel = "PC";
 			Engine.Platform = RuntimePlatform.WindowsPlayer;
 		}
