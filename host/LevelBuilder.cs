@@ -18,10 +18,11 @@ public static class LevelBuilder
 
 	// The party: map letter, name, portrait (the slot order of the hero bar), health, strength, defense, movement, and
 	// abilities "name range" (in free move the hero in slot 2, portrait 1, takes up ability 1), then the abilities learned
-	// at later levels: together the six slots of the hero's ability wheel.
+	// at later levels: together the six slots of the hero's ability wheel. Aegon starts at level 1, with one ability: his
+	// first level-up, from level 1, is the one the level monitor waits for (PlayerInfo.LevelUpFrom).
 	static readonly object[][] Heroes =
 	{
-		new object[] { 'A', "Aegon", 0, 30, 4, 2, 4, new[] { "Sword 1", "Lunge 1" }, new[] { "Bash 1", "Cleave 1", "Charge 3", "Rally 1" } },
+		new object[] { 'A', "Aegon", 0, 30, 4, 2, 4, new[] { "Sword 1" }, new[] { "Lunge 1", "Bash 1", "Cleave 1", "Charge 3", "Rally 1" } },
 		new object[] { 'B', "Roy", 1, 24, 3, 1, 5, new[] { "Bow 4", "Dagger 1", "Disarm 1" }, new[] { "Volley 4", "Snare 3", "Smoke 4" } },
 	};
 
@@ -94,6 +95,7 @@ public static class LevelBuilder
 		var settings = new List<string>();
 		var steps = new List<string>();
 		string master = null, kind = null;
+		bool monitors = false;
 		foreach (var raw in File.ReadAllLines(mapFile))
 		{
 			string line = raw.TrimEnd();
@@ -107,6 +109,8 @@ public static class LevelBuilder
 				master = line.Substring(9);
 			else if (line.StartsWith("Dungeon = "))	// the level's kind of Dungeon (BQDungeon, NMDungeon, ACDungeon)
 				kind = line.Substring(10);
+			else if (line == "Monitors = True")	// the level's turn and level monitors (combat.map)
+				monitors = true;
 			else if (line.Contains(" = "))
 				settings.Add(line);
 			else
@@ -135,12 +139,18 @@ public static class LevelBuilder
 		dungeon.AddComponent<EventSequenceController>();
 		dungeon.AddComponent<DungeonBuilder>().gSaveIndex = Application.loadedLevel;
 		dungeon.AddComponent<ESDungeonSaver>();
+		dungeon.AddComponent<LightmapToggle>();
 		// The Inventory is one of the Dungeon's objects ("Dungeon/Inventory"): the Dungeon's EasySave/EasyLoad broadcasts
 		// reach its ESInventorySaver, so the level-start file DTSQ_<n> and the saves hold the party's items and gold.
 		inventory.transform.parent = dungeon.transform;
 		var layer = new Dictionary<string, Transform>();
 		foreach (var name in new[] { "Floor", "Static", "Dynamic", "Walls", "Chests", "Traps", "Triggers", "Path", "TileCache", "Indicator", "AreaOfEffect" })
 			layer[name] = Make(name, dungeon.transform, Vector3.zero).transform;
+		// The layers' switches for their lights and the units' blob shadows (BlobShadowScript reads the one on "Dynamic").
+		layer["Floor"].gameObject.AddComponent<FloorLightDisabler>();
+		layer["Static"].gameObject.AddComponent<StaticLightDisabler>();
+		layer["Walls"].gameObject.AddComponent<WallLightDisabler>();
+		layer["Dynamic"].gameObject.AddComponent<BlobShadowDisabler>();
 		var camera = Make("Camera", dungeon.transform, new Vector3(0, 40, -30), typeof(Camera), typeof(DungeonCamera));
 		camera.tag = "MainCamera";
 		var target = Make("CameraTarget", dungeon.transform, Vector3.zero);
@@ -156,18 +166,20 @@ public static class LevelBuilder
 			f.SetValue(dm.gameSoundEffects, Clip(f.Name));
 		dungeonScript.rewardObject = Prefab("Gold Reward");
 		dungeonScript.AllocateArrays(width, height);
-		// The level's own settings of the Dungeon's scripts: "Script.field = value" (e.g. Dungeon.bChallenge = True).
+		// The level's own settings of the Dungeon's scripts: "Script.field = value" (e.g. Dungeon.bChallenge = True); a script
+		// the Dungeon lacks is put on it, and an object the setting names is the Dungeon (ResetOnDeathScript.dungeon = Dungeon).
 		foreach (var line in settings)
 		{
 			string left = line.Substring(0, line.IndexOf(" = ")), value = line.Substring(line.IndexOf(" = ") + 3);
-			var script = dungeon.GetComponent(left.Split('.')[0]);
+			var type = typeof(Dungeon).Assembly.GetType(left.Split('.')[0]);
+			var script = dungeon.GetComponent(type) ?? dungeon.AddComponent(type);
 			var field = script.GetType().GetField(left.Split('.')[1]);
-			field.SetValue(script, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value)
+			field.SetValue(script, field.FieldType == typeof(GameObject) ? dungeon : field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value)
 				: Convert.ChangeType(value, field.FieldType, System.Globalization.CultureInfo.InvariantCulture));
 		}
 
-		// The A* grids (0 enemies, 1 heroes, 2 the blocked-path search, 3 flyers) cover the map; walls and the
-		// barrels are closed by the scan, as their colliders closed them in the editor's scan.
+		// The A* grids (0 enemies, 1 heroes, 2 the blocked-path search, 3 flyers) cover the map; walls, the
+		// barrels and the pillars are closed by the scan, as their colliders closed them in the editor's scan.
 		var closed = new HashSet<Vector2>();
 		var cells = new Dictionary<char, List<Transform>>();
 		for (int r = 0; r < height; r++)
@@ -194,8 +206,10 @@ public static class LevelBuilder
 				GameObject thing = Piece(ch, id, pos, layer, texts);
 				if (thing)
 				{
-					if (thing.GetComponent<DoorInfo>() || thing.GetComponent<ChestInfo>() || thing.GetComponent<InteractiveStaticInfo>())
+					if (thing.GetComponent<DoorInfo>() || thing.GetComponent<ChestInfo>() || thing.GetComponent<InteractiveStaticInfo>() || thing.GetComponent<StaticInfo>())
 						tile.gObject = thing;
+					if (thing.GetComponent<StaticInfo>())
+						closed.Add(new Vector2(c, r));
 					if (thing.GetComponent<DestructableInfo>())
 					{
 						tile.gDestructable = thing.GetComponent<DestructableInfo>();
@@ -240,9 +254,25 @@ public static class LevelBuilder
 			Steps(sequence.GetComponent<EventSequence>(), steps, layer["Floor"], cells);
 			dm.eventToTrigger = sequence;
 		}
+		// The turn and level monitors ("Monitors = True"), objects of the Dungeon that its master holds: each starts the
+		// sequence once, the turn monitor when the first turn's prompt is closed, the level monitor when Aegon first gains
+		// a level.
+		if (monitors)
+		{
+			var turn = Make("Turn Monitor", dungeon.transform, Vector3.zero, typeof(TurnMonitorScript), typeof(ESFirstAttackSaver)).GetComponent<TurnMonitorScript>();
+			turn.numTurnsBetweenTrigger = 1;
+			turn.disableAfterEvent = true;
+			turn.eventToTrigger = sequence;
+			dm.turnMonitor = turn;
+			var level = Make("Level Monitor", dungeon.transform, Vector3.zero, typeof(LevelMonitorScript)).GetComponent<LevelMonitorScript>();
+			level.disableAfterEvent = true;
+			level.eventToTrigger = sequence;
+			dm.levelMonitor = level;
+		}
 
 		// Links between pieces, as set in the editor: the lever works the switch's tile, the switch opens the
-		// secret doors, the teleporter sends to '<'.
+		// secret doors, the teleporter sends to '<', the ambush raises the Reanimator's enemies, a cage trigger switches
+		// the cages on.
 		foreach (Transform t in layer["Static"])
 			if (t.GetComponent<LeverInfo>() && cells.ContainsKey('H'))
 				t.GetComponent<LeverInfo>().linkedTile = cells['H'][0].GetComponent<TileInfo>();
@@ -259,6 +289,10 @@ public static class LevelBuilder
 				e.teleportLocation = cells['<'][0];
 			if (e.eventType == TriggerTypes.Event)
 				e.cutsceneObject = sequence;
+			if (e.eventType == TriggerTypes.Ambush)
+				e.objectiveList = Root("Reanimator", layer).Cast<Transform>().Select(d => d.gameObject).ToArray();
+			if (e.eventType == TriggerTypes.EnableObjects)
+				e.eventObject = Root("Cages", layer).Cast<Transform>().Select(d => d.gameObject).ToArray();
 		}
 
 		Variants(dungeonScript, dm, layer, cells);
@@ -277,10 +311,24 @@ public static class LevelBuilder
 
 		if (arenaMaster)
 			Arena(dungeon, arenaMaster, cells);
+		foreach (var root in new[] { "Reanimator", "Cages" }.Where(layer.ContainsKey))
+			layer[root].gameObject.SetActive(true);
 		dungeon.SetActive(true);
 		if (sequence)
 			sequence.SetActive(true);
 		return dungeon;
+	}
+
+	// A root of the level beside the Dungeon, which the Dungeon's saves reach by its name ("Reanimator", "Cages"): made
+	// with its first piece, awake (with its pieces that start shown) before the Dungeon.
+	static Transform Root(string name, Dictionary<string, Transform> layer)
+	{
+		if (!layer.ContainsKey(name))
+		{
+			layer[name] = Make(name, null, Vector3.zero).transform;
+			layer[name].gameObject.SetActive(false);
+		}
+		return layer[name];
 	}
 
 	// The event sequence "Event Sequence/Sequence", with what the scripts find by name: the bobbing arrow, the event
@@ -442,7 +490,7 @@ public static class LevelBuilder
 			}
 			case 'P':
 			{
-				var lore = Make("Parchment_" + id, layer["Chests"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(InteractiveStaticInfo));
+				var lore = Make("Parchment_" + id, layer["Chests"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(InteractiveStaticInfo), typeof(ESIntStaticInfoSaver));
 				var info = lore.GetComponent<InteractiveStaticInfo>();
 				info.objectName = "Parchment";
 				info.gObjectType = InteractiveType.Lore;
@@ -485,13 +533,16 @@ public static class LevelBuilder
 			case '>':
 			{
 				var trigger = Trigger("Teleport_" + id, pos, layer["Triggers"], TriggerTypes.Teleport, text);
-				Make("Teleporter", trigger.transform, pos, typeof(Animation), typeof(TeleporterInfo));
+				// its clip sends up the sparks (ParticleInstantiate), which clear themselves away
+				var teleporter = Make("Teleporter", trigger.transform, pos, typeof(Animation), typeof(TeleporterInfo), typeof(ParticleInstantiate));
+				teleporter.animation.clip = Anim(teleporter, "Teleport", "TriggerStartEmit@0");
+				teleporter.GetComponent<ParticleInstantiate>().prefabList = new[] { Prefab("Teleport Sparks").transform };
 				return trigger;
 			}
 			case 'X':
 				return Trigger("Exit_" + id, pos, layer["Triggers"], TriggerTypes.EndOfLevel, text);
-			case 'E':
-				return Trigger("Event_" + id, pos, layer["Triggers"], TriggerTypes.Event, text);
+			case 'E':	// gone once it has started the sequence, it lets the party move as a group again (GroupMoveFix)
+				return Trigger("Event_" + id, pos, layer["Triggers"], TriggerTypes.Event, text, typeof(GroupMoveFix));
 			case '$':
 			{
 				var gold = Make("Gold_" + id, layer["Floor"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(AudioSource), typeof(DungeonReward));
@@ -582,6 +633,44 @@ public static class LevelBuilder
 				ghost.AddComponent<ESEnemySaver>();
 				return ghost;
 			}
+			case 'c':	// a lightning cage (nm.map), off until a cage trigger 't' switches it on
+				return Make("Cage_" + id, Root("Cages", layer), pos, typeof(MeshRenderer), typeof(LightningCage), typeof(ESCagesSaver));
+			case 't':
+			{
+				// a cage trigger (nm.map): it stays, and its saver keeps that it has switched the cages on
+				var trigger = Trigger("CageTrigger_" + id, pos, layer["Triggers"], TriggerTypes.EnableObjects, text, typeof(CageTrigger), typeof(ESCageTriggerSaver));
+				trigger.GetComponent<TriggerInfo>().gDestroyOnTrigger = false;
+				return trigger;
+			}
+			case '^':	// a pyramid (nm.map), used once
+				return Make("Pyramid_" + id, layer["Floor"], pos, typeof(MeshRenderer), typeof(PyramidInfo), typeof(ESPyramidSaver));
+			// The pieces of escort.map.
+			case 'p':
+			{
+				// the escort: it walks after the heroes when their turn ends, before the enemies move; its death loses the level
+				var escort = Entity("Princess", pos, layer["Dynamic"], false, 4, 10, 1, 0, 3, new[] { "Slap 1" });
+				escort.AddComponent<EscortBehavior>();
+				escort.AddComponent<ESEscortSaver>();
+				return escort;
+			}
+			case 'I':
+			{
+				// a pillar: it closes its tile, and hides while it stands between the camera and a unit
+				var pillar = Make("Pillar_" + id, layer["Static"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(StaticInfo));
+				pillar.layer = 8;	// the layer the rays for sight and the camera's view test (with the walls' 15)
+				pillar.GetComponent<BoxCollider>().size = new Vector3(Tile, 2 * Tile, Tile);
+				pillar.GetComponent<StaticInfo>().objectName = "Pillar";
+				return pillar;
+			}
+			case 'r':
+			{
+				// an enemy of the "Reanimator", hidden until the ambush '!' raises it; dead, it rises again with the level
+				var undead = Enemy("Skeleton_" + id, pos, Root("Reanimator", layer), typeof(ESReanimatorEnemySaver));
+				undead.SetActive(false);
+				return undead;
+			}
+			case '!':
+				return Trigger("Ambush_" + id, pos, layer["Triggers"], TriggerTypes.Ambush, text);
 		}
 		return null;
 	}
@@ -754,6 +843,7 @@ public static class LevelBuilder
 		var player = hero.AddComponent<PlayerInfo>();
 		player.LevelTable = levels.ToArray();
 		player.levelUpParticle = Prefab("Level Up");
+		hero.GetComponent<EntityInfo>().shieldEffect = Prefab("Shield");
 		// The party's starting gear (PlayerInfo.Start equips it from the loot table by id).
 		player.gEquippedWeaponID = 3;
 		player.gEquippedArmorID = 4;
@@ -761,13 +851,13 @@ public static class LevelBuilder
 		return hero;
 	}
 
-	static GameObject Enemy(string name, Vector3 pos, Transform parent)
+	static GameObject Enemy(string name, Vector3 pos, Transform parent, Type saver = null)
 	{
 		var enemy = Entity(name, pos, parent, true, 4, 12, 3, 1, 3, new[] { "Claw 1" });
 		enemy.transform.rotation = Quaternion.Euler(0, 180, 0);
 		enemy.GetComponent<EntityInfo>().XPValue = 20;
 		enemy.AddComponent<EnemyBehavior>().gSightRange = 3;
-		enemy.AddComponent<ESEnemySaver>();
+		enemy.AddComponent(saver ?? typeof(ESEnemySaver));
 		return enemy;
 	}
 
@@ -777,13 +867,15 @@ public static class LevelBuilder
 		var go = Make(name, parent, pos, typeof(SkinnedMeshRenderer), typeof(Animation), typeof(AudioSource), typeof(Seeker));
 		foreach (var clip in new[] { "Idle01", "Idle02", "Walk", "Got Hit", "Die" })
 			Anim(go, clip);
-		// An ability plays its clip ("Attack" unless it names one); the hit lands half way through.
-		Anim(go, "Attack", "FinalizeAttack@0.5");
+		// An ability plays its clip ("Attack" unless it names one): it starts the ability's manual effect, the hit lands
+		// half way through.
+		Anim(go, "Attack", "ActivateManualEffect@0", "FinalizeAttack@0.5");
 		var disarm = Anim(go, "Disarm", "FinalizeDisarm@0.5");
 		Make("Collider", go.transform, pos, typeof(BoxCollider), typeof(EntityColliderInfo));
 		// any unit can be stunned: the stars over its head (EntityInfo finds the "Stun Emitter")
 		Make("Stun Emitter", go.transform, pos + new Vector3(0, 12, 0), typeof(ParticleEmitter));
 		Make("HealthBar", go.transform, pos + new Vector3(0, 12, 0), typeof(MeshRenderer), typeof(UIProgressBar), typeof(HealthBarScript));
+		Make("ShadowBlob", go.transform, pos, typeof(MeshRenderer), typeof(BlobShadowScript));
 		var info = (EntityInfo)go.AddComponent(kind ?? typeof(EntityInfo));
 		info.IsEnemy = enemy;
 		info.stats.entityName = name.Split('_')[0];
@@ -798,6 +890,12 @@ public static class LevelBuilder
 		foreach (var a in info.attacks.Where(a => a.statusEffect.statusType == statusEffects.DISARM))
 			a.attackAnim = disarm;
 		info.sounds.attackSound = info.attacks.Select(a => Clip(a.attackName)).ToArray();
+		// A manual effect is part of the unit, which holds its own copy.
+		foreach (var a in info.attacks.Where(a => a.activateEffect && a.activateEffect.GetComponent<ManualEffect>()))
+		{
+			a.activateEffect = (GameObject)UnityEngine.Object.Instantiate(a.activateEffect, pos, go.transform.rotation);
+			a.activateEffect.transform.parent = go.transform;
+		}
 		return go;
 	}
 
@@ -820,6 +918,12 @@ public static class LevelBuilder
 			attackDescription = "",
 			attackTypeDescription = "",
 		};
+		// Its projectile or effect: the prefab named by the attack (Resources/Bow.prefab, Roy's arrow).
+		var fx = Prefab(name);
+		if (fx && fx.GetComponent<ProjectileBehavior>())
+			attack.projectile = fx;
+		else
+			attack.activateEffect = fx;
 		if (name == "Venom")
 		{
 			attack.statusEffect.statusID = (int)StatusID.Zombie_Poison;
@@ -850,9 +954,9 @@ public static class LevelBuilder
 		return door;
 	}
 
-	static GameObject Trigger(string name, Vector3 pos, Transform parent, TriggerTypes type, string text)
+	static GameObject Trigger(string name, Vector3 pos, Transform parent, TriggerTypes type, string text, params Type[] more)
 	{
-		var trigger = Make(name, parent, pos, typeof(BoxCollider), typeof(TriggerInfo), typeof(ESIsActiveSaver));
+		var trigger = Make(name, parent, pos, new[] { typeof(BoxCollider), typeof(TriggerInfo), typeof(ESIsActiveSaver) }.Concat(more).ToArray());
 		trigger.GetComponent<BoxCollider>().isTrigger = true;
 		var e = new TriggerEvent { eventType = type, notificationText = text ?? "" };
 		trigger.GetComponent<TriggerInfo>().gTriggerEvents = new[] { e };

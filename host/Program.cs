@@ -23,6 +23,7 @@ public static class Program
 		Engine.ExecutionOrder["TileInfo"] = -10;
 		Engine.ExecutionOrder["BQTileInfo"] = -10;
 		Engine.ExecutionOrder["WallInfo"] = -10;
+		Engine.ExecutionOrder["TriggerInfo"] = -10;	// triggers hide what they show later before a load shows it again
 		Engine.ExecutionOrder["PlayerInfo"] = -5;	// heroes are set up before a master levels them (the arena's waves)
 		Engine.ExecutionOrder["SDEntityInfo"] = -5;	// the dragon lays out its body before the dungeon links it to its tiles
 		Engine.ExecutionOrder["UIGamepadManager"] = -1;	// the pad is read before the menus take the same Fire1

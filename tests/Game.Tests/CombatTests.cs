@@ -130,27 +130,24 @@ public class CombatTests
 	[Fact]
 	public void TheEscortFollowsTheHeroesBeforeTheEnemiesMove()
 	{
-		TestLevel level = Load(8, 3);
-		EntityInfo hero = level.Spawn("Hero", 1, 0, false, 30, 6, 3);
-		EntityInfo goblin = level.Spawn("Goblin", 1, 4, true, 30, 1, 3);
-		// The escort: a unit of the party side with EscortBehavior, which DungeonMaster keeps apart.
-		EntityInfo escort = level.Unit("Princess", 2, 5, false, 10, 3, new[] { Attack("Slap", 1) });
-		GameObject princess = escort.gameObject;
-		princess.AddComponent<EscortBehavior>();
-		level.dm.EnableEntity(princess.transform);
-		Engine.Run(60);
-		Assert.Same(princess.transform, level.dm.GetEscort());
-		Assert.Same(hero.transform, Assert.Single(level.dm.GetPlayerList()));
+		// The escort level as the host loads it (host/maps/escort.map): the princess, the party's escort, whom
+		// DungeonMaster keeps apart, stands away from the heroes; a skeleton sees them.
+		Fresh();
+		Program.Setup();
+		Application.LoadLevel(System.Array.IndexOf(Engine.SceneNames, "12 Escort"));
+		Engine.Step();
+		TestWorld.Wait(8);
+		DungeonMaster dm = GameObject.Find("Dungeon").GetComponent<DungeonMaster>();
+		EntityInfo escort = GameObject.Find("Dungeon/Dynamic/Princess").GetComponent<EntityInfo>();
+		Assert.Same(escort.transform, dm.GetEscort());
+		Assert.DoesNotContain(dm.GetPlayerList(), t => t == escort.transform);
 
-		// After the heroes' turn the escort walks (three steps) towards the hero, then the goblin walks
-		// up to the hero and strikes.
+		// After the heroes' turn the escort walks (three steps) towards them, then the skeleton takes its turn.
 		Tap("HUD/EndButton_Bg/EndButton", 5);
 		Tap("Game Panel Manager/Confirm End Turn Panel/Yes Button", 400);
-		Assert.Equal(new Vector2(2, 2), escort.getPosition());
-		Assert.Equal(new Vector2(1, 1), goblin.getPosition());
-		Assert.Equal(29, hero.getHealth());
+		Assert.Equal(new Vector2(3, 6), escort.getPosition());
 		int escortTurn = texts.IndexOf("[text] Player_Name: Princess");
-		int enemyTurn = texts.FindIndex(t => t.StartsWith("[warn] Enemy turn: Goblin"));
+		int enemyTurn = texts.FindIndex(t => t.StartsWith("[warn] Enemy turn: Skeleton"));
 		Assert.True(escortTurn >= 0 && escortTurn < enemyTurn, Log());
 		Assert.True(PanelIn("YourTurn Panel"), Log());
 		Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
