@@ -23,6 +23,8 @@ public static class LevelBuilder
 	{
 		new object[] { 'A', "Aegon", 0, 30, 4, 2, 4, new[] { "Sword 1", "Lunge 1" }, new[] { "Bash 1", "Cleave 1", "Charge 3", "Rally 1" } },
 		new object[] { 'B', "Roy", 1, 24, 3, 1, 5, new[] { "Bow 4", "Dagger 1", "Disarm 1" }, new[] { "Volley 4", "Snare 3", "Smoke 4" } },
+		new object[] { 'p', "Pater", 2, 26, 3, 1, 4, new[] { "Staff 1", "Smite 3" }, new[] { "Bolt 4", "Ward 2", "Holy 3", "Wrath 4" } },
+		new object[] { 'w', "Winfred", 3, 22, 3, 1, 6, new[] { "Knives 3", "Stab 1" }, new[] { "Flurry 3", "Backstab 1", "Trip 2", "Shadow 4" } },
 	};
 
 	// The game's items, the loot table of every scene's Inventory (a chest's loot, the heroes' gear and the store's goods
@@ -92,7 +94,9 @@ public static class LevelBuilder
 		var rows = new List<string>();
 		var texts = new Dictionary<char, string>();
 		var settings = new List<string>();
-		var steps = new List<string>();
+		// The level's event sequence "Sequence", then any further one a "Sequence = name" line opens (the code finds it by
+		// its name): each holds the "Step = ..." lines after it.
+		var sequences = new Dictionary<string, List<string>> { ["Sequence"] = new List<string>() };
 		string master = null, kind = null;
 		foreach (var raw in File.ReadAllLines(mapFile))
 		{
@@ -102,7 +106,9 @@ public static class LevelBuilder
 			if (line.Length > 3 && line.Substring(1, 3) == " = ")
 				texts[line[0]] = line.Substring(4);
 			else if (line.StartsWith("Step = "))
-				steps.Add(line.Substring(7));
+				sequences.Last().Value.Add(line.Substring(7));
+			else if (line.StartsWith("Sequence = "))
+				sequences[line.Substring(11)] = new List<string>();
 			else if (line.StartsWith("Master = "))
 				master = line.Substring(9);
 			else if (line.StartsWith("Dungeon = "))	// the level's kind of Dungeon (BQDungeon, NMDungeon, ACDungeon)
@@ -117,9 +123,10 @@ public static class LevelBuilder
 		var inventory = GameObject.Find("Inventory").GetComponent<DungeonInventory>();
 		inventory.gLootTable = LootTable(inventory.transform);
 
-		// The level's event sequence, if its map has steps, stands before the Dungeon in the scene: its Start (which
-		// finds the event panel's next button) runs before the Dungeon's, which may begin the sequence at once.
-		var sequence = steps.Count > 0 ? Events() : null;
+		// The level's event sequences with steps stand before the Dungeon in the scene: their Start (which finds the
+		// event panel's next button) runs before the Dungeon's, which may begin one at once.
+		var made = sequences.Where(s => s.Value.Count > 0).ToDictionary(s => s.Key, s => Events(s.Key));
+		var sequence = made.GetValueOrDefault("Sequence");
 
 		// The Dungeon and its fixed parts (layers, camera, cursor, path markers).
 		var dungeon = new GameObject("Dungeon");
@@ -234,12 +241,11 @@ public static class LevelBuilder
 			target.transform.position = cells['B'][0].position;
 		cursor.transform.position = target.transform.position;	// the console cursor starts where the camera looks
 
-		// The sequence's steps; the Dungeon starts it (DungeonMaster.eventAtStart), an 'E' trigger when a hero steps on it.
-		if (sequence)
-		{
-			Steps(sequence.GetComponent<EventSequence>(), steps, layer["Floor"], cells);
-			dm.eventToTrigger = sequence;
-		}
+		// The sequences' steps; the Dungeon starts the level's (DungeonMaster.eventAtStart), an 'E' trigger when a hero
+		// steps on it.
+		foreach (var s in made)
+			Steps(s.Value.GetComponent<EventSequence>(), sequences[s.Key], layer["Floor"], cells);
+		dm.eventToTrigger = sequence;
 
 		// Links between pieces, as set in the editor: the lever works the switch's tile, the switch opens the
 		// secret doors, the teleporter sends to '<'.
@@ -278,20 +284,24 @@ public static class LevelBuilder
 		if (arenaMaster)
 			Arena(dungeon, arenaMaster, cells);
 		dungeon.SetActive(true);
-		if (sequence)
-			sequence.SetActive(true);
+		foreach (var s in made.Values)
+			s.SetActive(true);
 		return dungeon;
 	}
 
-	// The event sequence "Event Sequence/Sequence", with what the scripts find by name: the bobbing arrow, the event
-	// text, the cutscene camera. Left inactive until the Dungeon is awake.
-	static GameObject Events()
+	// An event sequence "Event Sequence/<name>", and with the first what the scripts find by name: the bobbing arrow,
+	// the event text, the cutscene camera. Left inactive until the Dungeon is awake.
+	static GameObject Events(string name)
 	{
-		Make("Cutscene Camera", null, Vector3.zero, typeof(Camera), typeof(Animation)).GetComponent<Camera>().enabled = false;
-		Make("Event Text", null, new Vector3(0, -1000, 0), typeof(SpriteText));
-		var root = Make("Event Sequence", null, Vector3.zero);
-		Make("Bobbing Arrow", root.transform, Vector3.zero, typeof(MeshRenderer)).SetActive(false);
-		var go = Make("Sequence", root.transform, Vector3.zero, typeof(AudioSource));
+		var root = GameObject.Find("Event Sequence");
+		if (!root)
+		{
+			Make("Cutscene Camera", null, Vector3.zero, typeof(Camera), typeof(Animation)).GetComponent<Camera>().enabled = false;
+			Make("Event Text", null, new Vector3(0, -1000, 0), typeof(SpriteText));
+			root = Make("Event Sequence", null, Vector3.zero);
+			Make("Bobbing Arrow", root.transform, Vector3.zero, typeof(MeshRenderer)).SetActive(false);
+		}
+		var go = Make(name, root.transform, Vector3.zero, typeof(AudioSource));
 		go.SetActive(false);
 		go.AddComponent<EventSequence>();
 		return go;
@@ -402,6 +412,8 @@ public static class LevelBuilder
 		{
 			case 'A':
 			case 'B':
+			case 'p':
+			case 'w':
 				return Hero(Heroes.First(h => (char)h[0] == ch), pos, layer["Dynamic"]);
 			case 'e':
 				return Enemy("Skeleton_" + id, pos, layer["Dynamic"]);

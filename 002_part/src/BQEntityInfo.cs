@@ -106,6 +106,7 @@ public class BQEntityInfo : EntityInfo {
 						gDM.SetBlockInput(false);
 						return;
 					}
+					gDM.sDeadList.Remove("Entity" + gameObject.name);
 					// Otherwise the boss refills its health and rises over 3 seconds from 40 units
 					// below its spot, with input blocked until OnRespawn.
 					gDM.myGUI.SetMainHUD(false, false, false);

@@ -629,6 +629,9 @@ public virtual void LoadFromDisabledList(SaveMessage saveMessage){//this is run 
 				yield return new WaitForSeconds(0.1f);
 			}
 			SetBlockInput(true);
+			turnList = gPlayerList.ToBuiltin(typeof(Transform)) as Transform[];//the heroes still alive after the deaths
+			if(turnList.Length == 0)
+				yield break;
 			
 			int i;
 			// Selection returns to the player last active; if that player is gone the first in the

@@ -144,11 +144,14 @@ public class Tutorial : DungeonMaster
 		else		
 			currentIndex = (currentIndex + length - 1) % length;			
 		
+		StartCoroutine(setEntity(entityList[currentIndex], true));
 		// check for event sequence condition.
+		if (curEventSequence)
+		{
 	 	EntityInfo targetBuddy = curEventSequence.thisSequence.tutorialSequence.@object.GetComponent(typeof(EntityInfo)) as EntityInfo;
 	    Debug.Log("currentIndex: " + currentIndex + " waiting for: " + curEventSequence.thisSequence.tutorialSequence.@object.name);
-		StartCoroutine(setEntity(entityList[currentIndex], true));
 		curEventSequence.ContinueEvent();	
+		}
    	}
    	
   	public override IEnumerator EndTurn()

@@ -12,7 +12,13 @@ public abstract class SpriteRoot : MonoBehaviour
 	private Rect3D m_clippingRect;
 	private Camera m_renderCamera;
 
-	public virtual void Hide(bool tf) { m_hidden = tf; }
+	// a hidden sprite's mesh renderer is switched off
+	public virtual void Hide(bool tf)
+	{
+		m_hidden = tf;
+		if (renderer)
+			renderer.enabled = !tf;
+	}
 
 	public bool IsHidden() { return m_hidden; }
 

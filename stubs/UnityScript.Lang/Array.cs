@@ -1,4 +1,4 @@
-// Stand-in for UnityScript.Lang.Array: UnityScript's untyped growable list (JS-style Push/Shift/
+// Stand-in for UnityScript.Lang.Array: UnityScript's untyped growable list (JS-style Push/Shift/Remove/
 // Unshift/Concat, 'length', and ToBuiltin to get a typed .NET array back).
 using System;
 using System.Collections;
@@ -48,6 +48,13 @@ namespace UnityScript.Lang
 		{
 			InnerList.Add(item);
 			return InnerList.Count;
+		}
+
+		// Removes every item equal to value.
+		public void Remove(object value)
+		{
+			while (InnerList.Contains(value))
+				InnerList.Remove(value);
 		}
 
 		// Removes and returns the first item.

@@ -54,14 +54,14 @@ public class ArenaTests
 	public void AWaveSpawnsWithinItsBudgetIsSavedAndComesBackOnTheNextStart()
 	{
 		var am = Start();
-		var heroes = new[] { "Aegon", "Roy" }.Select(n => GameObject.Find("Dungeon/Dynamic/" + n).GetComponent<EntityInfo>()).ToArray();
+		var heroes = new[] { "Aegon", "Roy", "Pater", "Winfred" }.Select(n => GameObject.Find("Dungeon/Dynamic/" + n).GetComponent<EntityInfo>()).ToArray();
 		Assert.Equal(1, am.GetWave());
 		Assert.Contains("warn WAVE 1: 200 points.", reports);
 		Assert.InRange(PointsSpent(), 1, 200);
 		var wave = Describe(Monsters());
 		Assert.Equal(Monsters().Length, am.GetEnemyList().Length);
 		Assert.Equal(Monsters().Length, Monsters().Select(e => e.GetTile()).Distinct().Count());
-		Assert.All(Monsters(), e => Assert.Equal(2, e.GetComponent<EnemyBehavior>().gSeenPastList.Length));
+		Assert.All(Monsters(), e => Assert.Equal(4, e.GetComponent<EnemyBehavior>().gSeenPastList.Length));
 		Assert.False(am.bFreeMove);
 		Assert.All(heroes, h => Assert.Equal(0, h.GetComponent<PlayerInfo>().gCurrentXP));
 		Assert.Equal("CombatSubText: 1", reports.Last(r => r.StartsWith("text CombatSubText")).Substring(5));
@@ -83,7 +83,7 @@ public class ArenaTests
 		Assert.Equal(1, am.GetWave());
 		Assert.Equal(wave, Describe(Monsters()));
 		Assert.Equal(Monsters().Length, am.GetEnemyList().Length);
-		Assert.Equal(party, new[] { "Aegon", "Roy" }.Select(n => GameObject.Find("Dungeon/Dynamic/" + n))
+		Assert.Equal(party, new[] { "Aegon", "Roy", "Pater", "Winfred" }.Select(n => GameObject.Find("Dungeon/Dynamic/" + n))
 			.Select(h => h.name + " " + h.transform.position + " " + h.GetComponent<EntityInfo>().curHealth).ToArray());
 		Assert.DoesNotContain(reports, r => r.StartsWith("exception"));
 	}

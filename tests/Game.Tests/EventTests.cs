@@ -24,10 +24,15 @@ public class EventTests
 	}
 
 
+	static void Tap(string path)
+	{
+		GameObject.Find("EZ GUI").transform.Find(path).GetComponent<AutoSpriteControlBase>().Tap();
+		Engine.Step();
+	}
+
 	static void Next()
 	{
-		GameObject.Find("EZ GUI").transform.Find("Game Panel Manager/Event Panel/Next Event Button").GetComponent<UIBtnChangePanel>().Tap();
-		Engine.Step();
+		Tap("Game Panel Manager/Event Panel/Next Event Button");
 	}
 
 	static Transform Tile(string name)
@@ -128,5 +133,13 @@ public class EventTests
 		Next();
 		Wait(1);
 		Assert.Equal(25, inventory.gGoldAmount);
+		// with the sequence over, the next-hero button and End Turn (which selects the third hero)
+		Tap("Game Panel Manager/LootPopup/Close Button");
+		Tap("HUD/Control Bar/Player_Bg/Player_Next");
+		Tap("HUD/EndButton_Bg/EndButton");
+		Tap("Game Panel Manager/Confirm End Turn Panel/Yes Button");
+		Wait(2);
+		Assert.Equal("Pater", dm.GetEntity().name);
+		Assert.DoesNotContain(reports, r => r.StartsWith("exception"));
 	}
 }

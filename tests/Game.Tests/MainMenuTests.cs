@@ -147,7 +147,7 @@ public class MainMenuTests
 		Fire1();
 		Tap("MainMenu/Pause Panel/Challenge Maps");
 		var list = Find("MainMenu/Challenge Map Panel/Challenge Map List").GetComponent<UIScrollList>();
-		Assert.Equal(1, list.Count);
+		Assert.Equal(2, list.Count);
 		int scene = list.GetItem(0).gameObject.GetComponent<ChallengeMapAdjustNameScript>().levelNumHD;
 		Assert.True(list.TapItem(0));
 		Engine.Step();

@@ -47,6 +47,17 @@ public class VariantTests
 		Assert.DoesNotContain(reports, r => r.StartsWith("exception"));
 	}
 
+	// A boss's death shows its event sequence's notice; past it the level ends.
+	static void EndsTheLevelAfter(string notice)
+	{
+		Wait(3);
+		Assert.Contains("text Text: " + notice, reports);
+		Tap("Game Panel Manager/Event Panel/Next Event Button");
+		Wait(2);
+		Assert.Contains("panel Level Complete Panel in", reports);
+		NoExceptions();
+	}
+
 	[Fact]
 	public void TheBansheeQueenRisesAgainWhileASpoutRuns()
 	{
@@ -62,6 +73,7 @@ public class VariantTests
 		Assert.Equal(new Vector3(100, 0, -90), queen.transform.position);
 		Assert.Contains("text Text: [EVENTS 1]", reports);	// her first rising plays its event
 		Assert.False(queen.bFinalVictory);
+		Assert.Equal(0, GameObject.Find("Dungeon").GetComponent<DungeonMaster>().sDeadList.length);	// a save keeps her alive
 		NoExceptions();
 	}
 
@@ -81,7 +93,10 @@ public class VariantTests
 		Assert.True(queen.bFinalVictory);
 		Assert.Contains("text Text: Final trigger notification", reports);
 		Assert.False(Piece("Triggers/Final_5_5").activeSelf);
-		NoExceptions();
+		Wait(6);
+		Tap("Game Panel Manager/Event Panel/Next Event Button");
+		queen.TakeDamage(10, false);	// her last death plays her outro
+		EndsTheLevelAfter("[EVENTS 2]");
 	}
 
 	[Fact]
@@ -133,12 +148,26 @@ public class VariantTests
 		Assert.Null(Piece("Floor/Tile_4_3").GetComponent<TileInfo>().getEntity());
 		Tap("Game Panel Manager/YourTurn Panel/Back Button");
 		Wait(1);
+		var aegon = Piece("Dynamic/Aegon").GetComponent<EntityInfo>();
+		aegon.curHealth = 1;
 		EndTurn();
+		Assert.Equal(0, aegon.curHealth);	// the selected hero, felled by the wind: the turn goes to Roy
+		Tap("Game Panel Manager/YourTurn Panel/Back Button");
+		Wait(3);
+		Assert.Equal("Roy", GameObject.Find("Dungeon").GetComponent<DungeonMaster>().GetEntity().name);
 		Assert.False(behavior.bAirborne);
 		Assert.Same(dragon.transform, Piece("Floor/Tile_2_7").GetComponent<TileInfo>().getEntity());
 		Assert.Equal(new Vector2(4, 7), dragon.getPosition());	// its head
 		Assert.Contains(reports, r => r.Contains("Wind"));	// the wind of its wings on the heroes, in the combat log
 		NoExceptions();
+	}
+
+	[Fact]
+	public void TheDragonsDeathEndsTheLevel()
+	{
+		Load("09 SD");
+		Piece("Dynamic/Dragon").GetComponent<SDEntityInfo>().TakeDamage(60, false);
+		EndsTheLevelAfter("[EVENTS 3]");
 	}
 
 	[Fact]
