@@ -1,6 +1,6 @@
 // Stand-in for iTween (the tweening library): every tween is an iTween component on the tweened
 // GameObject; its Update advances it by Time.deltaTime (so Time.timeScale pauses it), sends
-// "onupdate" each frame and "oncomplete" (to "oncompletetarget", with "oncompleteparams") at the end.
+// "onupdate" each frame while it runs (not on its last) and "oncomplete" (to "oncompletetarget", with "oncompleteparams") at the end.
 // Argument keys are read without regard to case, as the callers mix "easeType" and "easetype".
 using System;
 using System.Collections;
@@ -185,9 +185,11 @@ public class iTween : MonoBehaviour
 		elapsed += Time.deltaTime;
 		float percent = time > 0f ? Math.Min(1f, elapsed / time) : 1f;
 		Apply(percent);
-		Callback("onupdate");
-		if (done || percent < 1f)
+		if (percent < 1f)
+		{
+			Callback("onupdate");
 			return;
+		}
 		End();
 		Callback("oncomplete");
 	}

@@ -91,6 +91,22 @@ public class CombatTests
 		Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
 	}
 
+	// A path of n points costs n-1 movement (EntityInfo.EmbarkPath): one tile's step, one point.
+	[Fact]
+	public void AOneTileStepCostsOneMovementPoint()
+	{
+		TestLevel level = Load(5, 3);
+		EntityInfo hero = level.Spawn("Hero", 1, 0, false, 30, 6, 3);
+		level.Spawn("Goblin", 1, 4, true, 12, 1, 3);
+		Engine.Run(60);
+		level.tiles[1, 1].OnObjectSelected(true);
+		Engine.Run(3);
+		level.tiles[1, 1].OnObjectSelected(true);
+		Engine.Run(60);
+		Assert.Same(hero.transform, level.tiles[1, 1].getEntity());
+		Assert.Equal(2, hero.curMovement);
+	}
+
 	[Fact]
 	public void EnemyTakesItsTurnMovingAndAttackingThenTheHeroesPlay()
 	{
