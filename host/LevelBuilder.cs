@@ -143,6 +143,7 @@ public static class LevelBuilder
 			layer[name] = Make(name, dungeon.transform, Vector3.zero).transform;
 		var camera = Make("Camera", dungeon.transform, new Vector3(0, 40, -30), typeof(Camera), typeof(DungeonCamera));
 		camera.tag = "MainCamera";
+		camera.transform.rotation = Quaternion.Euler(53.13f, 0, 0);	// looking down on its target, 50 units away
 		var target = Make("CameraTarget", dungeon.transform, Vector3.zero);
 		var cursor = Make("Cursor", dungeon.transform, Vector3.zero, typeof(MeshRenderer), typeof(CursorInfo));
 		var overhead = Make("Overhead Text", dungeon.transform, Vector3.zero, typeof(Camera), typeof(OverheadTextManager));
@@ -180,14 +181,14 @@ public static class LevelBuilder
 				string id = r + "_" + c;
 				if (ch == '#')
 				{
-					var wall = Make("Wall_" + id, layer["Walls"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(WallInfo));
+					var wall = Box(Make("Wall_" + id, layer["Walls"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(WallInfo)), 15, 2 * Tile);
 					wall.GetComponent<WallInfo>().gGridPos = new Vector2(c, r);
 					dungeonScript.wallScripts[r * width + c] = wall.GetComponent<WallInfo>();
 					dungeonScript.gWallData[r * width + c] = 1;
 					closed.Add(new Vector2(c, r));
 					continue;
 				}
-				var tile = Make("Tile_" + id, layer["Floor"], pos, typeof(MeshRenderer), typeof(BoxCollider), ch == 'W' ? typeof(BQTileInfo) : typeof(TileInfo)).GetComponent<TileInfo>();
+				var tile = Box(Make("Tile_" + id, layer["Floor"], pos, typeof(MeshRenderer), typeof(BoxCollider), ch == 'W' ? typeof(BQTileInfo) : typeof(TileInfo)), 0, 1).GetComponent<TileInfo>();
 				tile.gGridPos = new Vector2(c, r);
 				dungeonScript.floorScripts[r * width + c] = tile;
 				dungeonScript.gFloorData[r * width + c] = 1;
@@ -419,14 +420,14 @@ public static class LevelBuilder
 				return Door((ch == 'L' ? "LockedDoor_" : "Door_") + id, pos, layer["Dynamic"], ch == 'L' ? 1 : 0);
 			case 'S':
 			{
-				var door = Make("SecretDoor_" + id, layer["Dynamic"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(AudioSource), typeof(SecretDoorInfo), typeof(ESSecretDoorSaver));
+				var door = Box(Make("SecretDoor_" + id, layer["Dynamic"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(AudioSource), typeof(SecretDoorInfo), typeof(ESSecretDoorSaver)), 15, 2 * Tile);
 				door.GetComponent<SecretDoorInfo>().objectName = "Cracked Wall";
 				return door;
 			}
 			case '=':
 			{
 				// an arena gate (host/maps/arena.map), opened by ArenaMaster.SpawnWaveEnemies
-				var gate = Make("Gate_" + id, layer["Dynamic"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(AudioSource), typeof(SecretDoorInfo));
+				var gate = Box(Make("Gate_" + id, layer["Dynamic"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(AudioSource), typeof(SecretDoorInfo)), 15, 2 * Tile);
 				gate.GetComponent<SecretDoorInfo>().objectName = "Gate";
 				return gate;
 			}
@@ -460,6 +461,7 @@ public static class LevelBuilder
 			case 'T':
 			{
 				var trap = Make("Trap_" + id, layer["Traps"], pos, typeof(BoxCollider), typeof(TrapInfo), typeof(ESTrapSaver));
+				trap.GetComponent<BoxCollider>().isTrigger = true;	// a hero's collider entering it springs it
 				var info = trap.GetComponent<TrapInfo>();
 				info.objectName = "Dart Trap";
 				info.gTrapObject = Prefab("Trap Dart");
@@ -839,7 +841,7 @@ public static class LevelBuilder
 
 	static GameObject Door(string name, Vector3 pos, Transform parent, int keyID)
 	{
-		var door = Make(name, parent, pos, typeof(BoxCollider), typeof(AudioSource), typeof(DoorInfo), typeof(ESDoorSaver));
+		var door = Box(Make(name, parent, pos, typeof(BoxCollider), typeof(AudioSource), typeof(DoorInfo), typeof(ESDoorSaver)), 15, 2 * Tile);
 		var leaf = Make("Door", door.transform, pos, typeof(MeshRenderer), typeof(Animation));
 		Anim(leaf, "Open");
 		Anim(leaf, "Close");
@@ -882,6 +884,16 @@ public static class LevelBuilder
 	static AudioClip Clip(string name)
 	{
 		return (AudioClip)Resources.Load(name, typeof(AudioClip));
+	}
+
+	// A piece's box filling its cell, on its layer: walls, shut doors and secret doors on layer 15, which the game's sight
+	// and camera rays test (EntityInfo.FogOfWarCheck, EnemyBehavior, DungeonCamera.CalculateRemoveWalls), reaching above
+	// their rays (7.75 up); a floor tile a flat box on the default layer, for the pointer's ray.
+	static GameObject Box(GameObject go, int layer, float height)
+	{
+		go.layer = layer;
+		go.GetComponent<BoxCollider>().size = new Vector3(Tile, height, Tile);
+		return go;
 	}
 
 	// A new object under parent at pos with the given components, as a scene saved it.

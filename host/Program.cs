@@ -88,6 +88,7 @@ public static class Program
 			case "item": var i = Split(rest); Find(i.Item1).GetComponent<UIScrollList>().TapItem(int.Parse(i.Item2)); break;
 			case "send": Send(rest); break;
 			case "show": Show(rest); return;
+			case "where": var w = Camera.main.WorldToScreenPoint(Find(rest).transform.position); Engine.Report("where", rest + " = " + Mathf.RoundToInt(w.x) + " " + Mathf.RoundToInt(w.y)); return;
 			default: Engine.Report("host", "unknown command: " + line); return;
 		}
 		Engine.Step();

@@ -89,7 +89,7 @@ namespace UnityEngine
 				Step();
 		}
 
-		// One frame: Start, Update, Invoke, coroutines, animations, LateUpdate, destroys, level load.
+		// One frame: Start, trigger contacts, Update, Invoke, coroutines, animations, LateUpdate, destroys, level load.
 		public static void Step()
 		{
 			Time.Advance();
@@ -105,6 +105,7 @@ namespace UnityEngine
 					SendEngineMessage(b, "Start");
 				}
 			}
+			Physics.Contacts();
 			foreach (var c in snapshot)
 				if (c is MonoBehaviour && ((MonoBehaviour)c).started && Runs((Behaviour)c))
 					SendEngineMessage(c, "Update");

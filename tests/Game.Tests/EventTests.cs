@@ -81,9 +81,10 @@ public class EventTests
 		GameObject.Find("EZ GUI").transform.Find("UIInputHandler").SendMessage("SkipCutscene");
 		Assert.False(dm.bEventRunning);
 		Assert.Contains("panel Notification Panel out", reports);
-		GameObject.Find("Dungeon/Triggers/Event_2_6").SendMessage("Trigger", GameObject.Find("Dungeon/Dynamic/Roy").transform);
+		Select("Tile_2_6");
+		Select("Tile_2_6");	// Roy walks onto the event's trigger
 		Assert.True(dm.bEventRunning);
-		Assert.Equal(0, dm.GetComponent<EventSequenceController>().gEventSequenceIndex);
+		Assert.Equal(1, dm.GetComponent<EventSequenceController>().gEventSequenceIndex);	// from the start: its first step moves on
 	}
 
 	[Fact]

@@ -6,8 +6,7 @@ using static TestWorld;
 
 // Exploring a dungeon, on the level the host loads as "01 Level 1" (host/scenes/Level.scene, then LevelBuilder on
 // host/maps/level1.map). A tap on a piece is its OnObjectSelected(true), as DungeonGUI.HandleMouseSelect sends it to
-// what the pointer hits. A hero's collider entering a trap or a trigger is Unity's physics, which the stand-in does
-// not have: the tests send the call it would make.
+// what the pointer hits. A hero walks onto a trap or a trigger: its collider's contact springs it.
 public class ExploreTests
 {
 	static List<string> reports => TestWorld.Reports;
@@ -107,13 +106,23 @@ public class ExploreTests
 		var hero = Start();
 		OpenLockedDoor();
 		var trap = Piece("Traps/Trap_5_3");
-		GoTo("Floor/Tile_5_6");   // the path stops on the trap
+		GoTo("Floor/Tile_5_4");   // the path stops on the trap: the hero's collider meets it, the dart hits once
 		Assert.Equal(trap.transform.position, hero.position);
-		trap.SendMessage("SpringTrap", hero);   // the hero's collider enters the trap's
-		Engine.Run(12);                         // the dart's clip deals its hit
-		int health = hero.GetComponent<EntityInfo>().curHealth;
-		Assert.InRange(health, 24 - 5, 24 - 1);
+		Assert.InRange(hero.GetComponent<EntityInfo>().curHealth, 24 - 5, 24 - 3);
 		Assert.False(trap.activeSelf);
+	}
+
+	// Fog of war: the hero's sight rays stop at walls and shut doors; opening a door shows the room behind it.
+	[Fact]
+	public void WallsAndShutDoorsHideTheRoomsBehindThem()
+	{
+		PlayerPrefsScript.bFogOfWar = true;	// a first start's setting (another test may have turned it off)
+		Start();
+		GoTo("Floor/Tile_2_4");
+		Assert.False(Piece("Floor/Tile_2_8").GetComponent<TileInfo>().gInitiallyVisible);
+		GoTo("Dynamic/Door_2_7");
+		Assert.True(Piece("Floor/Tile_2_8").GetComponent<TileInfo>().gInitiallyVisible);
+		Assert.False(Piece("Floor/Tile_5_3").GetComponent<TileInfo>().gInitiallyVisible);
 	}
 
 	[Fact]
@@ -144,22 +153,24 @@ public class ExploreTests
 	public void TriggersFire()
 	{
 		var hero = Start();
-		Piece("Triggers/Trigger_5_6").SendMessage("Trigger", hero);
+		OpenLockedDoor();
+		GoTo("Floor/Tile_5_4");	// onto the trap
+		GoTo("Floor/Tile_5_6");
 		Assert.Contains("panel Notification Panel in", reports);
 		Assert.Contains("text Text: Trigger notification", reports);
 		Assert.Null(Piece("Triggers/Trigger_5_6"));
+		GameObject.Find("EZ GUI").transform.Find("Game Panel Manager/Notification Panel/Back Button").GetComponent<AutoSpriteControlBase>().Tap();
 
 		var secretDoor = Piece("Dynamic/SecretDoor_4_10");
-		Piece("Triggers/Switch_6_7").SendMessage("Trigger", hero);
+		GoTo("Floor/Tile_6_7");
 		Assert.False(secretDoor.activeSelf);
 		Assert.Equal(1, dm.statSecretsFound);
 
-		Piece("Triggers/Teleport_5_8").SendMessage("Trigger", hero);
-		Wait(2);
+		GoTo("Floor/Tile_5_8");
 		Assert.Equal(Piece("Floor/Tile_5_12").transform.position, hero.position);
 
-		Piece("Triggers/Exit_7_12").SendMessage("Trigger", hero);
-		Wait(6);
+		GoTo("Floor/Tile_7_12");
+		Wait(2);
 		Assert.Contains("panel Level Complete Panel in", reports);
 	}
 
@@ -170,6 +181,7 @@ public class ExploreTests
 		OpenLockedDoor();
 		Piece("Traps/Trap_5_3").SetActive(false);
 		Piece("Triggers/Trigger_5_6").SetActive(false);
+		GoTo("Floor/Tile_5_4");
 		GoTo("Static/Lever_6_4");
 		Assert.Equal(Piece("Floor/Tile_6_7").transform.position, hero.position);
 	}
@@ -178,7 +190,8 @@ public class ExploreTests
 	public void GoldAndTrophiesArePickedUp()
 	{
 		Start();
-		GoTo("Floor/Tile_2_4");   // the first step lifts the fog of war
+		OpenLockedDoor();
+		GoTo("Floor/Tile_5_4");   // into the room where both lie, which the hero now sees
 		Piece("Floor/Tile_7_5/Gold_7_5").SendMessage("OnObjectSelected", true);
 		Assert.Equal(10, inventory.gGoldAmount);
 		Piece("Static/Trophy_6_9").SendMessage("OnObjectSelected", true);

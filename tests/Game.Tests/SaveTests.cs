@@ -115,11 +115,15 @@ public class SaveTests
 		Assert.Equal(0, skeleton.curHealth);
 	}
 
-	// The exit trigger ends the level; the end-level panel's Next Level goes through the transit scene.
+	// Roy walks to the exit with the chest's key: through the locked door, onto the trap, the notice's trigger (its panel
+	// closed), the teleport; the exit trigger ends the level; the end-level panel's Next Level goes through the transit scene.
 	static void FinishLevel()
 	{
-		Piece("Triggers/Exit_7_12").SendMessage("Trigger", Piece("Dynamic/Roy").transform);
-		Wait(6);
+		foreach (var path in new[] { "Dynamic/LockedDoor_4_3", "Floor/Tile_5_4", "Floor/Tile_5_6" })
+			GoTo(path);
+		Tap("Game Panel Manager/Notification Panel/Back Button");
+		GoTo("Floor/Tile_5_8");
+		GoTo("Floor/Tile_7_12");
 		Assert.Contains("panel Level Complete Panel in", reports);
 		Tap("MainMenu/Level Complete Panel/Next Level Button", 3);
 		Wait(8);
@@ -197,8 +201,7 @@ public class SaveTests
 		var load = Engine.SceneLoader;
 		Engine.SceneNames = names.Take(3).Concat(new[] { names.Last() }).ToArray();
 		Engine.SceneLoader = n => load(n == 3 ? names.Length - 1 : n);
-		Piece("Triggers/Exit_2_6").SendMessage("Trigger", Piece("Dynamic/Roy").transform);
-		Wait(6);
+		GoTo("Floor/Tile_2_6");
 		Tap("MainMenu/Level Complete Panel/Next Level Button", 3);
 		Assert.Equal(0, Application.loadedLevel);
 		Assert.DoesNotContain("scene 99 Transit", reports);

@@ -6,8 +6,8 @@ using static TestWorld;
 
 // The dungeon variants, each on its own level as the host loads it (host/scenes.txt "BQ", "NM", "SD", "AC": Level.scene and
 // the variant's map, whose "Dungeon = …" and "Master = …" lines put the variant's Dungeon and DungeonMaster on "Dungeon").
-// Taps go to the interface's buttons and to the pieces, as the host sends them; a hero's collider entering a trigger is
-// sent as the physics would.
+// Taps go to the interface's buttons and to the pieces, as the host sends them; a hero walks onto a trigger, but the
+// banshee's water triggers, turns of fighting away, get the call a hero's contact makes.
 public class VariantTests
 {
 	static List<string> reports => TestWorld.Reports;
@@ -27,6 +27,17 @@ public class VariantTests
 	static GameObject Piece(string path)
 	{
 		return GameObject.Find("Dungeon").transform.Find(path).gameObject;
+	}
+
+	// One tap on a tile draws the selected hero's path, a second walks it.
+	static void GoTo(string path)
+	{
+		for (int i = 0; i < 2; i++)
+		{
+			Piece(path).SendMessage("OnObjectSelected", true);
+			Engine.Run(3);
+		}
+		Wait(4);
 	}
 
 	static void Tap(string path)
@@ -108,11 +119,13 @@ public class VariantTests
 		Assert.Same(phylactery.transform, Piece("Floor/Tile_3_4").GetComponent<TileInfo>().getEntity());
 		phylactery.TakeDamage(5, false);
 		Assert.Equal(20, phylactery.curHealth);
-		var hero = Piece("Dynamic/Aegon").transform;
-		Piece("Triggers/Generator_5_2").SendMessage("Trigger", hero);
+		GoTo("Floor/Tile_5_2");	// Aegon, selected first, steps onto a generator, then Roy onto the other
 		phylactery.TakeDamage(5, false);
 		Assert.Equal(20, phylactery.curHealth);
-		Piece("Triggers/Generator_5_7").SendMessage("Trigger", hero);
+		Tap("Game Panel Manager/Notification Panel/Back Button");
+		Piece("Dynamic/Roy").SendMessage("OnObjectSelected", true);
+		Wait(3);
+		GoTo("Floor/Tile_5_7");
 		phylactery.TakeDamage(5, false);
 		Assert.Equal(15, phylactery.curHealth);
 		Assert.Equal(new[] { true, true }, phylactery.bGeneratorUsed);
