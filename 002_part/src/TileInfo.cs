@@ -65,6 +65,7 @@ public class TileInfo : ObjectInfo
 		if (gInitiallyVisible)
 		{
 			gDM.SaveFogVisibility(gGridPos);
+			EnableTileObject(true);
 		}
 		else
 		{
