@@ -16,6 +16,9 @@ public static class LevelBuilder
 {
 	const float Tile = 10f;
 
+	// The scene of level 1: 1, or 2 in the Android build (host/scenes.android.txt); a level's save number is its own.
+	public static int FirstLevelScene = 1;
+
 	// The party: map letter, name, portrait (the slot order of the hero bar), health, strength, defense, movement, and
 	// abilities "name range" (in free move the hero in slot 2, portrait 1, takes up ability 1), then the abilities learned
 	// at later levels: together the six slots of the hero's ability wheel. Aegon starts at level 1, with one ability: his
@@ -145,7 +148,7 @@ public static class LevelBuilder
 		var dm = arenaMaster ?? (DungeonMaster)dungeon.AddComponent(master == null ? typeof(DungeonMaster) : typeof(DungeonMaster).Assembly.GetType(master));
 		dungeon.AddComponent<DungeonGUI>();
 		dungeon.AddComponent<EventSequenceController>();
-		dungeon.AddComponent<DungeonBuilder>().gSaveIndex = Application.loadedLevel;
+		dungeon.AddComponent<DungeonBuilder>().gSaveIndex = Application.loadedLevel + 1 - FirstLevelScene;	// the level's number
 		dungeon.AddComponent<ESDungeonSaver>();
 		dungeon.AddComponent<LightmapToggle>();
 		// The Inventory is one of the Dungeon's objects ("Dungeon/Inventory"): the Dungeon's EasySave/EasyLoad broadcasts

@@ -17,7 +17,13 @@ public static class Program
 	public static void Setup(string map = null)
 	{
 		root = Path.GetDirectoryName(Engine.ResourcesPath);
-		var scenes = File.ReadAllLines(Path.Combine(root, "host", "scenes.txt")).Where(l => l.Contains(':') && !l.StartsWith("#")).ToArray();
+		// The device the game runs on: GAME_PLATFORM (a RuntimePlatform name: Android, IPhonePlayer) and GAME_DEVICE_MODEL
+		// (SystemInfo.deviceModel, e.g. OUYA); a PC when unset.
+		Engine.Platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), Environment.GetEnvironmentVariable("GAME_PLATFORM") ?? "WindowsPlayer");
+		Engine.DeviceModel = Environment.GetEnvironmentVariable("GAME_DEVICE_MODEL") ?? "PC";
+		// An Android device other than the OUYA has the Android build's scenes, each level one scene after its number.
+		LevelBuilder.FirstLevelScene = Engine.Platform == RuntimePlatform.Android && !Engine.DeviceModel.Contains("OUYA") ? 2 : 1;
+		var scenes = File.ReadAllLines(Path.Combine(root, "host", LevelBuilder.FirstLevelScene == 2 ? "scenes.android.txt" : "scenes.txt")).Where(l => l.Contains(':') && !l.StartsWith("#")).ToArray();
 		Engine.SceneNames = scenes.Select(l => l.Split(':')[0].Trim()).ToArray();
 		Engine.SceneLoader = n => LoadScene(scenes[n]);
 		Engine.ExecutionOrder["TileInfo"] = -10;
@@ -28,10 +34,6 @@ public static class Program
 		Engine.ExecutionOrder["SDEntityInfo"] = -5;	// the dragon lays out its body before the dungeon links it to its tiles
 		Engine.ExecutionOrder["UIGamepadManager"] = -1;	// the pad is read before the menus take the same Fire1
 		mapOverride = map;
-		// The device the game runs on: GAME_PLATFORM (a RuntimePlatform name: Android, IPhonePlayer) and GAME_DEVICE_MODEL
-		// (SystemInfo.deviceModel, e.g. OUYA); a PC when unset.
-		Engine.Platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), Environment.GetEnvironmentVariable("GAME_PLATFORM") ?? "WindowsPlayer");
-		Engine.DeviceModel = Environment.GetEnvironmentVariable("GAME_DEVICE_MODEL") ?? "PC";
 	}
 
 	static int Main(string[] args)
@@ -90,6 +92,7 @@ public static class Program
 			case "pan": var d = rest.Split(' '); ((DragRecognizer)UnityEngine.Object.FindObjectOfType(typeof(DragRecognizer))).FeedDrag(new Vector2(float.Parse(d[0], CultureInfo.InvariantCulture), float.Parse(d[1], CultureInfo.InvariantCulture))); break;
 			case "twist": var tw = (TwistRecognizer)UnityEngine.Object.FindObjectOfType(typeof(TwistRecognizer)); if (rest == "end") tw.EndTwist(); else tw.FeedTwist(float.Parse(rest, CultureInfo.InvariantCulture)); break;
 			case "mouse": var m = rest.Split(' '); var at = new Vector3(float.Parse(m[0]), float.Parse(m[1]), 0); Input.SetMouse(at, 0, m.Length > 2 && m[2] == "down"); Input.SetMouse(at, 1, m.Length > 2 && m[2] == "right"); break;
+			case "touch": var f = rest.Split(' '); var on = new Vector3(float.Parse(f[0]), float.Parse(f[1]), 0); foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Ended }) { Input.SetTouch(on, phase); Engine.Step(); } Input.SetTouch(on, null); break;
 			case "tap": Find(rest).GetComponent<AutoSpriteControlBase>().Tap(); break;
 			case "slide": var s = Split(rest); Find(s.Item1).GetComponent<UISlider>().Slide(float.Parse(s.Item2, CultureInfo.InvariantCulture)); break;
 			case "item": var i = Split(rest); Find(i.Item1).GetComponent<UIScrollList>().TapItem(int.Parse(i.Item2)); break;

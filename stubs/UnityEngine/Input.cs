@@ -51,6 +51,13 @@ namespace UnityEngine
 				mouseUp[button] = true;
 		}
 
+		// One finger on the screen in a phase, or none; the mouse position follows it, as Unity's does on a touch screen.
+		public static void SetTouch(Vector3 position, TouchPhase? phase)
+		{
+			mousePos = position;
+			touchList = phase == null ? new Touch[0] : new[] { new Touch { position = position, phase = phase.Value } };
+		}
+
 		public static void SetJoystickNames(string[] names)
 		{
 			joysticks = names ?? new string[0];

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 using static TestWorld;
 
-// The arena, as the host loads it ("04 Arena": host/scenes/Arena.scene, Level.scene, then LevelBuilder on
+// The arena, as the host loads it ("17 Arena": host/scenes/Arena.scene, Level.scene, then LevelBuilder on
 // host/maps/arena.map): Arena.Awake spawns the first wave through ArenaMaster and ArenaSpawnMaster, ArenaMaster.Start
 // levels the heroes for the wave and saves the "Arena" profile's slot 0 through SaveGameMaster and SaveGameManager, and
 // a later start of the arena loads that slot instead (Arena.LoadEasySaveGame).
@@ -13,7 +13,7 @@ public class ArenaTests
 {
 	static List<string> reports => TestWorld.Reports;
 
-	const int ArenaScene = 4;
+	const int ArenaScene = 17;
 
 	// Starts the arena (on a fresh world, or on the same data folder as a restarted game) and waits for its intro.
 	static ArenaMaster Start(string dataPath = null)
@@ -70,7 +70,7 @@ public class ArenaTests
 		// The slot is listed: SaveGameMaster.GetSaveGames reads back what Save wrote.
 		var saves = SaveGameMaster.GetSaveGames("Arena");
 		Assert.Single(saves);
-		Assert.Equal(new object[] { 0, "Save", "04 Arena", ArenaScene },
+		Assert.Equal(new object[] { 0, "Save", "17 Arena", ArenaScene },
 			new object[] { saves[0].saveNum, saves[0].name, saves[0].sceneName, saves[0].sceneNum });
 		Assert.DoesNotContain(reports, r => r.StartsWith("exception"));
 

@@ -150,7 +150,7 @@ public class CombatTests
 		// DungeonMaster keeps apart, stands away from the heroes; a skeleton sees them.
 		Fresh();
 		Program.Setup();
-		Application.LoadLevel(System.Array.IndexOf(Engine.SceneNames, "12 Escort"));
+		Application.LoadLevel(System.Array.IndexOf(Engine.SceneNames, "11 Escort"));
 		Engine.Step();
 		TestWorld.Wait(8);
 		DungeonMaster dm = GameObject.Find("Dungeon").GetComponent<DungeonMaster>();

@@ -192,15 +192,36 @@ public class SaveTests
 		Assert.DoesNotContain(reports, r => r.StartsWith("exception"));
 	}
 
+	// The campaign runs on from level 2 to level 3, on a PC and in the Android build (a purchase level at scene 1).
+	[Theory]
+	[InlineData(null, 3)]
+	[InlineData("Android", 4)]
+	public void TheThirdCampaignLevelFollowsTheSecond(string platform, int scene)
+	{
+		System.Environment.SetEnvironmentVariable("GAME_PLATFORM", platform);
+		try
+		{
+			Start(scene - 1);
+			GoTo("Floor/Tile_2_6");
+			Tap("MainMenu/Level Complete Panel/Next Level Button", 3);
+			Wait(8);
+			Level();
+			Assert.Equal(scene, Application.loadedLevel);
+			Assert.Equal(3, PlayerPrefs.GetInt("SaveLevel"));
+			Assert.False(dm.GetComponent<Dungeon>().bChallenge);
+		}
+		finally
+		{
+			System.Environment.SetEnvironmentVariable("GAME_PLATFORM", null);
+			Engine.Platform = RuntimePlatform.WindowsPlayer;
+		}
+	}
+
+	// The campaign ends at scene PlayerPrefsScript.numLevels, level 15 (on host/maps/level2.map).
 	[Fact]
 	public void AfterTheLastLevelTheGameGoesToTheMainMenu()
 	{
-		Start(2);
-		// A build whose last level is level 2: the scenes before the transit scene end there.
-		var names = Engine.SceneNames;
-		var load = Engine.SceneLoader;
-		Engine.SceneNames = names.Take(3).Concat(new[] { names.Last() }).ToArray();
-		Engine.SceneLoader = n => load(n == 3 ? names.Length - 1 : n);
+		Start(15);
 		GoTo("Floor/Tile_2_6");
 		Tap("MainMenu/Level Complete Panel/Next Level Button", 3);
 		Assert.Equal(0, Application.loadedLevel);
@@ -262,14 +283,14 @@ public class SaveTests
 		Assert.False(ES2.Exists("AutoEasySave.txt"));
 	}
 
-	// A challenge map (scene 3) keeps no saves: the campaign's unlocked and saved levels stay as they were.
+	// A challenge map (scene 16) keeps no saves: the campaign's unlocked and saved levels stay as they were.
 	[Fact]
 	public void AChallengeMapWritesNoCampaignSaves()
 	{
-		Start(3);
+		Start(16);
 		Assert.Equal(0, PlayerPrefs.GetInt("LastLevelUnlocked"));
 		Assert.Equal(-1, PlayerPrefs.GetInt("SaveLevel"));	// as the first run left it
-		Assert.False(ES2.Exists("DTSQ_3.txt"));
+		Assert.False(ES2.Exists("DTSQ_0.txt"));
 	}
 
 	[Fact]

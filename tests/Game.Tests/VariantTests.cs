@@ -72,7 +72,7 @@ public class VariantTests
 	[Fact]
 	public void TheBansheeQueenRisesAgainWhileASpoutRuns()
 	{
-		Load("07 BQ");
+		Load("06 BQ");
 		Assert.IsType<BQDungeon>(GameObject.Find("Dungeon").GetComponent<Dungeon>());
 		Assert.False(PlayerPrefsScript.bFogOfWar);
 		var queen = Piece("Dynamic/Queen_9_10").GetComponent<BQEntityInfo>();
@@ -91,7 +91,7 @@ public class VariantTests
 	[Fact]
 	public void WithTheThreeSpoutsOffTheQueensDeathFiresTheFinalTrigger()
 	{
-		Load("07 BQ");
+		Load("06 BQ");
 		var hero = Piece("Dynamic/Aegon").transform;
 		foreach (var water in new[] { "Water_3_2", "Water_3_5", "Water_3_8" })
 			Piece("Triggers/" + water).SendMessage("Trigger", hero);
@@ -113,7 +113,7 @@ public class VariantTests
 	[Fact]
 	public void TheConsortCannotDieAndTheBansheeLevelDropsNoGold()
 	{
-		Load("07 BQ");
+		Load("06 BQ");
 		var consort = Piece("Dynamic/Consort_9_8").GetComponent<ConsortInfo>();
 		consort.TakeDamage(50, false);
 		Assert.Equal(1, consort.curHealth);
@@ -129,7 +129,7 @@ public class VariantTests
 	[Fact]
 	public void ThePhylacteryTakesNoDamageUntilItsGeneratorsAreUsed()
 	{
-		Load("08 NM");
+		Load("07 NM");
 		var phylactery = Piece("Dynamic/Phylactery").GetComponent<PhylacteryInfo>();
 		Assert.Same(phylactery.transform, Piece("Floor/Tile_3_4").GetComponent<TileInfo>().getEntity());
 		phylactery.TakeDamage(5, false);
@@ -150,7 +150,7 @@ public class VariantTests
 	[Fact]
 	public void TheDragonTakesOffWhenHurtAndLandsOnItsNextTurn()
 	{
-		Load("09 SD");
+		Load("08 SD");
 		var dragon = Piece("Dynamic/Dragon").GetComponent<SDEntityInfo>();
 		var behavior = dragon.GetComponent<SDEnemyBehavior>();
 		Assert.Same(dragon.transform, Piece("Floor/Tile_1_2").GetComponent<TileInfo>().getEntity());
@@ -178,7 +178,7 @@ public class VariantTests
 	[Fact]
 	public void TheDragonsDeathEndsTheLevel()
 	{
-		Load("09 SD");
+		Load("08 SD");
 		Piece("Dynamic/Dragon").GetComponent<SDEntityInfo>().TakeDamage(60, false);
 		EndsTheLevelAfter("[EVENTS 3]");
 	}
@@ -186,7 +186,7 @@ public class VariantTests
 	[Fact]
 	public void TheGhostPossessesATileAndIsBackInItAfterALoad()
 	{
-		Load("10 AC");
+		Load("09 AC");
 		// the ghost in a tile, as its possession leaves it: out of the board, the dungeon holding its health
 		Piece("Dynamic/Ghost_4_9").GetComponent<GhostInfo>().gPossessTransform = Piece("Floor/Tile_5_8").transform;
 		GameObject.Find("Dungeon").GetComponent<ACDungeon>().gGhostHealth = 15;
