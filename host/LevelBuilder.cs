@@ -494,7 +494,7 @@ public static class LevelBuilder
 			}
 			case 'C':
 			{
-				var chest = Make("Chest_" + id, layer["Chests"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(Animation), typeof(AudioSource), typeof(ChestInfo), typeof(ESChestSaver));
+				var chest = Box(Make("Chest_" + id, layer["Chests"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(Animation), typeof(AudioSource), typeof(ChestInfo), typeof(ESChestSaver)), 0, 2);
 				Anim(chest, "OpenE", "PlayOpenSound@0", "GDMLootChest@0.9");
 				var info = chest.GetComponent<ChestInfo>();
 				info.objectName = "Chest";
@@ -504,7 +504,7 @@ public static class LevelBuilder
 			}
 			case 'P':
 			{
-				var lore = Make("Parchment_" + id, layer["Chests"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(InteractiveStaticInfo), typeof(ESIntStaticInfoSaver));
+				var lore = Box(Make("Parchment_" + id, layer["Chests"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(InteractiveStaticInfo), typeof(ESIntStaticInfoSaver)), 0, 2);
 				var info = lore.GetComponent<InteractiveStaticInfo>();
 				info.objectName = "Parchment";
 				info.gObjectType = InteractiveType.Lore;
@@ -514,7 +514,7 @@ public static class LevelBuilder
 			}
 			case 'O':
 			{
-				var barrel = Make("Barrel_" + id, layer["Dynamic"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(Animation), typeof(DestructableInfo), typeof(ESDestructableSaver));
+				var barrel = Box(Make("Barrel_" + id, layer["Dynamic"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(Animation), typeof(DestructableInfo), typeof(ESDestructableSaver)), 0, 2);
 				Anim(barrel, "Break");
 				barrel.GetComponent<DestructableInfo>().objectName = "Barrel";
 				return barrel;
@@ -534,7 +534,7 @@ public static class LevelBuilder
 				return trap;
 			}
 			case 'V':
-				return Make("Lever_" + id, layer["Static"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(LeverInfo));
+				return Box(Make("Lever_" + id, layer["Static"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(LeverInfo)), 0, 2);
 			case 'G':
 				return Trigger("Trigger_" + id, pos, layer["Triggers"], TriggerTypes.Notification, text);
 			case 'H':
@@ -560,14 +560,14 @@ public static class LevelBuilder
 				return Trigger("Event_" + id, pos, layer["Triggers"], TriggerTypes.Event, text, typeof(GroupMoveFix));
 			case '$':
 			{
-				var gold = Make("Gold_" + id, layer["Floor"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(AudioSource), typeof(DungeonReward));
+				var gold = Box(Make("Gold_" + id, layer["Floor"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(AudioSource), typeof(DungeonReward)), 0, 2);
 				gold.GetComponent<AudioSource>().clip = Clip("Gold Pickup");
 				gold.GetComponent<DungeonReward>().gRewardAmount = 10;
 				return gold;
 			}
 			case '*':
 			{
-				var trophy = Make("Trophy_" + id, layer["Static"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(AudioSource), typeof(TrophyInfo));
+				var trophy = Box(Make("Trophy_" + id, layer["Static"], pos, typeof(MeshRenderer), typeof(BoxCollider), typeof(AudioSource), typeof(TrophyInfo)), 0, 2);
 				trophy.GetComponent<AudioSource>().clip = Clip("Trophy Pickup");
 				trophy.GetComponent<TrophyInfo>().trophyName = "Golden Goblet";
 				return trophy;
@@ -1005,7 +1005,8 @@ public static class LevelBuilder
 
 	// A piece's box filling its cell, on its layer: walls, shut doors and secret doors on layer 15, which the game's sight
 	// and camera rays test (EntityInfo.FogOfWarCheck, EnemyBehavior, DungeonCamera.CalculateRemoveWalls), reaching above
-	// their rays (7.75 up); a floor tile a flat box on the default layer, for the pointer's ray.
+	// their rays (7.75 up); a floor tile a flat box on the default layer, for the pointer's ray, and a piece that a
+	// player clicks one a little taller, which that ray meets before its tile.
 	static GameObject Box(GameObject go, int layer, float height)
 	{
 		go.layer = layer;

@@ -1,6 +1,6 @@
 // Stand-in for the OUYA SDK (OuyaSDK, OuyaExampleCommon) and the OUYAChecker purchase script. No OUYA
-// console or store is here: the OUYA controller reads as idle and purchases are not available (no
-// purchase is recorded, the "OGU" full-game flag is never set).
+// store is here: purchases are not available (no purchase is recorded, the "OGU" full-game flag is never
+// set). The controller reads the pad that the host feeds.
 using UnityEngine;
 
 public class OuyaSDK
@@ -25,15 +25,16 @@ public class OuyaExampleCommon
 {
 	public static OuyaSDK.OuyaPlayer Player = OuyaSDK.OuyaPlayer.player1;
 
-	// No OUYA controller is connected: axes rest at 0 and no button goes down.
+	// Player 1's pad: the left stick is "Joy1 Axis 1" (x) and "Joy1 Axis 2" (y), the d-pad joystick 1's buttons 8-11
+	// (up, down, left, right).
 	public static float GetAxis(OuyaSDK.KeyEnum keyCode, OuyaSDK.OuyaPlayer player)
 	{
-		return 0f;
+		return Input.GetAxis(keyCode == OuyaSDK.KeyEnum.LS_X ? "Joy1 Axis 1" : "Joy1 Axis 2");
 	}
 
 	public static bool GetButtonDown(OuyaSDK.KeyEnum keyCode, OuyaSDK.OuyaPlayer player)
 	{
-		return false;
+		return Input.GetKeyDown(KeyCode.Joystick1Button8 + (int)keyCode);
 	}
 }
 

@@ -90,7 +90,8 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetKeyDown(string name) { return keysDown.Contains(KeyFromName(name)); }
 		public static bool GetButton(string name) { return buttons.Contains(name); }
-		public static bool GetButtonDown(string name) { return buttonsDown.Contains(name); }
+		// Unity's default input settings also give "Fire1" to a pad's button 0
+		public static bool GetButtonDown(string name) { return buttonsDown.Contains(name) || name == "Fire1" && keysDown.Contains(KeyCode.JoystickButton0); }
 		public static bool GetButtonUp(string name) { return buttonsUp.Contains(name); }
 		public static bool GetMouseButton(int button) { return button >= 0 && button < mouse.Length && mouse[button]; }
 		public static bool GetMouseButtonDown(int button) { return button >= 0 && button < mouse.Length && mouseDown[button]; }

@@ -174,15 +174,27 @@ public class ExploreTests
 		Assert.Contains("panel Level Complete Panel in", reports);
 	}
 
-	[Fact]
-	public void TheLeverWorksTheSwitchTile()
+	// Tapped, or clicked as a player clicks: the mouse down at the lever's screen point (the host's 'where'), Fire1 twice.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void TheLeverWorksTheSwitchTile(bool click)
 	{
 		var hero = Start();
 		OpenLockedDoor();
 		Piece("Traps/Trap_5_3").SetActive(false);
 		Piece("Triggers/Trigger_5_6").SetActive(false);
 		GoTo("Floor/Tile_5_4");
-		GoTo("Static/Lever_6_4");
+		if (!click)
+			GoTo("Static/Lever_6_4");
+		else
+		{
+			Vector3 at = Camera.main.WorldToScreenPoint(Piece("Static/Lever_6_4").transform.position);
+			Input.SetMouse(new Vector3(Mathf.RoundToInt(at.x), Mathf.RoundToInt(at.y), 0), 0, true);
+			Press("Fire1");
+			Press("Fire1");
+			Wait(4);
+		}
 		Assert.Equal(Piece("Floor/Tile_6_7").transform.position, hero.position);
 	}
 
