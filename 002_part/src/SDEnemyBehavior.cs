@@ -42,16 +42,23 @@ public class SDEnemyBehavior : EnemyBehavior
 		SDEntityInfo sdEntityInfo = GetComponent(typeof(SDEntityInfo)) as SDEntityInfo;
 		if (bAirborne)
 		{
-			LandInfo landInfo = gLandInfo[gLandIndex % gLandInfo.Length];
-			gLandIndex++;
-			transform.position = landInfo.position;
-			transform.eulerAngles = landInfo.rotation;
-			SetVisibility(true);
-			sdEntityInfo.setPosition(transform.position);
-			sdEntityInfo.SetLanded();
-			animation.Play("Land");
-			Debug.Log(gEntityInfo.stats.entityName + " lands at " + sdEntityInfo.getPosition());
-			sdEntityInfo.WindBlast();
+			// It lands on the next spot in turn whose tiles hold no unit; with none free it stays in the air this turn.
+			for (int n = 0; n < gLandInfo.Length; n++)
+			{
+				LandInfo landInfo = gLandInfo[gLandIndex % gLandInfo.Length];
+				gLandIndex++;
+				transform.eulerAngles = landInfo.rotation;
+				if (!IsSpotFree(landInfo.position))
+					continue;
+				transform.position = landInfo.position;
+				SetVisibility(true);
+				sdEntityInfo.setPosition(transform.position);
+				sdEntityInfo.SetLanded();
+				animation.Play("Land");
+				Debug.Log(gEntityInfo.stats.entityName + " lands at " + sdEntityInfo.getPosition());
+				sdEntityInfo.WindBlast();
+				break;
+			}
 			gDM.cycleEntity(true);
 		}
 		else if (sdEntityInfo.gDamageTaken >= gTakeOffDamage)
@@ -65,6 +72,20 @@ public class SDEnemyBehavior : EnemyBehavior
 		{
 			base.MakeMoveFromList(targetList);
 		}
+	}
+
+	// True when none of the twelve tiles the body would cover, landed at this position, holds a unit.
+	public virtual bool IsSpotFree(Vector3 position)
+	{
+		SDEntityInfo sdEntityInfo = GetComponent(typeof(SDEntityInfo)) as SDEntityInfo;
+		Vector2 gridPos = new Vector2(Mathf.Round(-position.z / 10), Mathf.Round(position.x / 10));
+		for (int i = 0; i < 12; i++)
+		{
+			Transform tile = gDM.getTileAtPosition(sdEntityInfo.GetGridPosAtIndex(gridPos, i));
+			if (tile && (tile.GetComponent(typeof(TileInfo)) as TileInfo).getEntity())
+				return false;
+		}
+		return true;
 	}
 
 	// Taking off (SDEntityInfo.SetAirborne) hides the dragon; landing shows it again.

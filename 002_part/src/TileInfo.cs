@@ -100,7 +100,9 @@ public class TileInfo : ObjectInfo
 	{
 		if (gEntity)
 			return gEntity;
-		if (gObject && gObject.active)
+		// An open door is a doorway: like a floor tile, it holds nothing to act on.
+		DoorInfo door = gObject ? gObject.GetComponent(typeof(DoorInfo)) as DoorInfo : null;
+		if (gObject && gObject.active && !(door && door.bOpen))
 			return gObject.transform;
 		return null;
 	}

@@ -18,16 +18,19 @@ public class Seeker : MonoBehaviour
 		answerDue = true;
 	}
 
+	// A request made while an answer is handled (a chain of searches) is answered in the same frame (up to 1000), as
+	// the original searched many short paths within one frame's time.
 	void Update()
 	{
-		if (!answerDue)
-			return;
-		answerDue = false;
-		Vector3[] path = answer;
-		answer = null;
-		if (path == null)
-			gameObject.SendMessage("PathError");
-		else
-			gameObject.SendMessage("PathComplete", path);
+		for (int n = 0; answerDue && n < 1000; n++)
+		{
+			answerDue = false;
+			Vector3[] path = answer;
+			answer = null;
+			if (path == null)
+				gameObject.SendMessage("PathError");
+			else
+				gameObject.SendMessage("PathComplete", path);
+		}
 	}
 }

@@ -183,6 +183,25 @@ public class VariantTests
 		EndsTheLevelAfter("[EVENTS 3]");
 	}
 
+	// A unit's move never ends on another unit's tile: Roy, in range of the ghost, shoots it from where he stands.
+	[Fact]
+	public void AnArcherInRangeShootsFromHisOwnTile()
+	{
+		Load("10 AC");
+		GoTo("Floor/Tile_3_7");	// Roy; combat starts, Aegon on 3_8
+		EndTurn();	// the ghost comes up to 4_8
+		Tap("Game Panel Manager/YourTurn Panel/Back Button");
+		Wait(1);
+		Piece("Dynamic/Ghost_4_9").SendMessage("OnObjectSelected", true);
+		Engine.Run(30);
+		Tap("HUD/Control Bar/Attack/Attack_Button");
+		Wait(5);
+		Assert.Equal(new Vector3(70, 0, -30), Piece("Dynamic/Roy").transform.position);
+		Assert.Equal(new Vector3(80, 0, -40), Piece("Dynamic/Ghost_4_9").transform.position);
+		Assert.Contains(reports, r => r.Contains("Roy") && r.Contains("Ghost"));	// the shot in the combat log
+		NoExceptions();
+	}
+
 	[Fact]
 	public void TheGhostPossessesATileAndIsBackInItAfterALoad()
 	{
