@@ -18,8 +18,8 @@ public class Seeker : MonoBehaviour
 		answerDue = true;
 	}
 
-	// A request made while an answer is handled (a chain of searches) is answered in the same frame (up to 1000), as
-	// the original searched many short paths within one frame's time.
+	// A request made while an answer is handled (the game chains its searches, one from the last one's answer) is
+	// answered in the same frame, up to 1000, so a chain is done before the player's next press.
 	void Update()
 	{
 		for (int n = 0; answerDue && n < 1000; n++)

@@ -187,7 +187,7 @@ public class VariantTests
 	[Fact]
 	public void AnArcherInRangeShootsFromHisOwnTile()
 	{
-		Load("10 AC");
+		Load("09 AC");
 		GoTo("Floor/Tile_3_7");	// Roy; combat starts, Aegon on 3_8
 		EndTurn();	// the ghost comes up to 4_8
 		Tap("Game Panel Manager/YourTurn Panel/Back Button");
