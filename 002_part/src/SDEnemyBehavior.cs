@@ -47,10 +47,10 @@ public class SDEnemyBehavior : EnemyBehavior
 			{
 				LandInfo landInfo = gLandInfo[gLandIndex % gLandInfo.Length];
 				gLandIndex++;
+				transform.eulerAngles = landInfo.rotation;	// the body's tiles lie by its facing (SDEntityInfo.GetGridPosAtIndex)
 				if (!IsSpotFree(landInfo.position))
 					continue;
 				transform.position = landInfo.position;
-				transform.eulerAngles = landInfo.rotation;
 				SetVisibility(true);
 				sdEntityInfo.setPosition(transform.position);
 				sdEntityInfo.SetLanded();
