@@ -1292,7 +1292,13 @@ public class DungeonInput : MonoBehaviour
 		}
 			
 		// reset script handles the names of the buttons starting at 0, so add 1
-		int level = WhichLevelToLoad(temp + 1);
+		int level = temp + 1;
+		
+		// Skip over the external purchase level on Android
+		if(Application.platform == RuntimePlatform.Android && !(SystemInfo.deviceModel.Contains("OUYA")))
+			level++;
+		
+		level = WhichLevelToLoad(level);
 		
 		// Wait for level to stream in before loading
 		if(PlayerPrefsScript.bStreamFromWeb)

@@ -124,20 +124,33 @@ public class MainMenuTests
 		Assert.Equal(DungeonLoadType.LoadAutoSave, PlayerPrefsScript.gLoadType);
 	}
 
-	[Fact]
-	public void LevelSelectListsTheUnlockedLevelsAndLoadsTheChosenOne()
+	// Row n is level n: scene n on a PC, scene n + 1 on an Android device but the OUYA (a purchase level is scene 1).
+	[Theory]
+	[InlineData(RuntimePlatform.WindowsPlayer, 3, 3)]
+	[InlineData(RuntimePlatform.Android, 1, 2)]
+	public void LevelSelectListsTheUnlockedLevelsAndLoadsTheChosenOne(RuntimePlatform platform, int row, int scene)
 	{
 		TestWorld.Fresh();
 		PlayerPrefs.SetInt("LastLevelUnlocked", 3);
-		Start();
-		Fire1();
-		Tap("MainMenu/Pause Panel/Level Select");
-		Engine.Run(10);
-		Assert.Equal(3, Find("MainMenu/Level Select Panel/LevelSelect List").GetComponent<UIScrollList>().Count);
-		Tap("MainMenu/Level Select Panel/Next Level");
-		Tap("MainMenu/Level Select Panel/Next Level");	// the last row
-		Tap("MainMenu/Level Select Panel/Load Level");
-		Assert.Equal(3, loaded.Last());
+		Engine.Platform = platform;
+		Engine.DeviceModel = "Nexus7";
+		try
+		{
+			Start();
+			Fire1();
+			Tap("MainMenu/Pause Panel/Level Select");
+			Engine.Run(10);
+			Assert.Equal(3, Find("MainMenu/Level Select Panel/LevelSelect List").GetComponent<UIScrollList>().Count);
+			for (int i = 1; i < row; i++)
+				Tap("MainMenu/Level Select Panel/Next Level");
+			Tap("MainMenu/Level Select Panel/Load Level");
+			Assert.Equal(scene, loaded.Last());
+		}
+		finally
+		{
+			Engine.Platform = RuntimePlatform.WindowsPlayer;
+			Engine.DeviceModel = "PC";
+		}
 	}
 
 	[Fact]
