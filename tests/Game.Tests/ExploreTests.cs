@@ -43,14 +43,6 @@ public class ExploreTests
 		Wait(4);
 	}
 
-	static void Press(string button)
-	{
-		Input.SetButton(button, true);
-		Engine.Step();
-		Input.SetButton(button, false);
-		Engine.Step();
-	}
-
 	static void OpenLockedDoor()
 	{
 		inventory.AddInventory(inventory.GetItemByID(1));

@@ -47,14 +47,6 @@ public class InputTests
 		Engine.Step();
 	}
 
-	static void Press(string button)
-	{
-		Input.SetButton(button, true);
-		Engine.Step();
-		Input.SetButton(button, false);
-		Engine.Step();
-	}
-
 	static void PressKey(KeyCode key)
 	{
 		Input.SetKey(key, true);

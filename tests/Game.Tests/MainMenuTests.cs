@@ -61,14 +61,6 @@ public class MainMenuTests
 		Engine.Run(2);
 	}
 
-	static void Fire1()
-	{
-		Input.SetButton("Fire1", true);
-		Engine.Step();
-		Input.SetButton("Fire1", false);
-		Engine.Step();
-	}
-
 	static bool Shown(string path)
 	{
 		return Find(path).activeInHierarchy;
@@ -79,7 +71,7 @@ public class MainMenuTests
 	{
 		TestWorld.Fresh();
 		Start();
-		Fire1();
+		TestWorld.Press("Fire1");
 		Tap("MainMenu/Pause Panel/New Game");
 		Assert.True(Shown("MainMenu/Confirm Difficulty Panel"));
 		Tap("MainMenu/Confirm Difficulty Panel/Hard");
@@ -96,7 +88,7 @@ public class MainMenuTests
 		Start();
 		PlayerPrefs.SetInt("SaveLevel", 2);
 		ES2.Save(1, "DTSQ_2.txt?tag=x");
-		Fire1();
+		TestWorld.Press("Fire1");
 		Tap("MainMenu/Pause Panel/New Game");
 		Assert.True(Shown("MainMenu/Confirm Clear Panel"));
 		Tap("MainMenu/Confirm Clear Panel/Yes Button");
@@ -111,12 +103,12 @@ public class MainMenuTests
 	{
 		TestWorld.Fresh();
 		Start();
-		Fire1();
+		TestWorld.Press("Fire1");
 		Assert.False(Shown("MainMenu/Pause Panel/Continue"));
 		PlayerPrefs.SetInt("SaveLevel", 2);
 		ES2.Save(1, "AutoEasySave.txt?tag=x");
 		Restart();
-		Fire1();
+		TestWorld.Press("Fire1");
 		Tap("MainMenu/Pause Panel/Continue");
 		Assert.False(Find("MainMenu/Confirm Which To Load Panel/Save_User").GetComponent<UIButton>().Tap());
 		Tap("MainMenu/Confirm Which To Load Panel/Save_Auto");
@@ -137,7 +129,7 @@ public class MainMenuTests
 		try
 		{
 			Start();
-			Fire1();
+			TestWorld.Press("Fire1");
 			Tap("MainMenu/Pause Panel/Level Select");
 			Engine.Run(10);
 			Assert.Equal(3, Find("MainMenu/Level Select Panel/LevelSelect List").GetComponent<UIScrollList>().Count);
@@ -158,7 +150,7 @@ public class MainMenuTests
 	{
 		TestWorld.Fresh();
 		Start();
-		Fire1();
+		TestWorld.Press("Fire1");
 		Tap("MainMenu/Pause Panel/Challenge Maps");
 		var list = Find("MainMenu/Challenge Map Panel/Challenge Map List").GetComponent<UIScrollList>();
 		Assert.Equal(2, list.Count);
@@ -173,7 +165,7 @@ public class MainMenuTests
 	{
 		TestWorld.Fresh();
 		Start();
-		Fire1();
+		TestWorld.Press("Fire1");
 		Tap("MainMenu/Pause Panel/Options");
 		Tap("MainMenu/Options Panel/PC Controls");
 		Tap("MainMenu/Options Panel/PC Controls");
@@ -207,10 +199,10 @@ public class MainMenuTests
 		TestWorld.Fresh();
 		Start();
 		GameObject.Find("MainMenuDriver").SendMessage("DisplayWarning");
-		Fire1();
+		TestWorld.Press("Fire1");
 		Assert.False(Shown("MainMenu/Pause Panel"));
 		GameObject.Find("MainMenuDriver").SendMessage("CloseWarning");
-		Fire1();
+		TestWorld.Press("Fire1");
 		Assert.True(Shown("MainMenu/Pause Panel"));
 
 		Tap("MainMenu/Pause Panel/HelpButton");

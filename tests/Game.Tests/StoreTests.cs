@@ -27,9 +27,7 @@ public class StoreTests
 		if (scene == 0)
 		{
 			Engine.Run(30);
-			Input.SetButton("Fire1", true);
-			Engine.Step();
-			Input.SetButton("Fire1", false);
+			Press("Fire1");
 			Engine.Run(2);
 		}
 		else

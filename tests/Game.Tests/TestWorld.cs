@@ -31,4 +31,13 @@ static class TestWorld
 		while (Time.time < until)
 			Engine.Step();
 	}
+
+	// A press and release of an input button (e.g. Fire1), a frame each.
+	public static void Press(string button)
+	{
+		Input.SetButton(button, true);
+		Engine.Step();
+		Input.SetButton(button, false);
+		Engine.Step();
+	}
 }

@@ -216,9 +216,7 @@ public class VariantTests
 		Tap("HUD/PauseButton");
 		Tap("MainMenu/Pause Panel/Quit To Main");
 		Wait(3);
-		Input.SetButton("Fire1", true);
-		Engine.Step();
-		Input.SetButton("Fire1", false);
+		Press("Fire1");
 		Tap("MainMenu/Pause Panel/Continue");
 		Tap("MainMenu/Confirm Which To Load Panel/Save_User");
 		Wait(8);
