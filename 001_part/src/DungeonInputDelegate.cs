@@ -34,13 +34,13 @@ public class DungeonInputDelegate : MonoBehaviour {
 		else if (btnHeld && (ptr.evt == POINTER_INFO.INPUT_EVENT.NO_CHANGE || ptr.evt == POINTER_INFO.INPUT_EVENT.MOVE)) {
 			timeHeld += Time.deltaTime;
 		}
-		else if (btnHeld && (ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE || ptr.evt == POINTER_INFO.INPUT_EVENT.TAP)) {
+		else if (btnHeld && (ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE || ptr.evt == POINTER_INFO.INPUT_EVENT.RELEASE_OFF || ptr.evt == POINTER_INFO.INPUT_EVENT.TAP)) {
 			// Lets the next hold fire selection again.
 			dontDoTwice = false;
 			btnHeld = false;
 		}
 		
-		// Runs once per hold, and dontDoTwice is cleared only on release or tap. It needs strictly
+		// Runs once per hold, and dontDoTwice is cleared only on release, release-off or tap. It needs strictly
 		// over 0.5s, so 30 frames at 1/60s is not enough.
 		if(btnHeld && timeHeld > 0.5f && !dontDoTwice) {
 			dontDoTwice = true;
