@@ -537,8 +537,8 @@ public class GameDataSaver : MonoBehaviour {
 			WriteFloatArray(k, (float[]) value);
 		else if(value is int[])
 			WriteIntArray(k, (int[]) value);
-		else if(value is Enum[])
-			WriteEnumArray(k, (Enum[]) value);
+		else if(value is Enum[] || (value is Array && value.GetType().GetElementType().IsEnum))
+			WriteEnumArray(k, ToEnumArray((Array) value));
 		else if(value is bool[])
 			WriteBoolArray(k, (bool[]) value);
 		else if(value is string[])
@@ -590,8 +590,8 @@ public class GameDataSaver : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Type matching here is by exact type, apart from enums. A field declared as a Component
-	/// subclass reaches the final branch and is set to null.
+	/// Type matching here is by exact type, apart from enums and Component subclasses, which
+	/// are read as references.
 	/// </summary>
 	protected object ReadType(string k, Type t)
 	{
@@ -613,7 +613,7 @@ public class GameDataSaver : MonoBehaviour {
 			return ReadVector3(k);
 		else if(t == typeof(Quaternion))
 			return ReadQuaternion(k);
-		else if(t == typeof(Component))
+		else if(typeof(Component).IsAssignableFrom(t))
 			return ReadEZRef(k);
 		else if(t == typeof(Transform))
 			return ReadEZRef(k);
@@ -630,7 +630,7 @@ public class GameDataSaver : MonoBehaviour {
 		else if(t == typeof(int[]))
 			return ReadIntArray(k);
 		else if(t.GetElementType().IsEnum)
-			return ReadEnumArray(t, k);
+			return ToTypedEnumArray(t.GetElementType(), ReadEnumArray(t.GetElementType(), k));
 		else if(t == typeof(bool[]))
 			return ReadBoolArray(k);
 		else if(t == typeof(string[]))
@@ -643,8 +643,8 @@ public class GameDataSaver : MonoBehaviour {
 			return ReadVector3Array(k);
 		else if(t == typeof(Quaternion[]))
 			return ReadQuaternionArray(k);
-		else if(t == typeof(Component[]))
-			return ReadEZRefArrayComponent(k);
+		else if(typeof(Component[]).IsAssignableFrom(t) && t != typeof(Transform[]))
+			return ReadEZRefArrayComponent(k, t.GetElementType());
 		else if(t == typeof(Transform[]))
 			return ReadEZRefArrayTransform(k);
 		else if(t == typeof(GameObject[]))
@@ -972,6 +972,22 @@ public class GameDataSaver : MonoBehaviour {
 		return o;
 	}
 	
+	private static Enum[] ToEnumArray(Array a)
+	{
+		Enum[] e = new Enum[a.Length];
+		for(int i = 0; i < a.Length; ++i)
+			e[i] = (Enum) a.GetValue(i);
+		return e;
+	}
+	
+	private static Array ToTypedEnumArray(Type elementType, Enum[] e)
+	{
+		Array a = Array.CreateInstance(elementType, e.Length);
+		for(int i = 0; i < e.Length; ++i)
+			a.SetValue(e[i], i);
+		return a;
+	}
+	
 	protected static bool[] ReadBoolArray(string k)
 	{
 		string[] s = PlayerPrefs.GetString(k).Split('\t');
@@ -1033,10 +1049,10 @@ public class GameDataSaver : MonoBehaviour {
 		return q;
 	}
 	
-	protected Component[] ReadEZRefArrayComponent(string k)
+	protected Component[] ReadEZRefArrayComponent(string k, Type elementType)
 	{
 		string[] s = PlayerPrefs.GetString(k).Split(strSeparator);
-		Component[] arr = new Component[s.Length];
+		Component[] arr = (Component[]) Array.CreateInstance(elementType, s.Length);
 		
 		// LoadEZRef and the ReadEZRefArray methods depend on field and prop still holding the
 		// member that is being loaded. The field loop in Load clears field afterwards, so during
