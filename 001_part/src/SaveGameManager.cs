@@ -807,7 +807,7 @@ public class SaveGameManager : MonoBehaviour
             }
             else
             {
-                aType = typeof(Component);
+                aType = isArray ? ((i.member is FieldInfo) ? ((FieldInfo)i.member).FieldType : ((PropertyInfo)i.member).PropertyType).GetElementType() : typeof(Component);
             }
 
             // now report back the object(s)
