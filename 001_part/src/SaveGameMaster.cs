@@ -58,7 +58,7 @@ public class SaveGameMaster : MonoBehaviour
 
     public virtual void Awake()
     {
-        if (s_Instance != null)
+        if (s_Instance != null && s_Instance != this)
         {
             // no double instancing!
             GameObject.Destroy(this);
@@ -174,10 +174,10 @@ public class SaveGameMaster : MonoBehaviour
             return;
         }
 
-        // Both values come from the current level, so the LoadLevel branch below is never taken
-        // and loading runs in the current scene.
-        m_lastSavedSceneName = Application.loadedLevelName;
-        m_lastSavedSceneNum = Application.loadedLevel;
+        // Both values come from the stored save, so a save from another scene loads that scene first.
+        string key = profile + "." + saveNum + ".";
+        m_lastSavedSceneName = PreviewLabs.PlayerPrefs.GetString(key + "sceneName");
+        m_lastSavedSceneNum = PreviewLabs.PlayerPrefs.GetInt(key + "sceneNum");
 
         // The flag tells a SaveGameManager starting in a new scene to load this save.
         m_saveGameLoaded = true;
