@@ -81,7 +81,7 @@ public class SphereAbilityInputDelegate : MonoBehaviour
 				else
 				{
 					// Add 5 instead of -1 so that it wraps around properly
-					index += 5 - (int)(timeHeld / (360 / 6));
+					index += 5 - (int)(timeHeld / (360 / 6)) % 6;
 					
 					Debug.Log("2 - index: " + index);
 					
@@ -97,7 +97,7 @@ public class SphereAbilityInputDelegate : MonoBehaviour
 				// 10, index plus 5 (one slot back) and a 10-degree return, 60 in all.
 				if (timeHeld > 0)
 				{
-					index += 6 - (int)(timeHeld / (360 / 6));
+					index += 6 - (int)(timeHeld / (360 / 6)) % 6;
 					index %= 6;
 				}
 				else
