@@ -79,7 +79,7 @@ public class SpherePlayerInputDelegate : MonoBehaviour
 				else
 				{
 					// Add 3 instead of -1 so that it wraps around properly
-					index += 3 - (int)(timeHeld / (360 / 4));
+					index += 3 - (int)(timeHeld / (360 / 4)) % 4;
 					
 					index = index % 4;
 				}
@@ -92,7 +92,7 @@ public class SpherePlayerInputDelegate : MonoBehaviour
 			{				
 				if (timeHeld > 0)
 				{
-					index += 4 - (int)(timeHeld / (360 / 4));
+					index += 4 - (int)(timeHeld / (360 / 4)) % 4;
 					index %= 4;
 				}
 				else
