@@ -327,9 +327,8 @@ public class ArenaMaster : DungeonMaster
 
 	public override bool GetDMPaused()
 	{
-		// The base result is discarded; the arena always reports the game as not paused.
-		base.GetDMPaused();
-		return false;
+		// The arena reports the base pause state.
+		return base.GetDMPaused();
 	}
 
 	public override void FinishIntro()
