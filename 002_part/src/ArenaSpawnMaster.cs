@@ -91,6 +91,8 @@ public class ArenaSpawnMaster : MonoBehaviour {
 					}
 				}
 				
+				if(monsterChosen < 0) monsterChosen = 0;
+				
 				// This branch always spawns exactly two small monsters, using half the group
 				// budget.
 				for(j = 0; j < 2; j += 1)
@@ -115,6 +117,8 @@ public class ArenaSpawnMaster : MonoBehaviour {
 					break;
 				}
 			}
+			
+			if(monsterChosen2 < 0) monsterChosen2 = 0;
 			
 			// Fills whatever budget remains with copies of the second monster at smallMonsterValue
 			// each; a smallMonsterValue of 0 would never leave this loop.
