@@ -764,7 +764,7 @@ public class Dungeon : MonoBehaviour
 	/// <summary>
 	/// Iterates only direct children. Inactive children are linked to the DungeonMaster but keep no
 	/// position and are never registered; an active child without ObjectInfo is logged and then
-	/// still dereferenced.
+	/// skipped.
 	/// </summary>
 	public virtual void linkObjects(Transform parentLayer)
 	{
@@ -783,6 +783,7 @@ public class Dungeon : MonoBehaviour
 				if (objectInfo == null)
 				{
 					Debug.Log(tileObj+" does not have objectInfo");
+					continue;
 				}
 				objectInfo.setDM(gDM, this);
 				objectInfo.setPosition(tileObj.position);
@@ -945,9 +946,10 @@ public class Dungeon : MonoBehaviour
 				if (gMusic.isPlaying)
 					gMusic.Stop();
 			}
-			// Instantiate is called on an AudioClip, so the cast to AudioSource fails and
-			// gMusicIndex is set only when it succeeds.
-			gMusic = Instantiate(levelMusic[index], cam.transform.position, cam.transform.rotation) as AudioSource;
+			// The existing music source is reused, or a new one is created when none exists.
+			if (!gMusic)
+				gMusic = new GameObject("BG Music").AddComponent(typeof(AudioSource)) as AudioSource;
+			gMusic.clip = levelMusic[index];
 			if (gMusic)
 			{
 				gMusic.Play();
