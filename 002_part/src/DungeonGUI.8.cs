@@ -589,7 +589,8 @@ public partial class DungeonGUI : MonoBehaviour {
 		if(ability)
 		{
 			gAbilitySelect.controlIsEnabled = false;			
-			tbutton.controlIsEnabled = false;
+			if(tbutton)
+				tbutton.controlIsEnabled = false;
 		}
 		
 		tButton = gMainHUD.Find ("PauseButton");
@@ -780,9 +781,9 @@ public partial class DungeonGUI : MonoBehaviour {
 				break;
 			}
 		}
-		// Details are only shown for enemies. tHit is also required, so an entity found only
-		// through a collider object, where tHit is null, shows nothing.
-		if(tHit && tEntity && tEntity.IsEnemy)
+		// Details are only shown for enemies, whether the entity was found directly or through
+		// a collider object.
+		if(tEntity && tEntity.IsEnemy)
 		{
 			var displayText = new Color( 0.8784314f, 0.6627451f, 0.13333334f) + tEntity.stats.entityName + "\n";
 			displayText += UnityEngine.Color.red + DMLocalization.instance.GetLocalizationText(DMLocalization.TABLE.DUNGEONMASTER, 3) + " " + UnityEngine.Color.white + tEntity.stats.strength + "\n";
