@@ -105,7 +105,7 @@ public partial class DungeonMaster : MonoBehaviour
         }
         ClearSelection();
 
-        if (snap)
+        if (snap && gEntity)
         {
             // No camera snap for hidden enemies, so the camera does not give away where they are.
             if (!enemyBehavior || enemyBehavior.bEnemyVisible)
