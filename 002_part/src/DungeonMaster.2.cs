@@ -213,7 +213,7 @@ public partial class DungeonMaster : MonoBehaviour
 		var targetTileInfo = testTile.GetComponent(typeof(TileInfo)) as TileInfo;
 		if(!gDungeon.positionSelectable(testTile,true) || (targetTileInfo && targetTileInfo.bWater && !targetTileInfo.bWaterRaised) || (targetTileInfo && targetTileInfo.getEntity()) || (targetTileInfo && targetTileInfo.gDestructable && targetTileInfo.gDestructable.gameObject.active))
 		{
-            Debug.Log("Tile is taken: " + gDungeon.positionSelectable(testTile, true) + ", tileInfo: " + targetTileInfo + ", isWater: " + targetTileInfo.bWater + ", Raised:" + targetTileInfo.bWaterRaised + ", Entity?" + targetTileInfo.getEntity() + ", Destructable?" + targetTileInfo.gDestructable);
+            Debug.Log("Tile is taken: " + gDungeon.positionSelectable(testTile, true) + ", tileInfo: " + targetTileInfo + (targetTileInfo ? ", isWater: " + targetTileInfo.bWater + ", Raised:" + targetTileInfo.bWaterRaised + ", Entity?" + targetTileInfo.getEntity() + ", Destructable?" + targetTileInfo.gDestructable : ""));
 			return true;
 		}
 		else
