@@ -54,7 +54,7 @@ public partial class DungeonMaster : MonoBehaviour
 				if(targeting)
 					foregroundTile = gSelection;
 				//for melee AoE, need to check if path is only 1 space when no gOther exists
-				else if(!gOther && gPath.Length == 1 && startTile && movementValue > 0 && !thisEntity.HasAttacked())
+				else if(!gOther && startTile && gPath.Length == 1 && movementValue > 0 && !thisEntity.HasAttacked())
 				{
 					if(maxRange == 0 || thisEntity.getCurrentAttack().healing)
 						foregroundTile = thisEntity.transform;
@@ -73,7 +73,7 @@ public partial class DungeonMaster : MonoBehaviour
 			break;
 			case AttackShapes.Blast:
 			case AttackShapes.Cleave:
-				if(startTile && gPath.Length > 0 && movementValue > 0 && otherEntityInfo)
+				if(startTile && (gPath.Length > 1 || startTile != gSelection) && movementValue > 0 && otherEntityInfo)
 				{
 					// The last path tile is normally the selection. When it is not, the selection
 					// becomes the blast origin and the last path tile sets the direction it
