@@ -413,7 +413,7 @@ public partial class DungeonMaster : MonoBehaviour
 						{
 							maxDamage = maxDamage * attack.aoeStats.aoeDamageModifier / 100;
 						}
-						var damageResult = targetEntityInfo.ModifyDamage(minDamage, maxDamage, attack.healing, true);
+						var damageResult = targetEntityInfo.ModifyDamage(minDamage, maxDamage, attack.healing, (!gActiveTrap) ? sourceEntityInfo.IsEnemy : true);
 						targetEntityInfo.AddOverheadParticle(damageResult.x.ToString(), (!attack.healing) ? Color.red : Color.green);
 						myGUI.AddHitMessage(sourceEntityInfo.stats.entityName, targetEntityInfo.stats.entityName, DMLocalization.instance.GetLocalizationText(DMLocalization.TABLE.GUI_CORE, 37), Color.red, damageResult, attack.healing);
 						int amount = (int)((!attack.healing) ? damageResult.x : (0f - damageResult.x));
