@@ -496,8 +496,8 @@ public partial class DungeonMaster : MonoBehaviour
 					{
 						TileInfo thisTileInfo = (TileInfo)thisTempTile.GetComponent("TileInfo");
 						Transform tempTileObj = thisTileInfo.GetTileObject();
-						EntityInfo tempEntityInfo = (EntityInfo)tempTileObj.GetComponent("EntityInfo");
-						DestructableInfo tempDestInfo = (DestructableInfo)tempTileObj.GetComponent("DestructableInfo");
+						EntityInfo tempEntityInfo = (tempTileObj) ? (EntityInfo)tempTileObj.GetComponent("EntityInfo") : null;
+						DestructableInfo tempDestInfo = (tempTileObj) ? (DestructableInfo)tempTileObj.GetComponent("DestructableInfo") : null;
 						
 						movecache = gPathIndexMove;
 						
