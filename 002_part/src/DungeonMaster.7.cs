@@ -333,7 +333,7 @@ public partial class DungeonMaster : MonoBehaviour
 	/// </summary>
 	public virtual void EndGroupMove()
 	{
-		if (allowGroupMove)
+		if (allowGroupMove || bFreeMove)
 		{
 			Debug.LogWarning("EndGroupMove!!!");
 			if (!gEntity)
