@@ -2515,7 +2515,7 @@ public class EntityInfo : DynamicInfo
 			tileInfo = (TileInfo)cachedPath.pathTransform.GetComponent(typeof(TileInfo));
 			// A result with no points means blocked, unless the tile has a detected trap. More
 			// steps than remaining movement means out of range.
-			if (points == null || points.Length != 0 || gDM.TestTileForDetectedTraps(tileInfo))
+			if (points != null && (points.Length != 0 || gDM.TestTileForDetectedTraps(tileInfo)))
 			{
 				if (points.Length - 1 > getMovement() && !gDM.TestTileForDetectedTraps(tileInfo))
 				{
@@ -2542,7 +2542,7 @@ public class EntityInfo : DynamicInfo
 				gDM.EnableNodeAtPosition(cachedPath.pathTransform.position, false, 4, entityInfo);
 			}
 			cachedPath.pathPoints = points;
-			if (points != null && points.Length == 0)
+			if (points == null || points.Length == 0)
 			{
 				cachedPath.pathBlocked = true;
 			}
