@@ -109,7 +109,7 @@ public class EscortBehavior : MonoBehaviour
         }
         else
         {
-            if (gPath.Length < testPath.Length) return;
+            if ((testPath.Length == 0) || (gPath.Length < testPath.Length)) return;
             if (testPath.Length < gPath.Length)
             {
                 gPath = testPath;
