@@ -1008,6 +1008,7 @@ public class EventSequence : MonoBehaviour
                 }
 
                 bWaitingForSelection = false;
+                bWaitingForAttack = false;
                 gDM.myGUI.SetTutorialMessage(DMLocalization.instance.GetLocalizationText(DMLocalization.TABLE.TUTORIAL, thisSequence.tutorialSequence.completionMessageID));
                 bWaitingForInput = false;
                 StartCoroutine(NextEventIn(thisSequence.tutorialSequence.nextEventDelay));
