@@ -40,6 +40,7 @@ public class NMDungeon : Dungeon {
 				}
 				if ((objInfo == (UnityEngine.Object)(null))) {
 					Debug.Log((child + " does not have objectInfo"));
+					continue;
 				}
 				objInfo.setDM(gDM, this);
 				objInfo.setPosition(child.position);
