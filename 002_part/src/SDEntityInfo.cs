@@ -85,7 +85,8 @@ public class SDEntityInfo : EntityInfo {
 				{
 					gTileArray[i] = null;
 					tempInfo= tempTile.GetComponent(typeof(TileInfo)) as TileInfo;
-					tempInfo.setEntity(null);
+					if (Array.IndexOf(gTileArray, tempTile, 0, i) < 0)
+						tempInfo.setEntity(null);
 				}
 			}
 			
@@ -152,9 +153,9 @@ public class SDEntityInfo : EntityInfo {
 		float combinedVarY = transform.forward.z + transform.right.z;
 		
 		
-		// A nonzero integer forward.x means the boss faces along world x; otherwise it faces along
+		// A nonzero rounded forward.x means the boss faces along world x; otherwise it faces along
 		// z and the axes swap.
-		int intVarX = (int)transform.forward.x;
+		int intVarX = (int)Mathf.Round(transform.forward.x);
 		if (intVarX != 0)
 		{
 			switch (index)
