@@ -221,7 +221,9 @@ public class TriggerInfo : ObjectInfo {
 					case TriggerTypes.EnableObjects:
 						bTriggered = true;
 						for (j = 0; j<trigEvent.eventObject.Length; j++) {
-							trigEvent.eventObject[j].SetActive (true);
+							if (trigEvent.eventObject[j]) {
+								trigEvent.eventObject[j].SetActive (true);
+							}
 						}
 						
 						break;
