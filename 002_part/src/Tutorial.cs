@@ -186,9 +186,9 @@ public class Tutorial : DungeonMaster
 			bPlayerTurn = false;
 			yield return new WaitForSeconds(0.7f);			
 			myGUI.SetMainHUD(true,true,true);
-			// Selects the player at index 2, so the tutorial party must have at least three
-			// members.
-			StartCoroutine(setEntity(targetList[2],true));					
+			// Selects the player at index 2, or the last member when the tutorial party is
+			// smaller.
+			StartCoroutine(setEntity(targetList[Mathf.Min(2, targetList.Length - 1)],true));					
 			bPlayerTurn = true;		
 		}
 		else
