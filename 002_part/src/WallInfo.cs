@@ -82,13 +82,13 @@ public class WallInfo : ObjectInfo
 		  	allRenderers[i].gameObject.active = false;
 
 		if (gDungeon.bHdVersion)
-		{ // Turn on spot lights if it's our top down version.
+		{ // Turn spot lights on or off with the wall if it's our top down version.
 			var lights = transform.GetComponentsInChildren(typeof(Light),true);
 			for (var j = 0; j < lights.Length; j++)
 			{
 			   Debug.Log("setting " + gameObject.name + " to " + visible);
 			   GameObject lightObj = (lights[j] as Light).gameObject;
- 			   lightObj.SetActive(true);					
+ 			   lightObj.SetActive(visible);					
 			}
 		}
 		else
