@@ -220,8 +220,8 @@ public class EnemyBehavior : MonoBehaviour
 		bool tClear = !testBlocked && testPath.Length > 0;
 		if (gClear && !tClear)
 			return;
-		if ((!gClear && tClear) || testPath.Length < gPath.Length
-			|| (testPath.Length == gPath.Length && gPrevTarget != gTarget && (gPrevTarget == curTarget || UnityEngine.Random.value >= 0.5f)))
+		if ((!gClear && tClear) || testPath.Length > 0 && (testPath.Length < gPath.Length
+			|| (testPath.Length == gPath.Length && gPrevTarget != gTarget && (gPrevTarget == curTarget || UnityEngine.Random.value >= 0.5f))))
 		{
 			gPath = testPath;
 			gTarget = curTarget;
