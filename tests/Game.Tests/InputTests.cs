@@ -140,12 +140,7 @@ public class InputTests
 		Start(null, 1);
 		var roy = Dm().GetEntity().GetComponent<EntityInfo>();
 		Assert.Equal(1, roy.getCurrentAttackIndex());
-		var button = Gui("HUD/Control Bar/AbilityButton").GetComponent<UIButton>();
-		button.Feed(POINTER_INFO.INPUT_EVENT.PRESS, Vector3.zero);
-		for (int i = 0; i < 40; i++, Engine.Step())
-			button.Feed(POINTER_INFO.INPUT_EVENT.NO_CHANGE, Vector3.zero);
-		button.Feed(POINTER_INFO.INPUT_EVENT.RELEASE, Vector3.zero);
-		Wait(1);
+		HoldAbilityButton(POINTER_INFO.INPUT_EVENT.RELEASE);
 		Assert.True(Gui("Sphere GUI Manager/Ability GUI").activeSelf);
 		Assert.True(Dm().gPauseGame);
 		Drag("Sphere GUI Manager/Ability GUI/DragButton", 0, -30, -70);	// 70 px: a slot and 10 degrees, snapped back
@@ -163,9 +158,28 @@ public class InputTests
 		Wait(0.5f);
 		Drag("Sphere GUI Manager/Ability GUI/DragButton", 0, 40);	// 40 px the other way: one slot back
 		Assert.Equal(1, roy.getCurrentAttackIndex());
+		Drag("Sphere GUI Manager/Ability GUI/DragButton", 0, 400, 820);	// 13 slots and 40 px: from slot 1 round to 5
+		Assert.Equal(5, roy.getCurrentAttackIndex());
 		Tap("Sphere GUI Manager/Ability GUI/Cancel Button");
 		Assert.Equal(2, roy.getCurrentAttackIndex());
+
+		// A hold whose finger slides off the button before it lifts still lets the next hold open the wheel.
+		HoldAbilityButton(POINTER_INFO.INPUT_EVENT.RELEASE_OFF);
+		Tap("Sphere GUI Manager/Ability GUI/Cancel Button");
+		HoldAbilityButton(POINTER_INFO.INPUT_EVENT.RELEASE);
+		Assert.True(Gui("Sphere GUI Manager/Ability GUI").activeSelf);
 		Assert.DoesNotContain(reports, r => r.StartsWith("exception"));
+	}
+
+	// A finger held on the HUD's ability button for 40 frames, then lifted on it or off it.
+	static void HoldAbilityButton(POINTER_INFO.INPUT_EVENT release)
+	{
+		var button = Gui("HUD/Control Bar/AbilityButton").GetComponent<UIButton>();
+		button.Feed(POINTER_INFO.INPUT_EVENT.PRESS, Vector3.zero);
+		for (int i = 0; i < 40; i++, Engine.Step())
+			button.Feed(POINTER_INFO.INPUT_EVENT.NO_CHANGE, Vector3.zero);
+		button.Feed(release, Vector3.zero);
+		Wait(1);
 	}
 
 	// Once the group move ends both heroes stand on the board; the hero wheel opens on the selected one (Roy: portrait 1
