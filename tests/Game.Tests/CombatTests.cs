@@ -91,6 +91,23 @@ public class CombatTests
 		Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
 	}
 
+	// A hero's weapon with the double-attack effect hits again, and that hit is scaled as the hero's own (x1.1 at normal
+	// difficulty: 7 and 7), not as an enemy's (x0.8).
+	[Fact]
+	public void AWeaponsDoubleAttackHitsAgainAsTheHero()
+	{
+		TestLevel level = Load(5, 3);
+		EntityInfo hero = level.Spawn("Hero", 1, 1, false, 30, 6, 3);
+		EntityInfo goblin = level.Spawn("Goblin", 1, 2, true, 20, 1, 3);
+		Engine.Run(60);
+		DungeonItem weapon = hero.GetComponent<PlayerInfo>().GetEquippedWeapon();
+		weapon.statusEffect.statusType = statusEffects.DOUBLEATTACK;
+		weapon.statusEffect.hitChance = 100;
+		TapUnit(goblin, 30);
+		Tap("HUD/Control Bar/Attack/Attack_Button", 120);
+		Assert.Equal(6, goblin.getHealth());
+	}
+
 	// A path of n points costs n-1 movement (EntityInfo.EmbarkPath): one tile's step, one point.
 	[Fact]
 	public void AOneTileStepCostsOneMovementPoint()
