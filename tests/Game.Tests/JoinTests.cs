@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 using static TestLevel;
 
-// The two parts joined: DungeonMaster's event queue (DungeonMaster.9) running the one Teleport
-// left after the repeats were dropped (DungeonMaster.10), as a TriggerInfo teleport queues it.
+// The two parts joined: DungeonMaster's event queue (DungeonMaster.LevelEndAndEventQueue) running the one Teleport
+// left after the repeats were dropped (DungeonMaster.SetEntity), as a TriggerInfo teleport queues it.
 public class JoinTests
 {
 	// Receives queued events: "Hold" keeps the queue running until the test moves it on, "Mark"
