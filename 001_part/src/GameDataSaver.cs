@@ -1057,7 +1057,7 @@ public class GameDataSaver : MonoBehaviour {
 		// LoadEZRef and the ReadEZRefArray methods depend on field and prop still holding the
 		// member that is being loaded. The field loop in Load clears field afterwards, so during
 		// the property loop this falls through to prop.
-		object f = (field != null)? (object) field : prop;
+		object f = (field != null)? field : prop;
 		// The array that is returned holds only nulls of the stored length. The actual elements
 		// are filled in later from the queued ids.
 		SaveGameManager.instance.AddEZRefArray(f, s, componentRef);
@@ -1070,7 +1070,7 @@ public class GameDataSaver : MonoBehaviour {
 		string[] s = PlayerPrefs.GetString(k).Split(strSeparator);
 		Transform[] arr = new Transform[s.Length];
 		
-		object f = (field != null)? (object) field : prop;
+		object f = (field != null)? field : prop;
 		SaveGameManager.instance.AddEZRefArray(f, s, componentRef);
 		
 		return arr;
@@ -1081,7 +1081,7 @@ public class GameDataSaver : MonoBehaviour {
 		string[] s = PlayerPrefs.GetString(k).Split(strSeparator);
 		GameObject[] arr = new GameObject[s.Length];
 		
-		object f = (field != null)? (object) field : prop;
+		object f = (field != null)? field : prop;
 		SaveGameManager.instance.AddEZRefArray(f, s, componentRef);
 		
 		return arr;

@@ -384,7 +384,7 @@ public class SaveGameManager : MonoBehaviour
             // check for placeholders
             for (int j = 0; j < saveObjs.Length; j++)
             {
-                if ((GameDataSaver)saveObjs[j] == (GameDataSaver)tmp[i])
+                if (saveObjs[j] == (GameDataSaver)tmp[i])
                 {
                     isPlaceholder = true;
                     break;
@@ -636,7 +636,7 @@ public class SaveGameManager : MonoBehaviour
 
         // Counters from the last save or load over the current list sizes; for 3 manual, 2 dynamic
         // and 5 persistent with 5 done this is 0.5. Empty lists give 0/0, which is NaN.
-        return ((float)(statIndex + dynIndex + persistIndex) / (float)(saveObjs.Length + dynamicSaveObjs.Count + persistentSaveObjs.Count));
+        return ((statIndex + dynIndex + persistIndex) / (float)(saveObjs.Length + dynamicSaveObjs.Count + persistentSaveObjs.Count));
     }
 
 

@@ -97,11 +97,11 @@ public class UIGamepadManager : MonoBehaviour
 		get {
 			// Finds the manager in the scene on first use and caches it. Returns null, with an
 			// editor-only error, when none exists.
-			if ((UnityEngine.Object)s_Instance == (UnityEngine.Object)null) {
+			if (s_Instance == null) {
 				UIGamepadManager uIGamepadManager = UnityEngine.Object.FindObjectOfType(typeof(UIGamepadManager)) as UIGamepadManager;
 				s_Instance = uIGamepadManager;
-				if ((UnityEngine.Object)uIGamepadManager == (UnityEngine.Object)null && UnityEngine.Application.isEditor) {
-					Debug.LogError((object)"Could not locate a UIGampadManager object. You should have exactly one UIGampadManager in the scene.");
+				if (uIGamepadManager == null && UnityEngine.Application.isEditor) {
+					Debug.LogError("Could not locate a UIGampadManager object. You should have exactly one UIGampadManager in the scene.");
 				}
 			}
 			return s_Instance;
@@ -109,10 +109,10 @@ public class UIGamepadManager : MonoBehaviour
 	}
 
 	public static bool Exists() {
-		if ((UnityEngine.Object)UIGamepadManager.s_Instance == (UnityEngine.Object)null) {
+		if (s_Instance == null) {
 			UIGamepadManager.s_Instance = (UnityEngine.Object.FindObjectOfType(typeof(UIGamepadManager)) as UIGamepadManager);
 		}
-		return (UnityEngine.Object)UIGamepadManager.s_Instance != (UnityEngine.Object)null;
+		return s_Instance != null;
 	}
 
 	private float prevStickVertical = 0.0f;

@@ -26,13 +26,13 @@ public class ArenaMaster : DungeonMaster
 
 	public override void Start()
 	{
-		Debug.LogWarning((object)"ArenaMaster start!");
+		Debug.LogWarning("ArenaMaster start!");
 		SetPlayerLevel();
 		if (!bConsoleControls)
 		{
-			if ((UnityEngine.Object)(object)gCursor != (UnityEngine.Object)null)
+			if (gCursor != null)
 			{
-				((Component)gCursor).gameObject.SetActive(false);
+				gCursor.gameObject.SetActive(false);
 			}
 		}
 		if (UIGamepadManager.Exists())
@@ -41,7 +41,7 @@ public class ArenaMaster : DungeonMaster
 		}
 		bStartOver = false;
 		cameraTexture = iTween.CameraFadeAdd();
-		if ((UnityEngine.Object)(object)cameraTexture == (UnityEngine.Object)null)
+		if (cameraTexture == null)
 		{
 			cameraTexture = iTween.GetCameraFade();
 		}
@@ -63,9 +63,9 @@ public class ArenaMaster : DungeonMaster
 				item = RuntimeServices.Coerce(item, typeof(DynamicInfo));
 			}
 			dynamicInfo = (DynamicInfo)item;
-			tilePosition = ((Component)dynamicInfo.GetTile()).transform.position;
-			DoorInfo doorInfo = ((Component)dynamicInfo).gameObject.GetComponent(typeof(DoorInfo)) as DoorInfo;
-			if ((UnityEngine.Object)(object)doorInfo != (UnityEngine.Object)null)
+			tilePosition = dynamicInfo.GetTile().transform.position;
+			DoorInfo doorInfo = dynamicInfo.gameObject.GetComponent(typeof(DoorInfo)) as DoorInfo;
+			if (doorInfo != null)
 			{
 				if (doorInfo.bOpen)
 				{
@@ -76,8 +76,8 @@ public class ArenaMaster : DungeonMaster
 					EnableNodeAtPosition(tilePosition, false, 4, null);
 				}
 			}
-			SecretDoorInfo secretDoorInfo = ((Component)dynamicInfo).gameObject.GetComponent(typeof(SecretDoorInfo)) as SecretDoorInfo;
-			if ((UnityEngine.Object)(object)secretDoorInfo != (UnityEngine.Object)null)
+			SecretDoorInfo secretDoorInfo = dynamicInfo.gameObject.GetComponent(typeof(SecretDoorInfo)) as SecretDoorInfo;
+			if (secretDoorInfo != null)
 			{
 				if (secretDoorInfo.bOpen)
 				{
@@ -102,27 +102,27 @@ public class ArenaMaster : DungeonMaster
 				playerItem = RuntimeServices.Coerce(playerItem, typeof(Transform));
 			}
 			playerTransform = (Transform)playerItem;
-			playerInfo = ((Component)playerTransform).GetComponent(typeof(EntityInfo)) as EntityInfo;
-			Debug.Log((object)(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Getting Player: ", index), ", "), playerInfo)));
-			Debug.LogWarning((object)(RuntimeServices.op_Addition("Player tile = ", ((DynamicInfo)playerInfo).GetTile())));
-			tilePosition = ((Component)((DynamicInfo)playerInfo).GetTile()).transform.position;
+			playerInfo = playerTransform.GetComponent(typeof(EntityInfo)) as EntityInfo;
+			Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Getting Player: ", index), ", "), playerInfo));
+			Debug.LogWarning(RuntimeServices.op_Addition("Player tile = ", playerInfo.GetTile()));
+			tilePosition = playerInfo.GetTile().transform.position;
 			EnableNodeAtPosition(tilePosition, false, 4, playerInfo);
 			if (gDungeon.bHdVersion)
 			{
-				Debug.Log((object)RuntimeServices.op_Addition("Turning on player lights: ", index));
-				componentsInChildren = ((Component)playerTransform).GetComponentsInChildren(typeof(Light), true);
+				Debug.Log(RuntimeServices.op_Addition("Turning on player lights: ", index));
+				componentsInChildren = playerTransform.GetComponentsInChildren(typeof(Light), true);
 				int lightIndex = 0;
 				int lightCount = componentsInChildren.Length;
 				while (lightIndex < lightCount)
 				{
-					GameObject gameObject = ((Component)componentsInChildren[lightIndex]).gameObject;
+					GameObject gameObject = componentsInChildren[lightIndex].gameObject;
 					gameObject.active = true;
 					lightIndex++;
 				}
 			}
 			else
 			{
-				componentsInChildren = ((Component)playerTransform).GetComponentsInChildren(typeof(Light), true);
+				componentsInChildren = playerTransform.GetComponentsInChildren(typeof(Light), true);
 				int lightIndex2 = 0;
 				int lightCount2 = componentsInChildren.Length;
 				while (lightIndex2 < lightCount2)
@@ -135,7 +135,7 @@ public class ArenaMaster : DungeonMaster
 		}
 		// The escort's tile is registered with the last hero read in the loop above, or null if
 		// the list was empty.
-		if ((bool)(UnityEngine.Object)(object)gEscort)
+		if (gEscort)
 		{
 			tilePosition = gEscort.position;
 			EnableNodeAtPosition(tilePosition, false, 4, playerInfo);
@@ -151,11 +151,11 @@ public class ArenaMaster : DungeonMaster
 				enemyItem = RuntimeServices.Coerce(enemyItem, typeof(Transform));
 			}
 			Transform enemyTransform = (Transform)enemyItem;
-			EntityInfo enemyInfo = ((Component)enemyTransform).GetComponent(typeof(EntityInfo)) as EntityInfo;
-			tilePosition = ((Component)((DynamicInfo)enemyInfo).GetTile()).transform.position;
+			EntityInfo enemyInfo = enemyTransform.GetComponent(typeof(EntityInfo)) as EntityInfo;
+			tilePosition = enemyInfo.GetTile().transform.position;
 			EnableNodeAtPosition(tilePosition, false, 4, enemyInfo);
-			EnemyBehavior enemyBehavior = ((Component)enemyTransform).GetComponent(typeof(EnemyBehavior)) as EnemyBehavior;
-			if ((UnityEngine.Object)(object)enemyBehavior != (UnityEngine.Object)null)
+			EnemyBehavior enemyBehavior = enemyTransform.GetComponent(typeof(EnemyBehavior)) as EnemyBehavior;
+			if (enemyBehavior != null)
 			{
 				enemyBehavior.CheckEnemyTargets((Transform[])gPlayerList.ToBuiltin(typeof(Transform)), false);
 			}
@@ -171,7 +171,7 @@ public class ArenaMaster : DungeonMaster
 				chestItem = RuntimeServices.Coerce(chestItem, typeof(DynamicInfo));
 			}
 			dynamicInfo2 = (DynamicInfo)chestItem;
-			tilePosition = ((Component)dynamicInfo2.GetTile()).transform.position;
+			tilePosition = dynamicInfo2.GetTile().transform.position;
 			EnableNodeAtPosition(tilePosition, false, 4, null);
 		}
 		if (eventAtStart && !gameWasLoaded && !bDoChapterIntro)
@@ -192,13 +192,13 @@ public class ArenaMaster : DungeonMaster
 		// is set.
 		for (index = 0; index < gPlayerInfoList.Length; index++)
 		{
-			firstPlayer = ((!((UnityEngine.Object)(object)gPlayerInfoList[index] != (UnityEngine.Object)null)) ? null : ((Component)gPlayerInfoList[index]).transform);
-			if ((bool)(UnityEngine.Object)(object)firstPlayer)
+			firstPlayer = ((!(gPlayerInfoList[index] != null)) ? null : gPlayerInfoList[index].transform);
+			if (firstPlayer)
 			{
 				break;
 			}
 		}
-		if ((bool)(UnityEngine.Object)(object)firstPlayer)
+		if (firstPlayer)
 		{
 			StartCoroutine_Auto(setEntity(firstPlayer, true));
 		}
@@ -281,7 +281,7 @@ public class ArenaMaster : DungeonMaster
 				item = RuntimeServices.Coerce(item, typeof(Transform));
 			}
 			transform = (Transform)item;
-			playerInfo = ((Component)transform).GetComponent(typeof(PlayerInfo)) as PlayerInfo;
+			playerInfo = transform.GetComponent(typeof(PlayerInfo)) as PlayerInfo;
 			// Every hero is reset to level 0 and then levelled back up from the wave's XP, so the
 			// level depends only on the wave and not on earlier play.
 			playerInfo.gCurrentLevel = 0;
@@ -771,10 +771,10 @@ public class ArenaMaster : DungeonMaster
 		base.KillEntity(deadEntity);
 		// Only entities carrying a SpawnHelper, meaning wave spawns, are destroyed after the base
 		// kill handling.
-		SpawnHelper spawnHelper = ((Component)deadEntity).GetComponent(typeof(SpawnHelper)) as SpawnHelper;
-		if ((bool)(UnityEngine.Object)(object)spawnHelper)
+		SpawnHelper spawnHelper = deadEntity.GetComponent(typeof(SpawnHelper)) as SpawnHelper;
+		if (spawnHelper)
 		{
-			UnityEngine.Object.Destroy(((Component)deadEntity).gameObject);
+			UnityEngine.Object.Destroy(deadEntity.gameObject);
 		}
 	}
 

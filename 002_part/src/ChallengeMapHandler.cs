@@ -31,7 +31,7 @@ public class ChallengeMapHandler : MonoBehaviour {
 		Debug.Log("Load Challenge Map");
 		
 		// The clicked label's parent must carry the map info that names both scene indexes.
-		ChallengeMapAdjustNameScript challengeLevelInfo = (ChallengeMapAdjustNameScript) obj.transform.parent.GetComponent(typeof(ChallengeMapAdjustNameScript)) as ChallengeMapAdjustNameScript; 
+		ChallengeMapAdjustNameScript challengeLevelInfo = (ChallengeMapAdjustNameScript) obj.transform.parent.GetComponent(typeof(ChallengeMapAdjustNameScript)); 
 		
 		bool bUseHDImage = false;
 		

@@ -97,7 +97,7 @@ public class DestructableInfo : DynamicInfo
 			}
 		}
 		// The name is recorded in the dead list with a "Destructable" prefix.
-		gDM.sDeadList.Push((object) ("Destructable" + gameObject.name));
+		gDM.sDeadList.Push("Destructable" + gameObject.name);
 		gameObject.SetActiveRecursively(false);
 		gDM.CreateMoveTileCache();
 	}

@@ -219,8 +219,8 @@ public class Dungeon : MonoBehaviour
 				QualitySettings.SetQualityLevel(5, true);
 			else QualitySettings.SetQualityLevel(2, true);
 			
-			float h = (float)Screen.height;
-			aspectRatio = (float)Screen.width / h;
+			float h = Screen.height;
+			aspectRatio = Screen.width / h;
 		
 		// Runs after LoadEasySaveGame, which fills sSpawnedRewards from the chosen save.
 		SpawnGoldRewardsFromSave();
@@ -671,7 +671,7 @@ public class Dungeon : MonoBehaviour
 	{
 		if (!bInitialized)
 		{
-			totalTiles = (int)gDungeonWidth * (int)gDungeonHeight;
+			totalTiles = gDungeonWidth * gDungeonHeight;
 			
 			gDM = GetComponent(typeof(DungeonMaster)) as DungeonMaster;
 			gDM.GetObjectReferences();
@@ -824,7 +824,7 @@ public class Dungeon : MonoBehaviour
 						{
 							SecretDoorInfo secDoor = tileObj.GetComponent(typeof(SecretDoorInfo)) as SecretDoorInfo;
 							if (secDoor)
-								gDM.registerDoor((SecretDoorInfo)secDoor);
+								gDM.registerDoor(secDoor);
 						}
 					}
 				}
@@ -965,7 +965,7 @@ public class Dungeon : MonoBehaviour
 		if (wallPos.y < 0|| wallPos.y >= gDungeonHeight
 		 || wallPos.x < 0 || wallPos.x >= gDungeonWidth) return null;
 	   
-		return (WallInfo)wallScripts[(int)(wallPos.y * gDungeonWidth + wallPos.x)];
+		return wallScripts[(int)(wallPos.y * gDungeonWidth + wallPos.x)];
 	}
 
 	public virtual WallInfo GetWallInfo1D(int wallPos)
@@ -973,7 +973,7 @@ public class Dungeon : MonoBehaviour
 		
 		if (wallPos < 0 || wallPos >= totalTiles) return null;
 	   
-		return (WallInfo)wallScripts[wallPos];
+		return wallScripts[wallPos];
 	}
 
 	public virtual TileInfo GetTileInfo(Vector2 tilePos)
@@ -984,7 +984,7 @@ public class Dungeon : MonoBehaviour
 		 || tilePos.y < 0 || tilePos.y >= gDungeonWidth) return null;
 
 		if (!(tilePos.x * gDungeonWidth + tilePos.y < floorScripts.Length)) Debug.Log("HOLY POOPNICKELS, WHAT HAPPENED?!");
-		return (TileInfo)floorScripts[(int)(tilePos.x * gDungeonWidth + tilePos.y)];
+		return floorScripts[(int)(tilePos.x * gDungeonWidth + tilePos.y)];
 	}
 
 	/// <summary>
@@ -1008,7 +1008,7 @@ public class Dungeon : MonoBehaviour
 		
 		foreach (PlayerInfo pInfo in players)
 		{
-			pi = (PlayerInfo)pInfo;
+			pi = pInfo;
 			if (pi)
 			{
 				EntityInfo entInfo = pi.GetComponent(typeof(EntityInfo)) as EntityInfo;
@@ -1083,7 +1083,7 @@ public class Dungeon : MonoBehaviour
 			Component[] players = gameObject.GetComponentsInChildren(typeof(PlayerInfo));
 			foreach (PlayerInfo pInfo in players)
 			{
-				pi = (PlayerInfo)pInfo;
+				pi = pInfo;
 				if (pi)
 				{
 					EntityInfo entInfo = pi.GetComponent(typeof(EntityInfo)) as EntityInfo;

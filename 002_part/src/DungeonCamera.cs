@@ -588,7 +588,7 @@ public class DungeonCamera : MonoBehaviour
 
             // The gesture from OnDrag is used once and then cleared, so each drag callback pans
             // for a single frame.
-            if ((Gesture)dragGesture)
+            if (dragGesture)
             {
                 inputX = -(dragGesture.DeltaMove.y * 0.05f);
                 inputZ = -(dragGesture.DeltaMove.x * 0.05f);

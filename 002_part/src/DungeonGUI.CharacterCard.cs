@@ -712,7 +712,7 @@ public partial class DungeonGUI : MonoBehaviour
 					itemToAddObject = child;
 				}
 				
-				SetItemCount( cont.transform, (int)(buildInventory[ i ].itemCount) );
+				SetItemCount( cont.transform, buildInventory[ i ].itemCount );
 			
 				if( type == ItemTypes.Armor || type == ItemTypes.Weapon )
 				{

@@ -651,7 +651,7 @@ public partial class DungeonGUI : MonoBehaviour
 				// candidate is shown or hidden in turn, and a later match overrides listItem.
 				Transform tempTransform = gPotionPanelTransform.Find("Potion Blue");
 				
-				if ( ((GameObject)diconInfo.gItem.itemIconContainer.gameObject).name.Contains("Blue") )
+				if ( diconInfo.gItem.itemIconContainer.gameObject.name.Contains("Blue") )
 				{
 					tempTransform.gameObject.SetActiveRecursively( true );
 					listItem = tempTransform.GetComponent(typeof(UIListItem)) as UIListItem;
@@ -660,7 +660,7 @@ public partial class DungeonGUI : MonoBehaviour
 					tempTransform.gameObject.SetActiveRecursively( false );
 					
 				tempTransform = gPotionPanelTransform.Find("Potion Green");
-				if ( ((GameObject)diconInfo.gItem.itemIconContainer.gameObject).name.Contains("Green") )
+				if ( diconInfo.gItem.itemIconContainer.gameObject.name.Contains("Green") )
 				{
 					tempTransform.gameObject.SetActiveRecursively( true );
 					listItem = tempTransform.GetComponent(typeof(UIListItem)) as UIListItem;
@@ -669,7 +669,7 @@ public partial class DungeonGUI : MonoBehaviour
 					tempTransform.gameObject.SetActiveRecursively( false );
 				
 				tempTransform = gPotionPanelTransform.Find("Potion Purple");
-				if ( ((GameObject)diconInfo.gItem.itemIconContainer.gameObject).name.Contains("Purple") )
+				if ( diconInfo.gItem.itemIconContainer.gameObject.name.Contains("Purple") )
 				{
 					tempTransform.gameObject.SetActiveRecursively( true );
 					listItem = tempTransform.GetComponent(typeof(UIListItem)) as UIListItem;
@@ -678,7 +678,7 @@ public partial class DungeonGUI : MonoBehaviour
 					tempTransform.gameObject.SetActiveRecursively( false );
 					
 				tempTransform = gPotionPanelTransform.Find("Potion Red");
-				if ( ((GameObject)diconInfo.gItem.itemIconContainer.gameObject).name.Contains("Red") )
+				if ( diconInfo.gItem.itemIconContainer.gameObject.name.Contains("Red") )
 				{
 					tempTransform.gameObject.SetActiveRecursively( true );
 					listItem = tempTransform.GetComponent(typeof(UIListItem)) as UIListItem;
@@ -687,7 +687,7 @@ public partial class DungeonGUI : MonoBehaviour
 					tempTransform.gameObject.SetActiveRecursively( false );
 					
 				tempTransform = gPotionPanelTransform.Find("False Tooth");
-				if ( ((GameObject)diconInfo.gItem.itemIconContainer.gameObject).name.Contains("Tooth") )
+				if ( diconInfo.gItem.itemIconContainer.gameObject.name.Contains("Tooth") )
 				{
 					tempTransform.gameObject.SetActiveRecursively( true );
 					listItem = tempTransform.GetComponent(typeof(UIListItem)) as UIListItem;

@@ -61,7 +61,7 @@ public partial class DungeonGUI : MonoBehaviour
 				owner.gDM.gPauseGame = true;
 				// The character card is toggled only when both HUD objects exist and the main HUD
 				// is hidden, before the HUD is switched off.
-				if ((bool)owner.gMainHUD && (bool)owner.gCharacterMenu && !owner.gMainHUDVisible)
+				if (owner.gMainHUD && owner.gCharacterMenu && !owner.gMainHUDVisible)
 				{
 					owner.ToggleCharacterCard();
 				}

@@ -11,18 +11,18 @@ public partial class DungeonMaster : MonoBehaviour
 	/// </summary>
 	public virtual void PrepareAttack(Transform sourceObj, Transform targetObj)
 	{
-		if ((bool)sourceObj)
+		if (sourceObj)
 		{
 			EntityInfo sourceInfo = (EntityInfo)sourceObj.GetComponent(typeof(EntityInfo));
 			EntityInfo targetInfo = null;
 			Vector3 lookTarget = default(Vector3);
-			if ((bool)sourceInfo)
+			if (sourceInfo)
 			{
-				if ((bool)targetObj)
+				if (targetObj)
 				{
 					targetInfo = (EntityInfo)targetObj.GetComponent(typeof(EntityInfo));
 					// Skipping self-targets keeps a self-cast from spinning the caster.
-					if ((bool)targetInfo && targetInfo != sourceInfo)
+					if (targetInfo && targetInfo != sourceInfo)
 					{
 						// The point keeps the target's own height and takes x and z from the
 						// source, so the turn stays level with no tilt.
@@ -45,7 +45,7 @@ public partial class DungeonMaster : MonoBehaviour
 						targetInfo = (EntityInfo)entity.GetComponent(typeof(EntityInfo));
 						// Allies under the area are left facing their own way; only units on the
 						// other side turn.
-						if ((bool)targetInfo && targetInfo != sourceInfo && targetInfo.IsEnemy != sourceInfo.IsEnemy)
+						if (targetInfo && targetInfo != sourceInfo && targetInfo.IsEnemy != sourceInfo.IsEnemy)
 						{
 							float lookX = sourceInfo.transform.position.x;
 							float lookY = targetInfo.transform.position.y;
@@ -99,12 +99,12 @@ public partial class DungeonMaster : MonoBehaviour
 	public virtual void FinalizeAttack(Transform targetObj)
 	{
 		Vector2 damageResult = default(Vector2);
-		if ((bool)gEntity && (bool)targetObj)
+		if (gEntity && targetObj)
 		{
 			var sourceInfo = (EntityInfo)gEntity.GetComponent(typeof(EntityInfo));
 			var targetInfo = (EntityInfo)targetObj.GetComponent(typeof(EntityInfo));
 			var destructableInfo = (DestructableInfo)targetObj.GetComponent(typeof(DestructableInfo));
-			if ((bool)sourceInfo && ((bool)targetInfo || (bool)destructableInfo))
+			if (sourceInfo && (targetInfo || destructableInfo))
 			{
 				var attack = sourceInfo.getCurrentAttack();
 				int attackAccuracy = attack.attackAccuracy;
@@ -120,15 +120,15 @@ public partial class DungeonMaster : MonoBehaviour
 				}
 				// Destructables are always hit and take durability damage instead of health
 				// damage.
-				if (hit || (bool)destructableInfo)
+				if (hit || destructableInfo)
 				{
-					if ((UnityEngine.Object)attack.impactEffect != null)
+					if (attack.impactEffect != null)
 					{
 						// The effect spawns at the selected tile when there is one, otherwise at
 						// the target, at the prefab's own height.
 						UnityEngine.Object.Instantiate(attack.impactEffect, new Vector3(gSelection != null ? gSelection.position.x : targetObj.position.x, attack.impactEffect.transform.position.y, (!(gSelection != null)) ? targetObj.position.z : gSelection.position.z), attack.impactEffect.transform.rotation);
 					}
-					if ((bool)destructableInfo)
+					if (destructableInfo)
 					{
 						StartCoroutine_Auto(destructableInfo.TakeDurabilityDamage());
 					}
@@ -181,7 +181,7 @@ public partial class DungeonMaster : MonoBehaviour
 				{
 					// iPhone only, and awarded once: the prefs flag blocks any repeat report. It
 					// fires when a miss lands on an enemy that has exactly 1 health left.
-					if (Application.platform == RuntimePlatform.IPhonePlayer && (bool)targetInfo && targetInfo.IsEnemy && targetInfo.getHealth() == 1 && !PlayerPrefsScript.GetBool("ACHIEVEMENT_SwingAndMiss"))
+					if (Application.platform == RuntimePlatform.IPhonePlayer && targetInfo && targetInfo.IsEnemy && targetInfo.getHealth() == 1 && !PlayerPrefsScript.GetBool("ACHIEVEMENT_SwingAndMiss"))
 					{
 						PlayerPrefsScript.SetBool("ACHIEVEMENT_SwingAndMiss", true);
 						GameCenterBinding.reportAchievement("Swing_and_a_Miss...", 100f);
@@ -238,7 +238,7 @@ public partial class DungeonMaster : MonoBehaviour
 				int roll = UnityBuiltins.parseInt(Mathf.Round(UnityEngine.Random.Range(0, 100)));
 				if (!(roll < 100 - attack.aoeStats.aoeSuccessChance))
 				{
-					if ((UnityEngine.Object)attack.impactEffect != null)
+					if (attack.impactEffect != null)
 					{
 						UnityEngine.Object.Instantiate(attack.impactEffect, new Vector3(occupant.position.x, attack.impactEffect.transform.position.y, occupant.position.z), occupant.rotation);
 					}
@@ -267,7 +267,7 @@ public partial class DungeonMaster : MonoBehaviour
 				}
 				else
 				{
-					if (Application.platform == RuntimePlatform.IPhonePlayer && (bool)targetInfo && targetInfo.IsEnemy && targetInfo.getHealth() == 1 && !PlayerPrefsScript.GetBool("ACHIEVEMENT_SwingAndMiss"))
+					if (Application.platform == RuntimePlatform.IPhonePlayer && targetInfo && targetInfo.IsEnemy && targetInfo.getHealth() == 1 && !PlayerPrefsScript.GetBool("ACHIEVEMENT_SwingAndMiss"))
 					{
 						PlayerPrefsScript.SetBool("ACHIEVEMENT_SwingAndMiss", true);
 						GameCenterBinding.reportAchievement("Swing_and_a_Miss...", 100f);
@@ -301,19 +301,19 @@ public partial class DungeonMaster : MonoBehaviour
 	{
 		if (PlayerPrefsScript.difficulty == 0)
 		{
-			damage = ((!sourceIsEnemy) ? UnityBuiltins.parseInt(Mathf.Round((float)damage * 1.3f)) : UnityBuiltins.parseInt(Mathf.Round((float)damage * 0.5f)));
+			damage = ((!sourceIsEnemy) ? UnityBuiltins.parseInt(Mathf.Round(damage * 1.3f)) : UnityBuiltins.parseInt(Mathf.Round(damage * 0.5f)));
 		}
 		else if (PlayerPrefsScript.difficulty == 1)
 		{
-			damage = ((!sourceIsEnemy) ? UnityBuiltins.parseInt(Mathf.Round((float)damage * 1.1f)) : UnityBuiltins.parseInt(Mathf.Round((float)damage * 0.8f)));
+			damage = ((!sourceIsEnemy) ? UnityBuiltins.parseInt(Mathf.Round(damage * 1.1f)) : UnityBuiltins.parseInt(Mathf.Round(damage * 0.8f)));
 		}
 		else if (PlayerPrefsScript.difficulty == 2)
 		{
-			damage = ((!sourceIsEnemy) ? UnityBuiltins.parseInt(Mathf.Round((float)damage * 0.8f)) : UnityBuiltins.parseInt(Mathf.Round((float)damage * 1.1f)));
+			damage = ((!sourceIsEnemy) ? UnityBuiltins.parseInt(Mathf.Round(damage * 0.8f)) : UnityBuiltins.parseInt(Mathf.Round(damage * 1.1f)));
 		}
 		else if (PlayerPrefsScript.difficulty == 3)
 		{
-			damage = ((!sourceIsEnemy) ? UnityBuiltins.parseInt(Mathf.Round((float)damage * 0.5f)) : UnityBuiltins.parseInt(Mathf.Round((float)damage * 1.3f)));
+			damage = ((!sourceIsEnemy) ? UnityBuiltins.parseInt(Mathf.Round(damage * 0.5f)) : UnityBuiltins.parseInt(Mathf.Round(damage * 1.3f)));
 		}
 		return damage;
 	}
@@ -335,7 +335,7 @@ public partial class DungeonMaster : MonoBehaviour
 			bonusDamage = sourceEntityInfo.GetBonusDamage();
 			DungeonItem armor = null;
 			playerInfo = (PlayerInfo)targetEntityInfo.transform.GetComponent(typeof(PlayerInfo));
-			if ((bool)playerInfo)
+			if (playerInfo)
 			{
 				armor = playerInfo.GetEquippedArmor();
 				// Armour with the same status type replaces the roll. The armour's hitChance then
@@ -351,14 +351,14 @@ public partial class DungeonMaster : MonoBehaviour
 			{
 				// Status strength is bonus damage divided by 1.5 and truncated. Example: bonus 6
 				// gives 4.
-				var statusEffect = new StatusEffect(attack.statusEffect, (int)((float)bonusDamage / 1.5f));
+				var statusEffect = new StatusEffect(attack.statusEffect, (int)(bonusDamage / 1.5f));
 				targetEntityInfo.AddStatusEffect(statusEffect, sourceEntityInfo);
 				statusEffect = null;
 			}
 		}
 		// The weapon comes from gEntity, the entity whose turn it is, not from sourceEntityInfo.
 		playerInfo = (PlayerInfo)gEntity.GetComponent(typeof(PlayerInfo));
-		if ((bool)playerInfo)
+		if (playerInfo)
 		{
 			var weapon = playerInfo.GetEquippedWeapon();
 			if (weapon.statusEffect.statusType != statusEffects.NONE)
@@ -372,7 +372,7 @@ public partial class DungeonMaster : MonoBehaviour
 					switch (weapon.statusEffect.statusType)
 					{
 					case statusEffects.GOLDSTEAL:
-						if ((bool)targetEntityInfo && targetEntityInfo.IsEnemy)
+						if (targetEntityInfo && targetEntityInfo.IsEnemy)
 						{
 							// The stolen gold is added straight to the inventory as well as being
 							// recorded as an effect on the enemy.
@@ -385,7 +385,7 @@ public partial class DungeonMaster : MonoBehaviour
 						}
 						break;
 					case statusEffects.LIFESTEAL:
-						if ((bool)targetEntityInfo && targetEntityInfo.IsEnemy)
+						if (targetEntityInfo && targetEntityInfo.IsEnemy)
 						{
 							// Heals half the damage dealt, rounded toward zero. Example: 7 damage
 							// heals 3. Negative damage heals here too.
@@ -404,12 +404,12 @@ public partial class DungeonMaster : MonoBehaviour
 						int minDamage = attack.damageMin + bonusDamage / 2;
 						// The main target gOther takes full damage. Every other target gets the
 						// area modifier.
-						if ((UnityEngine.Object)targetEntityInfo.transform != (UnityEngine.Object)gOther)
+						if (targetEntityInfo.transform != gOther)
 						{
 							minDamage = minDamage * attack.aoeStats.aoeDamageModifier / 100;
 						}
 						int maxDamage = attack.damageMax + bonusDamage;
-						if ((UnityEngine.Object)targetEntityInfo.transform != (UnityEngine.Object)gOther)
+						if (targetEntityInfo.transform != gOther)
 						{
 							maxDamage = maxDamage * attack.aoeStats.aoeDamageModifier / 100;
 						}
@@ -431,7 +431,7 @@ public partial class DungeonMaster : MonoBehaviour
 						break;
 					case statusEffects.MOVEBOOST:
 					case statusEffects.ATTACKBOOST:
-						if ((bool)targetEntityInfo && !targetEntityInfo.IsEnemy)
+						if (targetEntityInfo && !targetEntityInfo.IsEnemy)
 						{
 							// Boosts are rebuilt as a fixed 100% effect. The weapon's minDamage
 							// becomes the boost amount, and minDamage here is fixed at 4 for move
@@ -477,7 +477,7 @@ public partial class DungeonMaster : MonoBehaviour
 	/// </summary>
 	public virtual IEnumerator CheckIfAllPlayersAttacked()
 	{
-		if ((bool)gEntity)
+		if (gEntity)
 		{
 			var sourceScript = (EntityInfo)gEntity.GetComponent(typeof(EntityInfo));
 			if (!sourceScript.IsEnemy)

@@ -23,7 +23,7 @@ public partial class DungeonMaster : MonoBehaviour
 			dungeonReward = (original.GetComponent(typeof(DungeonReward)) as DungeonReward);
 			tileInfo.gReward = dungeonReward;
 		}
-		if ((bool)dungeonReward)
+		if (dungeonReward)
 		{
 			dungeonReward.SpawnGold(tileInfo, amount);
 		}
@@ -74,7 +74,7 @@ public partial class DungeonMaster : MonoBehaviour
 			{
 				bFreeMove = false;
 				bNormalGoldDrop = true;
-				if ((bool)gEntity)
+				if (gEntity)
 				{
 					// EndGroupMove is queued only while a leader entity exists; it also returns
 					// early when there is no gEntity.
@@ -131,7 +131,7 @@ public partial class DungeonMaster : MonoBehaviour
 		num = 0;
 		while (num < gPlayerInfoList.Length)
 		{
-			if ((bool)gPlayerInfoList[num])
+			if (gPlayerInfoList[num])
 			{
 				if (gDungeon.bHdVersion)
 				{
@@ -243,10 +243,10 @@ public partial class DungeonMaster : MonoBehaviour
 								renderer.enabled = false;
 							}
 						}
-						if ((bool)gPlayerInfoList[num].myCollider)
+						if (gPlayerInfoList[num].myCollider)
 						{
 							boxCollider = (gPlayerInfoList[num].myCollider.GetComponent(typeof(BoxCollider)) as BoxCollider);
-							if ((bool)boxCollider)
+							if (boxCollider)
 							{
 								boxCollider.enabled = false;
 							}
@@ -265,9 +265,9 @@ public partial class DungeonMaster : MonoBehaviour
 							}
 						}
 						gPlayerInfoList[num].bEntityHidden = true;
-						target = ((DynamicInfo)gPlayerInfoList[num]).GetTile();
+						target = gPlayerInfoList[num].GetTile();
 						tileInfo = (!target ? null : (target.GetComponent(typeof(TileInfo)) as TileInfo));
-						if ((bool)tileInfo)
+						if (tileInfo)
 						{
 							tileInfo.setEntity(null);
 							// The freed tile's path node is enabled again so movement can pass
@@ -279,7 +279,7 @@ public partial class DungeonMaster : MonoBehaviour
 			}
 			num++;
 		}
-		if ((bool)gEscort)
+		if (gEscort)
 		{
 			EntityInfo entityInfo = gEscort.GetComponent(typeof(EntityInfo)) as EntityInfo;
 			EscortBehavior escortBehavior = gEscort.GetComponent(typeof(EscortBehavior)) as EscortBehavior;
@@ -303,18 +303,18 @@ public partial class DungeonMaster : MonoBehaviour
 						renderer.enabled = false;
 					}
 				}
-				if ((bool)entityInfo.myCollider)
+				if (entityInfo.myCollider)
 				{
 					boxCollider = (entityInfo.myCollider.GetComponent(typeof(BoxCollider)) as BoxCollider);
-					if ((bool)boxCollider)
+					if (boxCollider)
 					{
 						boxCollider.enabled = false;
 					}
 				}
 				entityInfo.bEntityHidden = true;
-				target = ((DynamicInfo)entityInfo).GetTile();
+				target = entityInfo.GetTile();
 				tileInfo = (!target ? null : (target.GetComponent(typeof(TileInfo)) as TileInfo));
-				if ((bool)tileInfo)
+				if (tileInfo)
 				{
 					tileInfo.setEntity(null);
 					EnableNodeAtPosition(target.position, true, 4, null);
@@ -354,7 +354,7 @@ public partial class DungeonMaster : MonoBehaviour
 			num = 0;
 			while (num < gPlayerInfoList.Length)
 			{
-				if ((bool)gPlayerInfoList[num])
+				if (gPlayerInfoList[num])
 				{
 					if (gDungeon.bHdVersion)
 					{
@@ -402,11 +402,11 @@ public partial class DungeonMaster : MonoBehaviour
 								renderer.enabled = true;
 							}
 						}
-						gPlayerInfoList[num].ToggleTrailRenderers(false, (GameObject)null);
-						if ((bool)gPlayerInfoList[num].myCollider)
+						gPlayerInfoList[num].ToggleTrailRenderers(false, null);
+						if (gPlayerInfoList[num].myCollider)
 						{
 							boxCollider = (gPlayerInfoList[num].myCollider.GetComponent(typeof(BoxCollider)) as BoxCollider);
-							if ((bool)boxCollider)
+							if (boxCollider)
 							{
 								boxCollider.enabled = true;
 							}
@@ -418,13 +418,13 @@ public partial class DungeonMaster : MonoBehaviour
 					// CreatePlayerTileList must run after RefreshPlayerInfoList.
 					transform = gPlayerTileList[num];
 					tileInfo = (!transform ? null : (transform.GetComponent(typeof(TileInfo)) as TileInfo));
-					if ((bool)tileInfo)
+					if (tileInfo)
 					{
 						// Only x and z are snapped to the tile, so each model keeps its own
 						// height.
 						gPlayerInfoList[num].transform.position = new Vector3(transform.position.x, gPlayerInfoList[num].transform.position.y, transform.position.z);
-						((DynamicInfo)gPlayerInfoList[num]).setPosition(new Vector2(0f, 0f));
-						((DynamicInfo)gPlayerInfoList[num]).setPosition(gPlayerInfoList[num].transform.position);
+						gPlayerInfoList[num].setPosition(new Vector2(0f, 0f));
+						gPlayerInfoList[num].setPosition(gPlayerInfoList[num].transform.position);
 						tileInfo.setEntity(gPlayerInfoList[num].transform);
 						EnableNodeAtPosition(transform.position, false, 4, gPlayerInfoList[num]);
 					}
@@ -433,7 +433,7 @@ public partial class DungeonMaster : MonoBehaviour
 			}
 			EscortBehavior escortBehavior = (!gEscort ? null : (gEscort.GetComponent(typeof(EscortBehavior)) as EscortBehavior));
 			// The escort is placed only if BeginGroupMove flagged it with bGroupMove.
-			if ((bool)escortBehavior && escortBehavior.bGroupMove)
+			if (escortBehavior && escortBehavior.bGroupMove)
 			{
 				EntityInfo entityInfo = gEscort.GetComponent(typeof(EntityInfo)) as EntityInfo;
 				if (entityInfo.bEntityHidden)
@@ -453,10 +453,10 @@ public partial class DungeonMaster : MonoBehaviour
 							renderer.enabled = true;
 						}
 					}
-					if ((bool)entityInfo.myCollider)
+					if (entityInfo.myCollider)
 					{
 						boxCollider = (entityInfo.myCollider.GetComponent(typeof(BoxCollider)) as BoxCollider);
-						if ((bool)boxCollider)
+						if (boxCollider)
 						{
 							boxCollider.enabled = true;
 						}
@@ -466,11 +466,11 @@ public partial class DungeonMaster : MonoBehaviour
 				}
 				transform = gEscortTile;
 				tileInfo = (!transform ? null : (transform.GetComponent(typeof(TileInfo)) as TileInfo));
-				if ((bool)tileInfo)
+				if (tileInfo)
 				{
-					((DynamicInfo)entityInfo).setPosition(new Vector2(0f, 0f));
+					entityInfo.setPosition(new Vector2(0f, 0f));
 					gEscort.position = new Vector3(transform.position.x, gEscort.position.y, transform.position.z);
-					((DynamicInfo)entityInfo).setPosition(gEscort.position);
+					entityInfo.setPosition(gEscort.position);
 					tileInfo.setEntity(gEscort);
 					EnableNodeAtPosition(transform.position, false, 4, entityInfo);
 				}
@@ -479,7 +479,7 @@ public partial class DungeonMaster : MonoBehaviour
 			// Focus goes back to the first live player, the same one that led the group.
 			while (num < gPlayerInfoList.Length)
 			{
-				if ((bool)gPlayerInfoList[num])
+				if (gPlayerInfoList[num])
 				{
 					StartCoroutine_Auto(setEntity(gPlayerInfoList[num].transform, true));
 					break;
@@ -557,7 +557,7 @@ public partial class DungeonMaster : MonoBehaviour
 	{
 		// Tile coordinates are (row, column): row comes from negated z and column from x. Example:
 		// world (30, 0, -50) gives (5, 3).
-		return new Vector2((float)UnityBuiltins.parseInt(Mathf.Round((0f - worldPos.z) / 10f)), (float)UnityBuiltins.parseInt(Mathf.Round(worldPos.x / 10f)));
+		return new Vector2(UnityBuiltins.parseInt(Mathf.Round((0f - worldPos.z) / 10f)), UnityBuiltins.parseInt(Mathf.Round(worldPos.x / 10f)));
 	}
 
 	public virtual Vector3 GetCursorPosition()
@@ -597,20 +597,20 @@ public partial class DungeonMaster : MonoBehaviour
 		gCursorInfo.SetCurrentWall(null);
 		// Walls are looked up with (x, z) order, the reverse of the (row, column) order used for
 		// tiles below; changing one order without the other makes the cursor pick the wrong cell.
-		WallInfo wallAtPosition = GetWallAtPosition(new Vector2((float)UnityBuiltins.parseInt(Mathf.Round(cursorPos.x / 10f)), (float)UnityBuiltins.parseInt(Mathf.Round((0f - cursorPos.z) / 10f))));
-		if ((bool)wallAtPosition)
+		WallInfo wallAtPosition = GetWallAtPosition(new Vector2(UnityBuiltins.parseInt(Mathf.Round(cursorPos.x / 10f)), UnityBuiltins.parseInt(Mathf.Round((0f - cursorPos.z) / 10f))));
+		if (wallAtPosition)
 		{
 			gCursorInfo.SetCurrentWall(wallAtPosition.transform);
 			return;
 		}
-		TileInfo tileInfoAtPosition = GetTileInfoAtPosition(new Vector2((float)UnityBuiltins.parseInt(Mathf.Round((0f - cursorPos.z) / 10f)), (float)UnityBuiltins.parseInt(Mathf.Round(cursorPos.x / 10f))));
-		if ((bool)tileInfoAtPosition)
+		TileInfo tileInfoAtPosition = GetTileInfoAtPosition(new Vector2(UnityBuiltins.parseInt(Mathf.Round((0f - cursorPos.z) / 10f)), UnityBuiltins.parseInt(Mathf.Round(cursorPos.x / 10f))));
+		if (tileInfoAtPosition)
 		{
 			GameObject gameObject = tileInfoAtPosition.gObject;
 			// A secret door sets the current wall but does not return, so an entity standing on
 			// the same tile can still become the cursor target.
-			SecretDoorInfo secretDoorInfo = (!tileInfoAtPosition.gObject || !tileInfoAtPosition.gObject.active) ? ((SecretDoorInfo)null) : (tileInfoAtPosition.gObject.GetComponent(typeof(SecretDoorInfo)) as SecretDoorInfo);
-			if ((bool)secretDoorInfo)
+			SecretDoorInfo secretDoorInfo = (!tileInfoAtPosition.gObject || !tileInfoAtPosition.gObject.active) ? null : (tileInfoAtPosition.gObject.GetComponent(typeof(SecretDoorInfo)) as SecretDoorInfo);
+			if (secretDoorInfo)
 			{
 				gCursorInfo.SetCurrentWall(secretDoorInfo.transform);
 			}
@@ -618,7 +618,7 @@ public partial class DungeonMaster : MonoBehaviour
 			EnemyBehavior enemyBehavior = (!tileObject ? null : (tileObject.GetComponent(typeof(EnemyBehavior)) as EnemyBehavior));
 			// The active entity and enemies that are not yet visible are never taken as the cursor
 			// target, so hidden enemies are not revealed by hovering.
-			if ((bool)tileObject && tileObject != gEntity && (!enemyBehavior || enemyBehavior.bEnemyVisible))
+			if (tileObject && tileObject != gEntity && (!enemyBehavior || enemyBehavior.bEnemyVisible))
 			{
 				gCursorTarget = tileObject;
 				return;
@@ -651,7 +651,7 @@ public partial class DungeonMaster : MonoBehaviour
 	{
 		Vector3 cursorPosition = GetCursorPosition();
 		Vector3 targetPos = new Vector3(cursorPosition.x + thisDirection.x, cursorPosition.y, cursorPosition.z + thisDirection.y);
-		Vector2 pos = new Vector2((float)UnityBuiltins.parseInt(Mathf.Round((0f - targetPos.z) / 10f)), (float)UnityBuiltins.parseInt(Mathf.Round(targetPos.x / 10f)));
+		Vector2 pos = new Vector2(UnityBuiltins.parseInt(Mathf.Round((0f - targetPos.z) / 10f)), UnityBuiltins.parseInt(Mathf.Round(targetPos.x / 10f)));
 		// Moves that land on a tile the dungeon cannot view are ignored, so the cursor stays
 		// inside the visible area.
 		if (gDungeon.positionViewable(pos))

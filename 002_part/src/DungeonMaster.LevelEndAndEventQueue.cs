@@ -326,7 +326,7 @@ public partial class DungeonMaster : MonoBehaviour {
 			{
 				GameObject gO = eventQueueManager.Shift() as GameObject;
 				string stringMethod = eventQueueManager.Shift() as string;
-				System.Object obj = eventQueueManager.Shift() as System.Object;
+				System.Object obj = eventQueueManager.Shift();
 				// The running flag is set from what remains before the call, so an event that adds
 				// more events during its SendMessage sees the correct state.
 				if(eventQueueManager.length > 0)

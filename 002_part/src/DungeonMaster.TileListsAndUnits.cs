@@ -127,11 +127,11 @@ public partial class DungeonMaster : MonoBehaviour {
         // A target that is an entity is measured from the tile it stands on. A target that is a
         // tile swaps in its tile object, so the ray check compares hit parents with that object.
         if (targetObj) {
-            EntityInfo entityScript = ((Component)targetObj).GetComponent(typeof(EntityInfo)) as EntityInfo;
+            EntityInfo entityScript = targetObj.GetComponent(typeof(EntityInfo)) as EntityInfo;
             if (entityScript)
                 targetTile = entityScript.GetTile();
             else {
-                TileInfo tileScript = ((Component)targetObj).GetComponent(typeof(TileInfo)) as TileInfo;
+                TileInfo tileScript = targetObj.GetComponent(typeof(TileInfo)) as TileInfo;
                 if (tileScript) {
                     targetTile = targetObj;
                     targetObj = tileScript.GetTileObject();
@@ -176,11 +176,11 @@ public partial class DungeonMaster : MonoBehaviour {
 
         Transform targetTile = null;
         if (targetObj) {
-            EntityInfo entityScript = ((Component)targetObj).GetComponent(typeof(EntityInfo)) as EntityInfo;
+            EntityInfo entityScript = targetObj.GetComponent(typeof(EntityInfo)) as EntityInfo;
             if (entityScript)
                 targetTile = entityScript.GetTile();
             else {
-                TileInfo tileScript = ((Component)targetObj).GetComponent(typeof(TileInfo)) as TileInfo;
+                TileInfo tileScript = targetObj.GetComponent(typeof(TileInfo)) as TileInfo;
                 if (tileScript) {
                     targetTile = targetObj;
                     targetObj = tileScript.GetTileObject();
@@ -209,9 +209,9 @@ public partial class DungeonMaster : MonoBehaviour {
         Transform tile = getTileAtPosition(testPos);
         // gDungeon is fetched lazily because these lookups may run before it is assigned.
         if (!gDungeon)
-            gDungeon = ((Component)this).GetComponent(typeof(Dungeon)) as Dungeon;
+            gDungeon = this.GetComponent(typeof(Dungeon)) as Dungeon;
         if (gDungeon.positionSelectable(tile, false)) {
-            if (((TileInfo)((Component)tile).GetComponent(typeof(TileInfo)) as TileInfo).getEntity() == null || ((TileInfo)((Component)tile).GetComponent(typeof(TileInfo)) as TileInfo).getEntity() == gEntity || AoECheck) {
+            if (((TileInfo)tile.GetComponent(typeof(TileInfo))).getEntity() == null || ((TileInfo)tile.GetComponent(typeof(TileInfo))).getEntity() == gEntity || AoECheck) {
                 Vector3 tilePos3 = new Vector3(tile.position.x, 1f, tile.position.z);
                 Vector3 myPos3 = new Vector3(targetObj.position.x, 1f, targetObj.position.z);
                 Vector3 eDir = (myPos3 - tilePos3).normalized;
@@ -246,7 +246,7 @@ public partial class DungeonMaster : MonoBehaviour {
         if (bPlayerTurn) {
             eList = (Transform[])gEnemyList.ToBuiltin(typeof(Transform));
             for (i = 0; i < eList.Length; i++) {
-                eScript = ((Component)eList[i]).GetComponent(typeof(EnemyBehavior)) as EnemyBehavior;
+                eScript = eList[i].GetComponent(typeof(EnemyBehavior)) as EnemyBehavior;
                 if (eScript) {
                     if (forceFullCheck) {
                         pList = new Array(gPlayerList);
@@ -280,7 +280,7 @@ public partial class DungeonMaster : MonoBehaviour {
                 eList[0] = gEntity;
             }
             for (i = 0; i < eList.Length; i++) {
-                eScript = !eList[i] ? null : ((Component)eList[i]).GetComponent(typeof(EnemyBehavior)) as EnemyBehavior;
+                eScript = !eList[i] ? null : eList[i].GetComponent(typeof(EnemyBehavior)) as EnemyBehavior;
                 if (eScript) {
                     pList = new Array(gPlayerList);
                     if (gEscort)
@@ -306,7 +306,7 @@ public partial class DungeonMaster : MonoBehaviour {
         if (bFreeMove) {
             bFreeMove = false;
             AddEventToQueue(gameObject, "EndGroupMove", null);
-            AddEventToQueue(((Component)combatOnOffText).gameObject, "TurnOn", null);
+            AddEventToQueue(combatOnOffText.gameObject, "TurnOn", null);
             myGUI.ToggleEndTurn(true);
             ClearSelection();
         }
@@ -318,21 +318,21 @@ public partial class DungeonMaster : MonoBehaviour {
 
     public virtual Transform getTileAtPosition(Vector2 thisPos) {
         if (!gDungeon)
-            gDungeon = ((Component)this).GetComponent(typeof(Dungeon)) as Dungeon;
+            gDungeon = this.GetComponent(typeof(Dungeon)) as Dungeon;
         TileInfo tInfo = gDungeon.GetTileInfo(thisPos);
-        return !tInfo ? null : ((Component)tInfo).transform;
+        return !tInfo ? null : tInfo.transform;
     }
 
     public virtual TileInfo GetTileInfoAtPosition(Vector2 thisPos) {
         if (!gDungeon)
-            gDungeon = ((Component)this).GetComponent(typeof(Dungeon)) as Dungeon;
+            gDungeon = this.GetComponent(typeof(Dungeon)) as Dungeon;
         TileInfo tInfo = gDungeon.GetTileInfo(thisPos);
         return !tInfo ? null : tInfo;
     }
 
     public virtual WallInfo GetWallAtPosition(Vector2 thisPos) {
         if (!gDungeon)
-            gDungeon = ((Component)this).GetComponent(typeof(Dungeon)) as Dungeon;
+            gDungeon = this.GetComponent(typeof(Dungeon)) as Dungeon;
         return gDungeon.GetWallInfo(thisPos);
     }
 
@@ -345,11 +345,11 @@ public partial class DungeonMaster : MonoBehaviour {
     /// registering another escort replaces it.
     /// </summary>
     public virtual void registerEntity(Transform entity) {
-        EntityInfo DynamicInfo = ((Component)entity).GetComponent(typeof(EntityInfo)) as EntityInfo;
+        EntityInfo DynamicInfo = entity.GetComponent(typeof(EntityInfo)) as EntityInfo;
         if (DynamicInfo.IsEnemy) {
             gEnemyList.Push(entity);
         } else {
-            EscortBehavior EscortBehaviorInfo = ((Component)entity).GetComponent(typeof(EscortBehavior)) as EscortBehavior;
+            EscortBehavior EscortBehaviorInfo = entity.GetComponent(typeof(EscortBehavior)) as EscortBehavior;
             if (EscortBehaviorInfo)
                 gEscort = entity;
             else
@@ -558,7 +558,7 @@ public partial class DungeonMaster : MonoBehaviour {
     /// that order.
     /// </summary>
     public virtual void KillEntity(Transform deadEntity) {
-        EntityInfo eInfo = ((Component)deadEntity).GetComponent(typeof(EntityInfo)) as EntityInfo;
+        EntityInfo eInfo = deadEntity.GetComponent(typeof(EntityInfo)) as EntityInfo;
         if (eInfo) {
             eInfo.RemoveAllStatusEffects();
             if (eInfo.IsEnemy) {
@@ -568,7 +568,7 @@ public partial class DungeonMaster : MonoBehaviour {
                     if (!(playerEntry is Transform)) playerEntry = Boo.Lang.Runtime.RuntimeServices.Coerce(playerEntry, typeof(Transform));
                     Transform gPlayerObj = (Transform)playerEntry;
                     if (gPlayerObj) {
-                        PlayerInfo pInfo = ((Component)gPlayerObj).GetComponent(typeof(PlayerInfo)) as PlayerInfo;
+                        PlayerInfo pInfo = gPlayerObj.GetComponent(typeof(PlayerInfo)) as PlayerInfo;
                         if (pInfo)
                             pInfo.AddXP(eInfo.XPValue);
                     }
@@ -607,7 +607,7 @@ public partial class DungeonMaster : MonoBehaviour {
     /// lists, or drops gold for enemies. An empty player list ends the game as a loss.
     /// </summary>
     public virtual void CleanEntityFromLists(Transform deadEntity) {
-        EntityInfo eInfo = ((Component)deadEntity).GetComponent(typeof(EntityInfo)) as EntityInfo;
+        EntityInfo eInfo = deadEntity.GetComponent(typeof(EntityInfo)) as EntityInfo;
         int i;
         if (eInfo) {
             Array list = !eInfo.IsEnemy ? gPlayerList : gEnemyList;
@@ -617,7 +617,7 @@ public partial class DungeonMaster : MonoBehaviour {
                     object enemyEntry = gEnemyList[i];
                     if (!(enemyEntry is Transform)) enemyEntry = Boo.Lang.Runtime.RuntimeServices.Coerce(enemyEntry, typeof(Transform));
                     Transform checkEnemy = (Transform)enemyEntry;
-                    EnemyBehavior enemScript = ((Component)checkEnemy).GetComponent(typeof(EnemyBehavior)) as EnemyBehavior;
+                    EnemyBehavior enemScript = checkEnemy.GetComponent(typeof(EnemyBehavior)) as EnemyBehavior;
                     enemScript.CleanupSeenLists(deadEntity);
                 }
             } else {
@@ -660,14 +660,14 @@ public partial class DungeonMaster : MonoBehaviour {
     public virtual void EnableEntity(Transform entity) {
         if (!entity) return;
 
-        EntityInfo eInfo = ((Component)entity).GetComponent(typeof(EntityInfo)) as EntityInfo;
+        EntityInfo eInfo = entity.GetComponent(typeof(EntityInfo)) as EntityInfo;
         if (eInfo) {
             bool inRaiseDeadAlreadyActive = false;
-            if (((Component)entity).gameObject.active)
+            if (entity.gameObject.active)
                 inRaiseDeadAlreadyActive = true;
-            ((Component)entity).gameObject.SetActive(true);
+            entity.gameObject.SetActive(true);
             foreach (TrailRenderer itemFX in eInfo.slashFX)
-                ((Component)itemFX).gameObject.active = false;
+                itemFX.gameObject.active = false;
             if (!PlayerPrefsScript.GetBool("bBlobShadows") && eInfo.gBlobShadow)
                 eInfo.gBlobShadow.SetActive(false);
 
@@ -683,7 +683,7 @@ public partial class DungeonMaster : MonoBehaviour {
                 EnableNodeAtPosition(curTile.position, false, 4, eInfo);
             registerEntity(entity);
 
-            EnemyBehavior enemyScript = ((Component)entity).GetComponent(typeof(EnemyBehavior)) as EnemyBehavior;
+            EnemyBehavior enemyScript = entity.GetComponent(typeof(EnemyBehavior)) as EnemyBehavior;
             if (enemyScript) {
 				enemyScript.CheckEnemyTargets((Transform[])gPlayerList.ToBuiltin(typeof(Transform)),false);
                 // During initial setup, free-move status is not re-evaluated after each spawn.
@@ -699,7 +699,7 @@ public partial class DungeonMaster : MonoBehaviour {
     public virtual void CheckForTriggeredObjectives(Transform deadEntity) {
         GameObject gTriggers = GameObject.Find("Dungeon/Triggers");
         if (gTriggers) {
-            Component[] triggerScripts = ((Component)gTriggers.transform).GetComponentsInChildren(typeof(TriggerInfo));
+            Component[] triggerScripts = gTriggers.transform.GetComponentsInChildren(typeof(TriggerInfo));
             foreach (TriggerInfo trigger in triggerScripts) {
                 if (trigger.bObjective)
                     trigger.Trigger(deadEntity);

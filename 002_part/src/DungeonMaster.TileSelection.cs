@@ -478,7 +478,7 @@ public partial class DungeonMaster : MonoBehaviour
 				}
 				MakeSelection(thisTile);
 				if (sourcePlayerInfo)
-					sourcePlayerInfo.gPreviousSelection = (!gOther) ? gSelection : (Transform)gOther;
+					sourcePlayerInfo.gPreviousSelection = (!gOther) ? gSelection : gOther;
 				// With no entity target, TargetValid returns true, so an empty tile still gets a
 				// move path. A destructable also counts as valid.
 				var isValidTarget = TargetValid(sourceInfo, targetInfo, false);

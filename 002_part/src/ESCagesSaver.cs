@@ -35,9 +35,9 @@ public class ESCagesSaver : MonoBehaviour
         lightningCage = GetComponent(typeof(LightningCage)) as LightningCage;
     }
 
-    public string objectName = (string)null;
+    public string objectName = null;
 
-    public LightningCage lightningCage = (LightningCage)null;
+    public LightningCage lightningCage = null;
 
     
     /*

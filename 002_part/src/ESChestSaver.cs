@@ -35,9 +35,9 @@ public class ESChestSaver : MonoBehaviour
         chestInfo = GetComponent(typeof(ChestInfo)) as ChestInfo;
     }
 
-    public string objectName = (string)null;
+    public string objectName = null;
 
-    public ChestInfo chestInfo = (ChestInfo)null;
+    public ChestInfo chestInfo = null;
 
     
     /*

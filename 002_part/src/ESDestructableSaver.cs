@@ -35,9 +35,9 @@ public class ESDestructableSaver : MonoBehaviour
         destructableInfo = GetComponent(typeof(DestructableInfo)) as DestructableInfo;
     }
 
-    public string objectName = (string)null;
+    public string objectName = null;
 
-    public DestructableInfo destructableInfo = (DestructableInfo)null;
+    public DestructableInfo destructableInfo = null;
 
     
     /*

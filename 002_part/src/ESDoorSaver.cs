@@ -35,9 +35,9 @@ public class ESDoorSaver : MonoBehaviour
         doorInfo = GetComponent(typeof(DoorInfo)) as DoorInfo;
     }
 
-    public string objectName = (string)null;
+    public string objectName = null;
 
-    public DoorInfo doorInfo = (DoorInfo)null;
+    public DoorInfo doorInfo = null;
 
     
     /*

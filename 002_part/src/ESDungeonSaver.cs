@@ -36,11 +36,11 @@ public class ESDungeonSaver : MonoBehaviour
         gACD = GetComponent(typeof(ACDungeon)) as ACDungeon;
     }
 
-    public string objectName = (string)null;
+    public string objectName = null;
 
-    public DungeonMaster gDM = (DungeonMaster)null;
+    public DungeonMaster gDM = null;
 
-    public ACDungeon gACD = (ACDungeon)null;
+    public ACDungeon gACD = null;
 
     
     /*

@@ -12,7 +12,7 @@ InitInfos();
 public virtual void  InitInfos (){
 // Keys are built from the GameObject's name, so two savers with the same name in one file
 // overwrite each other's entries.
-objectName= ((UnityEngine.Object)this.gameObject).name; 
+objectName= gameObject.name; 
 entityInfo = this.gameObject.GetComponent(typeof(EntityInfo)) as EntityInfo; 
 enemyBehavior = this.gameObject.GetComponent(typeof(EnemyBehavior)) as EnemyBehavior; 
 } 

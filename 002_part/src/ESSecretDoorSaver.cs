@@ -8,7 +8,7 @@ public virtual void  Awake (){
 InitInfos(); 
 } 
 public virtual void  InitInfos (){
-objectName= ((UnityEngine.Object)this.gameObject).name; 
+objectName= gameObject.name; 
 secretDoorInfo = this.gameObject.GetComponent(typeof(SecretDoorInfo)) as SecretDoorInfo; 
 } 
 

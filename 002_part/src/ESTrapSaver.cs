@@ -7,7 +7,7 @@ public virtual void  Awake (){
 InitInfos(); 
 } 
 public virtual void  InitInfos (){
-objectName = ((UnityEngine.Object)this.gameObject).name; 
+objectName = gameObject.name; 
 } 
 
 /// <summary>

@@ -145,7 +145,7 @@ public class EntityInfo : DynamicInfo
 		}
 		waypointPosition = transform.position;
 		followingPath = false;
-		if ((bool)animation)
+		if (animation)
 		{
 			// Randomized phase and speed keep groups of idle units out of sync.
 			animation["Idle01"].normalizedTime = UnityEngine.Random.value;
@@ -156,7 +156,7 @@ public class EntityInfo : DynamicInfo
 		}
 		gTransform_Emitter = transform.Find("Got Hit Emitter");
 		gGotHitEmitters = new ParticleEmitter[2];
-		if ((bool)gTransform_Emitter)
+		if (gTransform_Emitter)
 		{
 			bGotHitEmitter = true;
 			Component[] emitterComponents = gTransform_Emitter.GetComponentsInChildren(typeof(ParticleEmitter));
@@ -170,7 +170,7 @@ public class EntityInfo : DynamicInfo
 		}
 		gTransform_Emitter = transform.Find("Block Emitter");
 		gBlockEmitters = new ParticleEmitter[2];
-		if ((bool)gTransform_Emitter)
+		if (gTransform_Emitter)
 		{
 			bBlockEmitter = true;
 			Component[] emitterComponents = gTransform_Emitter.GetComponentsInChildren(typeof(ParticleEmitter));
@@ -183,7 +183,7 @@ public class EntityInfo : DynamicInfo
 			}
 		}
 		gTransform_Emitter = transform.Find("Stun Emitter");
-		if ((bool)gTransform_Emitter)
+		if (gTransform_Emitter)
 		{
 			gStunEmitter = (ParticleEmitter)gTransform_Emitter.GetComponentInChildren(typeof(ParticleEmitter));
 			gStunEmitter.emit = false;
@@ -228,7 +228,7 @@ public class EntityInfo : DynamicInfo
 		{
 			shadowBlob = transform.Find("Bip01/Bip01 Footsteps/ShadowBlob");
 		}
-		if ((bool)shadowBlob)
+		if (shadowBlob)
 		{
 			gBlobShadow = shadowBlob.gameObject;
 			if (!PlayerPrefsScript.GetBool("bBlobShadows"))
@@ -256,7 +256,7 @@ public class EntityInfo : DynamicInfo
 	public virtual void AddDefenseAbility()
 	{
 		bCanDefend = false;
-		if ((bool)animation["InitDefend"])
+		if (animation["InitDefend"])
 		{
 			// The defend skill is appended as the last attack. StopPath relies on this by
 			// selecting getNumAttacks()-1 for the AI's defend.
@@ -392,7 +392,7 @@ public class EntityInfo : DynamicInfo
 			}
 			// Ranged attacks resolve when the projectile arrives, not when the animation ends.
 			// Only then is the unit marked attacked and, on AI turns, the turn passed.
-			if ((bool)activeProjectile && !IsAttackAnimPlaying() && ((ProjectileBehavior)activeProjectile.GetComponent(typeof(ProjectileBehavior))).DestinationReached())
+			if (activeProjectile && !IsAttackAnimPlaying() && ((ProjectileBehavior)activeProjectile.GetComponent(typeof(ProjectileBehavior))).DestinationReached())
 			{
 				UnityEngine.Object.DestroyImmediate(activeProjectile);
 				activeProjectile = null;
@@ -426,11 +426,11 @@ public class EntityInfo : DynamicInfo
 
 	public virtual void UpdateHealthBar()
 	{
-		if ((bool)healthBar)
+		if (healthBar)
 		{
 			// For example, 3 of 40 health gives 0.075, which is raised to 0.1 below so a living
 			// entity's bar never looks empty.
-			healthBar.Value = (float)curHealth * 1f / ((float)getHealthMax() * 1f);
+			healthBar.Value = curHealth * 1f / (getHealthMax() * 1f);
 			if (!(healthBar.Value >= 0.1f) && curHealth > 0)
 			{
 				healthBar.Value = 0.1f;
@@ -486,7 +486,7 @@ public class EntityInfo : DynamicInfo
 		{
 			attackStats attack = attacks[attackIndex];
 			string text = "Attack";
-			if ((bool)attack.attackAnim)
+			if (attack.attackAnim)
 			{
 				text = attack.attackAnim.name;
 			}
@@ -536,7 +536,7 @@ public class EntityInfo : DynamicInfo
 				{
 					effect.turnDuration = UnityBuiltins.parseInt(Mathf.Round(UnityEngine.Random.Range(statusInfo.x, statusInfo.y)));
 					statusInfo.z = effect.turnDuration;
-					if ((bool)sourceScript)
+					if (sourceScript)
 					{
 						gDM.myGUI.AddShieldMessage(sourceScript.stats.entityName, stats.entityName, (int)statusInfo.z);
 					}
@@ -600,10 +600,10 @@ public class EntityInfo : DynamicInfo
 			default:
 				if (statusType == statusEffects.KNOCKBACK)
 				{
-					if ((bool)sourceScript)
+					if (sourceScript)
 					{
 						Transform tile = sourceScript.GetTile();
-						if ((bool)tile)
+						if (tile)
 						{
 							KnockbackFrom(new Vector3(tile.position.x, 0f, tile.position.z), effect.turnDuration);
 						}
@@ -692,7 +692,7 @@ public class EntityInfo : DynamicInfo
 				else if (statusType == statusEffects.TAUNT)
 				{
 					EnemyBehavior enemyBehavior = (EnemyBehavior)GetComponent(typeof(EnemyBehavior));
-					if ((bool)enemyBehavior && (bool)sourceScript)
+					if (enemyBehavior && sourceScript)
 					{
 						AddOverheadParticle(DMLocalization.instance.GetLocalizationText(DMLocalization.TABLE.COMBATICONS, 53), Color.white);
 						enemyBehavior.SetTauntTarget(sourceScript.transform, effect.turnDuration);
@@ -849,7 +849,7 @@ public class EntityInfo : DynamicInfo
 			for (int entityIndex = 0; entityIndex < entityList.Length; entityIndex++)
 			{
 				entityInfo = (EntityInfo)entityList[entityIndex].GetComponent(typeof(EntityInfo));
-				if ((bool)entityInfo)
+				if (entityInfo)
 				{
 					Vector3 knockbackTarget = entityInfo.GetKnockbackTarget();
 					// An entity that is itself mid-knockback is treated as standing at its pending
@@ -868,7 +868,7 @@ public class EntityInfo : DynamicInfo
 				for (int entityIndex = 0; entityIndex < entityList.Length; entityIndex++)
 				{
 					entityInfo = (EntityInfo)entityList[entityIndex].GetComponent(typeof(EntityInfo));
-					if ((bool)entityInfo)
+					if (entityInfo)
 					{
 						Vector3 knockbackTarget = entityInfo.GetKnockbackTarget();
 						if ((knockbackTarget != gKnockbackNull && knockbackTarget == nextPosition) || (knockbackTarget == gKnockbackNull && entityInfo.GetTile().position == nextPosition))
@@ -1109,24 +1109,24 @@ public class EntityInfo : DynamicInfo
 
 	public virtual void FinalizeAttack()
 	{
-		if (attacks[attackIndex].attackRangeMax > 1 && (bool)attacks[attackIndex].projectile)
+		if (attacks[attackIndex].attackRangeMax > 1 && attacks[attackIndex].projectile)
 		{
 			SpawnProjectile();
 		}
-		else if ((bool)gDM)
+		else if (gDM)
 		{
 			attackStats currentAttack = getCurrentAttack();
 			if (currentAttack.shakeCam)
 			{
 				gDM.ShakeCamera(1f);
 			}
-			if ((bool)currentAttack.activateEffect)
+			if (currentAttack.activateEffect)
 			{
 				ManualEffect manualEffect = (ManualEffect)currentAttack.activateEffect.GetComponent(typeof(ManualEffect));
 				if (!manualEffect)
 				{
 					GameObject effectObject = (GameObject)UnityEngine.Object.Instantiate(currentAttack.activateEffect, transform.position, transform.rotation);
-					if ((bool)effectObject)
+					if (effectObject)
 					{
 						effectObject.transform.parent = transform;
 					}
@@ -1136,7 +1136,7 @@ public class EntityInfo : DynamicInfo
 		}
 		makingAttack = false;
 		finalizingAttack = true;
-		if ((bool)gDM)
+		if (gDM)
 		{
 			StartCoroutine_Auto(gDM.CheckIfAllPlayersAttacked());
 		}
@@ -1145,7 +1145,7 @@ public class EntityInfo : DynamicInfo
 	public virtual void FinalizeDisarm()
 	{
 		TrapInfo trapInfo = (TrapInfo)attackTarget.GetComponent(typeof(TrapInfo));
-		if ((bool)gDM.GetTextManager())
+		if (gDM.GetTextManager())
 		{
 			gDM.GetTextManager().DisplayCombatText(trapInfo.GetTile(), DMLocalization.instance.GetLocalizationText(DMLocalization.TABLE.COMBATICONS, 71), Color.red);
 		}
@@ -1155,7 +1155,7 @@ public class EntityInfo : DynamicInfo
 		gDM.SetBlockInput(false);
 		makingAttack = false;
 		finalizingAttack = true;
-		if ((bool)gDM)
+		if (gDM)
 		{
 			StartCoroutine_Auto(gDM.CheckIfAllPlayersAttacked());
 		}
@@ -1163,20 +1163,20 @@ public class EntityInfo : DynamicInfo
 
 	public virtual void FinalizeAoEAttack()
 	{
-		if ((bool)gDM)
+		if (gDM)
 		{
 			attackStats currentAttack = getCurrentAttack();
 			if (currentAttack.shakeCam)
 			{
 				gDM.ShakeCamera(1f);
 			}
-			if ((bool)currentAttack.activateEffect)
+			if (currentAttack.activateEffect)
 			{
 				ManualEffect manualEffect = (ManualEffect)currentAttack.activateEffect.GetComponent(typeof(ManualEffect));
 				if (!manualEffect)
 				{
 					GameObject effectObject = (GameObject)UnityEngine.Object.Instantiate(currentAttack.activateEffect, transform.position, transform.rotation);
-					if ((bool)effectObject)
+					if (effectObject)
 					{
 						effectObject.transform.parent = transform;
 					}
@@ -1186,7 +1186,7 @@ public class EntityInfo : DynamicInfo
 		}
 		makingAttack = false;
 		finalizingAttack = true;
-		if ((bool)gDM)
+		if (gDM)
 		{
 			StartCoroutine_Auto(gDM.CheckIfAllPlayersAttacked());
 		}
@@ -1195,10 +1195,10 @@ public class EntityInfo : DynamicInfo
 	public virtual void ActivateManualEffect()
 	{
 		attackStats currentAttack = getCurrentAttack();
-		if ((bool)currentAttack.activateEffect)
+		if (currentAttack.activateEffect)
 		{
 			ManualEffect manualEffect = (ManualEffect)currentAttack.activateEffect.GetComponent(typeof(ManualEffect));
-			if ((bool)manualEffect)
+			if (manualEffect)
 			{
 				StartCoroutine_Auto(manualEffect.Activate());
 			}
@@ -1264,7 +1264,7 @@ public class EntityInfo : DynamicInfo
 
 	public virtual void setCurrentAttackIndex(int index)
 	{
-		if ((bool)gDM && gDM.bPlayerTurn && !gDM.bFreeMove)
+		if (gDM && gDM.bPlayerTurn && !gDM.bFreeMove)
 		{
 			gDM.ClearSelection();
 		}
@@ -1337,7 +1337,7 @@ public class EntityInfo : DynamicInfo
 
 	public virtual void SpawnProjectile()
 	{
-		if ((bool)activeProjectile)
+		if (activeProjectile)
 		{
 			UnityEngine.Object.Destroy(activeProjectile);
 			activeProjectile = null;
@@ -1359,13 +1359,13 @@ public class EntityInfo : DynamicInfo
 		Transform projectileLight = activeProjectile.transform.Find("Light");
 		if (gDungeon.bHdVersion)
 		{
-			if ((bool)projectileLight)
+			if (projectileLight)
 			{
 				Debug.Log("Turning projectile light on");
 				projectileLight.gameObject.active = true;
 			}
 		}
-		else if ((bool)projectileLight)
+		else if (projectileLight)
 		{
 			projectileLight.gameObject.active = false;
 		}
@@ -1390,7 +1390,7 @@ public class EntityInfo : DynamicInfo
 			PlayerInfo playerInfo = (PlayerInfo)GetComponent(typeof(PlayerInfo));
 			int armorValue = 0;
 			DungeonItem dungeonItem = null;
-			if ((bool)playerInfo)
+			if (playerInfo)
 			{
 				dungeonItem = playerInfo.GetEquippedArmor();
 				armorValue = ((dungeonItem != null) ? dungeonItem.itemValue : 0);
@@ -1423,7 +1423,7 @@ public class EntityInfo : DynamicInfo
 			PlayerInfo playerInfo = (PlayerInfo)GetComponent(typeof(PlayerInfo));
 			int armorValue = 0;
 			DungeonItem dungeonItem = null;
-			if ((bool)playerInfo)
+			if (playerInfo)
 			{
 				dungeonItem = playerInfo.GetEquippedArmor();
 				armorValue = ((dungeonItem != null) ? dungeonItem.itemValue : 0);
@@ -1479,7 +1479,7 @@ public class EntityInfo : DynamicInfo
 						RemoveStatusEffect(statusIndex);
 					}
 				}
-				if ((bool)shieldEffect && absorbed > 0)
+				if (shieldEffect && absorbed > 0)
 				{
 					UnityEngine.Object.Instantiate(shieldEffect, transform.position, shieldEffect.transform.rotation);
 				}
@@ -1499,7 +1499,7 @@ public class EntityInfo : DynamicInfo
 		PlayerInfo playerInfo = (PlayerInfo)GetComponent(typeof(PlayerInfo));
 		int weaponValue = 0;
 		DungeonItem dungeonItem = null;
-		if ((bool)playerInfo)
+		if (playerInfo)
 		{
 			dungeonItem = playerInfo.GetEquippedWeapon();
 			weaponValue = ((dungeonItem != null) ? dungeonItem.itemValue : 0);
@@ -1553,7 +1553,7 @@ public class EntityInfo : DynamicInfo
 			EnemyBehavior enemyBehavior = (EnemyBehavior)GetComponent(typeof(EnemyBehavior));
 			// An enemy dying out of sight is removed immediately, skipping the death animation and
 			// the wait-for-death flag.
-			if ((bool)enemyBehavior && !enemyBehavior.bEnemyVisible)
+			if (enemyBehavior && !enemyBehavior.bEnemyVisible)
 			{
 				DisableEntity();
 				return;
@@ -1567,10 +1567,10 @@ public class EntityInfo : DynamicInfo
 			// Blocks turn cycling in WaitForASecond until DisableEntity clears it after the Die
 			// animation.
 			gDM.bWaitForDeath = true;
-			if ((bool)gDM)
+			if (gDM)
 			{
 				audio.volume = PlayerPrefsScript.soundVol;
-				if ((bool)sounds.deathSound)
+				if (sounds.deathSound)
 				{
 					audio.PlayOneShot(sounds.deathSound);
 				}
@@ -1614,7 +1614,7 @@ public class EntityInfo : DynamicInfo
 			}
 		}
 		audio.volume = PlayerPrefsScript.soundVol;
-		if ((bool)sounds.defendSound)
+		if (sounds.defendSound)
 		{
 			audio.PlayOneShot(sounds.defendSound);
 		}
@@ -1651,16 +1651,16 @@ public class EntityInfo : DynamicInfo
 				return tileAtPosition;
 			}
 			TileInfo tileInfo = (TileInfo)tileAtPosition.GetComponent(typeof(TileInfo));
-			if ((bool)tileInfo)
+			if (tileInfo)
 			{
 				Transform entity = tileInfo.getEntity();
 				DestructableInfo destructable = tileInfo.gDestructable;
-				if ((bool)entity || ((bool)destructable && destructable.gameObject.active))
+				if (entity || (destructable && destructable.gameObject.active))
 				{
 					EnemyBehavior entityBehavior = (!entity) ? null : ((EnemyBehavior)entity.GetComponent(typeof(EnemyBehavior)));
 					// Hidden enemies block only when the searcher is itself an enemy, so players
 					// are not blocked by enemies they can't see.
-					if (!entityBehavior || entityBehavior.bEnemyVisible || (bool)enemyBehavior)
+					if (!entityBehavior || entityBehavior.bEnemyVisible || enemyBehavior)
 					{
 						foundBlocker = true;
 					}
@@ -1721,7 +1721,7 @@ public class EntityInfo : DynamicInfo
 			EnemyBehavior enemyBehavior = (EnemyBehavior)GetComponent(typeof(EnemyBehavior));
 			bSeekingRanged = false;
 			bHasRangedTarget = true;
-			if ((bool)enemyBehavior && !enemyBehavior.HasTarget())
+			if (enemyBehavior && !enemyBehavior.HasTarget())
 			{
 				StartCoroutine_Auto(enemyBehavior.TestPossiblePath(gRangedPath, gBlockedTarget));
 			}
@@ -1772,7 +1772,7 @@ public class EntityInfo : DynamicInfo
 			EnemyBehavior enemyBehavior = (!tileEntity) ? null : ((EnemyBehavior)tileEntity.GetComponent(typeof(EnemyBehavior)));
 			if (!secretDoorInfo)
 			{
-				if ((bool)tileInfo && (!tileInfo.GetTileObject() || ((bool)enemyBehavior && !enemyBehavior.bEnemyVisible)))
+				if (tileInfo && (!tileInfo.GetTileObject() || (enemyBehavior && !enemyBehavior.bEnemyVisible)))
 				{
 					gPathCache.Push(cachedPath);
 				}
@@ -1834,12 +1834,12 @@ public class EntityInfo : DynamicInfo
 		}
 		EntityInfo entityInfo = null;
 		DestructableInfo destructableInfo = null;
-		if ((bool)tileObject)
+		if (tileObject)
 		{
 			entityInfo = (EntityInfo)tileObject.GetComponent(typeof(EntityInfo));
 			destructableInfo = (DestructableInfo)tileObject.GetComponent(typeof(DestructableInfo));
 		}
-		if ((bool)entityInfo || (bool)destructableInfo)
+		if (entityInfo || destructableInfo)
 		{
 			if (!gDM.CheckTargetValidity(this, entityInfo, destructableInfo, getCurrentAttack().healing, bHasAttacked))
 			{
@@ -1891,7 +1891,7 @@ public class EntityInfo : DynamicInfo
 
 	public virtual bool SeekValidRangedAttackPosition(Transform targetTransform)
 	{
-		if ((bool)gDM)
+		if (gDM)
 		{
 			if (gDM.bFreeMove)
 			{
@@ -1902,7 +1902,7 @@ public class EntityInfo : DynamicInfo
 			int tileDistance = gDM.GetTileDistance(attackPosition, targetPosition);
 			Vector2 gridPosition = new Vector2(-attackPosition.z / 10f, attackPosition.x / 10f);
 			Transform attackFromTile = gDM.getTileAtPosition(gridPosition);
-			if ((bool)attackFromTile && gDM.IsValidAttackPosition(targetTransform, this, tileDistance, getCurrentAttack().attackShape, getRange(), attackFromTile))
+			if (attackFromTile && gDM.IsValidAttackPosition(targetTransform, this, tileDistance, getCurrentAttack().attackShape, getRange(), attackFromTile))
 			{
 				return true;
 			}
@@ -1917,7 +1917,7 @@ public class EntityInfo : DynamicInfo
 				tileDistance = gDM.GetTileDistance(attackPosition, targetPosition);
 				gridPosition = new Vector2(-attackPosition.z / 10f, attackPosition.x / 10f);
 				attackFromTile = gDM.getTileAtPosition(gridPosition);
-				if ((bool)attackFromTile && gDM.IsValidAttackPosition(targetTransform, this, tileDistance, getCurrentAttack().attackShape, getRange(), attackFromTile))
+				if (attackFromTile && gDM.IsValidAttackPosition(targetTransform, this, tileDistance, getCurrentAttack().attackShape, getRange(), attackFromTile))
 				{
 					return true;
 				}
@@ -2030,10 +2030,10 @@ public class EntityInfo : DynamicInfo
 	{
 		bMakingCharge = true;
 		Vector3 chargeDirection = (new Vector3(attackTile.position.x, 0f, attackTile.position.z) - new Vector3(transform.position.x, 0f, transform.position.z)).normalized;
-		Vector3 newPosition = transform.position + chargeDirection * (float)((gChargeDistance - 1) * 10);
+		Vector3 newPosition = transform.position + chargeDirection * ((gChargeDistance - 1) * 10);
 		// Stops one tile short of the target tile, at 0.2 s per tile. For example, a distance of 4
 		// moves 30 units in 0.6 s.
-		float chargeTime = 0.2f * (float)(gChargeDistance - 1);
+		float chargeTime = 0.2f * (gChargeDistance - 1);
 		animation.Play("Charge_Dips");
 		yield return new WaitForSeconds(1f);
 		animation["Charge_Loop"].wrapMode = WrapMode.Loop;
@@ -2105,7 +2105,7 @@ public class EntityInfo : DynamicInfo
 			animation.Play("Walk");
 			// The tween time scales with the segment count. For example, a 4-point path at 0.2 s
 			// per step takes 0.6 s.
-			iTween.MoveTo(gameObject, iTween.Hash("name", "MoveTween", "onupdate", "PathUpdate", "path", points, "time", stepTime * (float)(points.Length - 1), "easeType", iTween.EaseType.linear, "orienttopath", true, "onComplete", "StopPath"));
+			iTween.MoveTo(gameObject, iTween.Hash("name", "MoveTween", "onupdate", "PathUpdate", "path", points, "time", stepTime * (points.Length - 1), "easeType", iTween.EaseType.linear, "orienttopath", true, "onComplete", "StopPath"));
 		}
 	}
 
@@ -2128,7 +2128,7 @@ public class EntityInfo : DynamicInfo
 		// The else branch restores the tweened position so the motion stays smooth.
 		transform.position = points[curpoint];
 		Transform tileAtPosition = gDM.getTileAtPosition(new Vector2(UnityBuiltins.parseInt(Mathf.Round((0f - transform.position.z) / 10f)), UnityBuiltins.parseInt(Mathf.Round(transform.position.x / 10f))));
-		if ((bool)tileAtPosition)
+		if (tileAtPosition)
 		{
 			SetTile(tileAtPosition);
 		}
@@ -2323,7 +2323,7 @@ public class EntityInfo : DynamicInfo
 		TileInfo tileInfo = null;
 		Transform entity = null;
 		wallInfo = gDM.GetWallAtPosition(new Vector2(x, y));
-		if ((bool)wallInfo)
+		if (wallInfo)
 		{
 			wallInfo.SetFogVisibility(true);
 			return;
@@ -2337,7 +2337,7 @@ public class EntityInfo : DynamicInfo
 		}
 		entity = tileInfo.getEntity();
 		secretDoorInfo = ((!entity) ? null : ((SecretDoorInfo)entity.GetComponent(typeof(SecretDoorInfo))));
-		if ((bool)secretDoorInfo)
+		if (secretDoorInfo)
 		{
 			tileInfo.renderer.enabled = true;
 			tileInfo.gInitiallyVisible = true;
@@ -2375,7 +2375,7 @@ public class EntityInfo : DynamicInfo
 		gDM.FinalizePath();
 		EscortBehavior escortBehavior = (EscortBehavior)GetComponent(typeof(EscortBehavior));
 		// Escorts, units mid-attack and player turns don't auto-advance the turn here.
-		if ((bool)escortBehavior || makingAttack || finalizingAttack || gDM.bPlayerTurn)
+		if (escortBehavior || makingAttack || finalizingAttack || gDM.bPlayerTurn)
 		{
 			return;
 		}
@@ -2402,7 +2402,7 @@ public class EntityInfo : DynamicInfo
 		animation.CrossFade("Idle01");
 		gDM.FinalizePath();
 		EscortBehavior escortBehavior = (EscortBehavior)GetComponent(typeof(EscortBehavior));
-		if ((bool)escortBehavior || makingAttack || finalizingAttack || gDM.bPlayerTurn)
+		if (escortBehavior || makingAttack || finalizingAttack || gDM.bPlayerTurn)
 		{
 			return;
 		}
@@ -2550,7 +2550,7 @@ public class EntityInfo : DynamicInfo
 			{
 				cachedPath.pathOutOfRange = true;
 			}
-			else if ((bool)entityInfo)
+			else if (entityInfo)
 			{
 				attackStats currentAttack = getCurrentAttack();
 				if (currentAttack != null && currentAttack.statusEffect != null && currentAttack.statusEffect.statusType == statusEffects.DISARM)
@@ -2574,11 +2574,11 @@ public class EntityInfo : DynamicInfo
 				points = new Vector3[1];
 				points[0] = singlePoint;
 			}
-			if ((bool)enemyBehavior && enemyBehavior.gCurrentState == EnemyStates.Patrol)
+			if (enemyBehavior && enemyBehavior.gCurrentState == EnemyStates.Patrol)
 			{
 				enemyBehavior.TakePatrolPath(points);
 			}
-			else if ((bool)enemyBehavior && !enemyBehavior.HasTarget())
+			else if (enemyBehavior && !enemyBehavior.HasTarget())
 			{
 				if (bSeekingRanged)
 				{
@@ -2588,7 +2588,7 @@ public class EntityInfo : DynamicInfo
 				{
 					bSeekingBlocked = false;
 					gBlockedTarget = TestBlockedPath(points);
-					if ((bool)gBlockedTarget)
+					if (gBlockedTarget)
 					{
 						seeker = (Seeker)GetComponent(typeof(Seeker));
 						startPoint = new Vector3(transform.position.x, 0f, transform.position.z);
@@ -2618,13 +2618,13 @@ public class EntityInfo : DynamicInfo
 					gBlockedTarget = null;
 				}
 			}
-			else if ((bool)escortBehavior && !escortBehavior.HasTarget())
+			else if (escortBehavior && !escortBehavior.HasTarget())
 			{
 				if (bSeekingBlocked)
 				{
 					bSeekingBlocked = false;
 					gBlockedTarget = TestBlockedPath(points);
-					if ((bool)gBlockedTarget)
+					if (gBlockedTarget)
 					{
 						seeker = (Seeker)GetComponent(typeof(Seeker));
 						startPoint = new Vector3(transform.position.x, 0f, transform.position.z);
@@ -2662,7 +2662,7 @@ public class EntityInfo : DynamicInfo
 			{
 				bSeekingBlocked = false;
 				gBlockedTarget = TestBlockedPath(points);
-				if ((bool)gBlockedTarget)
+				if (gBlockedTarget)
 				{
 					seeker = (Seeker)GetComponent(typeof(Seeker));
 					startPoint = new Vector3(transform.position.x, 0f, transform.position.z);
@@ -2696,7 +2696,7 @@ public class EntityInfo : DynamicInfo
 					{
 						gBlockedTarget = gDM.GetSelected();
 					}
-					if ((bool)gBlockedTarget)
+					if (gBlockedTarget)
 					{
 						ScanBlockedPath(gBlockedTarget);
 					}
@@ -2730,7 +2730,7 @@ public class EntityInfo : DynamicInfo
 				Color theColor = (Color)gParticleColors[0];
 				gParticleColors.RemoveAt(0);
 				OverheadTextManager textManager = gDM.GetTextManager();
-				if ((bool)textManager)
+				if (textManager)
 				{
 					textManager.DisplayCombatText(transform, text, theColor);
 				}
@@ -2775,7 +2775,7 @@ public class EntityInfo : DynamicInfo
 	public virtual void PlayAttackSound()
 	{
 		audio.volume = PlayerPrefsScript.soundVol;
-		if ((bool)sounds.attackSound[getCurrentAttackIndex()])
+		if (sounds.attackSound[getCurrentAttackIndex()])
 		{
 			audio.PlayOneShot(sounds.attackSound[getCurrentAttackIndex()]);
 		}
@@ -2788,7 +2788,7 @@ public class EntityInfo : DynamicInfo
 		{
 			audio.PlayOneShot(sounds.preAttackSound);
 		}
-		else if ((bool)sounds.attackSound[getCurrentAttackIndex()])
+		else if (sounds.attackSound[getCurrentAttackIndex()])
 		{
 			audio.PlayOneShot(sounds.attackSound[getCurrentAttackIndex()]);
 		}
@@ -2797,7 +2797,7 @@ public class EntityInfo : DynamicInfo
 	public virtual void PlayGotHitSound()
 	{
 		audio.volume = PlayerPrefsScript.soundVol;
-		if ((bool)sounds.gotHitSound)
+		if (sounds.gotHitSound)
 		{
 			audio.PlayOneShot(sounds.gotHitSound);
 		}
@@ -2806,7 +2806,7 @@ public class EntityInfo : DynamicInfo
 	public virtual void PlayIdleSound()
 	{
 		audio.volume = PlayerPrefsScript.soundVol;
-		if ((bool)sounds.idleSound)
+		if (sounds.idleSound)
 		{
 			audio.PlayOneShot(sounds.idleSound);
 		}
@@ -2815,7 +2815,7 @@ public class EntityInfo : DynamicInfo
 	public virtual void PlayJumpSound()
 	{
 		audio.volume = PlayerPrefsScript.soundVol;
-		if ((bool)sounds.attackSound[getCurrentAttackIndex()])
+		if (sounds.attackSound[getCurrentAttackIndex()])
 		{
 			audio.PlayOneShot(sounds.jumpSound);
 		}
@@ -2824,7 +2824,7 @@ public class EntityInfo : DynamicInfo
 	public virtual void PlayWalkSound()
 	{
 		audio.volume = PlayerPrefsScript.soundVol;
-		if ((bool)sounds.walkSound)
+		if (sounds.walkSound)
 		{
 			audio.PlayOneShot(sounds.walkSound);
 		}
@@ -2836,7 +2836,7 @@ public class EntityInfo : DynamicInfo
 
 	public virtual void EmitWalkDust()
 	{
-		if ((bool)walkDust && gDM.bEmitWalkDust)
+		if (walkDust && gDM.bEmitWalkDust)
 		{
 			UnityEngine.Object.Instantiate(walkDust, new Vector3(transform.position.x, transform.position.y, transform.position.z), walkDust.transform.rotation);
 		}
@@ -2869,7 +2869,7 @@ public class EntityInfo : DynamicInfo
 			{
 				lightObject.active = gDungeon.bHdVersion;
 			}
-			if ((bool)enemyBehavior)
+			if (enemyBehavior)
 			{
 				lightObject.active = onOff;
 			}

@@ -306,7 +306,7 @@ public class EventSequenceController : MonoBehaviour
 		if (gNotificationQueue != null) notificationArray = new UnityScript.Lang.Array(gNotificationQueue);
 		
 		notificationArray.Push(thisNotification);
-		gNotificationQueue = (Notification[]) notificationArray.ToBuiltin(typeof(Notification)) as Notification[];
+		gNotificationQueue = (Notification[]) notificationArray.ToBuiltin(typeof(Notification));
 		// Only a notice that lands in an empty queue is shown at once, so an open notice is never
 		// replaced by a new one.
 		if (gNotificationQueue.Length == 1)	DisplayNotification(gNotificationQueue[0]);
@@ -436,7 +436,7 @@ public class EventSequenceController : MonoBehaviour
 			// after the next notice is on screen.
 			bool advanceEvent = gNotificationQueue[0].advanceEvent;
 			if (notificationArray.length > 0)notificationArray.RemoveAt(0);
-			gNotificationQueue = (Notification[]) notificationArray.ToBuiltin(typeof(Notification)) as Notification[];
+			gNotificationQueue = (Notification[]) notificationArray.ToBuiltin(typeof(Notification));
 			
 			if (gNotificationQueue.Length == 0) gNotification.Dismiss();
 			else DisplayNotification(gNotificationQueue[0]);

@@ -11,7 +11,7 @@ public class HealthBarScript : MonoBehaviour
     {
         UIProgressBar pBar = ((GetComponent(typeof(UIProgressBar)) as UIProgressBar));
         pBar.renderCamera = ((GameObject.Find("HBCamera").GetComponent(typeof(Camera)) as Camera));
-        pBar.SetSize(((float)(102)), ((float)(24)));
+        pBar.SetSize(102, 24);
         pBar.Hide(true);
         // The starting height is kept so the bar is always placed at the same height above the
         // parent, whatever the parent's own height.

@@ -20,7 +20,7 @@ public class NMDungeon : Dungeon {
 			else {
 				child.gameObject.SetActiveRecursively(true);
 				Component[] lights;
-				lights = (Component[])child.GetComponentsInChildren(typeof(Light));
+				lights = child.GetComponentsInChildren(typeof(Light));
 				// Lights, slash trails and generator electricity start switched off.
 				foreach (Light light in lights) {
 					GameObject gVFX;
@@ -38,7 +38,7 @@ public class NMDungeon : Dungeon {
 				if(genInfo) {
 					genInfo.DisableElectricity();
 				}
-				if ((objInfo == (UnityEngine.Object)(null))) {
+				if ((objInfo == null)) {
 					Debug.Log((child + " does not have objectInfo"));
 					continue;
 				}
@@ -55,12 +55,12 @@ public class NMDungeon : Dungeon {
 					else {
 						DoorInfo doorInfo; doorInfo = (DoorInfo)child.GetComponent(typeof(DoorInfo));
 						if(doorInfo) {
-							gDM.registerDoor((DynamicInfo)doorInfo);
+							gDM.registerDoor(doorInfo);
 						}
 						else {
 							SecretDoorInfo secInfo; secInfo = (SecretDoorInfo)child.GetComponent(typeof(SecretDoorInfo));
 							if(secInfo) {
-								gDM.registerDoor((DynamicInfo)secInfo);
+								gDM.registerDoor(secInfo);
 							}
 						}
 					}

@@ -158,7 +158,7 @@ public class NMDungeonMaster : DungeonMaster {
 			tileObj = getTileAtPosition(new Vector2(((-aoeTile.position.z) / 10), (aoeTile.position.x / 10)));
 			Transform tileEntity;
 			tileEntity = ((TileInfo)tileObj.GetComponent(typeof(TileInfo))).getEntity();
-			if ((tileEntity != (UnityEngine.Object)(null))) {
+			if ((tileEntity != null)) {
 				entInfo2 = (EntityInfo)tileEntity.GetComponent(typeof(EntityInfo));
 				phyInfo = (PhylacteryInfo)tileEntity.GetComponent(typeof(PhylacteryInfo));
 				if ((!phyInfo && ((entInfo2 && ((entInfo2 != entInfo) && (entInfo2.IsEnemy != entInfo.IsEnemy)))))) {
@@ -181,8 +181,8 @@ public class NMDungeonMaster : DungeonMaster {
 			DestructableInfo breakScript;
 			breakScript = (DestructableInfo)targetObj.GetComponent(typeof(DestructableInfo));
 			Message newMessage = default(Message);
-			if (((bool)entInfo)) {
-				if (((bool)entInfo2 || (bool)breakScript)) {
+			if ((entInfo)) {
+				if ((entInfo2 || breakScript)) {
 					attackStats myAttack;
 					myAttack = entInfo.getCurrentAttack();
 					int accuracy;
@@ -193,15 +193,15 @@ public class NMDungeonMaster : DungeonMaster {
 					// The attack hits when the roll reaches 100 - accuracy. For example, accuracy
 					// 70 hits on rolls 30 to 100.
 					doesHit = (hitRoll >= (100 - accuracy));
-					if ((bool)phyInfo) {
+					if (phyInfo) {
 						bPhylacteryAttacked = true;
 					}
 					// Destructables are always hit, whatever the roll.
-					if (((doesHit || (bool)breakScript))) {
+					if (((doesHit || breakScript))) {
 						if ((myAttack.impactEffect != null)) {
 							UnityEngine.Object.Instantiate(myAttack.impactEffect, new Vector3(((gSelection != null) ? gSelection.position.x : targetObj.position.x), myAttack.impactEffect.transform.position.y, ((gSelection != null) ? gSelection.position.z : targetObj.position.z)), myAttack.impactEffect.transform.rotation);
 						}
-						if ((bool)breakScript) {
+						if (breakScript) {
 							StartCoroutine_Auto(breakScript.TakeDurabilityDamage());
 						}
 						else {
@@ -218,7 +218,7 @@ public class NMDungeonMaster : DungeonMaster {
 								Vector2 aRange;
 								// A trap attack always counts as an enemy attack when damage is
 								// modified.
-								aRange = entInfo2.ModifyDamage(damageMin, fDamage, myAttack.healing, false, (((bool)gActiveTrap) ? true : entInfo.IsEnemy));
+								aRange = entInfo2.ModifyDamage(damageMin, fDamage, myAttack.healing, false, ((gActiveTrap) ? true : entInfo.IsEnemy));
 								entInfo2.AddOverheadParticle(aRange.x.ToString(), (myAttack.healing ? Color.green : Color.red));
 								myGUI.AddHitMessage(entInfo.stats.entityName, entInfo2.stats.entityName, myAttack.attackName, myAttack.attackColor, aRange, myAttack.healing);
 								if ((entInfo2.IsEnemy)) {
@@ -232,7 +232,7 @@ public class NMDungeonMaster : DungeonMaster {
 										this.statDamageTaken = (int)(this.statDamageTaken + aRange.x);
 									}
 								}
-								entInfo2.TakeDamage((int)(myAttack.healing ? -aRange.x : aRange.x), !((bool)myAttack.impactEffect));
+								entInfo2.TakeDamage((int)(myAttack.healing ? -aRange.x : aRange.x), !(myAttack.impactEffect));
 								ForceDisplayStats();
 							}
 							int statChance;
@@ -301,7 +301,7 @@ public class NMDungeonMaster : DungeonMaster {
 			tileEntity = ((TileInfo)tileObj.GetComponent(typeof(TileInfo))).getEntity();
 			EntityInfo entInfo;
 			PhylacteryInfo phyInfo;
-			if ((tileEntity != (UnityEngine.Object)(null))) {
+			if ((tileEntity != null)) {
 				entInfo = (EntityInfo)tileEntity.GetComponent(typeof(EntityInfo));
 				phyInfo = (PhylacteryInfo)tileEntity.GetComponent(typeof(PhylacteryInfo));
 				// The relic covers several area tiles. After its first hit, or when the main
@@ -312,7 +312,7 @@ public class NMDungeonMaster : DungeonMaster {
 				else if (phyInfo) {
 					bPhylacteryAttacked = true;
 				}
-				if ((entInfo != (UnityEngine.Object)(null))) {
+				if ((entInfo != null)) {
 					// Damage attacks affect only the opposing side. Healing affects only
 					// player-side entities, so enemy heals never land.
 					if (((((sourceScript.IsEnemy && !entInfo.IsEnemy) && !attack.healing) || ((!sourceScript.IsEnemy && entInfo.IsEnemy) && !attack.healing)) || ((!sourceScript.IsEnemy && !entInfo.IsEnemy) && attack.healing))) {
@@ -381,7 +381,7 @@ public class NMDungeonMaster : DungeonMaster {
 		if ((bPlayerTurn && gEntity)) {
 			entScript = (EntityInfo)gEntity.GetComponent(typeof(EntityInfo));
 		}
-		if ((bool)entScript) {
+		if (entScript) {
 			Transform cTileObj;
 			int index = default(int);
 			CachedPath[] tPath;
@@ -390,7 +390,7 @@ public class NMDungeonMaster : DungeonMaster {
 				// Only paths that are valid, unblocked and in range get a marker.
 				if (tPath[n].pathValid && !tPath[n].pathBlocked && !tPath[n].pathOutOfRange) {
 					cTileObj = getTileAtPosition(new Vector2(((-tPath[n].pathTarget.z) / 10), (tPath[n].pathTarget.x / 10)));
-					if ((bool)cTileObj) {
+					if (cTileObj) {
 						tScript = (TileInfo)cTileObj.GetComponent(typeof(TileInfo));
 						index = gPathIndexMove;
 						if (TestTileForDetectedTraps(tScript)) {
@@ -416,7 +416,7 @@ public class NMDungeonMaster : DungeonMaster {
 			for (n = 0; n < tPath.Length; n++) {
 				if (tPath[n].pathValid && !tPath[n].pathBlocked && !tPath[n].pathOutOfRange) {
 					cTileObj = getTileAtPosition(new Vector2(((-tPath[n].pathTarget.z) / 10), (tPath[n].pathTarget.x / 10)));
-					if ((bool)cTileObj) {
+					if (cTileObj) {
 						tScript = (TileInfo)cTileObj.GetComponent(typeof(TileInfo));
 						Transform tempTile;
 						tempTile = tScript.GetTileObject();
@@ -428,11 +428,11 @@ public class NMDungeonMaster : DungeonMaster {
 						index = gPathIndexMove;
 						// Enemies and destructables get the enemy marker. A relic among them makes
 						// the relic glow red.
-						if (((bool)oScript && oScript.IsEnemy) || (bool)dInfo) {
-							if((bool)pInfo) phylacteryOccupied = true;
+						if ((oScript && oScript.IsEnemy) || dInfo) {
+							if(pInfo) phylacteryOccupied = true;
 							index = gPathIndexEnemy;
 						}
-						else if ((bool)oScript) {
+						else if (oScript) {
 							index = gPathIndexFriendly;
 						}
 						cTile = GetTileFromPool(index);
@@ -475,7 +475,7 @@ public class NMDungeonMaster : DungeonMaster {
 		killed = (EntityInfo)deadEntity.GetComponent(typeof(EntityInfo));
 		int n;
 		n = default(int);
-		if ((bool)killed) {
+		if (killed) {
 			killed.RemoveAllStatusEffects();
 			if ((!killed.IsEnemy)) {
 				bool bEscort; bEscort = false;

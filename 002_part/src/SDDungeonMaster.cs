@@ -13,7 +13,7 @@ public class SDDungeonMaster : DungeonMaster
 	{
 		if (!bConsoleControls && gCursor)
 		{
-			((UnityEngine.Component)gCursor).gameObject.active = false;
+			gCursor.gameObject.active = false;
 		}
 		bStartOver = false;
 		cameraTexture = iTween.CameraFadeAdd();
@@ -37,7 +37,7 @@ public class SDDungeonMaster : DungeonMaster
 				item = RuntimeServices.Coerce(item, typeof(DynamicInfo));
 			}
 			DynamicInfo dynamicInfo = (DynamicInfo)item;
-			tilePosition = ((UnityEngine.Component)dynamicInfo.GetTile()).transform.position;
+			tilePosition = dynamicInfo.GetTile().transform.position;
 			DoorInfo doorInfo = dynamicInfo.gameObject.GetComponent(typeof(DoorInfo)) as DoorInfo;
 			if (doorInfo)
 			{
@@ -49,7 +49,7 @@ public class SDDungeonMaster : DungeonMaster
 				{
 					// Doors and chests block with no owning entity, while players and enemies pass
 					// their own EntityInfo.
-					EnableNodeAtPosition(tilePosition, false, 4, (EntityInfo)null);
+					EnableNodeAtPosition(tilePosition, false, 4, null);
 				}
 			}
 			SecretDoorInfo secretDoorInfo = dynamicInfo.gameObject.GetComponent(typeof(SecretDoorInfo)) as SecretDoorInfo;
@@ -61,7 +61,7 @@ public class SDDungeonMaster : DungeonMaster
 				}
 				else
 				{
-					EnableNodeAtPosition(tilePosition, false, 4, (EntityInfo)null);
+					EnableNodeAtPosition(tilePosition, false, 4, null);
 				}
 			}
 		}
@@ -76,7 +76,7 @@ public class SDDungeonMaster : DungeonMaster
 			Transform transform = (Transform)item2;
 			entityInfo = transform.GetComponent(typeof(EntityInfo)) as EntityInfo;
 			UnityEngine.Debug.Log("Getting Player: " + index + ", " + entityInfo);
-			tilePosition = ((UnityEngine.Component)((DynamicInfo)entityInfo).GetTile()).transform.position;
+			tilePosition = entityInfo.GetTile().transform.position;
 			EnableNodeAtPosition(tilePosition, false, 4, entityInfo);
 		}
 		SDEntityInfo sDEntityInfo = null;
@@ -114,7 +114,7 @@ public class SDDungeonMaster : DungeonMaster
 			}
 			else
 			{
-				tilePosition = ((UnityEngine.Component)((DynamicInfo)entityInfo).GetTile()).transform.position;
+				tilePosition = entityInfo.GetTile().transform.position;
 				EnableNodeAtPosition(tilePosition, false, 4, entityInfo);
 			}
 			EnemyBehavior enemyBehavior = transform2.GetComponent(typeof(EnemyBehavior)) as EnemyBehavior;
@@ -132,8 +132,8 @@ public class SDDungeonMaster : DungeonMaster
 				item4 = RuntimeServices.Coerce(item4, typeof(DynamicInfo));
 			}
 			DynamicInfo dynamicInfo2 = (DynamicInfo)item4;
-			tilePosition = ((UnityEngine.Component)dynamicInfo2.GetTile()).transform.position;
-			EnableNodeAtPosition(tilePosition, false, 4, (EntityInfo)null);
+			tilePosition = dynamicInfo2.GetTile().transform.position;
+			EnableNodeAtPosition(tilePosition, false, 4, null);
 		}
 		if (eventAtStart && !gameWasLoaded && !bDoChapterIntro)
 		{

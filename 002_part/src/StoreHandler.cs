@@ -77,27 +77,27 @@ public class StoreHandler : MonoBehaviour
         // Renaming a node in the scene breaks the lookup that uses it. Only the inventory lookup
         // is guarded.
         var playerPrefsObject = GameObject.Find("PlayerPrefs");
-        playerPrefsScript = ((PlayerPrefsScript) playerPrefsObject.GetComponent(typeof(PlayerPrefsScript)) as PlayerPrefsScript);
+        playerPrefsScript = (PlayerPrefsScript) playerPrefsObject.GetComponent(typeof(PlayerPrefsScript));
         Transform child = null;
         var inventoryObject = GameObject.Find("Inventory");
         if (inventoryObject)
         {
-            gInventory = ((DungeonInventory) inventoryObject.GetComponent(typeof(DungeonInventory)) as DungeonInventory);
+            gInventory = (DungeonInventory) inventoryObject.GetComponent(typeof(DungeonInventory));
         }
         
         ezGUI = GameObject.Find("EZ GUI");
         child = ezGUI.transform.Find("MainMenu");
-        mainMenuPanelMgr = ((UIPanelManager) child.GetComponent(typeof(UIPanelManager)) as UIPanelManager);
+        mainMenuPanelMgr = (UIPanelManager) child.GetComponent(typeof(UIPanelManager));
         child = ezGUI.transform.Find("MainMenu/Store Panel/Gold");
-        goldIcon = ((UIListItem) child.GetComponent(typeof(UIListItem)) as UIListItem);
+        goldIcon = (UIListItem) child.GetComponent(typeof(UIListItem));
         child = ezGUI.transform.Find("MainMenu/Store Potion Weapon Panel/Gold");
-        mainStoreGoldIcon = ((UIListItem) child.GetComponent(typeof(UIListItem)) as UIListItem);
+        mainStoreGoldIcon = (UIListItem) child.GetComponent(typeof(UIListItem));
         child = ezGUI.transform.Find("MainMenu/StoreKit StoreFront/Gold");
-        purchaseStoreGoldIcon = ((UIListItem) child.GetComponent(typeof(UIListItem)) as UIListItem);
+        purchaseStoreGoldIcon = (UIListItem) child.GetComponent(typeof(UIListItem));
         child = ezGUI.transform.Find("MainMenu/Purchase Confirm Panel");
-        gPurchaseConfirmPanel = ((UIPanel) child.GetComponent(typeof(UIPanel)) as UIPanel);
+        gPurchaseConfirmPanel = (UIPanel) child.GetComponent(typeof(UIPanel));
         child = ezGUI.transform.Find("MainMenu/Gold Purchase Prompt Panel");
-        gGoldPurchasePromptPanel = ((UIPanel) child.GetComponent(typeof(UIPanel)) as UIPanel);
+        gGoldPurchasePromptPanel = (UIPanel) child.GetComponent(typeof(UIPanel));
         child = ezGUI.transform.Find("MainMenu/Store Panel/Button_Aegon");
         button_Aegon = child.gameObject;
         child = ezGUI.transform.Find("MainMenu/Store Panel/Button_Payter");
@@ -109,21 +109,21 @@ public class StoreHandler : MonoBehaviour
         child = ezGUI.transform.Find("MainMenu/Store Panel/Description_Effect");
         desc_Effect = child.gameObject;
         child = ezGUI.transform.Find("MainMenu/StoreKit StoreFront/Button1");
-        IAP_Button1 = ((UIButton) child.GetComponent(typeof(UIButton)) as UIButton);
+        IAP_Button1 = (UIButton) child.GetComponent(typeof(UIButton));
         child = ezGUI.transform.Find("MainMenu/StoreKit StoreFront/Button2");
-        IAP_Button2 = ((UIButton) child.GetComponent(typeof(UIButton)) as UIButton);
+        IAP_Button2 = (UIButton) child.GetComponent(typeof(UIButton));
         child = ezGUI.transform.Find("MainMenu/StoreKit StoreFront/Button3");
-        IAP_Button3 = ((UIButton) child.GetComponent(typeof(UIButton)) as UIButton);
+        IAP_Button3 = (UIButton) child.GetComponent(typeof(UIButton));
         child = ezGUI.transform.Find("MainMenu/StoreKit StoreFront/Button4");
-        IAP_Button4 = ((UIButton) child.GetComponent(typeof(UIButton)) as UIButton);
+        IAP_Button4 = (UIButton) child.GetComponent(typeof(UIButton));
         child = ezGUI.transform.Find("MainMenu/StoreKit StoreFront/Button5");
-        IAP_Button5 = ((UIButton) child.GetComponent(typeof(UIButton)) as UIButton);
+        IAP_Button5 = (UIButton) child.GetComponent(typeof(UIButton));
         Debug.Log("Finished Starting StoreHandler");
         // The OUYAChecker is looked up only on OUYA devices. The PurchaseButton methods use it
         // only on that platform.
         if (SystemInfo.deviceModel.Contains("OUYA"))
         {
-            ouyaChecker = (OUYAChecker) GameObject.Find("OUYAChecker").GetComponent(typeof(OUYAChecker)) as OUYAChecker;
+            ouyaChecker = (OUYAChecker) GameObject.Find("OUYAChecker").GetComponent(typeof(OUYAChecker));
         }
     }
     
@@ -208,7 +208,7 @@ public class StoreHandler : MonoBehaviour
                     component = uIListItem;
                 }
                 SetArmorBonus(component.transform, showlist[i].itemValue, showlist[i].statusEffect);
-                var itemIcon = ((DungeonIcon) component.GetComponent(typeof(DungeonIcon)) as DungeonIcon);
+                var itemIcon = (DungeonIcon) component.GetComponent(typeof(DungeonIcon));
                 if (itemIcon)
                 {
                     itemIcon.gItem = showlist[i];
@@ -227,7 +227,7 @@ public class StoreHandler : MonoBehaviour
                 var levelTransform = component.transform.Find("levelRequired_text");
                 if (levelTransform)
                 {
-                    var levelRequiredText = ((SpriteText) levelTransform.GetComponent(typeof(SpriteText)) as SpriteText);
+                    var levelRequiredText = (SpriteText) levelTransform.GetComponent(typeof(SpriteText));
                     levelRequiredText.Text = "Lv. " + showlist[i].itemLevelRequired;
                 }
                 
@@ -237,7 +237,7 @@ public class StoreHandler : MonoBehaviour
                 var priceButton = component.transform.Find("price_text");
                 if (priceButton)
                 {
-                    var priceText = ((SpriteText) priceButton.GetComponent(typeof(SpriteText)) as SpriteText);
+                    var priceText = (SpriteText) priceButton.GetComponent(typeof(SpriteText));
                     if (priceText)
                     {
                         // The price is marked when it exceeds the current saved gold. An equal
@@ -332,7 +332,7 @@ public class StoreHandler : MonoBehaviour
                     component = uIListItem;
                 }
                 SetWeaponBonus(component.transform, showlist[i].itemValue, showlist[i].statusEffect);
-                var itemIcon = ((DungeonIcon) component.GetComponent(typeof(DungeonIcon)) as DungeonIcon);
+                var itemIcon = (DungeonIcon) component.GetComponent(typeof(DungeonIcon));
                 if (itemIcon)
                 {
                     itemIcon.gItem = showlist[i];
@@ -348,7 +348,7 @@ public class StoreHandler : MonoBehaviour
                 var levelTransform = component.transform.Find("levelRequired_text");
                 if (levelTransform)
                 {
-                    var levelRequiredText = ((SpriteText) levelTransform.GetComponent(typeof(SpriteText)) as SpriteText);
+                    var levelRequiredText = (SpriteText) levelTransform.GetComponent(typeof(SpriteText));
                     levelRequiredText.Text = "Lv. " + showlist[i].itemLevelRequired;
                 }
                 
@@ -356,7 +356,7 @@ public class StoreHandler : MonoBehaviour
                 var priceButton = component.transform.Find("price_text");
                 if (priceButton)
                 {
-                    var priceText = ((SpriteText) priceButton.GetComponent(typeof(SpriteText)) as SpriteText);
+                    var priceText = (SpriteText) priceButton.GetComponent(typeof(SpriteText));
                     if (priceText)
                     {
                         if (showlist[i].storePrice > PlayerPrefs.GetInt("GoldAmount"))
@@ -444,7 +444,7 @@ public class StoreHandler : MonoBehaviour
                 }
                 
                 SetPotionBonus(component.transform, showlist[i].itemValue, showlist[i].itemDuration, showlist[i].potionType);
-                var itemIcon = ((DungeonIcon) component.GetComponent(typeof(DungeonIcon)) as DungeonIcon);
+                var itemIcon = (DungeonIcon) component.GetComponent(typeof(DungeonIcon));
                 if (itemIcon)
                 {
                     itemIcon.gItem = showlist[i];
@@ -454,7 +454,7 @@ public class StoreHandler : MonoBehaviour
                 var priceButton = component.transform.Find("price_text");
                 if (priceButton)
                 {
-                    var priceText = ((SpriteText) priceButton.GetComponent(typeof(SpriteText)) as SpriteText);
+                    var priceText = (SpriteText) priceButton.GetComponent(typeof(SpriteText));
                     if (priceText)
                     {
                         if (showlist[i].storePrice > PlayerPrefs.GetInt("GoldAmount"))
@@ -507,7 +507,7 @@ public class StoreHandler : MonoBehaviour
         var countTransform = @object.Find("count_text");
         if (countTransform)
         {
-            var countText = ((SpriteText) countTransform.GetComponent(typeof(SpriteText)) as SpriteText);
+            var countText = (SpriteText) countTransform.GetComponent(typeof(SpriteText));
             if (countText)
             {
                 countText.Text = count.ToString();
@@ -524,7 +524,7 @@ public class StoreHandler : MonoBehaviour
         var descTransform = @object.Find("bonus_text");
         if (descTransform)
         {
-            var descText = ((SpriteText) descTransform.GetComponent(typeof(SpriteText)) as SpriteText);
+            var descText = (SpriteText) descTransform.GetComponent(typeof(SpriteText));
             if (descText)
             {
                 descText.Text = "+" + itemBonus;
@@ -567,7 +567,7 @@ public class StoreHandler : MonoBehaviour
         var descTransform = @object.Find("bonus_text");
         if (descTransform)
         {
-            var descText = ((SpriteText) descTransform.GetComponent(typeof(SpriteText)) as SpriteText);
+            var descText = (SpriteText) descTransform.GetComponent(typeof(SpriteText));
             if (descText)
             {
                 descText.Text = "+" + itemBonus;
@@ -641,7 +641,7 @@ public class StoreHandler : MonoBehaviour
         var descTransform = @object.Find("bonus_text");
         if (descTransform)
         {
-            var descText = ((SpriteText) descTransform.GetComponent(typeof(SpriteText)) as SpriteText);
+            var descText = (SpriteText) descTransform.GetComponent(typeof(SpriteText));
             if (descText)
             {
                 var selectedType = potionType;
@@ -698,14 +698,14 @@ public class StoreHandler : MonoBehaviour
     public virtual void PurchaseItem(UIListItem obj)
     {
         Debug.Log("PurchaseItem()");
-        var item = ((DungeonIcon) obj.GetComponent(typeof(DungeonIcon)) as DungeonIcon);
+        var item = (DungeonIcon) obj.GetComponent(typeof(DungeonIcon));
         selectedPurchaseItem = item.gItem;
         Transform child = ezGUI.transform.Find("MainMenu/Purchase Confirm Panel/String_YouHave");
-        SpriteText youHaveText = ((SpriteText) child.GetComponent(typeof(SpriteText)) as SpriteText);
+        SpriteText youHaveText = (SpriteText) child.GetComponent(typeof(SpriteText));
         child = ezGUI.transform.Find("MainMenu/Purchase Confirm Panel/String_Cost");
-        SpriteText costText = ((SpriteText) child.GetComponent(typeof(SpriteText)) as SpriteText);
+        SpriteText costText = (SpriteText) child.GetComponent(typeof(SpriteText));
         child = ezGUI.transform.Find("MainMenu/Purchase Confirm Panel/Label Name");
-        SpriteText purchaseName = ((SpriteText) child.GetComponent(typeof(SpriteText)) as SpriteText);
+        SpriteText purchaseName = (SpriteText) child.GetComponent(typeof(SpriteText));
         if (selectedPurchaseItem != null && PlayerPrefs.GetInt("GoldAmount") >= selectedPurchaseItem.storePrice)
         {
             purchaseName.Text = string.Empty + selectedPurchaseItem.itemName;
