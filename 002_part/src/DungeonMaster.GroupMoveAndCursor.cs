@@ -12,15 +12,15 @@ public partial class DungeonMaster : MonoBehaviour
 		DungeonReward dungeonReward = tileInfo.gReward;
 		if (!dungeonReward)
 		{
-			GameObject original = (GameObject)UnityEngine.Object.Instantiate(gDungeon.rewardObject, tileInfo.transform.position, gDungeon.rewardObject.transform.rotation);
+			GameObject rewardObject = (GameObject)UnityEngine.Object.Instantiate(gDungeon.rewardObject, tileInfo.transform.position, gDungeon.rewardObject.transform.rotation);
 			// Outside the HD version the scene's "Point light" is turned off each time a new
 			// reward object is made.
 			if (!gDungeon.bHdVersion)
 			{
-				GameObject gameObject = GameObject.Find("Point light");
-				gameObject.active = false;
+				GameObject pointLight = GameObject.Find("Point light");
+				pointLight.active = false;
 			}
-			dungeonReward = (original.GetComponent(typeof(DungeonReward)) as DungeonReward);
+			dungeonReward = (rewardObject.GetComponent(typeof(DungeonReward)) as DungeonReward);
 			tileInfo.gReward = dungeonReward;
 		}
 		if (dungeonReward)
@@ -59,11 +59,11 @@ public partial class DungeonMaster : MonoBehaviour
 		int index = 0;
 		EnemyBehavior enemyBehavior = null;
 		EntityInfo entityInfo = null;
-		Transform[] array = (Transform[])gEnemyList.ToBuiltin(typeof(Transform));
+		Transform[] enemies = (Transform[])gEnemyList.ToBuiltin(typeof(Transform));
 		index = 0;
-		while (index < array.Length)
+		while (index < enemies.Length)
 		{
-			enemyBehavior = (array[index].GetComponent(typeof(EnemyBehavior)) as EnemyBehavior);
+			enemyBehavior = (enemies[index].GetComponent(typeof(EnemyBehavior)) as EnemyBehavior);
 			// Enemies without EnemyBehavior or with no targets do not count as noticing the party.
 			if (!enemyBehavior || enemyBehavior.GetTargetCount() <= 0)
 			{
@@ -88,13 +88,13 @@ public partial class DungeonMaster : MonoBehaviour
 			return;
 		}
 		Debug.Log("bFreeMove = " + bFreeMove);
-		Transform[] array2 = (Transform[])gPlayerList.ToBuiltin(typeof(Transform));
+		Transform[] players = (Transform[])gPlayerList.ToBuiltin(typeof(Transform));
 		if (!bFreeMove)
 		{
 			index = 0;
-			while (index < array2.Length)
+			while (index < players.Length)
 			{
-				entityInfo = (array2[index].GetComponent(typeof(EntityInfo)) as EntityInfo);
+				entityInfo = (players[index].GetComponent(typeof(EntityInfo)) as EntityInfo);
 				entityInfo.EndTurn();
 				index++;
 			}
@@ -119,70 +119,66 @@ public partial class DungeonMaster : MonoBehaviour
 	public virtual void BeginGroupMove()
 	{
 		Debug.LogWarning("BeginGroupMove!!!");
-		int num = 0;
-		bool flag = false;
-		Component[] array = null;
+		int playerIndex = 0;
+		bool leaderFound = false;
+		Component[] renderers = null;
 		Renderer renderer = null;
 		Transform target = null;
 		TileInfo tileInfo = null;
 		BoxCollider boxCollider = null;
 		RefreshPlayerInfoList();
 		cameraScript.TogglePlayerHealthBars(false);
-		num = 0;
-		while (num < gPlayerInfoList.Length)
+		playerIndex = 0;
+		while (playerIndex < gPlayerInfoList.Length)
 		{
-			if (gPlayerInfoList[num])
+			if (gPlayerInfoList[playerIndex])
 			{
 				if (gDungeon.bHdVersion)
 				{
-					Debug.Log("Turning Player Lights On " + num);
-					Component[] componentsInChildren = gPlayerInfoList[num].transform.GetComponentsInChildren(typeof(Light), true);
-					int num2 = 0;
-					Component[] array2 = componentsInChildren;
-					int length = array2.Length;
-					while (num2 < length)
+					Debug.Log("Turning Player Lights On " + playerIndex);
+					Component[] lights = gPlayerInfoList[playerIndex].transform.GetComponentsInChildren(typeof(Light), true);
+					int lightIndex = 0;
+					while (lightIndex < lights.Length)
 					{
-						GameObject gameObject = componentsInChildren[num2].gameObject;
-						gameObject.active = true;
-						num2++;
+						GameObject lightObject = lights[lightIndex].gameObject;
+						lightObject.active = true;
+						lightIndex++;
 					}
 				}
 				else
 				{
-					Debug.Log("Turning Player Lights Off " + num);
-					Component[] componentsInChildren2 = gPlayerInfoList[num].transform.GetComponentsInChildren(typeof(Light), true);
-					int num3 = 0;
-					Component[] array3 = componentsInChildren2;
-					int length2 = array3.Length;
-					while (num3 < length2)
+					Debug.Log("Turning Player Lights Off " + playerIndex);
+					Component[] lights = gPlayerInfoList[playerIndex].transform.GetComponentsInChildren(typeof(Light), true);
+					int lightIndex = 0;
+					while (lightIndex < lights.Length)
 					{
-						GameObject gameObject2 = array3[num3].gameObject;
-						gameObject2.active = false;
-						num3++;
+						GameObject lightObject = lights[lightIndex].gameObject;
+						lightObject.active = false;
+						lightIndex++;
 					}
 				}
-				// The flag marks the leader; only one member per call takes this branch.
-				if (!flag)
+				// The first live member is the leader; only one member per call takes this branch.
+				if (!leaderFound)
 				{
-					flag = true;
+					leaderFound = true;
 					if (allowGroupMove)
 					{
-						StartCoroutine_Auto(setEntity(gPlayerInfoList[num].transform, true));
+						StartCoroutine_Auto(setEntity(gPlayerInfoList[playerIndex].transform, true));
 					}
 					// Leaving combat clears status effects and restores full health for every
 					// member.
-					gPlayerInfoList[num].RemoveAllStatusEffects();
-					gPlayerInfoList[num].setHealth(gPlayerInfoList[num].getHealthMax());
-					array = gPlayerInfoList[num].GetComponentsInChildren(typeof(Renderer));
-					IEnumerator enumerator = array.GetEnumerator();
-					while (enumerator.MoveNext())
+					gPlayerInfoList[playerIndex].RemoveAllStatusEffects();
+					gPlayerInfoList[playerIndex].setHealth(gPlayerInfoList[playerIndex].getHealthMax());
+					renderers = gPlayerInfoList[playerIndex].GetComponentsInChildren(typeof(Renderer));
+					IEnumerator rendererEnumerator = renderers.GetEnumerator();
+					while (rendererEnumerator.MoveNext())
 					{
-						object current = enumerator.Current;
-						if (!(current is Renderer))
+						object element = rendererEnumerator.Current;
+						if (!(element is Renderer))
 						{
-							current = RuntimeServices.Coerce(current, typeof(Renderer));
+							element = RuntimeServices.Coerce(element, typeof(Renderer));
 						}
-						renderer = (Renderer)current;
+						renderer = (Renderer)element;
 						// Health bar renderers are left untouched so they stay under their own
 						// toggling.
 						if (!renderer.enabled && renderer.gameObject.name != "HealthBar")
@@ -191,61 +187,59 @@ public partial class DungeonMaster : MonoBehaviour
 						}
 					}
 					// The member in slot 2 uses attack index 1 here while all others use 0.
-					if (num == 2)
+					if (playerIndex == 2)
 					{
-						gPlayerInfoList[num].setCurrentAttackIndex(1);
+						gPlayerInfoList[playerIndex].setCurrentAttackIndex(1);
 					}
 					else
 					{
-						gPlayerInfoList[num].setCurrentAttackIndex(0);
+						gPlayerInfoList[playerIndex].setCurrentAttackIndex(0);
 					}
 				}
 				else
 				{
-					gPlayerInfoList[num].RemoveAllStatusEffects();
-					gPlayerInfoList[num].setHealth(gPlayerInfoList[num].getHealthMax());
-					if (num == 2)
+					gPlayerInfoList[playerIndex].RemoveAllStatusEffects();
+					gPlayerInfoList[playerIndex].setHealth(gPlayerInfoList[playerIndex].getHealthMax());
+					if (playerIndex == 2)
 					{
-						gPlayerInfoList[num].setCurrentAttackIndex(1);
+						gPlayerInfoList[playerIndex].setCurrentAttackIndex(1);
 					}
 					else
 					{
-						gPlayerInfoList[num].setCurrentAttackIndex(0);
+						gPlayerInfoList[playerIndex].setCurrentAttackIndex(0);
 					}
 					if (allowGroupMove)
 					{
 						if (gDungeon.bHdVersion)
 						{
-							Debug.Log("Turning Player Lights Off " + num);
-							Component[] componentsInChildren3 = gPlayerInfoList[num].transform.GetComponentsInChildren(typeof(Light), true);
-							int num4 = 0;
-							Component[] array4 = componentsInChildren3;
-							int length3 = array4.Length;
-							while (num4 < length3)
+							Debug.Log("Turning Player Lights Off " + playerIndex);
+							Component[] lights = gPlayerInfoList[playerIndex].transform.GetComponentsInChildren(typeof(Light), true);
+							int lightIndex = 0;
+							while (lightIndex < lights.Length)
 							{
-								GameObject gameObject3 = array4[num4].gameObject;
-								gameObject3.active = false;
-								num4++;
+								GameObject lightObject = lights[lightIndex].gameObject;
+								lightObject.active = false;
+								lightIndex++;
 							}
 						}
-						array = gPlayerInfoList[num].GetComponentsInChildren(typeof(Renderer));
-						IEnumerator enumerator2 = array.GetEnumerator();
-						while (enumerator2.MoveNext())
+						renderers = gPlayerInfoList[playerIndex].GetComponentsInChildren(typeof(Renderer));
+						IEnumerator rendererEnumerator = renderers.GetEnumerator();
+						while (rendererEnumerator.MoveNext())
 						{
-							object current2 = enumerator2.Current;
-							if (!(current2 is Renderer))
+							object element = rendererEnumerator.Current;
+							if (!(element is Renderer))
 							{
-								current2 = RuntimeServices.Coerce(current2, typeof(Renderer));
+								element = RuntimeServices.Coerce(element, typeof(Renderer));
 							}
-							renderer = (Renderer)current2;
+							renderer = (Renderer)element;
 							if (renderer.enabled && renderer.gameObject.name != "HealthBar")
 							{
 								renderer.enabled = false;
 							}
 						}
-						if (gPlayerInfoList[num].myCollider)
+						if (gPlayerInfoList[playerIndex].myCollider)
 						{
-							boxCollider = (gPlayerInfoList[num].myCollider.GetComponent(typeof(BoxCollider)) as BoxCollider);
+							boxCollider = (gPlayerInfoList[playerIndex].myCollider.GetComponent(typeof(BoxCollider)) as BoxCollider);
 							if (boxCollider)
 							{
 								boxCollider.enabled = false;
@@ -253,19 +247,17 @@ public partial class DungeonMaster : MonoBehaviour
 						}
 						if (gDungeon.bHdVersion)
 						{
-							Component[] componentsInChildren4 = gPlayerInfoList[num].transform.GetComponentsInChildren(typeof(Light), true);
-							int num5 = 0;
-							Component[] array5 = componentsInChildren4;
-							int length4 = array5.Length;
-							while (num5 < length4)
+							Component[] lights = gPlayerInfoList[playerIndex].transform.GetComponentsInChildren(typeof(Light), true);
+							int lightIndex = 0;
+							while (lightIndex < lights.Length)
 							{
-								GameObject gameObject4 = array5[num5].gameObject;
-								gameObject4.active = false;
-								num5++;
+								GameObject lightObject = lights[lightIndex].gameObject;
+								lightObject.active = false;
+								lightIndex++;
 							}
 						}
-						gPlayerInfoList[num].bEntityHidden = true;
-						target = gPlayerInfoList[num].GetTile();
+						gPlayerInfoList[playerIndex].bEntityHidden = true;
+						target = gPlayerInfoList[playerIndex].GetTile();
 						tileInfo = (!target ? null : (target.GetComponent(typeof(TileInfo)) as TileInfo));
 						if (tileInfo)
 						{
@@ -277,7 +269,7 @@ public partial class DungeonMaster : MonoBehaviour
 					}
 				}
 			}
-			num++;
+			playerIndex++;
 		}
 		if (gEscort)
 		{
@@ -288,16 +280,16 @@ public partial class DungeonMaster : MonoBehaviour
 			entityInfo.setHealth(entityInfo.getHealthMax());
 			if (allowGroupMove)
 			{
-				array = gEscort.GetComponentsInChildren(typeof(Renderer));
-				IEnumerator enumerator3 = array.GetEnumerator();
-				while (enumerator3.MoveNext())
+				renderers = gEscort.GetComponentsInChildren(typeof(Renderer));
+				IEnumerator rendererEnumerator = renderers.GetEnumerator();
+				while (rendererEnumerator.MoveNext())
 				{
-					object current3 = enumerator3.Current;
-					if (!(current3 is Renderer))
+					object element = rendererEnumerator.Current;
+					if (!(element is Renderer))
 					{
-						current3 = RuntimeServices.Coerce(current3, typeof(Renderer));
+						element = RuntimeServices.Coerce(element, typeof(Renderer));
 					}
-					renderer = (Renderer)current3;
+					renderer = (Renderer)element;
 					if (renderer.enabled && renderer.gameObject.name != "HealthBar")
 					{
 						renderer.enabled = false;
@@ -340,96 +332,92 @@ public partial class DungeonMaster : MonoBehaviour
 			{
 				return;
 			}
-			int num = 0;
-			Component[] array = null;
+			int playerIndex = 0;
+			Component[] renderers = null;
 			Renderer renderer = null;
-			Transform transform = null;
+			Transform tile = null;
 			TileInfo tileInfo = null;
 			// The leader's facing is captured before anyone moves, so every member split back onto
 			// the grid faces the same way.
-			Quaternion quaternion = gEntity.rotation;
+			Quaternion leaderRotation = gEntity.rotation;
 			BoxCollider boxCollider = null;
 			RefreshPlayerInfoList();
 			CreatePlayerTileList();
-			num = 0;
-			while (num < gPlayerInfoList.Length)
+			playerIndex = 0;
+			while (playerIndex < gPlayerInfoList.Length)
 			{
-				if (gPlayerInfoList[num])
+				if (gPlayerInfoList[playerIndex])
 				{
 					if (gDungeon.bHdVersion)
 					{
-						Component[] componentsInChildren = gPlayerInfoList[num].transform.GetComponentsInChildren(typeof(Light), true);
-						int num2 = 0;
-						Component[] array2 = componentsInChildren;
-						int length = array2.Length;
-						while (num2 < length)
+						Component[] lights = gPlayerInfoList[playerIndex].transform.GetComponentsInChildren(typeof(Light), true);
+						int lightIndex = 0;
+						while (lightIndex < lights.Length)
 						{
-							GameObject gameObject = componentsInChildren[num2].gameObject;
-							gameObject.active = true;
-							num2++;
+							GameObject lightObject = lights[lightIndex].gameObject;
+							lightObject.active = true;
+							lightIndex++;
 						}
 					}
 					else
 					{
-						Component[] componentsInChildren2 = gPlayerInfoList[num].transform.GetComponentsInChildren(typeof(Light), true);
-						int num3 = 0;
-						Component[] array3 = componentsInChildren2;
-						int length2 = array3.Length;
-						while (num3 < length2)
+						Component[] lights = gPlayerInfoList[playerIndex].transform.GetComponentsInChildren(typeof(Light), true);
+						int lightIndex = 0;
+						while (lightIndex < lights.Length)
 						{
-							GameObject gameObject2 = array3[num3].gameObject;
-							gameObject2.active = false;
-							num3++;
+							GameObject lightObject = lights[lightIndex].gameObject;
+							lightObject.active = false;
+							lightIndex++;
 						}
 					}
-					gPlayerInfoList[num].setCurrentAttackIndex(0);
+					gPlayerInfoList[playerIndex].setCurrentAttackIndex(0);
 					// Only members hidden by BeginGroupMove get renderers and colliders back; the
 					// leader keeps its state.
-					if (gPlayerInfoList[num].bEntityHidden)
+					if (gPlayerInfoList[playerIndex].bEntityHidden)
 					{
-						array = gPlayerInfoList[num].GetComponentsInChildren(typeof(Renderer));
-						IEnumerator enumerator = array.GetEnumerator();
-						while (enumerator.MoveNext())
+						renderers = gPlayerInfoList[playerIndex].GetComponentsInChildren(typeof(Renderer));
+						IEnumerator rendererEnumerator = renderers.GetEnumerator();
+						while (rendererEnumerator.MoveNext())
 						{
-							object current = enumerator.Current;
-							if (!(current is Renderer))
+							object element = rendererEnumerator.Current;
+							if (!(element is Renderer))
 							{
-								current = RuntimeServices.Coerce(current, typeof(Renderer));
+								element = RuntimeServices.Coerce(element, typeof(Renderer));
 							}
-							renderer = (Renderer)current;
+							renderer = (Renderer)element;
 							if (!renderer.enabled && renderer.gameObject.name != "HealthBar")
 							{
 								renderer.enabled = true;
 							}
 						}
-						gPlayerInfoList[num].ToggleTrailRenderers(false, null);
-						if (gPlayerInfoList[num].myCollider)
+						gPlayerInfoList[playerIndex].ToggleTrailRenderers(false, null);
+						if (gPlayerInfoList[playerIndex].myCollider)
 						{
-							boxCollider = (gPlayerInfoList[num].myCollider.GetComponent(typeof(BoxCollider)) as BoxCollider);
+							boxCollider = (gPlayerInfoList[playerIndex].myCollider.GetComponent(typeof(BoxCollider)) as BoxCollider);
 							if (boxCollider)
 							{
 								boxCollider.enabled = true;
 							}
 						}
-						gPlayerInfoList[num].transform.rotation = quaternion;
-						gPlayerInfoList[num].bEntityHidden = false;
+						gPlayerInfoList[playerIndex].transform.rotation = leaderRotation;
+						gPlayerInfoList[playerIndex].bEntityHidden = false;
 					}
 					// gPlayerTileList is indexed in parallel with gPlayerInfoList, so
 					// CreatePlayerTileList must run after RefreshPlayerInfoList.
-					transform = gPlayerTileList[num];
-					tileInfo = (!transform ? null : (transform.GetComponent(typeof(TileInfo)) as TileInfo));
+					tile = gPlayerTileList[playerIndex];
+					tileInfo = (!tile ? null : (tile.GetComponent(typeof(TileInfo)) as TileInfo));
 					if (tileInfo)
 					{
 						// Only x and z are snapped to the tile, so each model keeps its own
 						// height.
-						gPlayerInfoList[num].transform.position = new Vector3(transform.position.x, gPlayerInfoList[num].transform.position.y, transform.position.z);
-						gPlayerInfoList[num].setPosition(new Vector2(0f, 0f));
-						gPlayerInfoList[num].setPosition(gPlayerInfoList[num].transform.position);
-						tileInfo.setEntity(gPlayerInfoList[num].transform);
-						EnableNodeAtPosition(transform.position, false, 4, gPlayerInfoList[num]);
+						gPlayerInfoList[playerIndex].transform.position = new Vector3(tile.position.x, gPlayerInfoList[playerIndex].transform.position.y, tile.position.z);
+						gPlayerInfoList[playerIndex].setPosition(new Vector2(0f, 0f));
+						gPlayerInfoList[playerIndex].setPosition(gPlayerInfoList[playerIndex].transform.position);
+						tileInfo.setEntity(gPlayerInfoList[playerIndex].transform);
+						EnableNodeAtPosition(tile.position, false, 4, gPlayerInfoList[playerIndex]);
 					}
 				}
-				num++;
+				playerIndex++;
 			}
 			EscortBehavior escortBehavior = (!gEscort ? null : (gEscort.GetComponent(typeof(EscortBehavior)) as EscortBehavior));
 			// The escort is placed only if BeginGroupMove flagged it with bGroupMove.
@@ -438,16 +426,16 @@ public partial class DungeonMaster : MonoBehaviour
 				EntityInfo entityInfo = gEscort.GetComponent(typeof(EntityInfo)) as EntityInfo;
 				if (entityInfo.bEntityHidden)
 				{
-					array = gEscort.GetComponentsInChildren(typeof(Renderer));
-					IEnumerator enumerator2 = array.GetEnumerator();
-					while (enumerator2.MoveNext())
+					renderers = gEscort.GetComponentsInChildren(typeof(Renderer));
+					IEnumerator rendererEnumerator = renderers.GetEnumerator();
+					while (rendererEnumerator.MoveNext())
 					{
-						object current2 = enumerator2.Current;
-						if (!(current2 is Renderer))
+						object element = rendererEnumerator.Current;
+						if (!(element is Renderer))
 						{
-							current2 = RuntimeServices.Coerce(current2, typeof(Renderer));
+							element = RuntimeServices.Coerce(element, typeof(Renderer));
 						}
-						renderer = (Renderer)current2;
+						renderer = (Renderer)element;
 						if (!renderer.enabled && renderer.gameObject.name != "HealthBar")
 						{
 							renderer.enabled = true;
@@ -461,30 +449,30 @@ public partial class DungeonMaster : MonoBehaviour
 							boxCollider.enabled = true;
 						}
 					}
-					gEscort.rotation = quaternion;
+					gEscort.rotation = leaderRotation;
 					entityInfo.bEntityHidden = false;
 				}
-				transform = gEscortTile;
-				tileInfo = (!transform ? null : (transform.GetComponent(typeof(TileInfo)) as TileInfo));
+				tile = gEscortTile;
+				tileInfo = (!tile ? null : (tile.GetComponent(typeof(TileInfo)) as TileInfo));
 				if (tileInfo)
 				{
 					entityInfo.setPosition(new Vector2(0f, 0f));
-					gEscort.position = new Vector3(transform.position.x, gEscort.position.y, transform.position.z);
+					gEscort.position = new Vector3(tile.position.x, gEscort.position.y, tile.position.z);
 					entityInfo.setPosition(gEscort.position);
 					tileInfo.setEntity(gEscort);
-					EnableNodeAtPosition(transform.position, false, 4, entityInfo);
+					EnableNodeAtPosition(tile.position, false, 4, entityInfo);
 				}
 			}
-			num = 0;
+			playerIndex = 0;
 			// Focus goes back to the first live player, the same one that led the group.
-			while (num < gPlayerInfoList.Length)
+			while (playerIndex < gPlayerInfoList.Length)
 			{
-				if (gPlayerInfoList[num])
+				if (gPlayerInfoList[playerIndex])
 				{
-					StartCoroutine_Auto(setEntity(gPlayerInfoList[num].transform, true));
+					StartCoroutine_Auto(setEntity(gPlayerInfoList[playerIndex].transform, true));
 					break;
 				}
-				num++;
+				playerIndex++;
 			}
 			CheckEnemySight(true);
 		}
@@ -529,20 +517,20 @@ public partial class DungeonMaster : MonoBehaviour
 		// Coordinates are compared by absolute value, so positions on opposite sides of an axis
 		// count as close; tiles are 10 units apart. Example: x 20 vs 40 and z -30 vs -10 gives (20
 		// + 20) / 10 = 4 tiles.
-		float num = Mathf.Abs(Mathf.Abs(sourceTilePos.x) - Mathf.Abs(targetTilePos.x));
-		float num2 = Mathf.Abs(Mathf.Abs(sourceTilePos.z) - Mathf.Abs(targetTilePos.z));
+		float xOffset = Mathf.Abs(Mathf.Abs(sourceTilePos.x) - Mathf.Abs(targetTilePos.x));
+		float zOffset = Mathf.Abs(Mathf.Abs(sourceTilePos.z) - Mathf.Abs(targetTilePos.z));
 		// The integer cast truncates, so a combined offset of 19 units counts as 1 tile.
-		return (int)((num + num2) / 10f);
+		return (int)((xOffset + zOffset) / 10f);
 	}
 
 	public virtual bool IsTileAdjacent(Vector3 sourceTilePos, Vector3 targetTilePos)
 	{
-		float num = Mathf.Abs(Mathf.Abs(sourceTilePos.x) - Mathf.Abs(targetTilePos.x));
-		float num2 = Mathf.Abs(Mathf.Abs(sourceTilePos.z) - Mathf.Abs(targetTilePos.z));
+		float xOffset = Mathf.Abs(Mathf.Abs(sourceTilePos.x) - Mathf.Abs(targetTilePos.x));
+		float zOffset = Mathf.Abs(Mathf.Abs(sourceTilePos.z) - Mathf.Abs(targetTilePos.z));
 		int result;
 		// True when the combined x and z offset is at most 10 units, so a tile counts as adjacent
 		// to itself but not to a diagonal neighbour (10 + 10 = 20).
-		if (!(num + num2 <= 10f))
+		if (!(xOffset + zOffset <= 10f))
 		{
 			result = 0;
 		}
@@ -693,16 +681,16 @@ public partial class DungeonMaster : MonoBehaviour
 	{
 		if (gHiddenWallsList != null)
 		{
-			int num = 0;
+			int index = 0;
 			if (gHiddenWallsListDuplicate == null)
 			{
 				gHiddenWallsListDuplicate = new bool[gHiddenWallsList.Length];
 			}
-			num = 0;
-			while (num < gHiddenWallsList.Length)
+			index = 0;
+			while (index < gHiddenWallsList.Length)
 			{
-				gHiddenWallsListDuplicate[num] = gHiddenWallsList[num];
-				num++;
+				gHiddenWallsListDuplicate[index] = gHiddenWallsList[index];
+				index++;
 			}
 		}
 	}
@@ -756,10 +744,10 @@ public partial class DungeonMaster : MonoBehaviour
 			}
 			index++;
 		}
-		SecretDoorInfo[] array = (SecretDoorInfo[])gHiddenSecretList.ToBuiltin(typeof(SecretDoorInfo));
-		for (int i = 0; i < array.Length; i++)
+		SecretDoorInfo[] secretDoors = (SecretDoorInfo[])gHiddenSecretList.ToBuiltin(typeof(SecretDoorInfo));
+		for (int i = 0; i < secretDoors.Length; i++)
 		{
-			array[i].SetBlockingSight(false);
+			secretDoors[i].SetBlockingSight(false);
 		}
 		((CollectionBase)gHiddenSecretList).Clear();
 	}
