@@ -91,7 +91,7 @@ public class ArenaMaster : DungeonMaster
 		}
 		index = 0;
 		Transform playerTransform = default(Transform);
-		Component[] componentsInChildren;
+		Component[] lights;
 		// Each hero's tile is marked occupied with that hero as owner; child lights are switched
 		// on only for the HD version and off otherwise, including inactive children.
 		for (; index < gPlayerList.length; index++)
@@ -110,26 +110,26 @@ public class ArenaMaster : DungeonMaster
 			if (gDungeon.bHdVersion)
 			{
 				Debug.Log(RuntimeServices.op_Addition("Turning on player lights: ", index));
-				componentsInChildren = playerTransform.GetComponentsInChildren(typeof(Light), true);
+				lights = playerTransform.GetComponentsInChildren(typeof(Light), true);
 				int lightIndex = 0;
-				int lightCount = componentsInChildren.Length;
+				int lightCount = lights.Length;
 				while (lightIndex < lightCount)
 				{
-					GameObject gameObject = componentsInChildren[lightIndex].gameObject;
-					gameObject.active = true;
+					GameObject lightObject = lights[lightIndex].gameObject;
+					lightObject.active = true;
 					lightIndex++;
 				}
 			}
 			else
 			{
-				componentsInChildren = playerTransform.GetComponentsInChildren(typeof(Light), true);
-				int lightIndex2 = 0;
-				int lightCount2 = componentsInChildren.Length;
-				while (lightIndex2 < lightCount2)
+				lights = playerTransform.GetComponentsInChildren(typeof(Light), true);
+				int lightIndex = 0;
+				int lightCount = lights.Length;
+				while (lightIndex < lightCount)
 				{
-					GameObject gameObject2 = componentsInChildren[lightIndex2].gameObject;
-					gameObject2.active = false;
-					lightIndex2++;
+					GameObject lightObject = lights[lightIndex].gameObject;
+					lightObject.active = false;
+					lightIndex++;
 				}
 			}
 		}
@@ -212,7 +212,7 @@ public class ArenaMaster : DungeonMaster
 
 	public virtual void SpawnWaveEnemies()
 	{
-		bool flag = false;
+		bool pairOpened = false;
 		int index = default(int);
 		// Walls are taken as pairs, entries 2i and 2i+1, and each pair opens together; an odd
 		// trailing entry is never opened here.
@@ -220,9 +220,9 @@ public class ArenaMaster : DungeonMaster
 		{
 			// Each pair opens on a coin flip, but the last pair is forced open if none opened
 			// before, so at least one pair is open whenever roomWalls has two or more entries.
-			if (UnityEngine.Random.Range(0, 2) == 0 || (index == roomWalls.Length / 2 - 1 && !flag))
+			if (UnityEngine.Random.Range(0, 2) == 0 || (index == roomWalls.Length / 2 - 1 && !pairOpened))
 			{
-				flag = true;
+				pairOpened = true;
 				int wallIndex = default(int);
 				// The loop bound comes from the even wall's count and also indexes the odd wall,
 				// so both walls of a pair need at least as many sections as the even one.

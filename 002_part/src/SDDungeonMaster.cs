@@ -68,13 +68,13 @@ public class SDDungeonMaster : DungeonMaster
 		index = 0;
 		for (; index < gPlayerList.length; index++)
 		{
-			object item2 = gPlayerList[index];
-			if (!(item2 is Transform))
+			object playerItem = gPlayerList[index];
+			if (!(playerItem is Transform))
 			{
-				item2 = RuntimeServices.Coerce(item2, typeof(Transform));
+				playerItem = RuntimeServices.Coerce(playerItem, typeof(Transform));
 			}
-			Transform transform = (Transform)item2;
-			entityInfo = transform.GetComponent(typeof(EntityInfo)) as EntityInfo;
+			Transform playerTransform = (Transform)playerItem;
+			entityInfo = playerTransform.GetComponent(typeof(EntityInfo)) as EntityInfo;
 			UnityEngine.Debug.Log("Getting Player: " + index + ", " + entityInfo);
 			tilePosition = entityInfo.GetTile().transform.position;
 			EnableNodeAtPosition(tilePosition, false, 4, entityInfo);
@@ -83,17 +83,17 @@ public class SDDungeonMaster : DungeonMaster
 		TileInfo tileInfo = null;
 		for (index = 0; index < gEnemyList.length; index++)
 		{
-			object item3 = gEnemyList[index];
-			if (!(item3 is Transform))
+			object enemyItem = gEnemyList[index];
+			if (!(enemyItem is Transform))
 			{
-				item3 = RuntimeServices.Coerce(item3, typeof(Transform));
+				enemyItem = RuntimeServices.Coerce(enemyItem, typeof(Transform));
 			}
-			Transform transform2 = (Transform)item3;
-			entityInfo = transform2.GetComponent(typeof(EntityInfo)) as EntityInfo;
-			sDEntityInfo = transform2.GetComponent(typeof(SDEntityInfo)) as SDEntityInfo;
+			Transform enemyTransform = (Transform)enemyItem;
+			entityInfo = enemyTransform.GetComponent(typeof(EntityInfo)) as EntityInfo;
+			sDEntityInfo = enemyTransform.GetComponent(typeof(SDEntityInfo)) as SDEntityInfo;
 			if (sDEntityInfo)
 			{
-				SDEnemyBehavior sDEnemyBehavior = transform2.GetComponent(typeof(SDEnemyBehavior)) as SDEnemyBehavior;
+				SDEnemyBehavior sDEnemyBehavior = enemyTransform.GetComponent(typeof(SDEnemyBehavior)) as SDEnemyBehavior;
 				// Airborne large enemies leave their tiles walkable, and water tiles under a
 				// grounded one stay free as well.
 				if (!sDEnemyBehavior.bAirborne)
@@ -117,22 +117,22 @@ public class SDDungeonMaster : DungeonMaster
 				tilePosition = entityInfo.GetTile().transform.position;
 				EnableNodeAtPosition(tilePosition, false, 4, entityInfo);
 			}
-			EnemyBehavior enemyBehavior = transform2.GetComponent(typeof(EnemyBehavior)) as EnemyBehavior;
+			EnemyBehavior enemyBehavior = enemyTransform.GetComponent(typeof(EnemyBehavior)) as EnemyBehavior;
 			if (enemyBehavior)
 			{
 				// Enemies pick targets only after every player tile has been blocked.
-				enemyBehavior.CheckEnemyTargets((Transform[])(object)gPlayerList.ToBuiltin(typeof(Transform)), false);
+				enemyBehavior.CheckEnemyTargets((Transform[])gPlayerList.ToBuiltin(typeof(Transform)), false);
 			}
 		}
 		for (index = 0; index < gChestList.length; index++)
 		{
-			object item4 = gChestList[index];
-			if (!(item4 is DynamicInfo))
+			object chestItem = gChestList[index];
+			if (!(chestItem is DynamicInfo))
 			{
-				item4 = RuntimeServices.Coerce(item4, typeof(DynamicInfo));
+				chestItem = RuntimeServices.Coerce(chestItem, typeof(DynamicInfo));
 			}
-			DynamicInfo dynamicInfo2 = (DynamicInfo)item4;
-			tilePosition = dynamicInfo2.GetTile().transform.position;
+			DynamicInfo chestInfo = (DynamicInfo)chestItem;
+			tilePosition = chestInfo.GetTile().transform.position;
 			EnableNodeAtPosition(tilePosition, false, 4, null);
 		}
 		if (eventAtStart && !gameWasLoaded && !bDoChapterIntro)
