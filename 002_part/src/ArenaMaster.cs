@@ -263,7 +263,7 @@ public class ArenaMaster : DungeonMaster
 	public virtual void SetPlayerLevel()
 	{
 		PlayerInfo playerInfo = null;
-		Transform transform = null;
+		Transform playerTransform = null;
 		int experience = gCurrentWave - 1;
 		// Hero XP grows with the square of (wave - 1): wave 1 gives 0, wave 3 gives (5+1)*4 = 24,
 		// wave 11 gives (5+5)*100 = 1000, and the result is capped at 5000.
@@ -280,8 +280,8 @@ public class ArenaMaster : DungeonMaster
 			{
 				item = RuntimeServices.Coerce(item, typeof(Transform));
 			}
-			transform = (Transform)item;
-			playerInfo = transform.GetComponent(typeof(PlayerInfo)) as PlayerInfo;
+			playerTransform = (Transform)item;
+			playerInfo = playerTransform.GetComponent(typeof(PlayerInfo)) as PlayerInfo;
 			// Every hero is reset to level 0 and then levelled back up from the wave's XP, so the
 			// level depends only on the wave and not on earlier play.
 			playerInfo.gCurrentLevel = 0;

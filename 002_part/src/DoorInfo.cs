@@ -32,8 +32,8 @@ public class DoorInfo : DynamicInfo
 	{
 		if(gDM == null)
 		{
-			GameObject gameObject = GameObject.Find("Dungeon");
-			gDM = gameObject.GetComponent(typeof(DungeonMaster)) as DungeonMaster;
+			GameObject dungeonObject = GameObject.Find("Dungeon");
+			gDM = dungeonObject.GetComponent(typeof(DungeonMaster)) as DungeonMaster;
 		}
 		gMainMaterial = gDM.gMainDoorMaterial;
 		gAltMaterial = gDM.gAltDoorMaterial;

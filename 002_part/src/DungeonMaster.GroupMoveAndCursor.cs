@@ -561,14 +561,14 @@ public partial class DungeonMaster : MonoBehaviour
 			Vector3 to = gCursor.position;
 			// The camera target keeps its own height and only follows the cursor in x and z.
 			to.y = gCameraTarget.position.y;
-			GameObject gameObject = gCameraTarget.gameObject;
+			GameObject cameraTargetObject = gCameraTarget.gameObject;
 			Boo.Lang.Hash hash = new Boo.Lang.Hash();
 			hash.Add("position", to);
 			hash.Add("time", 0.5f);
 			hash.Add("easeType", iTween.EaseType.easeOutCubic);
 			hash.Add("onCompleteTarget", this.gameObject);
 			hash.Add("onComplete", "CursorComplete");
-			iTween.MoveTo(gameObject, hash);
+			iTween.MoveTo(cameraTargetObject, hash);
 			// The cursor target is updated at once; targetXYChanged is set only when the
 			// half-second move finishes, in CursorComplete.
 			UpdateCursorTarget(to);
@@ -594,7 +594,6 @@ public partial class DungeonMaster : MonoBehaviour
 		TileInfo tileInfoAtPosition = GetTileInfoAtPosition(new Vector2(UnityBuiltins.parseInt(Mathf.Round((0f - cursorPos.z) / 10f)), UnityBuiltins.parseInt(Mathf.Round(cursorPos.x / 10f))));
 		if (tileInfoAtPosition)
 		{
-			GameObject gameObject = tileInfoAtPosition.gObject;
 			// A secret door sets the current wall but does not return, so an entity standing on
 			// the same tile can still become the cursor target.
 			SecretDoorInfo secretDoorInfo = (!tileInfoAtPosition.gObject || !tileInfoAtPosition.gObject.active) ? null : (tileInfoAtPosition.gObject.GetComponent(typeof(SecretDoorInfo)) as SecretDoorInfo);

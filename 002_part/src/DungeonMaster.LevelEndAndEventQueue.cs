@@ -451,8 +451,8 @@ public virtual void LoadFromDisabledList(SaveMessage saveMessage){//this is run 
 				bool bHasAttacked = true;
 				for (int index = 0; index < gPlayerList.length; index++)
 				{
-					Transform transform = gPlayerList[index] as Transform;
-					EntityInfo playerInfo = transform.GetComponent(typeof(EntityInfo)) as EntityInfo;
+					Transform playerTransform = gPlayerList[index] as Transform;
+					EntityInfo playerInfo = playerTransform.GetComponent(typeof(EntityInfo)) as EntityInfo;
 						if(!playerInfo.HasAttacked())
 						bHasAttacked = false;//we've found someone who hasn't attacked
 				}

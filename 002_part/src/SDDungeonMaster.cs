@@ -194,13 +194,13 @@ public class SDDungeonMaster : DungeonMaster
 			{
 				item = RuntimeServices.Coerce(item, typeof(Transform));
 			}
-			Transform transform = (Transform)item;
+			Transform aoeMarker = (Transform)item;
 			// World position maps to tile coordinates as (-z/10, x/10), so a marker at x=30, z=-20
 			// reads tile (2, 3); the same mapping is used in FinalizeAoEAttack.
-			Transform transform2 = getTileAtPosition(new Vector2(-transform.position.z / 10, transform.position.x / 10));
+			Transform markerTile = getTileAtPosition(new Vector2(-aoeMarker.position.z / 10, aoeMarker.position.x / 10));
 			// getTileAtPosition must return a tile carrying TileInfo for every AoE marker, or this
 			// line throws.
-			Transform entity = (transform2.GetComponent(typeof(TileInfo)) as TileInfo).getEntity();
+			Transform entity = (markerTile.GetComponent(typeof(TileInfo)) as TileInfo).getEntity();
 			if (entity != null)
 			{
 				entityInfo2 = entity.GetComponent(typeof(EntityInfo)) as EntityInfo;
@@ -208,10 +208,7 @@ public class SDDungeonMaster : DungeonMaster
 				// Area targets turn only when they are on the opposite side from the attacker.
 				if (!sDEntityInfo && entityInfo2 && entityInfo2 != entityInfo && entityInfo2.IsEnemy != entityInfo.IsEnemy)
 				{
-					float x2 = entityInfo.transform.position.x;
-					float y2 = entityInfo2.transform.position.y;
-					Vector3 position2 = entityInfo.transform.position;
-					lookTarget = new Vector3(x2, y2, position2.z);
+					lookTarget = new Vector3(entityInfo.transform.position.x, entityInfo2.transform.position.y, entityInfo.transform.position.z);
 					iTween.LookTo(entityInfo2.gameObject, lookTarget, 0.5f);
 				}
 			}
@@ -354,9 +351,9 @@ public class SDDungeonMaster : DungeonMaster
 			{
 				item = RuntimeServices.Coerce(item, typeof(Transform));
 			}
-			Transform transform = (Transform)item;
-			Transform transform2 = getTileAtPosition(new Vector2(-transform.position.z / 10, transform.position.x / 10));
-			Transform entity = (transform2.GetComponent(typeof(TileInfo)) as TileInfo).getEntity();
+			Transform aoeMarker = (Transform)item;
+			Transform markerTile = getTileAtPosition(new Vector2(-aoeMarker.position.z / 10, aoeMarker.position.x / 10));
+			Transform entity = (markerTile.GetComponent(typeof(TileInfo)) as TileInfo).getEntity();
 			if (entity != null)
 			{
 				EntityInfo entityInfo = entity.GetComponent(typeof(EntityInfo)) as EntityInfo;
