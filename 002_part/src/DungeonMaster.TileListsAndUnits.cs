@@ -345,12 +345,12 @@ public partial class DungeonMaster : MonoBehaviour {
     /// registering another escort replaces it.
     /// </summary>
     public virtual void registerEntity(Transform entity) {
-        EntityInfo DynamicInfo = entity.GetComponent(typeof(EntityInfo)) as EntityInfo;
-        if (DynamicInfo.IsEnemy) {
+        EntityInfo entityInfo = entity.GetComponent(typeof(EntityInfo)) as EntityInfo;
+        if (entityInfo.IsEnemy) {
             gEnemyList.Push(entity);
         } else {
-            EscortBehavior EscortBehaviorInfo = entity.GetComponent(typeof(EscortBehavior)) as EscortBehavior;
-            if (EscortBehaviorInfo)
+            EscortBehavior escortBehavior = entity.GetComponent(typeof(EscortBehavior)) as EscortBehavior;
+            if (escortBehavior)
                 gEscort = entity;
             else
                 gPlayerList.Push(entity);
