@@ -615,8 +615,6 @@ public class GameDataSaver : MonoBehaviour {
 			return ReadQuaternion(k);
 		else if(typeof(Component).IsAssignableFrom(t))
 			return ReadEZRef(k);
-		else if(t == typeof(Transform))
-			return ReadEZRef(k);
 		else if(t == typeof(GameObject))
 			return ReadEZRef(k);
 		else
