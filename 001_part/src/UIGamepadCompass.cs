@@ -105,13 +105,13 @@ public class UIGamepadCompass : MonoBehaviour
 			{
 				if (dir == UIGamepadManager.GAMEPAD_DIRECTION.RIGHT)
 				{
-					// In horizontal lists, RIGHT goes to the previous index and LEFT goes to the
-					// next.
-					nextGameObject = GetNextListItem(-1);
+					// In horizontal lists, RIGHT goes to the next index and LEFT goes to the
+					// previous.
+					nextGameObject = GetNextListItem(1);
 				}
 				else if (dir == UIGamepadManager.GAMEPAD_DIRECTION.LEFT)
 				{
-					nextGameObject = GetNextListItem(1);
+					nextGameObject = GetNextListItem(-1);
 				}
 			}
 			if (scrollList.orientation == UIScrollList.ORIENTATION.VERTICAL)

@@ -121,7 +121,9 @@ public class InputTests
 		Stick("Joy1 Axis 2", -1);
 		Assert.Equal("Label", Focused());	// the first row's
 		Assert.Equal(0f, list.ScrollPosition);
-		Stick("Joy1 Axis 5", -1);			// left: the next row of a horizontal list
+		Stick("Joy1 Axis 5", -1);			// left of the first row: no row there
+		Assert.Equal(0f, list.ScrollPosition);
+		Stick("Joy1 Axis 5", 1);			// right: the next row of a horizontal list
 		Assert.Equal(0.5f, list.ScrollPosition);
 		Stick("Joy1 Axis 2", 1);
 		Assert.Equal("Load Level", Focused());
