@@ -679,20 +679,18 @@ public class DungeonInput : MonoBehaviour
 			PlayerPrefs.SetInt("FirstAttackMonitor" + level, 1);
 			
 			if(PlayerPrefsScript.bStreamFromWeb)
-			{
-				bool isLoaded = false;
-				while(!isLoaded)
-				{
-					if (Application.CanStreamedLevelBeLoaded(level))
-					{
-						Application.LoadLevel(level);
-						isLoaded = true;
-					}
-				}
-			}
+				StartCoroutine(LoadLevelWhenStreamed(level));
 			else
 				Application.LoadLevel(level);
 		}
+	}
+	
+	// Waits a frame at a time, so the level can stream in, then loads it.
+	public virtual IEnumerator LoadLevelWhenStreamed(int level)
+	{
+		while(!Application.CanStreamedLevelBeLoaded(level))
+			yield return null;
+		Application.LoadLevel(level);
 	}
 	
 	// Continue
@@ -772,17 +770,7 @@ public class DungeonInput : MonoBehaviour
 		PlayerPrefsScript.SetLoadType(DungeonLoadType.LoadAutoSave);
 		
 		if(PlayerPrefsScript.bStreamFromWeb)
-		{
-			bool isLoaded = false;
-			while(!isLoaded)
-			{
-				if (Application.CanStreamedLevelBeLoaded(level))
-				{
-					Application.LoadLevel(level);
-					isLoaded = true;
-				}
-			}
-		}
+			StartCoroutine(LoadLevelWhenStreamed(level));
 		else
 			Application.LoadLevel(level);
 	}
@@ -1302,17 +1290,7 @@ public class DungeonInput : MonoBehaviour
 		
 		// Wait for level to stream in before loading
 		if(PlayerPrefsScript.bStreamFromWeb)
-		{
-			bool isLoaded = false;
-			while(!isLoaded)
-			{
-				if (Application.CanStreamedLevelBeLoaded(level))
-				{
-					Application.LoadLevel(level);
-					isLoaded = true;
-				}
-			}
-		}
+			StartCoroutine(LoadLevelWhenStreamed(level));
 		else
 			Application.LoadLevel(level);
 	}
