@@ -256,8 +256,8 @@ public class EventSequence : MonoBehaviour
                     ent.gameObject.SetActiveRecursively(false);
             }
 
-            // Goblin pool entities and the goblin king are moved up to a height of 1000 instead of
-            // being deactivated, so their objects keep running out of view.
+            // Goblin pool entities and the goblin king are moved up by 1000 instead of being
+            // deactivated, so their objects keep running out of view; TurnActorsOff moves them back.
             if(gDM.GetComponent(typeof(GKDungeonMaster)) != null)
             {
                 dynamicChars = GameObject.Find("GoblinPool");
@@ -267,12 +267,12 @@ public class EventSequence : MonoBehaviour
                 {
                     entInfo = (EntityInfo)ent.GetComponent(typeof(EntityInfo));
                     if(entInfo && entInfo.getHealth() > 0)
-                        ent.position = new Vector3(ent.position.x, 1000, ent.position.z);
+                        ent.position = new Vector3(ent.position.x, ent.position.y + 1000, ent.position.z);
                 }
 
                 Transform goblinKing = dynamicChars.transform.Find("GoblinKing");
                 if(goblinKing)
-                    goblinKing.position = new Vector3(goblinKing.position.x, 1000, goblinKing.position.z);
+                    goblinKing.position = new Vector3(goblinKing.position.x, goblinKing.position.y + 1000, goblinKing.position.z);
             }
 
             for(int i = 0; i < actorsInScene.Length; i++)
@@ -336,6 +336,23 @@ public class EventSequence : MonoBehaviour
                     ent.gameObject.SetActiveRecursively(true);
                     entInfo.ToggleTrailRenderers(false, null); entInfo.ToggleLights(false);
                 }
+            }
+
+            if(gDM.GetComponent(typeof(GKDungeonMaster)) != null)
+            {
+                dynamicChars = GameObject.Find("GoblinPool");
+                characters = dynamicChars.transform.GetComponentsInChildren(typeof(Transform), true);
+
+                foreach(Transform ent in characters)
+                {
+                    entInfo = (EntityInfo)ent.GetComponent(typeof(EntityInfo));
+                    if(entInfo && entInfo.getHealth() > 0)
+                        ent.position = new Vector3(ent.position.x, ent.position.y - 1000, ent.position.z);
+                }
+
+                Transform goblinKing = dynamicChars.transform.Find("GoblinKing");
+                if(goblinKing)
+                    goblinKing.position = new Vector3(goblinKing.position.x, goblinKing.position.y - 1000, goblinKing.position.z);
             }
 
             for(int i = 0; i < actorsInScene.Length; i++)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 using static TestWorld;
@@ -13,11 +14,11 @@ public class EventTests
 
 	static DungeonMaster dm;
 
-	static void Load(string name)
+	static void Load(string name, string map = null)
 	{
 		TestWorld.Fresh();
 		reports.Clear();
-		Program.Setup();
+		Program.Setup(map);
 		Application.LoadLevel(Array.FindIndex(Engine.SceneNames, n => n.EndsWith(" " + name)));
 		Engine.Step();
 		dm = GameObject.Find("Dungeon").GetComponent<DungeonMaster>();
@@ -75,6 +76,34 @@ public class EventTests
 		Assert.False(actor.activeSelf);
 		Assert.NotNull(GameObject.Find("Dungeon/Dynamic/Aegon"));
 		Assert.DoesNotContain(reports, r => r.StartsWith("exception"));
+	}
+
+	// On the goblin king's level (its master a GKDungeonMaster) the goblin pool is moved up out of view while the actors
+	// are on, and back down when they go.
+	[Fact]
+	public void TheGoblinPoolComesBackWhenTheActorsGoOff()
+	{
+		string map = Path.Combine(Path.GetDirectoryName(Engine.ResourcesPath), "host", "maps", "events.map");
+		string gkMap = Path.Combine(Path.GetTempPath(), "gk-" + Path.GetRandomFileName() + ".map");
+		File.WriteAllText(gkMap, File.ReadAllText(map) + "\nMaster = GKDungeonMaster\n");
+		Load("Events", gkMap);
+		Transform pool = new GameObject("GoblinPool").transform;
+		GameObject goblin = new GameObject("Goblin");
+		goblin.SetActive(false);
+		goblin.AddComponent<EntityInfo>().curHealth = 5;
+		goblin.transform.parent = pool;
+		goblin.transform.position = new Vector3(10, 0, -20);
+		Transform king = new GameObject("GoblinKing").transform;
+		king.parent = pool;
+		king.position = new Vector3(30, 2, -20);
+		Wait(8);
+		var sequence = dm.myGUI.GetCurrentEvent();
+		sequence.TurnActorsOn();
+		Assert.True(goblin.transform.position.y >= 1000 && king.position.y >= 1000);	// out of view
+		sequence.TurnActorsOff();
+		Assert.Equal(new Vector3(10, 0, -20), goblin.transform.position);
+		Assert.Equal(new Vector3(30, 2, -20), king.position);
+		File.Delete(gkMap);
 	}
 
 	[Fact]
