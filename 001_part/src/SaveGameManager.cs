@@ -116,8 +116,9 @@ public class SaveGameManager : MonoBehaviour
             while (statIndex < saveObjs.Length)
             {
                 // Manual objects are keyed by array position, so the order of saveObjs must match
-                // between save and load.
-                saveObjs[statIndex].Save(profile, saveNum, statIndex.ToString());
+                // between save and load; a destroyed one keeps its place and is skipped.
+                if (saveObjs[statIndex] != null)
+                    saveObjs[statIndex].Save(profile, saveNum, statIndex.ToString());
                 statIndex++;
             }
         }
@@ -191,7 +192,8 @@ public class SaveGameManager : MonoBehaviour
             statIndex = 0;
             while (statIndex < saveObjs.Length)
             {
-                saveObjs[statIndex].Load(profile, saveNum, statIndex.ToString());
+                if (saveObjs[statIndex] != null)
+                    saveObjs[statIndex].Load(profile, saveNum, statIndex.ToString());
                 statIndex++;
             }
         }
@@ -330,7 +332,7 @@ public class SaveGameManager : MonoBehaviour
         for (int i = 0; i < saveObjs.Length; i++)
         {
             // Only one saver per GameObject is kept in the manual list.
-            if (saveObjs[i].gameObject == o.gameObject)
+            if (saveObjs[i] != null && saveObjs[i].gameObject == o.gameObject)
             {
                 DestroyImmediate(o);
                 return 0;
@@ -419,8 +421,7 @@ public class SaveGameManager : MonoBehaviour
             if (saveObjs[i] == o)
             {
                 saveObjs[i] = null;
-                // Compacting right away removes the null just written, so the placeholder reuse in
-                // AddSaveObject does not see it.
+                // The null keeps the object's place, so the savers after it keep their keys.
                 PrepareList();
                 return;
             }
@@ -448,10 +449,12 @@ public class SaveGameManager : MonoBehaviour
                 obj = saveObjs[i];
                 if (obj == null)
                 {
+                    list.Add(null);
                     continue;
                 }
                 if (obj.gameObject == null)
                 {
+                    list.Add(null);
                     continue;
                 }
 
@@ -463,7 +466,7 @@ public class SaveGameManager : MonoBehaviour
 
                 list.Add(obj);
             }
-            // Rebuilt without nulls, so indices used as save keys shift after a removal.
+            // Rebuilt with a null in place of each destroyed saver, so indices used as save keys stay.
             saveObjs = (GameDataSaver[])list.ToArray(typeof(GameDataSaver));
         }
 
@@ -609,7 +612,7 @@ public class SaveGameManager : MonoBehaviour
         // search manual objects next
         for (int i = 0; i < saveObjs.Length; i++)
         {
-            if (saveObjs[i].ObjGUID == guid)
+            if (saveObjs[i] != null && saveObjs[i].ObjGUID == guid)
             {
                 return (saveObjs[i]);
             }

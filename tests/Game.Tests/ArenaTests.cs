@@ -43,6 +43,13 @@ public class ArenaTests
 			+ string.Join(",", e.GetComponent<EnemyBehavior>().gSeenPastList.Select(t => t.name))).OrderBy(s => s).ToArray();
 	}
 
+	// Where the heroes stand, and their health.
+	static string[] Party(params string[] names)
+	{
+		return names.Select(n => GameObject.Find("Dungeon/Dynamic/" + n))
+			.Select(h => h.name + " " + h.transform.position + " " + h.GetComponent<EntityInfo>().curHealth).ToArray();
+	}
+
 	// The points the wave's log says were spent ("worth 45(50) points": a big monster charged 50).
 	static int PointsSpent()
 	{
@@ -65,7 +72,7 @@ public class ArenaTests
 		Assert.False(am.bFreeMove);
 		Assert.All(heroes, h => Assert.Equal(0, h.GetComponent<PlayerInfo>().gCurrentXP));
 		Assert.Equal("CombatSubText: 1", reports.Last(r => r.StartsWith("text CombatSubText")).Substring(5));
-		var party = heroes.Select(h => h.name + " " + h.transform.position + " " + h.curHealth).ToArray();
+		var party = Party("Aegon", "Roy", "Payter", "Failston");
 
 		// The slot is listed: SaveGameMaster.GetSaveGames reads back what Save wrote.
 		var saves = SaveGameMaster.GetSaveGames("Arena");
@@ -83,8 +90,7 @@ public class ArenaTests
 		Assert.Equal(1, am.GetWave());
 		Assert.Equal(wave, Describe(Monsters()));
 		Assert.Equal(Monsters().Length, am.GetEnemyList().Length);
-		Assert.Equal(party, new[] { "Aegon", "Roy", "Payter", "Failston" }.Select(n => GameObject.Find("Dungeon/Dynamic/" + n))
-			.Select(h => h.name + " " + h.transform.position + " " + h.GetComponent<EntityInfo>().curHealth).ToArray());
+		Assert.Equal(party, Party("Aegon", "Roy", "Payter", "Failston"));
 		Assert.DoesNotContain(reports, r => r.StartsWith("exception"));
 	}
 
@@ -92,6 +98,8 @@ public class ArenaTests
 	public void ClearingAWaveBringsTheNext()
 	{
 		var am = Start();
+		// A saver of the scene's list destroyed before the save: the savers after it keep their keys.
+		Object.Destroy(GameObject.Find("Dungeon/Dynamic/Aegon").GetComponent<GameDataSaver>());
 		var first = Monsters();
 		foreach (var monster in first)
 			monster.TakeDamage(999, false);
@@ -110,8 +118,10 @@ public class ArenaTests
 		Assert.Equal("CombatSubText: 2", reports.Last(r => r.StartsWith("text CombatSubText")).Substring(5));
 		Assert.Equal(0f, GameObject.Find("Dungeon/Dynamic/Aegon").transform.position.y);
 		Assert.DoesNotContain(reports, r => r.StartsWith("exception"));
+		var party = Party("Roy", "Payter", "Failston");
 		am = Start(Engine.DataPath);
 		Assert.Equal(2, am.GetWave());
 		Assert.NotEmpty(Monsters());
+		Assert.Equal(party, Party("Roy", "Payter", "Failston"));
 	}
 }
